@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+namespace Voice.Controls.Touch
+{
+    public class ViewEffects : BindableObject
+    {
+        public static readonly BindableProperty TooltipProperty = BindableProperty.CreateAttached("Tooltip", typeof(string), typeof(ViewEffects), null, propertyChanged: OnTooltipChanged);
+
+        public ViewEffects()
+        {
+        }
+
+        /// <summary>
+        /// Any value except the empty string, null included, adds another TouchEffect. Only the
+        /// empty string removes one, the first found. Bindables that are not a View are ignored.
+        /// </summary>
+        private static void OnTooltipChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            var view = bindable as View;
+            if (view == null) return;
+
+            var tooltipValue = (string)newValue;
+
+            if (tooltipValue != "")
+            {
+                var effect = new TouchEffect();
+                effect.Tooltip = tooltipValue;
+                view.Effects.Add(effect);
+            }
+            else
+            {
+                var tooltipEffect = view.Effects.FirstOrDefault(e => e is TouchEffect);
+                if (tooltipEffect != null)
+                {
+                    view.Effects.Remove(tooltipEffect);
+                }
+            }
+
+        }
+
+        public string Tooltip
+        {
+            get { return (string)GetValue(TooltipProperty); }
+            set { SetValue(TooltipProperty, value); }
+        }
+    }
+}

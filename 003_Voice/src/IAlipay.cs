@@ -1,0 +1,13 @@
+using System;
+
+namespace Voice
+{
+    public interface IAlipay
+    {
+        void pay(string content);
+        /// <summary>
+        /// payResult carries only a success flag, with no message text.
+        /// </summary>
+        event Action<bool> payResult;
+    }
+}

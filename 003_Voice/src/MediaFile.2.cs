@@ -1,0 +1,5 @@
+using Xamarin.Forms;
+
+namespace Voice
+{
+}

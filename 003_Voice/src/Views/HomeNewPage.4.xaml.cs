@@ -1,0 +1,17 @@
+using FFImageLoading.Forms;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Voice.Model;
+using Voice.Services;
+using Voice.Controls;
+using Voice.ViewModels;
+using FFImageLoading.Transformations;
+
+namespace Voice.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class HomeNewPage : ContentPage
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Voice.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MySkillsPage: ContentPage
+    {
+        public MySkillsPage()
+        {
+        }
+    }
+}

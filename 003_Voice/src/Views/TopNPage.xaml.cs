@@ -1,0 +1,101 @@
+using System;
+using Plugin.Settings;
+using Voice.API;
+using Voice.Helper;
+using Voice.Service;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Voice.ViewModels;
+using static Voice.API.Api;
+using Voice.EncryptionHelper;
+using ImageCircle.Forms.Plugin.Abstractions;
+using Plugin.Toast;
+using FFImageLoading.Transformations;
+using Plugin.Permissions;
+using FFImageLoading.Forms;
+using Plugin.Geolocator;
+using Acr.UserDialogs;
+using Refractored.XamForms.PullToRefresh;
+using Xamarin.Forms.Internals;
+using Plugin.Toast.Abstractions;
+using PanCardView;
+using Voice.Converter;
+using Rg.Plugins.Popup.Extensions;
+using Rg.Plugins.Popup.Animations;
+using Xamarin.Essentials;
+using Plugin.Geolocator.Abstractions;
+using Acr.UserDialogs.Infrastructure;
+
+
+namespace Voice.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TopNPage : ContentPage
+    {
+        public TopNPage()
+        { 
+            InitializeComponent();
+        }
+        #region 返回事件
+        private void TopBarBack(object sender, EventArgs e)
+        {
+            // The returned task is not awaited, so this handler returns before the pop finishes.
+            Navigation.PopAsync();
+        }
+        #endregion
+
+        #region 魅力榜 
+        /// <summary>
+        /// Handles taps on the first tab, whose label reads 魅力榜.
+        /// </summary>
+        private void Contribution_Tapped(object sender, EventArgs e)
+        {
+            // Toggles on the current visibility of Rank. The colours and icon set in each branch
+            // follow that state.
+            if (Rank.IsVisible)
+            {
+                Rank.IsVisible = false;
+                contribution.BackgroundColor = Color.FromHex("#F4F5F8");
+                contributionText.TextColor = Color.FromHex("#8D94A7");
+                // Adds an icon without removing earlier ones, so each pass through this branch
+                // adds one more child to the tab.
+                ImageButton imageButton = new ImageButton
+                {
+                    Source = "rakingup.png",
+                    WidthRequest = 16,
+                    HeightRequest = 16
+                };
+                contribution.Children.Add(imageButton);
+            }
+            else
+            {
+                Rank.IsVisible = true;
+                contribution.BackgroundColor = Color.White;
+                contributionText.TextColor = Color.FromHex("#141418");
+                // Removes whatever child sits second in the tab. On the first pass that is the
+                // underline BoxView declared in the XAML, after the label at index 0.
+                contribution.Children.RemoveAt(1);
+                ImageButton imageButton = new ImageButton
+                {
+                    Source = "rankingdn.png",
+                    WidthRequest = 16,
+                    HeightRequest = 16
+                };
+                contribution.Children.Add(imageButton);
+            }
+        }
+        #endregion
+
+        #region 贡献榜
+        private void Charm_Tapped(object sender, EventArgs e)
+        {
+        }
+        #endregion
+
+        #region 接单榜
+        private void Order_Tapped(object sender, EventArgs e)
+        {
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Voice.ViewsWPF
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FoundPage : ContentPage
+    {
+
+    }
+}

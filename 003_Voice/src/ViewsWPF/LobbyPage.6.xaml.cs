@@ -1,0 +1,29 @@
+using System;
+using FFImageLoading.Transformations;
+using Voice.ViewModel;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Voice.ViewsWPF
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LobbyPage : ContentPage
+    {
+        public LobbyPage(System.Collections.ObjectModel.ObservableCollection<Live.Models.OnlineFriend> onlineFriends)
+        {
+            InitializeComponent();
+            // The view model takes this page's Navigation, so it can only be built once the page
+            // exists; the XAML bindings resolve against this context.
+            base.BindingContext = new LobbyViewModel(this.Navigation, onlineFriends);
+            // On platforms other than Android, the top and bottom insets are applied by hand.
+            if (Device.RuntimePlatform != "Android")
+            {
+                topLayout.Margin = new Thickness(0, 40, 0, App.DeviceBottomOffset);
+            }
+        }
+
+        private void Setting_BindingContextChanged(object sender, EventArgs e)
+        {
+        }
+    }
+}
