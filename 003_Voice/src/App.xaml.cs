@@ -23,6 +23,12 @@ namespace Voice
     public partial class App : Application
     {
         public static string ApiBackendUrl = "http://api.voicechat.example/";
+        /// <summary>The backend that BaseService.GetInit switches to when the server answers status 1.</summary>
+        public static string SwitchedApiBackendUrl = "https://voice2.jalrotia.example";
+        /// <summary>The map place-search service (FoundService.GetPlaceByBaiduAsync).</summary>
+        public static string MapApiUrl = "https://api.map.baidu.com/";
+        /// <summary>The bank-card lookup service (BillService.GetBank).</summary>
+        public static string BankCardInfoUrl = "https://ccdcapi.alipay.com/validateAndCacheCardInfo.json";
         public static double ScreenWidth;
         public static double ScreenHeight;
         /// <summary>

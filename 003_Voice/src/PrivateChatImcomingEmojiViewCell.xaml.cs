@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Voice.Helper;
 using Voice.Models;
 using Voice.Services;
 using Voice.Views;

@@ -1112,11 +1112,21 @@ namespace Voice.Droid {
             
             public const int zcnull = 2131165740;
             
+            public const int PlaceholderEditText_CursorColor = 2131165741;
+            
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
             
             private Drawable() {
+            }
+        }
+        
+        public class Id {
+            
+            public const int itemTitle = 2131230720;
+            
+            private Id() {
             }
         }
     }

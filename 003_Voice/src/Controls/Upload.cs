@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Aliyun.OSS;
 using Aliyun.OSS.Common;
-using Aliyun.OSS.Model;
 using Voice.Services;
 using Voice.Models;
 using System.IO;

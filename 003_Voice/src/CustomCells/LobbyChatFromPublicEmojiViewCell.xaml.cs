@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using FFImageLoading.Forms;
-using Voice.Entity;
-using Voice.MyResource;
-using Voice.Resource;
+using Voice.Helpers;
+using Voice.Models;
+using Voice.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
@@ -14,6 +14,27 @@ namespace Voice.CustomCells
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LobbyChatFromPublicEmojiViewCell : Controls.ViewCellWithSelectItemBackgroundColor
     {
+        private Label RoleName;
+        private Frame chattext;
+        private CachedImage gif_m;
+        private Controls.MyGifImage gif_wpf;
+
+        public LobbyChatFromPublicEmojiViewCell()
+        {
+            InitializeComponent();
+        }
+
+        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            // Restarts on every tap, as the other lobby cells do; system ids open no card.
+            LobbyHeartBeatHelper.Instant().HeartBeatTicketRestart();
+            var data = (MessageData)((TappedEventArgs)e).Parameter;
+            if (!data.Content.Type.Equals("BODY_TYPE_GIFT_MESSAGE") && data.User_id > 1000)
+            {
+                new CardPopPage(data.User_id, this).PopUserCard();
+            }
+        }
+
         /// <summary>
         /// Builds the cell in code; named elements are registered in the name scope so code-behind
         /// lookups by name resolve.

@@ -1,25 +1,17 @@
-using Voice.Converter;
 using FFImageLoading.Forms;
 using System;
 using System.Collections.Generic;
 using Voice.Controls;
-using Voice.View;
-using Voice.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.CustomCells
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LobbyChatMyOutgoingEmojiViewCell : ViewCellWithSelectItemBackgroundColor
     {
         private Label RoleName;
         private Frame chattext;
 
-        public LobbyChatMyOutgoingEmojiViewCell()
-        {            
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Corners are placed relative to chattext, so chattext must be in the layout first.

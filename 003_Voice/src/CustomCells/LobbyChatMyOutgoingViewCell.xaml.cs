@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 namespace Voice.CustomCells
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("CustomCells\\LobbyChatMyOutgoingViewCell.xaml")]
     public partial class LobbyChatMyOutgoingViewCell : ViewCellWithSelectItemBackgroundColor
     {
         public LobbyChatMyOutgoingViewCell()

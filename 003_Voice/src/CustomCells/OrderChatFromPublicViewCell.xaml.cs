@@ -5,8 +5,6 @@ using Voice.Helpers;
 using Voice.Models;
 using Voice.Services;
 using Voice.Views;
-using System.Web;
-using Voice.Models.Agoras;
 using Voice.Controls;
 
 namespace Voice.CustomCells

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System;
 using Voice.Models;
-using Voice.Untils;
 using Voice.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

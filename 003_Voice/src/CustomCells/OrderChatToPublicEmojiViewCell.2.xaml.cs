@@ -1,8 +1,6 @@
 using System;
 using FFImageLoading.Forms;
 using Voice.Controls;
-using Voice.Model;
-using Voice.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -11,7 +9,6 @@ namespace Voice.CustomCells
     /// <summary>
     ///  绑定回话列表的数据 / 决定回话列表的外观样式
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderChatToPublicEmojiViewCell : ViewCellWithSelectItemBackgroundColor
     {
         private Label RoleName;
@@ -20,12 +17,6 @@ namespace Voice.CustomCells
         private CachedImage gif_m;
         private MyGifImage gif_wpf;
 
-        #region 构造函数
-        public OrderChatToPublicEmojiViewCell()
-        {
-            InitializeComponent();
-        }
-        #endregion
 
         private void InitializeComponent()
         {
@@ -458,34 +449,5 @@ namespace Voice.CustomCells
             }
         }
 
-        async void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)
-        {
-            var gestureRecognizer = sender as TapGestureRecognizer;
-            if (gestureRecognizer != null)
-            {
-                // The command parameter is bound to MessageData. Only a MessageDataList value
-                // leads to navigation, and any other value is ignored.
-                if (gestureRecognizer.CommandParameter is MessageDataList msg)
-                {
-                    IHavePageService pageService = new PageService();
-                    var UserId = await ApplicationService.GetSetting("UserId");
-                    // Clearing Pop_frame here, before navigating, changes the tapped message's own
-                    // data. Any corner images bound to it in this cell are affected by that
-                    // change.
-                    msg.Pop_frame = "";
-                    // UserId comes back from settings as a string and is converted to a decimal
-                    // for the comparison. When the sender's id matches, the own-profile page
-                    // opens; any other sender opens the other-profile view with their id.
-                    if (msg != null && msg.User_id != Convert.ToDecimal(UserId))
-                    {
-                        await pageService.PushViewAsync(ViewType.SeeOtherProfile, msg?.User_id?.ToString());
-                    }
-                    else
-                    {
-                        await pageService.PushViewAsync(ViewType.UserProfilePage);
-                    }
-                }
-            }
-        }
     }
 }

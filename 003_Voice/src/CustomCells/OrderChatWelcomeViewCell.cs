@@ -6,7 +6,6 @@ namespace Voice.CustomCells
     using Xamarin.Forms.Internals;
     using Voice.Controls;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderChatWelcomeViewCell : ViewCellWithSelectItemBackgroundColor
     {
         /// <summary>
@@ -35,10 +34,6 @@ namespace Voice.CustomCells
         private Label RoleName;
         private Label username;
 
-        public OrderChatWelcomeViewCell()
-        {
-            InitializeComponent();
-        }
 
         private void InitializeComponent()
         {

@@ -67,6 +67,13 @@ namespace Voice.Models
 
 
     /// <summary>
+    /// The customer-service seat of a room: the same fields as the boss seat.
+    /// </summary>
+    public class Cs : Boss
+    {
+    }
+
+    /// <summary>
     /// A user in a room seat; avatar falls back to a placeholder image when the server sends none.
     /// </summary>
     public class RoomQueueData

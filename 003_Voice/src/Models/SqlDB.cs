@@ -40,16 +40,26 @@ namespace Voice.Models
         private static object objLock = new object();// 创建静态的对象，做write lock
         /// <summary>
         /// There is one database file per login. The file name comes from Settings.LoginUserID when
-        /// the type loads. For example, user 123 gets "userdb3_123.db3". UWP and Unknown platforms
-        /// use ApplicationData; the other platforms use MyDocuments. The separator inside the
-        /// literal is a fixed backslash and is not Path.DirectorySeparatorChar.
+        /// the type loads. For example, user 123 gets "userdb3_123.db3" in the app's data folder.
         /// </summary>
-        private static string dbPath = Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.UWP|| Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Unknown ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ralsavel\\userdb3_" + Helpers.Settings.LoginUserID.ToString() + ".db3") : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Ralsavel\\userdb3_" + Helpers.Settings.LoginUserID.ToString() + ".db3");
+        private static string dbPath = UserDbPath(Helpers.Settings.LoginUserID);
         /// <summary>
-        /// This is the folder the constructor and SetNewDBpath create. It is always under
-        /// ApplicationData, even when dbPath is under MyDocuments.
+        /// The app's data folder, which the constructor and SetNewDBpath create: VOICE_DATA_DIR
+        /// when that is set, else "Voice" under the local application data folder.
         /// </summary>
-        private static readonly string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ralsavel");
+        private static string path => DataFolder();
+
+        public static string DataFolder()
+        {
+            string dir = Environment.GetEnvironmentVariable("VOICE_DATA_DIR");
+            return string.IsNullOrEmpty(dir) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Voice") : dir;
+        }
+
+        /// <summary>The database file of one login.</summary>
+        public static string UserDbPath(int userId)
+        {
+            return Path.Combine(DataFolder(), "userdb3_" + userId.ToString() + ".db3");
+        }
 
         /// <summary>
         /// Call this after LoginUserID changes. It recomputes dbPath with the same rule as the
@@ -61,7 +71,7 @@ namespace Voice.Models
             // new dbPath because sqliteConn is null. The other methods open one only when the file
             // does not exist yet.
             sqliteConn = null;
-            dbPath = Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.UWP || Xamarin.Essentials.DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Unknown ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Ralsavel\\userdb3_" + Helpers.Settings.LoginUserID.ToString() + ".db3") : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Ralsavel\\userdb3_" + Helpers.Settings.LoginUserID.ToString() + ".db3");
+            dbPath = UserDbPath(Helpers.Settings.LoginUserID);
         }
         /// <summary>
         /// 有权限

@@ -201,7 +201,7 @@ namespace Voice.Services
                 if (baseData.data.status == 1)
                 {
                     Settings.VerStatus = false;
-                    App.ApiBackendUrl = "https://voice2.jalrotia.example";
+                    App.ApiBackendUrl = App.SwitchedApiBackendUrl;
                 }
                 else
                 {

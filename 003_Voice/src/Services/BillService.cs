@@ -324,7 +324,7 @@ namespace Voice.Services
                 // A separate client is used because this is an absolute URL on another host. It
                 // carries no base address, token or user agent.
                 HttpClient client = new HttpClient();
-                var json = await client.GetStringAsync($"https://ccdcapi.alipay.com/validateAndCacheCardInfo.json?_input_charset=utf-8&cardNo=" + car_no + "&cardBinCheck=true");
+                var json = await client.GetStringAsync($"{App.BankCardInfoUrl}?_input_charset=utf-8&cardNo=" + car_no + "&cardBinCheck=true");
                 // Only a parse failure yields null. When offline or without forceRefresh, an empty
                 // BankInfo is returned instead, so callers must handle both.
                 try

@@ -93,7 +93,7 @@ namespace Voice.Services
             if (forceRefresh && IsConnected)
             {
                 var mapClient = new HttpClient();
-                mapClient.BaseAddress = new Uri("https://api.map.baidu.com/");
+                mapClient.BaseAddress = new Uri(App.MapApiUrl);
                 string json = "";
                 // A location of one character or less means there is no position. The region-wide
                 // suggestion endpoint is used then. Otherwise the search covers 5000 m around the

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Voice.Helpers;
-using Voice.Interfaces;
 using Voice.Models;
 using System.Net.Http.Headers;
 using Xamarin.Forms;

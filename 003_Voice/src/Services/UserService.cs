@@ -20,7 +20,6 @@ using Voice.Interface;
 using Xamarin.Agora.Full.Forms;
 using ImageCircle.Forms.Plugin.Abstractions;
 using System.Threading;
-using Geolocation = Xamarin.Essentials.Geolocation;
 using Xamarin.Essentials;
 
 namespace Voice.Services
@@ -3122,11 +3121,7 @@ namespace Voice.Services
 
 
 			Settings.LoginUserID = data.userid;
-			var path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "Ralsavel\\userdb3_" + Settings.LoginUserID.ToString() + ".db3");
-			if (DeviceInfo.Platform == DevicePlatform.UWP || DeviceInfo.Platform == DevicePlatform.Unknown)
-			{
-				path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "Ralsavel\\userdb3_" + Settings.LoginUserID.ToString() + ".db3");
-			}
+			var path = SqlDB.UserDbPath(Settings.LoginUserID);
 			this.sqldb.SetNewDBpath(path);
 			sqldb.SetUserInfo(userdata);
 

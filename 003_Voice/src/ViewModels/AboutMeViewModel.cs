@@ -1,6 +1,5 @@
 using Voice.Models;
 using Voice.Services;
-using Voice.Timeline;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Voice.Views;
 using Voice.Models;
 using Voice.Services;
-using Voice.Effects;
 using Voice.Helpers;
 using System.Collections.ObjectModel;
 

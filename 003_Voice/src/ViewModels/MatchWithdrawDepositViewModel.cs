@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using System.Net.Http;
 using Plugin.Media;
 using Plugin.FilePicker;
-using Voice.Resx;
 using Voice.Services;
 using Acr.UserDialogs;
 

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using System.Net.Http;
 using Plugin.Media;
 using Plugin.FilePicker;
-using Voice.Resx;
 using Voice.Services;
 using Acr.UserDialogs;
 namespace Voice.ViewModels

@@ -11,7 +11,6 @@ using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using Voice.Helpers;
 using System.Linq;
-using Voice.CustomControl;
 
 namespace Voice.ViewModels
 {

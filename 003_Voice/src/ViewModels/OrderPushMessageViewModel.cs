@@ -1,6 +1,5 @@
 using Voice.Models;
 using Voice.CustomCells;
-using HtmlLabel.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
 using DLToolkit.Forms.Controls;
-using PanCardView.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

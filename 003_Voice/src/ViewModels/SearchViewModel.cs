@@ -1,4 +1,3 @@
-using PanCardView.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -8,7 +8,6 @@ using Xamarin.Forms;
 
 using Voice.Helpers;
 using Voice.Models;
-using Voice.Resx;
 
 using Voice.Services;
 using Voice.Views;

@@ -1,6 +1,4 @@
 using FFImageLoading.Forms;
-using Voice.Common;
-using Voice.Common.JS;
 using Voice.ViewModels;
 using System;
 using Xamarin.Forms;

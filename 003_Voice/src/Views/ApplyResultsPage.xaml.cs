@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Voice.Tools;
 using Voice.Models;
 using ImageCircle.Forms.Plugin.Abstractions;
 

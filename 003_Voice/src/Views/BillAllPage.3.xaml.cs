@@ -1,4 +1,3 @@
-using Voice.Class;
 using Voice.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

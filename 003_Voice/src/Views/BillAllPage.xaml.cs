@@ -49,7 +49,7 @@ namespace Voice.Views
         /// Positions 1 and 2 are the top-up and expense tabs and load their lists by type; other
         /// positions only switch the tab here and load nothing.
         /// </summary>
-        private void TabViewControl_PositionChanged(object sender, PositionChangedEventArgs e)
+        private void TabViewControl_PositionChanged(object sender, Xam.Plugin.TabView.PositionChangedEventArgs e)
         {
             if (e.NewPosition == 1)
             {

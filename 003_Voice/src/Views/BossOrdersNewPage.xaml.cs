@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.SignalR.Client;
 using System.Net.Http;
 using Acr.UserDialogs;
 using Voice.Helpers;
-using Voice.CustomRenderer;
 using Voice.Models;
 
 namespace Voice.Views

@@ -198,8 +198,10 @@ namespace Voice.Views
         {
             if (Helper.IsFastClick(400)) { return; }
 
-            var page = new QueuePopPage(this, BindingContext);
-            Navigation.PushPopupAsync(page);
+            // The queue page is declared only under ViewsWPF (a ContentPage whose first parameter
+            // is the desktop BossOrdersPage, which it does not use).
+            var page = new ViewsWPF.QueuePopPage(null, BindingContext);
+            Navigation.PushAsync(page);
         }
         async void MoreClicked(object sender, EventArgs e)
         {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
-using Voice.Common;
 using Voice.Models;
 using Voice.ViewModels;
 using Xamarin.Essentials;

@@ -32,7 +32,6 @@ using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 
-using Voice.IServices;
 using Plugin.Permissions;
 
 using FFImageLoading.Forms;
@@ -40,11 +39,9 @@ using PanCardView.Extensions;
 using PanCardView.Processors;
 
 using Xamarin.Forms.ImagePicker;
-using Voice.Views.embedded;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatPage : ContentPage
     {
 

@@ -12,7 +12,6 @@ using Plugin.Media;
 using Acr.UserDialogs;
 using Voice.Services;
 using Voice.Interface;
-using Voice.Views.Templates.Popup;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Agora.Full.Forms;
 using Timer = System.Timers.Timer;

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatPage : ContentPage
     {
         void SelectNum(object sender, EventArgs e)

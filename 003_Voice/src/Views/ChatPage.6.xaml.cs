@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using FFImageLoading.Forms;
-using Voice.Model;
 using Plugin.AudioRecorder;
 using Voice.Controls;
 using Plugin.Toast;

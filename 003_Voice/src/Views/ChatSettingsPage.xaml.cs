@@ -2,7 +2,6 @@ using System;
 using Acr.UserDialogs;
 using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
-using Voice.AgoraListView;
 using Voice.Helpers;
 using Voice.ViewModels;
 using Xamarin.Forms;

@@ -1,6 +1,3 @@
-using Voice.Common;
-using Voice.Dtos.Request.Money;
-using Voice.Dtos.Response.Money;
 using Voice.ViewModels;
 using Voice.Models;
 using Voice.Services;

@@ -63,7 +63,7 @@ namespace Voice.Views
                     CrossToastPopUp.Current.ShowToastMessage("昵称保存失败");
                 }
             });
-            DependencyService.Get<ICommonTools>().UmengOnPageEnd(this.GetType().ToString());
+            DependencyService.Get<ICommonTools>().UmengOnPageStart(this.GetType().ToString());
         }
 
         protected override void OnDisappearing()

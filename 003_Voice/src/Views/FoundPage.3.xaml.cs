@@ -2,15 +2,8 @@ using System.Net.Http;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Voice.ALiOss;
-using Voice.SharedCode.Base;
-using Voice.SharedCode.Languages;
-using Voice.SharedCode.UserData;
 using Plugin.Toast;
-using Voice.SharedCode.SendData.Post;
-using Voice.SharedCode.SendData.Get;
 using Microsoft.AspNetCore.SignalR.Client;
-using Voice.UI.Views;
 
 namespace Voice.Views {
     public partial class FoundPage : ContentPage {

@@ -2,7 +2,6 @@ using Plugin.Toast;
 using Rg.Plugins.Popup.Pages;
 using System;
 using System.Collections.Generic;
-using Voice.Common;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

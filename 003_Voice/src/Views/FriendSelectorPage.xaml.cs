@@ -1,8 +1,6 @@
 using System;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using Voice.Api;
-using Voice.CustomizedControl;
 using Voice.ViewModels;
 using Xamarin.Forms;
 

@@ -177,7 +177,7 @@ namespace Voice.Views
         }
         void ChatRoom_Tapped(object sender, EventArgs e)
         {
-			Navigation.PushAsync(new LobbyRoomsPage());
+			Navigation.PushAsync(new Voice.ViewsWPF.LobbyRoomsPage());
         }
         void btnMore_Clicked(object sender, EventArgs e)
         {

@@ -34,7 +34,7 @@ namespace Voice.Views
         /// </summary>
         private void TextSuggest_Tapped(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new TextSuggestPage());
+            Navigation.PushAsync(new Voice.ViewsWPF.TextSuggestPage());
         }
         private void UserHelp_Tapped(object sender, EventArgs e)
         {

@@ -5,6 +5,16 @@ namespace Voice.Views {
 	
 	public partial class HomeNewPage : global::Xamarin.Forms.ContentPage {
 		
+		// The named views that the page's XAML declared; that XAML is missing.
+		global::Xamarin.Forms.StackLayout Top, game01, game02, Bottom;
+		global::Voice.MyEntry lb_Idname;
+		global::PanCardView.CarouselView ads;
+		global::Xamarin.Forms.Button Float_Home;
+		global::Xamarin.Forms.FlexLayout layoutGamesList;
+		global::Xamarin.Forms.ListView Game1, Game2;
+
+		void __InitComponentRuntime() => global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(HomeNewPage));
+
 		/// <summary>
 		/// Builds the page in code only when no XAML resource or file provider supplies it.
 		/// </summary>
@@ -27,7 +37,7 @@ namespace Voice.Views {
 			}
 
 			Top = new global::Xamarin.Forms.StackLayout();
-			lb_Idname = new global::Voice.Views.MyEntry();
+			lb_Idname = new global::Voice.MyEntry();
 			ads = new global::PanCardView.CarouselView();
 			Float_Home = new global::Xamarin.Forms.Button();
 			layoutGamesList = new global::Xamarin.Forms.FlexLayout();
@@ -157,11 +167,7 @@ namespace Voice.Views {
 			ads.HeightRequest = 150;
 			ads.SetBinding(global::PanCardView.CardsView.ItemsSourceProperty, "CarouselViewSource");
 			ads.SlideShowDuration = 3500;
-			global::Xamarin.Forms.DataTemplate adsTemplate = new global::Xamarin.Forms.DataTemplate();
-			CarouselTemplateLoader adsTemplateLoader = new CarouselTemplateLoader();
-			adsTemplateLoader.parentValues = new object[] { adsTemplate, ads, Top, contentStack, scrollView, rootStack, this };
-			adsTemplateLoader.root = this;
-			((global::Xamarin.Forms.Internals.IDataTemplate)adsTemplate).LoadTemplate = adsTemplateLoader.LoadDataTemplate;
+			global::Xamarin.Forms.DataTemplate adsTemplate = CreateImageItemTemplate();
 			ads.ItemTemplate = adsTemplate;
 			global::PanCardView.Controls.IndicatorsControl indicators = new global::PanCardView.Controls.IndicatorsControl();
 			indicators.ToFadeDuration = 1500;
@@ -382,11 +388,7 @@ namespace Voice.Views {
 			Game1.SelectionMode = global::Xamarin.Forms.ListViewSelectionMode.None;
 			Game1.SetBinding(global::Xamarin.Forms.ListView.ItemsSourceProperty, "ListViewSource");
 			Game1.IsPullToRefreshEnabled = true;
-			global::Xamarin.Forms.DataTemplate game1Template = new global::Xamarin.Forms.DataTemplate();
-			Game1TemplateLoader game1TemplateLoader = new Game1TemplateLoader();
-			game1TemplateLoader.parentValues = new object[] { game1Template, Game1, Bottom, contentStack, scrollView, rootStack, this };
-			game1TemplateLoader.root = this;
-			((global::Xamarin.Forms.Internals.IDataTemplate)game1Template).LoadTemplate = game1TemplateLoader.LoadDataTemplate;
+			global::Xamarin.Forms.DataTemplate game1Template = new global::Xamarin.Forms.DataTemplate(new md().LoadDataTemplate);
 			Game1.ItemTemplate = game1Template;
 			Bottom.Children.Add(Game1);
 
@@ -396,11 +398,7 @@ namespace Voice.Views {
 			Game2.SelectionMode = global::Xamarin.Forms.ListViewSelectionMode.None;
 			Game2.SetBinding(global::Xamarin.Forms.ListView.ItemsSourceProperty, "ListViewSource");
 			Game2.IsPullToRefreshEnabled = true;
-			global::Xamarin.Forms.DataTemplate game2Template = new global::Xamarin.Forms.DataTemplate();
-			Game2TemplateLoader game2TemplateLoader = new Game2TemplateLoader();
-			game2TemplateLoader.parentValues = new object[] { game2Template, Game2, Bottom, contentStack, scrollView, rootStack, this };
-			game2TemplateLoader.root = this;
-			((global::Xamarin.Forms.Internals.IDataTemplate)game2Template).LoadTemplate = game2TemplateLoader.LoadDataTemplate;
+			global::Xamarin.Forms.DataTemplate game2Template = new global::Xamarin.Forms.DataTemplate(new md().LoadDataTemplate);
 			Game2.ItemTemplate = game2Template;
 			Bottom.Children.Add(Game2);
 			contentStack.Children.Add(Bottom);

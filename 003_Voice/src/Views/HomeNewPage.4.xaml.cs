@@ -2,7 +2,6 @@ using FFImageLoading.Forms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Voice.Model;
 using Voice.Services;
 using Voice.Controls;
 using Voice.ViewModels;
@@ -10,7 +9,6 @@ using FFImageLoading.Transformations;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomeNewPage : ContentPage
     {
     }

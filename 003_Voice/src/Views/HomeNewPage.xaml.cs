@@ -8,8 +8,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Voice.DependencyServices;
-using Voice.Entity;
 using Voice.Helpers;
 using Voice.Interface;
 using Voice.Models;

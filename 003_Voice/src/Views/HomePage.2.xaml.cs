@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using Voice.Helpers;
 using Voice.Models;
 using Voice.Services;
-using Voice.Services.Plugins;
-using Voice.Views.Plugins;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

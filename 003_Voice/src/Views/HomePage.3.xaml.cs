@@ -5,28 +5,27 @@ using Acr.UserDialogs;
 using FFImageLoading.Forms;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Voice;
-using Voice.Auxiliary;
-using Voice.Auxiliary.Calendar;
 using Voice.CustomCells;
-using Voice.FrostedNav;
 using Voice.Helpers;
-using Voice.Helpers.DB;
-using Voice.Helpers.Entity;
-using Voice.Helpers.InterfaceHost;
-using Voice.Helpers.Socket;
-using Voice.UserDid;
-using Voice.Views.PopupPages;
-using Voice.Views.SignalRClass;
-using Voice.Views.SystemMessage;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
+        // The views that InitializeComponent builds and the other parts use by name.
+        HomePage thisPage;
+        StackLayout Top, Bottom, lobbyslayouthot, layoutReward;
+        FlexLayout lobbyslayouttop, lobbyslayout, layoutGamesList, layoutGamesList_top;
+        RefreshView ItemsListView_0, ItemsListView_1, ItemsListView_2, ItemsListView_hot;
+        ContentView viewUnlogin, gameslists;
+        PanCardView.CarouselView ads;
+        Label lb_Idname, labNotice;
+        ImageButton ibtnClear;
+        Image imgenjoy;
+
         /// <summary>
         /// Builds the whole page in code: a full-size scroll view on an AbsoluteLayout, with the
         /// guest login bar, a floating search bar, a floating games list and the reward badge laid
@@ -168,11 +167,7 @@ namespace Voice.Views
             };
             ads.SetBinding(PanCardView.CardsView.ItemsSourceProperty, "Recoms");
             ads.SetValue(PanCardView.CardsView.SlideShowDurationProperty, 3500);
-            ads.SetValue(PanCardView.CardsView.ItemTemplateProperty, new DataTemplate(new mo
-            {
-                root = this,
-                parentValues = new object[] { ads, adsFrame, header, Top, scrollView, rootLayout, this }
-            }.LoadDataTemplate));
+            ads.SetValue(PanCardView.CardsView.ItemTemplateProperty, CreateRecomItemTemplate());
             var indicators = new PanCardView.Controls.IndicatorsControl();
             indicators.SetValue(PanCardView.Controls.IndicatorsControl.ToFadeDurationProperty, 1500);
             ads.Children.Add(indicators);
@@ -254,11 +249,7 @@ namespace Voice.Views
                 Margin = new Thickness(12, 0, 12, 8)
             };
             FlexLayout.SetBasis(lobbyslayouttop, new FlexBasis(1f, true));
-            BindableLayout.SetItemTemplate(lobbyslayouttop, new DataTemplate(new mp
-            {
-                root = this,
-                parentValues = new object[] { lobbyslayouttop, Top, scrollView, rootLayout, this }
-            }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(lobbyslayouttop, CreateLobbyItemTemplate());
             Top.Children.Add(lobbyslayouttop);
 
             // Recommended rooms
@@ -287,11 +278,7 @@ namespace Voice.Views
                 Spacing = 0,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            BindableLayout.SetItemTemplate(lobbyslayouthot, new DataTemplate(new mq
-            {
-                root = this,
-                parentValues = new object[] { lobbyslayouthot, recommendSection, Top, scrollView, rootLayout, this }
-            }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(lobbyslayouthot, CreateLobbyItemTemplate());
             recommendSection.Children.Add(lobbyslayouthot);
             Top.Children.Add(recommendSection);
 
@@ -335,11 +322,7 @@ namespace Voice.Views
             };
             FlexLayout.SetBasis(layoutGamesList, new FlexBasis(1f, true));
             layoutGamesList.SetBinding(BindableLayout.ItemsSourceProperty, "Games");
-            BindableLayout.SetItemTemplate(layoutGamesList, new DataTemplate(new ms
-            {
-                root = this,
-                parentValues = new object[] { layoutGamesList, Top, scrollView, rootLayout, this }
-            }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(layoutGamesList, CreateHomeUserDataTemplate());
             Top.Children.Add(layoutGamesList);
 
             // Match lists
@@ -429,11 +412,7 @@ namespace Voice.Views
                 JustifyContent = FlexJustify.SpaceBetween
             };
             hotMatchIcons.SetBinding(BindableLayout.ItemsSourceProperty, "MatchIcons_Hot");
-            BindableLayout.SetItemTemplate(hotMatchIcons, new DataTemplate(new mt
-            {
-                root = this,
-                parentValues = new object[] { hotMatchIcons, hotMatchContent, hotMatchStack, hotMatchLayout, ItemsListView_0, Bottom, Top, scrollView, rootLayout, this }
-            }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(hotMatchIcons, CreateMatchItemTemplate());
             hotMatchContent.Children.Add(hotMatchIcons);
             hotMatchStack.Children.Add(hotMatchContent);
             hotMatchLayout.Children.Add(hotMatchStack);
@@ -442,21 +421,13 @@ namespace Voice.Views
 
             ItemsListView_1 = new RefreshView { IsVisible = false };
             var matchIconsCj = CreateMatchIconsLayout("MatchIcons_CJ");
-            BindableLayout.SetItemTemplate(matchIconsCj, new DataTemplate(new mu
-            {
-                root = this,
-                parentValues = new object[] { matchIconsCj, ItemsListView_1, Bottom, Top, scrollView, rootLayout, this }
-            }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(matchIconsCj, CreateSecondMatchItemTemplate());
             ItemsListView_1.Content = matchIconsCj;
             Bottom.Children.Add(ItemsListView_1);
 
             ItemsListView_2 = new RefreshView { IsVisible = false };
             var matchIconsWz = CreateMatchIconsLayout("MatchIcons_WZ");
-            BindableLayout.SetItemTemplate(matchIconsWz, new DataTemplate(new mv
-            {
-                root = this,
-                parentValues = new object[] { matchIconsWz, ItemsListView_2, Bottom, Top, scrollView, rootLayout, this }
-            }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(matchIconsWz, CreateSecondMatchItemTemplate());
             ItemsListView_2.Content = matchIconsWz;
             Bottom.Children.Add(ItemsListView_2);
 
@@ -472,11 +443,7 @@ namespace Voice.Views
                 Padding = new Thickness(0, 0, 0, 10),
                 JustifyContent = FlexJustify.SpaceBetween
             };
-            BindableLayout.SetItemTemplate(lobbyslayout, new DataTemplate(new mw
-            {
-                root = this,
-                parentValues = new object[] { lobbyslayout, ItemsListView_hot, Bottom, Top, scrollView, rootLayout, this }
-            }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(lobbyslayout, CreateLobbyGridItemTemplate());
             ItemsListView_hot.Content = lobbyslayout;
             Bottom.Children.Add(ItemsListView_hot);
             Top.Children.Add(Bottom);
@@ -591,11 +558,7 @@ namespace Voice.Views
             };
             layoutGamesList_top.SetBinding(BindableLayout.ItemsSourceProperty, "Games");
             FlexLayout.SetBasis(layoutGamesList_top, new FlexBasis(1f, true));
-            BindableLayout.SetItemTemplate(layoutGamesList_top, new DataTemplate(new mx
-            {
-                root = this,
-                parentValues = new object[] { layoutGamesList_top, gamesListStack, gameslists, rootLayout, this }
-            }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(layoutGamesList_top, CreateHomeUserDataTemplate());
             gamesListStack.Children.Add(layoutGamesList_top);
             gameslists.Content = gamesListStack;
             rootLayout.Children.Add(gameslists);

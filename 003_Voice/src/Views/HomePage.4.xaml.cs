@@ -10,12 +10,10 @@ using Voice.Models;
 
 using PanCardView;
 using Voice.ViewModels;
-using Voice.CustomControl;
 using Xamarin.Forms.Internals;
 using FFImageLoading.Forms;
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 
     public partial class HomePage : ContentPage
     {

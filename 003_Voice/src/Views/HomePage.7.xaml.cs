@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.Views {
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage {
 
         private DataTemplate CreateMatchItemTemplate () {

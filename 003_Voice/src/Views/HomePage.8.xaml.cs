@@ -7,7 +7,6 @@ using System.Net.Http;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
-using Voice.Controls.ControlsItem;
 using Xamarin.Forms;
 using Plugin.Screenshot;
 using Voice.Controls;
@@ -18,10 +17,9 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
-        private DataTemplate CreateLobbyItemTemplate()
+        private DataTemplate CreateLobbyGridItemTemplate()
         {
             // Each call of the factory builds a fresh card tree, so a recycled cell gets its own
             // tap handler and bindings; the bindings resolve against whatever lobby the cell is

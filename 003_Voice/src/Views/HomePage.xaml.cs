@@ -579,7 +579,7 @@ namespace Voice.Views
 		void ChatRoom_Tapped(object sender, EventArgs e)
 		{
 			string category = ((TappedEventArgs)e).Parameter.ToString();
-			var LobbyRoomsPage = new LobbyRoomsPage();
+			var LobbyRoomsPage = new Voice.ViewsWPF.LobbyRoomsPage();
 			LobbyRoomsPage.FirstLoad = true;
 			LobbyRoomsPage.defaultCategory = category;
 			Navigation.PushAsync(LobbyRoomsPage);

@@ -1,7 +1,6 @@
 using System;
 using Plugins.Toast;
 using Voice.Controls;
-using Voice.Core.Agora;
 using Voice.Helpers;
 using Voice.Services;
 using Voice.ViewModels;

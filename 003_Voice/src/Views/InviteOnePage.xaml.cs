@@ -8,7 +8,6 @@ using Voice.Models;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Voice.Tools.MainTools;
 
 
 
@@ -141,7 +140,7 @@ namespace Voice.Views
 			// The row's TapGestureRecognizer carries the friend's user_id as CommandParameter;
 			// this assumes it is the first recognizer on the checkbox's parent and that user_id
 			// parses as an int.
-			int images_key = int.Parse(((TapGestureRecognizer)((Element)sender).Parent.GestureRecognizers.FirstOrDefault()).CommandParameter.ToString());
+			int images_key = int.Parse(((TapGestureRecognizer)((View)((Element)sender).Parent).GestureRecognizers.FirstOrDefault()).CommandParameter.ToString());
 
 			//根据点击情况进行赋值
 			if (e.Value)

@@ -2,10 +2,6 @@ using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Rg.Plugins.Popup.Pages;
-using Voice.Cache;
-using Voice.Common;
-using Voice.CustomizeRenderer;
-using Voice.Helper;
 using Voice.Models;
 using Voice.Services;
 using Voice.ViewModels;
@@ -14,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class LobbyGiftsPopPage : PopupPage
     {
         /// <summary>

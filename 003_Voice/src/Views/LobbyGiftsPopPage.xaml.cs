@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Voice.Helpers;
 using Voice.Models;
-using Voice.Resources;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -298,7 +297,7 @@ namespace Voice.Views
             {
                 foreach (var item in viewModel.Gift_Users)
                 {
-                    var index = QueueList.SelectedItems.FindIndex(item);
+                    var index = QueueList.SelectedItems.IndexOf(item);
                     if (index < 0)
                     {
                         QueueList.SelectedItems.Add(item);

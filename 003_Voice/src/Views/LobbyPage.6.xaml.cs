@@ -1,12 +1,9 @@
 using System;
-using Voice.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Toast;
-using Voice.Model;
 using Voice.Helpers;
 using Rg.Plugins.Popup.Services;
-using Voice.Views.LobbyDynamic;
 using Acr.UserDialogs;
 using Plugin.AudioRecorder;
 using Xamarin.Agora;
@@ -14,7 +11,6 @@ using DLToolkit.Forms.Controls;
 using FFImageLoading;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using ComponentLib.Forms.Controls;
 
 
 namespace Voice.Views

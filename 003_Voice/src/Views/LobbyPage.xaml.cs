@@ -1,5 +1,4 @@
 using Aliyun.OSS;
-using Calronex.FloatWindow;
 using FFImageLoading.Forms;
 using Newtonsoft.Json;
 using Plugins.Toast;
@@ -15,12 +14,11 @@ using Voice.Helpers;
 using Voice.Models;
 using Voice.Services;
 using Voice.ViewModels;
-using Voice.Views.Popups;
 using Xamarin.Agora;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Voice.Views.Popups.MCPopPage;
+using static Voice.Views.MCPopPage;
 
 namespace Voice.Views
 {

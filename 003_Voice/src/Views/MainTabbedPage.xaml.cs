@@ -8,7 +8,6 @@ using Voice.Models;
 using Voice.Services;
 using Voice.ViewModels;
 using Acr.UserDialogs;
-using Audio.Controls;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;

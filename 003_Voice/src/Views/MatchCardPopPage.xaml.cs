@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Helpers;
 using Voice.Models;
-using Voice.Models.Http;
 using Voice.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using Voice.Cells;
 using Voice.Helpers;
 using Voice.ViewModels;
 using System;

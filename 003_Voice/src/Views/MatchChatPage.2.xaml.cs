@@ -5,10 +5,8 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Plugin.Permissions.Abstractions;
 using Voice.Helpers;
-using Voice.Interfaces;
 using Voice.Models;
 using Voice.Services;
-using Voice.Views.Component;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using Plugins.Toast.Abstractions;
@@ -23,8 +21,6 @@ using Voice.ViewModels;
 using Plugin.AudioRecorder;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Services;
-using Voice.Views.Component.Popup;
-using SensitiveWordCheck;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.Permissions;
 using DLToolkit.Forms.Controls;
@@ -32,7 +28,6 @@ using Plugin.Toast.Abstractions;
 using ImageCircle.Forms.Plugin;
 using FFImageLoading.Transformations;
 using Xamarin.Agora.Full.Forms;
-using Voice.Views.Base;
 
 namespace Voice.Views
 {
@@ -630,7 +625,7 @@ namespace Voice.Views
                 {
                     MainTabbedPage.ShowFloatButton(false);
                     var _showimagePickerService = DependencyService.Get<IChatImagePickerService>(DependencyFetchTarget.NewInstance);
-                    ImageSource imageSource = await _showimagePickerService.PickImageAsync();
+                    ImageSource imageSource = await _showimagePickerService.PickImageAsync(false);
                     _showimagePickerService.ReleaseEvent();
                     MainTabbedPage.ShowFloatButton(true);
 

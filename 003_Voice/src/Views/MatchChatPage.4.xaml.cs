@@ -3,15 +3,8 @@ using Plugin.AudioRecorder;
 using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Controls;
-using Voice.Pages;
-using Voice.Utility;
 using Voice.ViewModels;
 using Voice.Views;
-using Voice.Views.Basic;
-using Voice.Web;
-using Voice.Web.message;
-using Voice.Web.room;
-using Voice.Web.user;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -21,7 +14,6 @@ using DLToolkit.Forms.Controls;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MatchChatPage : ContentPage
     {
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Voice.ViewModels;
 using FFImageLoading.Transformations;
 using System.CodeDom.Compiler;

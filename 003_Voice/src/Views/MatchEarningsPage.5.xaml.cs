@@ -1,17 +1,10 @@
 using System.Diagnostics.CodeAnalysis;
-using Voice.Common;
-using Voice.Messages;
-using Voice.Models.DataProvider;
-using Voice.Models.DataProvider.Factory;
 using Voice.Services;
-using Voice.Services.Interface;
-using Voice.UnitModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MatchEarningsPage : ContentPage
     {
         /// <summary>

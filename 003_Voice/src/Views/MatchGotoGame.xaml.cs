@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Controls;
-using Voice.Entity;
 using Voice.Models;
 using Voice.ViewModels;
 using Xamarin.Essentials;

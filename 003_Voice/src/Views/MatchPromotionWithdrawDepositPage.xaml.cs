@@ -154,7 +154,7 @@ namespace Voice.Views
                     // The floating button is hidden before the set-account popup is shown.
                     MainTabbedPage.ShowFloatButton(false);
                     //没有账号，前去创建账号
-                    Navigation.PushPopupAsync(new AlertPopPage("SET_ACCOUNT"));
+                    Navigation.PushPopupAsync(new AlertPopPage("SET_ACCOUNT", ""));
                 }
                 else
                 {
@@ -471,7 +471,7 @@ namespace Voice.Views
             {
                 if (IsAccountManagerYZ)
                 {
-                    Navigation.PushPopupAsync(new AlertPopPage("SET_ACCOUNT"));
+                    Navigation.PushPopupAsync(new AlertPopPage("SET_ACCOUNT", ""));
                 }
                 else
                 {

@@ -7,7 +7,6 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using FFImageLoading.Forms;
 using Voice.ViewModels;
 using Voice.Helpers;
-using Voice.Common;
 using Voice.Models;
 
 namespace Voice.Views
@@ -21,7 +20,7 @@ namespace Voice.Views
         public MyBackpackPage()
         {
             InitializeComponent();
-            NavigationPage.SetHasNavigationBar(this, true);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, true);
             this.On<iOS>().SetUseSafeArea(true);
 
             BindingContext = viewModel = new BackpacklViewModel();

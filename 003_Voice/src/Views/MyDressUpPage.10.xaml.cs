@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyDressUpPage : ContentPage
     {
         /// <summary>

@@ -1,15 +1,12 @@
 using FFImageLoading.Forms;
 using Newtonsoft.Json;
-using Voice.Helper;
 using Voice.Models;
-using Voice.View;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MyDressUpPage : ContentPage
 	{
 		private DataTemplate CreateApproachIconTemplate()

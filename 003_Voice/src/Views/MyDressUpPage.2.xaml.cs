@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Plugin.Settings;
-using Voice.Views.PopPage;
-using Voice.Api.Utils;
 using Xamarin.Forms;
 using Plugins.Toast;
 using Voice.ViewModels;

@@ -7,13 +7,11 @@ using Voice.Services;
 using Acr.UserDialogs;
 using Voice.Helpers;
 
-using Voice.Behaviors;
 using System.Collections.Generic;
 
 using FFImageLoading.Forms;
 using Xamarin.Essentials;
 
-using Voice.Views.MineYouthModels;
 using FFImageLoading.Transformations;
 using Aliyun.OSS;
 using Aliyun.OSS.Common;
@@ -27,7 +25,6 @@ using Rg.Plugins.Popup.Services;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyDressUpPage : ContentPage
     {
       

@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json;
 using Voice.Helpers;
 using Voice.Models;
-using Voice.Resx;
 using Voice.Services;
 using Voice.ViewModels;
 using Xamarin.Forms;

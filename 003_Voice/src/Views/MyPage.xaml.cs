@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Voice.Helpers;
 using Voice.Models;
 using Voice.ViewModels;
-using Voice.Views.Vip;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -183,11 +183,11 @@ namespace Voice.Views
 
             if (string.IsNullOrEmpty(refundId))
             {
-                Navigation.PushAsync(new RefundPage());
+                Navigation.PushAsync(new Voice.ViewsWPF.RefundPage());
             }
             else
             {
-                Navigation.PushAsync(new RefundPage());
+                Navigation.PushAsync(new Voice.ViewsWPF.RefundPage());
             }
 
             

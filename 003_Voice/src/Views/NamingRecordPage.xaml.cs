@@ -1,8 +1,6 @@
 using System;
 using Voice.Models;
 using Voice.ViewModels;
-using Voice.Views.Templates;
-using Voice.Views.Templates.NavigationBar;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,23 +1,21 @@
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using Voice.API;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class NamingRightPage : ContentPage
 	{
-		public NamingRightPage()
-		{
-			// Builds the whole view tree in code; the named fields are assigned here, so run it
-			// before anything touches them.
-			InitializeComponent ();
-			// Set after the tree exists so every binding below resolves against this view model.
-			BindingContext = new NamingRightViewModel();
-		}
+		private StackLayout Main;
+		private StackLayout Naming;
+		private Label NamingText;
+		private StackLayout Receive;
+		private Label ReceiveText;
+		private StackLayout NamingDel;
+		private CollectionView lwPlace;
+		private StackLayout ReceiveDel;
 
 		private void InitializeComponent()
 		{
@@ -443,7 +441,7 @@ namespace Voice.Views
 
 			var biddingList = new StackLayout { Spacing = 0 };
 			biddingList.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("BeNaming", BindingMode.OneWay));
-			BindableLayout.SetItemTemplate(biddingList, new DataTemplate(new BeNamingItemTemplate { root = this }.LoadDataTemplate));
+			BindableLayout.SetItemTemplate(biddingList, new DataTemplate(CreateNamingItem));
 			biddingContent.Children.Add(biddingList);
 			biddingFrame.Content = biddingContent;
 			receiveContent.Children.Add(biddingFrame);

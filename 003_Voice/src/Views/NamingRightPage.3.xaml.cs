@@ -8,84 +8,12 @@ namespace Voice.Views
     using Newtonsoft.Json;
     using Plugin.Toast;
     using Rg.Plugins.Popup.Services;
-    using Voice.Resx;
     using Voice.Services;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-
     public partial class NamingRightPage : ContentPage
     {
-        private UserDataModel user;
-
-        public NamingRightPage(UserDataModel _user)
-        {
-            InitializeComponent();
-
-            user = _user;
-        }
-
-        public void BtnNaming_Clicked(object sender, EventArgs e)
-        {
-            // The amount comes from the page's own user, not from the tapped row. Every bid button
-            // in every row posts the same value.
-            SaveNaming(user.naming_amount);
-        }
-
-        async void SaveNaming(string gold)
-        {
-            // The parse runs before the try block. A null, non-numeric or out-of-range amount
-            // throws here and never reaches the catch below.
-            int gold_num = Int32.Parse(gold);
-            // 10000 is the lowest accepted bid. Exactly 10000 passes, and 9999 gets the warning
-            // without any request being sent.
-            if (gold_num < 10000)
-            {
-                await DisplayAlert(CommonResource.CommonTip, CommonResource.NamingRightWarning2, CommonResource.Confirm);
-                return;
-            }
-
-            try
-            {
-                // This local user shadows the page field. The token comes from the tabbed root's
-                // user, while the amount came from the field. If the main page is not a
-                // TSTabbedRoot, tb is null and the exception lands in the catch.
-                TSTabbedRoot tb = Application.Current.MainPage as TSTabbedRoot;
-                User user = tb.user;
-
-                await UserDialogs.Instance.LoadingAsync(ResxExtension.GetValueByKey("Commit"));
-                // The amount is posted as the original string, not as the parsed number, so
-                // leading zeros or spaces that Int32.Parse accepted are sent unchanged.
-                object json = new
-                {
-                    token = user.token,
-                    naming_amount = gold,
-                };
-                var loginresult = await HTTPService.Current.SendPost(Constants.NAMING_RIGHT_SURE_POST, json);
-                // Only an empty or whitespace reply counts as failure. Any other reply is taken as
-                // done without reading its contents.
-                if (string.IsNullOrWhiteSpace(loginresult))
-                {
-                    UserDialogs.Instance.HideLoading();
-                    CrossToastPopUp.Current.ShowToastError(CommonResource.CommonNetworkError, ToastLength.Long);
-                    return;
-                }
-
-                // The loading dialog is hidden on every exit path, including the catch, so it
-                // never stays on screen.
-                UserDialogs.Instance.HideLoading();
-                return;
-            }
-            catch (Exception ex)
-            {
-                // Any exception from the request is dropped after closing the loading dialog, and
-                // the user sees no message.
-                UserDialogs.Instance.HideLoading();
-                return;
-            }
-        }
-
         private static readonly Color DarkTextColor = Color.FromHex("#141418");
         private static readonly Color GreyTextColor = Color.FromHex("#5F5F6B");
         private static readonly Color RedColor = Color.FromHex("#FF2E2E");

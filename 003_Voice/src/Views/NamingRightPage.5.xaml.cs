@@ -6,8 +6,9 @@ namespace Voice.Views
 {
 	public partial class NamingRightPage : ContentPage
 	{
-		private sealed partial class ul
+		private sealed partial class NamingItemTemplate
 		{
+			internal NamingRightPage root;
 			/// <summary>
 			/// Builds the visual tree for one row. Each list item gets its own controls and its own
 			/// tap handler, and each binding below resolves against that row's auction object.

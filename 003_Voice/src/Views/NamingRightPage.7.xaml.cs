@@ -7,8 +7,9 @@ namespace Voice.Views
 {
     public partial class NamingRightPage : ContentPage
     {
-        private sealed partial class um
+        private sealed partial class BeNamingHistoryTemplate
         {
+            internal NamingRightPage root;
             /// <summary>
             /// Builds the row cell in code rather than XAML; each call returns a new ViewCell, so
             /// the method can serve as a DataTemplate factory and every row gets its own views and

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Voice.Models;
 using Voice.Views;
-using Voice.Utils;
 using Acr.UserDialogs;
 using Voice.ViewModels;
 using Plugin.Settings;

@@ -5,8 +5,6 @@ using Voice.Models;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Voice.Common;
-using static Voice.Common.PublicMethod;
 using Newtonsoft.Json;
 
 namespace Voice.Views
@@ -334,7 +332,7 @@ namespace Voice.Views
 
         void Button35_Click(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new RefundPage());
+            Navigation.PushAsync(new ViewsWPF.RefundPage());
         }
 
         void Button36_Click(object sender, EventArgs e)

@@ -2,7 +2,6 @@ using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using Voice.Helpers;
-using Voice.Pages;
 using Voice.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

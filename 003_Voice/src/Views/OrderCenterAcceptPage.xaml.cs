@@ -51,7 +51,7 @@ namespace Voice.Views
         private void WaitButton_Clicked(object sender, EventArgs e)
         {
         }
-        private void TabViewControl_PositionChanged(object sender, PositionChangedEventArgs e)
+        private void TabViewControl_PositionChanged(object sender, Xam.Plugin.TabView.PositionChangedEventArgs e)
         {
             var position = e.NewPosition;
         }

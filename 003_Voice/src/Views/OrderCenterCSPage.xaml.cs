@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Voice.Model;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -7,7 +7,6 @@ using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PositionChangedEventArgs = Xam.Plugin.TabView.PositionChangedEventArgs;
-using TabView = Xam.Plugin.TabView.TabView;
 using Grid = Xamarin.Forms.Grid;
 using Point = Xamarin.Forms.Point;
 using Rg.Plugins.Popup.Extensions;

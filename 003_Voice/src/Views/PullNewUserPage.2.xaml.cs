@@ -2,7 +2,6 @@ using System;
 using Voice.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Voice.Extensions;
 using Voice.Services;
 using Newtonsoft.Json;
 using System.Net.Http;
@@ -14,13 +13,6 @@ namespace Voice.Views
 {
 	public partial class PullNewUserPage : ContentPage
 	{
-
-		public PullNewUserPage()
-		{
-			InitializeComponent();
-
-
-		}
 
         /// <summary>
         /// Builds the page in code instead of XAML; bindings expect a BindingContext exposing
@@ -506,36 +498,6 @@ namespace Voice.Views
             scrollView.Content = rootStack;
             Content = scrollView;
         }
-
-        private async void Share_Tapped(object sender, EventArgs e)
-        {
-            SharePromotion();
-        }
-
-        private async void Regulation_Tapped(object sender, EventArgs e)
-        {
-            await Portal.Current.DisplayPopupAsync(new PromotionsPopup());
-        }
-
-        double lastoffset;
-        /// <summary>
-        /// Scrolling past the top by more than 30 (negative offset, as on iOS bounce) and then
-        /// returning to 0 or below pops the page; lastoffset holds the previous event's ScrollY for
-        /// this check.
-        /// </summary>
-        void ScrollView_Scrolled(object sender, ScrolledEventArgs e)
-        {
-            if (lastoffset < -30 && e.ScrollY >= 0)
-            {
-                Navigation.PopAsync();
-            }
-            lastoffset = e.ScrollY;
-        }
-        private async void ExChange_Tapped(object sender, EventArgs e)
-        {
-            await Navigation.PushPopupAsync(new ExChangePopup(0));
-        }
-
 
     }
 

@@ -5,8 +5,9 @@ namespace Voice.Views
 {
     public partial class PullNewUserPage : ContentPage
     {
-        private sealed partial class xv
+        private sealed partial class PromotionItemTemplate
         {
+            internal PullNewUserPage root;
             /// <summary>
             /// Builds one referral row: a round avatar, the name and status stacked beside it, and
             /// the reward button pushed to the right. Text and enabled state come only from

@@ -1,4 +1,3 @@
-using Voice.Model;
 using Voice.ViewModels;
 
 using Xamarin.Forms;

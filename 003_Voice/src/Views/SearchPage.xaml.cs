@@ -7,20 +7,15 @@ using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
 using Voice.ViewModels;
 using Voice.Models;
-using Voice.Messages;
 using Voice.Helpers;
 using Rg.Plugins.Popup.Extensions;
 using ImageCircle.Forms.Plugin.Abstractions;
 using FFImageLoading.Transformations;
-using Voice.Feature;
 using Voice.Interface;
-using Voice.Popups;
 using FFImageLoading;
 using FFImageLoading.Work;
-using Aliyun.OSS;
 using Voice.CustomCells;
 using Acr.UserDialogs;
-using AliOSSHelper;
 
 namespace Voice.Views
 {

@@ -1,7 +1,6 @@
 using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using System;
-using Voice.Event;
 using Voice.Helpers;
 using Voice.Models;
 using Voice.Services;

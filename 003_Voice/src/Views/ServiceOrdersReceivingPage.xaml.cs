@@ -1,7 +1,6 @@
 using System;
 using Voice.ViewModels;
 using Voice.Models;
-using Voice.DataService;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

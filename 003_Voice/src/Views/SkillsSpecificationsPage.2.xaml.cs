@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SkillsSpecificationsPage : ContentPage
     {
         private SkillsSpecificationsPage thisPage;
@@ -27,16 +26,6 @@ namespace Voice.Views
         private Button btnChat;
         private Frame btnOrder;
         private Button btnEdit;
-
-        /// <summary>
-        /// The constructor calls this class's own InitializeComponent, which builds the whole view
-        /// tree in code. Every binding path below resolves against the page's BindingContext, which
-        /// must expose UserInfoHobby and allHobbys.
-        /// </summary>
-        public SkillsSpecificationsPage ()
-        {
-			InitializeComponent ();
-		}
 
         /// <summary>
         /// Order matters here. Resources are set before any control is built, and rootLayout gets
@@ -445,14 +434,14 @@ namespace Voice.Views
             // detail list therefore always have the same number of items in the same order, and
             // each is built from its own template.
             slHobby.SetBinding (BindableLayout.ItemsSourceProperty, "allHobbys");
-            BindableLayout.SetItemTemplate (slHobby, new DataTemplate (CreateHobbyTemplate));
+            BindableLayout.SetItemTemplate (slHobby, CreateHobbyItemTemplate ());
             hobbyScroll.Content = slHobby;
             skillsLayout.Children.Add (hobbyScroll);
 
             var detailScroll = new ScrollView ();
             slDetail = new StackLayout ();
             slDetail.SetBinding (BindableLayout.ItemsSourceProperty, "allHobbys");
-            BindableLayout.SetItemTemplate (slDetail, new DataTemplate (CreateDetailTemplate));
+            BindableLayout.SetItemTemplate (slDetail, new DataTemplate (CreateSkillDetailTemplate));
             detailScroll.Content = slDetail;
             skillsLayout.Children.Add (detailScroll);
 

@@ -1,5 +1,4 @@
 using FFImageLoading.Forms;
-using Voice.Controls.Widgets;
 using Voice.Helpers;
 using Voice.Models;
 using Voice.ViewModels;
@@ -7,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SkillsSpecificationsPage : ContentPage
     {
         #region class SkillsSpecificationsModel

@@ -1,7 +1,6 @@
 using System;
 using FFImageLoading.Forms;
 using Voice.Controls;
-using Voice.Views.Play;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -12,11 +11,6 @@ namespace Voice.Views
     public partial class SkillsSpecificationsPage : ContentPage
     {
         private const string VoiceAnimationUrl = "https://assets.example/voice/json/yuyin-bai-r.json";
-
-        public SkillsSpecificationsPage()
-        {
-            InitializeComponent();
-        }
 
         private View CreateSkillDetailTemplate()
         {
@@ -260,7 +254,7 @@ namespace Voice.Views
             // Comment rows are generated from hobby_comment. An empty or null source leaves the
             // list with no children, while the header above still shows the count.
             commentList.SetBinding(BindableLayout.ItemsSourceProperty, "hobby_comment");
-            BindableLayout.SetItemTemplate(commentList, new DataTemplate(CreateCommentItemTemplate));
+            BindableLayout.SetItemTemplate(commentList, new DataTemplate(LoadCommentItemTemplate));
             detail.Children.Add(commentList);
 
             return detail;

@@ -7,7 +7,6 @@ using Plugin.Settings;
 using Voice.Controls;
 using Voice.Helpers;
 using Rg.Plugins.Popup.Extensions;
-using Voice.Tool;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -15,7 +14,6 @@ using Xamarin.Forms.Xaml.Diagnostics;
 
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SkillsSpecificationsPage : ContentPage
     {
         /// <summary>

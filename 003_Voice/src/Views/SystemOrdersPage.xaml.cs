@@ -1,4 +1,3 @@
-using columns;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration;
@@ -18,7 +17,6 @@ using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Plugin.Toast;
 using System.Threading;
-using Xamarin.Forms.Extended;
 using Acr.UserDialogs;
 using Microsoft.AspNetCore.SignalR.Client;
 

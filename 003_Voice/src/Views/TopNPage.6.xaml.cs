@@ -6,10 +6,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Voice.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TopNPage : ContentPage
     {
-        private async void Avatar_Tapped(object sender, EventArgs e)
+        private async void AvatarClickd(object sender, EventArgs e)
         {
             // Signed-out users go to login instead of a profile.
             if (UserProfile.CurrentUser().is_login == false)

@@ -1,13 +1,8 @@
 using System;
 using Plugin.Settings;
-using Voice.API;
-using Voice.Helper;
-using Voice.Service;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Voice.ViewModels;
-using static Voice.API.Api;
-using Voice.EncryptionHelper;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.Toast;
 using FFImageLoading.Transformations;
@@ -19,12 +14,10 @@ using Refractored.XamForms.PullToRefresh;
 using Xamarin.Forms.Internals;
 using Plugin.Toast.Abstractions;
 using PanCardView;
-using Voice.Converter;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Animations;
 using Xamarin.Essentials;
 using Plugin.Geolocator.Abstractions;
-using Acr.UserDialogs.Infrastructure;
 
 
 namespace Voice.Views
@@ -50,11 +43,11 @@ namespace Voice.Views
         /// </summary>
         private void Contribution_Tapped(object sender, EventArgs e)
         {
-            // Toggles on the current visibility of Rank. The colours and icon set in each branch
+            // Toggles on the current visibility of contributionDel. The colours and icon set in each branch
             // follow that state.
-            if (Rank.IsVisible)
+            if (contributionDel.IsVisible)
             {
-                Rank.IsVisible = false;
+                contributionDel.IsVisible = false;
                 contribution.BackgroundColor = Color.FromHex("#F4F5F8");
                 contributionText.TextColor = Color.FromHex("#8D94A7");
                 // Adds an icon without removing earlier ones, so each pass through this branch
@@ -69,7 +62,7 @@ namespace Voice.Views
             }
             else
             {
-                Rank.IsVisible = true;
+                contributionDel.IsVisible = true;
                 contribution.BackgroundColor = Color.White;
                 contributionText.TextColor = Color.FromHex("#141418");
                 // Removes whatever child sits second in the tab. On the first pass that is the

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
-using Voice.Model;
 using Newtonsoft.Json;
 using Plugin.Settings;
 using Xamarin.Forms.Xaml;
-using Voice.Tool;
 using System.Net.Http;
 using Plugin.Toast;
 

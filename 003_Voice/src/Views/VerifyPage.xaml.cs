@@ -5,7 +5,6 @@ using Voice.Helpers;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Voice.Views.HomeFeedPage;
 
 namespace Voice.Views
 {

@@ -2,14 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Acr.UserDialogs;
-using CalnoNo.Api;
-using CalnoNo.Request;
-using CalnoNo.ViewModels;
 using Plugin.Settings;
 using Rg.Plugins.Popup.Services;
-using Voice.PageModal;
-using Voice.Request;
-using Voice.Utils;
 using Xamarin.Forms;
 
 namespace Voice.Views
@@ -32,28 +26,6 @@ namespace Voice.Views
         private MyEntry lbCode;
         private Button btn_GetCode;
         private Label lb_withdesc;
-
-        public WithdrawDepositPage(UserData UserData ,List<List<string>> userAccData ,int pickerItemindex)
-        {
-            InitializeComponent();
-             
-            NavigationPage.SetBackButtonTitle(this, "返回");
-
-            Shell.SetFlyoutBehavior(this, FlyoutBehavior.Disabled);
-
-            // Both labels show the converted balance, and the withdraw check parses that text
-            // back. The converted format must therefore stay parseable as a double.
-            var fomatStr = BraneNoValueConvert.CountConvert(UserData.balance_income).ToString();
-            lbBalance.Text = fomatStr;
-            lbAccountAviliable.Text = fomatStr;
-
-            pickerAccount.ItemsSource = userAccData; 
-            if(userAccData.Count >= pickerItemindex)
-            {
-                pickerAccount.SelectedIndex = pickerItemindex;
-            }
-            
-        }
 
         private void InitializeComponent()
         {
@@ -543,125 +515,6 @@ namespace Voice.Views
             Main.Children.Add(withdrawButton);
 
             Content = Main;
-        }
-      
-        void income_Clicked(object sender, EventArgs e)
-        {
-            var obj = new MsgPage();
-            Navigation.PushAsync(obj);
-        }
-        void TopBarBack(object sender, EventArgs e)
-        {
-            Navigation.PopAsync();
-        }
-
-        void btnAll_Clicked(object sender, EventArgs e)
-        {
-            lbAmount.Text = lbAccountAviliable.Text;
-            // Unfocused does not run here, so the net becomes the full balance and the fee label
-            // keeps its previous value.
-            lbAmountGet.Text = lbAmount.Text;
-        }
-         
-        void WithdrawDeposit_Clicked(object sender, EventArgs e)
-        {
-            double xxa;
-            var xxSS = double.TryParse(lbAmount.Text, out xxa);
-            if(!xxSS || xxa <= 0)
-            {
-                UserDialogs.Instance.ShowToast("提现金额不正确");
-                return;
-            }
-            double xxb;
-            // If the balance text does not parse, xxb stays 0, so every positive amount is
-            // rejected as too large.
-            var xxSS1 = double.TryParse(lbAccountAviliable.Text, out xxb);
-            if (xxa > xxb)
-            {
-                UserDialogs.Instance.ShowToast("超过可用金额");
-                return;
-            }
-            if(pickerAccount.SelectedItem == null)
-            {
-                UserDialogs.Instance.ShowToast("请先完善账户信息");
-                return;
-            }
-            // Only the length is checked here, and a null code counts as empty.
-            if((lbCode.Text ?? "").Trim().Length < 4)
-            {
-                UserDialogs.Instance.ShowToast("验证码错误，请输入4位验证码");
-                return;
-            }
-
-            // Picker items are string lists: index 0 is the bank number, 1 the phone, 3 the
-            // account type and 4 the name. Index 2 is not sent.
-            var account = pickerAccount.SelectedItem as List<string>;
-            var bankNoTxt = account[0];
-            var tel = account[1];
-            var nameTxt = account[4];
-            var noType = account[3]; 
-            // The request sends lbAmountGet, the net amount, not the typed amount. That label is
-            // only refreshed when the amount entry loses focus or by btnAll.
-            var requestData = new WithdrawDepositData()
-            {
-                dat = "",
-                optype = "2",
-                bankNo = bankNoTxt,
-                amount = lbAmountGet.Text,
-                verificationCode = lbCode.Text,
-                tel = tel,
-                type = noType,
-                name = nameTxt
-            };
-            Coreservice.Post(requestData);
-        }
- 
-         void btn_GetCode_Clicked(object sender, EventArgs e)
-        {
-            //发送验证码
-            Coreservice.Post<WithdContactVerifyRequest>(new WithdContactVerifyRequest
-            {
-                action = "SendVerifyCode",
-                os = "IOS",
-                type = "WithdDepositMsg",
-                ver = BraneNoConfig.AppVersion,
-                dat = "yyy"
-            });
-        }
-
-        private void lbAmount_Unfocused(object sender, FocusEventArgs e)
-        {
-            var fee = "0";
-            double amount;
-            var isPasrse = double.TryParse(lbAmount.Text, out amount);
-            // A failed parse leaves amount at 0, so text that is not a number shows a net of 0 and
-            // a fee of 0.
-            if (amount > 0) {
-                if(amount > 20)
-                {
-                    fee = (amount * 0.006).ToString("F2");
-                } 
-                // The fee is rounded to two decimals before subtracting, so the net always matches
-                // the shown fee. For example, 100 gives a fee of 0.60 and a net of 99.40. An
-                // amount of exactly 20 gives no fee.
-                lbAmountGet.Text = (amount - Convert.ToDouble(fee)).ToString("F2");
-            } else
-            {
-                lbAmountGet.Text = "0";
-            }
-            lbAmountFee.Text = fee ;
-        }
-        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
-        {
-            var isContainsLabel = getContainer(sender);
-            if (isContainsLabel is Label)
-            {
-                var cmdPath = (isContainsLabel as Label).BindingContext as string;
-                if (cmdPath == "dropcommanddata_share")
-                {
-                    Navigation.PushAsync(new AccountMangerPage());
-                }
-            }
         }
     }
 }

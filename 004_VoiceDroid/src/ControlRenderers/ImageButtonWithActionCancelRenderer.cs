@@ -6,11 +6,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
 
-[assembly: ExportRenderer(typeof(ImageButtonWithActionCancel), typeof(ImageButtonWithActionCancelRenderer))]
+[assembly: ExportRenderer(typeof(ImageButtonWithActionCancelView), typeof(ImageButtonWithActionCancelRenderer))]
 namespace Voice.Droid.ControlRenderers
 {
     /// <summary>
-    /// Registered for ImageButtonWithActionCancel. It adds nothing to the base renderer beyond
+    /// Registered for ImageButtonWithActionCancelView. It adds nothing to the base renderer beyond
     /// keeping a reference to itself.
     /// </summary>
     public class ImageButtonWithActionCancelRenderer : ImageButtonRenderer

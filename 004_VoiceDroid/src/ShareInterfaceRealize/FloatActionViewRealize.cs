@@ -7,6 +7,7 @@ using Android.Provider;
 using Android.Content;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Voice.Droid.ShareInterfaceRealize.FloatActionViewRealize))]
 namespace Voice.Droid.ShareInterfaceRealize
 {
     /// <summary>

@@ -4,6 +4,7 @@ using Android.Graphics;
 using Android.Media;
 using Voice.Interface;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Voice.Droid.ShareInterfaceRealize.ImageHandle))]
 namespace Voice.Droid.ShareInterfaceRealize
 {
     public class ImageHandle : IImageHandle

@@ -4,6 +4,7 @@ using Android.App;
 using Voice.Interface;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Voice.Droid.ShareInterfaceRealize.KeyboardHelper))]
 namespace Voice.Droid.ShareInterfaceRealize
 {
     public class KeyboardHelper:IKeyboardHelper

@@ -3,6 +3,7 @@ using Android.Views;
 using Plugin.CurrentActivity;
 using Voice.Interface;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Voice.Droid.ShareInterfaceRealize.StatusBarStyleManager))]
 namespace Voice.Droid.ShareInterfaceRealize
 {
     /// <summary>

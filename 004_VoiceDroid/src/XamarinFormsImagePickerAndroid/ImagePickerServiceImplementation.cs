@@ -27,6 +27,7 @@ using Xamarin.Forms;
 using Voice.Helpers;
 using Voice.Droid.Native;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Voice.Droid.XamarinFormsImagePickerAndroid.ImagePickerService))]
 namespace Voice.Droid.XamarinFormsImagePickerAndroid
 {
     /// <summary>
@@ -182,7 +183,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
             }
             // This must stay after the switch so that the square ratio overrides any ratio set
             // there.
-            if (!Helper.IsEditSkillImageSize)
+            if (!Voice.Helpers.Helper.IsEditSkillImageSize)
             {
                 uCrop = uCrop.WithAspectRatio(1, 1);
             }
@@ -313,7 +314,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
         {
             var filePath = new Uri(Uri.ToString()).AbsolutePath;
             Bitmap newBitmap;
-            if (Helper.IsEditSkillImageSize)
+            if (Voice.Helpers.Helper.IsEditSkillImageSize)
             {
                 newBitmap = Bitmap.CreateScaledBitmap(bmp, GetAndroidWidthPixels(), 720, true);
             }

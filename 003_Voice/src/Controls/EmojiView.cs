@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+
+namespace Voice.Controls
+{
+    /// <summary>
+    /// A chat text that may hold emoji; RowWordCount is how many characters fit on one row.
+    /// </summary>
+    public class EmojiView : Label
+    {
+        public static readonly BindableProperty RowWordCountProperty = BindableProperty.Create(
+            nameof(RowWordCount), typeof(int), typeof(EmojiView), 32);
+
+        public int RowWordCount
+        {
+            get => (int)GetValue(RowWordCountProperty);
+            set => SetValue(RowWordCountProperty, value);
+        }
+    }
+}

@@ -1,0 +1,271 @@
+// The phone stand-in's screen and finger, shared by the launcher and the tests: starts an activity
+// through its lifecycle, prints the page on top and taps, fills in or goes back as a user would.
+// Everything runs on the UI thread of the Android stand-in and waits for it to fall idle.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Activity = Android.App.Activity;
+using Instrumentation = Android.App.Instrumentation;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android;
+
+namespace Launcher
+{
+    public partial class Phone
+    {
+        static readonly TimeSpan Patience = TimeSpan.FromSeconds(15);
+        List<Page> popupsSeen = new List<Page>();
+
+        Phone() { }
+
+        /// <summary>Starts the activity as Android does: OnCreate, OnStart, OnResume.</summary>
+        public static Phone Start(Activity activity)
+        {
+            var phone = new Phone();
+            var system = new Instrumentation();
+            phone.Act(() =>
+            {
+                system.CallActivityOnCreate(activity, null);
+                system.CallActivityOnStart(activity);
+                system.CallActivityOnResume(activity);
+            });
+            return phone;
+        }
+
+        static partial void StartVoice(ref Phone phone);
+
+        public static Phone StartVoice()
+        {
+            Phone phone = null;
+            StartVoice(ref phone);
+            return phone ?? throw new NotSupportedException("Voice is not in this build: build with -p:BuildAll=true");
+        }
+
+        /// <summary>The page on top: its type, title, tabs and the texts it shows.</summary>
+        public string Show() => UiThread.Run(() =>
+        {
+            var text = new StringBuilder();
+            foreach (var dialog in Dialogs.Open.ToList())
+                text.AppendLine(dialog.ToString());
+            var page = TopPage(out var tabs);
+            text.AppendLine($"page: {page.GetType().Name}" + (string.IsNullOrEmpty(page.Title) ? "" : $" \"{page.Title}\""));
+            if (tabs != null)
+                text.AppendLine("tabs: " + string.Join(" ", tabs.Children.Select(t => t == tabs.CurrentPage ? $"[{t.Title}]" : t.Title)));
+            foreach (var item in Items(page))
+                text.AppendLine("  " + item);
+            return text.ToString();
+        });
+
+        /// <summary>Taps the dialog button, tab, button, gesture or list row that shows the text.</summary>
+        public void Tap(string text) => Act(() =>
+        {
+            var dialog = Dialogs.Open.LastOrDefault();
+            if (dialog != null)
+            {
+                if (!dialog.Buttons.Contains(text))
+                    throw new InvalidOperationException($"the dialog has no button \"{text}\"");
+                dialog.Answer(text);
+                return;
+            }
+            var page = TopPage(out var tabs);
+            var tab = tabs?.Children.FirstOrDefault(t => t.Title == text);
+            if (tab != null)
+            {
+                tabs.CurrentPage = tab;
+                return;
+            }
+            var target = Items(page).SelectMany(i => i.Children.Append(i)).FirstOrDefault(i => i.Text == text && i.Tap != null)
+                ?? throw new InvalidOperationException($"nothing to tap shows \"{text}\"");
+            target.Tap();
+        });
+
+        /// <summary>Fills in the entry or editor with that x:Name or placeholder.</summary>
+        public void Type(string name, string text) => Act(() =>
+        {
+            var page = TopPage(out _);
+            var names = Names(page);
+            var input = Items(page).SelectMany(i => i.Children.Append(i)).Select(i => i.Element).OfType<InputView>()
+                .FirstOrDefault(e => (names.TryGetValue(e, out var n) && n == name) || Placeholder(e) == name)
+                ?? throw new InvalidOperationException($"no entry is named \"{name}\"");
+            input.Text = text;
+        });
+
+        /// <summary>Android's back key: closes a dialog or popup, else goes to the page's back handling.</summary>
+        public bool Back()
+        {
+            bool handled = true;
+            Act(() =>
+            {
+                var dialog = Dialogs.Open.LastOrDefault();
+                var popup = Popups.OnScreen().LastOrDefault();
+                if (dialog != null)
+                    dialog.Answer(null);
+                else if (popup != null)
+                {
+                    if (!popup.SendBackButtonPressed())
+                        Popups.Pop();
+                }
+                else
+                    handled = (Application.Current.NavigationProxy.ModalStack.LastOrDefault() ?? Application.Current.MainPage).SendBackButtonPressed();
+            });
+            return handled;
+        }
+
+        // Runs a user's action on the UI thread, waits for what it started, and fails on a crash.
+        void Act(Action action)
+        {
+            int crashes = UiThread.Crashes.Count;
+            UiThread.Run(action);
+            UiThread.WaitIdle(Patience);
+            if (UiThread.Crashes.Count > crashes)
+                throw new InvalidOperationException("the app crashed: " + UiThread.Crashes.Last().Message, UiThread.Crashes.Last());
+            UiThread.Run(() =>
+            {
+                foreach (var popup in Popups.OnScreen().Except(popupsSeen))
+                    Console.WriteLine("popup: " + popup.GetType().Name);
+                popupsSeen = Popups.OnScreen();
+            });
+        }
+
+        // Popups first, then the top modal page, then the main page; inside it the current page of
+        // each navigation or tabbed page.
+        static Page TopPage(out TabbedPage tabs)
+        {
+            tabs = null;
+            var app = Application.Current;
+            var page = Popups.OnScreen().LastOrDefault() ?? app.NavigationProxy.ModalStack.LastOrDefault() ?? app.MainPage;
+            while (true)
+            {
+                if (page is TabbedPage tabbed)
+                    tabs = tabbed;
+                var inner = (page as IPageContainer<Page>)?.CurrentPage ?? (page as FlyoutPage)?.Detail;
+                if (inner == null)
+                    return page;
+                page = inner;
+            }
+        }
+
+        // What the screen shows, in order; each with what a finger on it would tap.
+        sealed class Item
+        {
+            public string Kind, Text;
+            public Element Element;
+            public Action Tap;
+            public List<Item> Children = new List<Item>();
+
+            public override string ToString() => Kind + ": " + Text;
+        }
+
+        static List<Item> Items(Page page)
+        {
+            var items = new List<Item>();
+            Walk(page, null, Names(page), items);
+            return items;
+        }
+
+        static void Walk(Element element, Action tap, Dictionary<Element, string> names, List<Item> items)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                tap = () => { foreach (var g in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) g.SendTapped(view); };
+            switch (element)
+            {
+                case Label label:
+                    var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+                    if (!string.IsNullOrEmpty(text))
+                        items.Add(new Item { Kind = "label", Text = text, Element = label, Tap = tap });
+                    return;
+                case Button button:
+                    items.Add(new Item { Kind = "button", Text = button.Text, Element = button, Tap = button.IsEnabled ? button.SendClicked : (Action)null });
+                    return;
+                case ImageButton imageButton:
+                    items.Add(new Item { Kind = "image button", Text = SourceName(imageButton.Source), Element = imageButton, Tap = imageButton.IsEnabled ? imageButton.SendClicked : (Action)null });
+                    return;
+                case Image image when tap != null:
+                    items.Add(new Item { Kind = "image", Text = SourceName(image.Source), Element = image, Tap = tap });
+                    return;
+                case InputView input when input is Entry || input is Editor:
+                    names.TryGetValue(input, out var name);
+                    items.Add(new Item { Kind = input is Entry ? "entry" : "editor", Text = (name == null ? "" : name + " ") + $"[{Placeholder(input)}] {input.Text}", Element = input });
+                    return;
+                case ListView list:
+                    Rows(list, names, items);
+                    return;
+                case ItemsView collection:
+                    Rows(collection, names, items);
+                    return;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                Walk(child, tap, names, items);
+        }
+
+        static void Rows(ListView list, Dictionary<Element, string> names, List<Item> items)
+        {
+            var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            for (int g = 0; g < (list.IsGroupingEnabled ? cells.Count : 1); g++)
+            {
+                var group = list.IsGroupingEnabled ? cells.GetGroup(g) : cells;
+                for (int i = 0; i < group.Count; i++)
+                {
+                    var cell = group[i];
+                    int groupIndex = g, index = i;
+                    Action tap = () => list.NotifyRowTapped(groupIndex, index, cell);
+                    items.Add(Row(cell, tap, names));
+                }
+            }
+        }
+
+        static void Rows(ItemsView collection, Dictionary<Element, string> names, List<Item> items)
+        {
+            foreach (var data in collection.ItemsSource?.Cast<object>().ToList() ?? new List<object>())
+            {
+                var template = collection.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(data, collection) : collection.ItemTemplate;
+                if (!(template?.CreateContent() is View view))
+                    continue;
+                view.BindingContext = data;
+                Action tap = () => Select(collection as SelectableItemsView, data);
+                items.Add(Row(view, tap, names));
+            }
+        }
+
+        static void Select(SelectableItemsView collection, object data)
+        {
+            if (collection?.SelectionMode == SelectionMode.Single)
+                collection.SelectedItem = data;
+            else if (collection?.SelectionMode == SelectionMode.Multiple)
+                collection.SelectedItems.Add(data);
+        }
+
+        static Item Row(Element cell, Action tap, Dictionary<Element, string> names)
+        {
+            var row = new Item { Kind = "row", Element = cell, Tap = tap };
+            if (cell is TextCell textCell)
+                row.Children.AddRange(new[] { textCell.Text, textCell.Detail }.Where(t => !string.IsNullOrEmpty(t)).Select(t => new Item { Kind = "label", Text = t, Element = cell, Tap = tap }));
+            else
+                Walk(cell is ViewCell viewCell ? viewCell.View : cell, tap, names, row.Children);
+            row.Text = string.Join(" | ", row.Children.Select(c => c.Text));
+            return row;
+        }
+
+        static string SourceName(ImageSource source) =>
+            source is FileImageSource file ? file.File : source is UriImageSource uri ? uri.Uri?.ToString() : source?.GetType().Name;
+
+        static string Placeholder(InputView input) => (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder;
+
+        // The x:Names of a page: the fields its XAML compiler generated (and any other field that
+        // holds one of its elements).
+        static Dictionary<Element, string> Names(Page page)
+        {
+            var names = new Dictionary<Element, string>();
+            for (var type = page.GetType(); type != typeof(Page); type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (typeof(Element).IsAssignableFrom(field.FieldType) && field.GetValue(page) is Element element && !names.ContainsKey(element))
+                        names[element] = field.Name;
+            return names;
+        }
+    }
+}

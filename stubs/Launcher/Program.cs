@@ -1,0 +1,71 @@
+// The phone stand-in's console: `dotnet run --project stubs/Launcher [voice|toast-sample]`, then
+// typed commands: show, tap TEXT, type NAME TEXT, back, quit.
+using System;
+
+namespace Launcher
+{
+    static class Program
+    {
+        static int Main(string[] args)
+        {
+            Console.OutputEncoding = System.Text.Encoding.UTF8;
+            var mode = args.Length > 0 ? args[0] : "voice";
+            Phone phone;
+            try
+            {
+                if (mode == "toast-sample")
+                    phone = Phone.Start(new ToastSampleActivity());
+                else if (mode == "voice")
+                    phone = Phone.StartVoice();
+                else
+                {
+                    Console.Error.WriteLine("usage: Launcher [voice|toast-sample]");
+                    return 2;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("start failed: " + e.Message);
+                return 1;
+            }
+            Console.WriteLine("started " + mode + "; commands: show, tap TEXT, type NAME TEXT, back, quit");
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
+                    continue;
+                try
+                {
+                    switch (words[0])
+                    {
+                        case "show":
+                            Console.Write(phone.Show());
+                            break;
+                        case "tap" when words.Length > 1:
+                            phone.Tap(line.Trim().Substring(4).Trim());
+                            break;
+                        case "type" when words.Length > 1:
+                            phone.Type(words[1], words.Length > 2 ? words[2] : "");
+                            break;
+                        case "back":
+                            if (!phone.Back())
+                                Console.WriteLine("back: nothing to go back to");
+                            break;
+                        case "quit":
+                            return 0;
+                        default:
+                            Console.WriteLine("commands: show, tap TEXT, type NAME TEXT, back, quit");
+                            break;
+                    }
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + e.Message);
+                }
+            }
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for the phone's side of the Android head: what the device and its SDKs were asked.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Voice.Droid.Services
+{
+    /// <summary>
+    /// Every stand-in here records its calls: one line each, printed and kept for tests.
+    /// </summary>
+    public static class DeviceLog
+    {
+        public static readonly List<string> Calls = new List<string>();
+
+        public static void Record(string call)
+        {
+            lock (Calls) Calls.Add(call);
+            Console.WriteLine("[device] " + call);
+        }
+
+        /// <summary>The app's data folder on this machine (VOICE_DATA_DIR, else the user's local data).</summary>
+        public static string DataDir
+        {
+            get
+            {
+                var dir = Environment.GetEnvironmentVariable("VOICE_DATA_DIR");
+                if (string.IsNullOrEmpty(dir))
+                    dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Voice");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+
+        /// <summary>The small blank picture that the pickers hand back, copied into the data folder.</summary>
+        public static string BlankImagePath()
+        {
+            var path = Path.Combine(DataDir, "picked.png");
+            using (var res = typeof(DeviceLog).Assembly.GetManifestResourceStream("Voice.Droid.Services.blank.png"))
+            using (var file = File.Create(path))
+                res.CopyTo(file);
+            return path;
+        }
+    }
+}

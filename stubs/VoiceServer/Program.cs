@@ -1,0 +1,40 @@
+// Stand-in for Voice's backend: the HTTP API the app calls (relative paths under App.ApiBackendUrl),
+// answering in the JSON shapes of 003_Voice/src/Models from the in-memory Store. Binds 127.0.0.1
+// only, on the port of --urls or VOICE_API_URL (default 5080). Each group of endpoints is a file.
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace VoiceServer
+{
+    public static class Server
+    {
+        public static void Main(string[] args) => Build(args).Run();
+
+        /// <summary>The server, ready to run; the tests start it in-process (--urls http://127.0.0.1:0).</summary>
+        public static WebApplication Build(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(args);
+            var url = builder.Configuration["urls"]?.Split(';').First() ?? Environment.GetEnvironmentVariable("VOICE_API_URL") ?? "http://127.0.0.1:5080/";
+            var port = int.Parse(Regex.Match(url, @":(\d+)(/|$)").Groups[1].Value);
+            builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
+            builder.Services.AddSingleton<Store>();
+
+            var app = builder.Build();
+            // The app's base address ends in "/" and its services add another: "//user/txt".
+            app.Use((context, next) =>
+            {
+                context.Request.Path = new Microsoft.AspNetCore.Http.PathString(Regex.Replace(context.Request.Path.Value ?? "", "/{2,}", "/"));
+                return next(context);
+            });
+            app.UseRouting();
+            SettingEndpoints.Map(app);
+            UserEndpoints.Map(app);
+            LobbyEndpoints.Map(app);
+            return app;
+        }
+    }
+}

@@ -1,0 +1,103 @@
+// The server stand-in's state, shared by all endpoints: users, their balances, the rooms, and the
+// catalogue and notices the operator sets. It starts empty; what one call stores, a later call returns.
+using System;
+using System.Collections.Generic;
+
+namespace VoiceServer
+{
+    public class Store
+    {
+        /// <summary>Taken around every read and write of the lists below.</summary>
+        public readonly object Gate = new object();
+
+        public readonly List<User> Users = new List<User>();
+        /// <summary>Access tokens of the signed-in users (the app sends "Authorization: Basic TOKEN").</summary>
+        public readonly Dictionary<string, int> Sessions = new Dictionary<string, int>();
+        public readonly Dictionary<int, decimal> Balances = new Dictionary<int, decimal>();
+        public readonly List<Room> Rooms = new List<Room>();
+        public readonly List<Game> Games = new List<Game>();
+        public readonly List<Banner> Banners = new List<Banner>();
+        public readonly List<MatchIcons> MatchIcons = new List<MatchIcons>();
+        /// <summary>Notice texts by type (user/txt?type=1 is the home page's notice).</summary>
+        public readonly Dictionary<int, string> Texts = new Dictionary<int, string>();
+
+        /// <summary>The reply envelope of Models/Base.cs: timestamp, code, msg, data.</summary>
+        public static object Reply(object data, int code = 1, string msg = "") =>
+            new { timestamp = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), code, msg, data };
+
+        public static object ListReply<T>(List<T> data) =>
+            new { timestamp = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), code = 1, msg = "", count = data.Count, data };
+    }
+
+    // UserInfoData (Models/UserInfo.cs): the fields the server keeps.
+    public class User
+    {
+        public int user_id { get; set; }
+        public string user_name { get; set; }
+        public string nick_name { get; set; }
+        public string avatar_url { get; set; }
+        public int sexuality { get; set; }
+        public string autograph { get; set; }
+        public string hobby_like { get; set; }
+    }
+
+    // LobbysDataItem (Models/Lobbys.cs).
+    public class Room
+    {
+        public int lobby_id { get; set; }
+        public int guild_id { get; set; }
+        public string lobby_name { get; set; }
+        public string rate { get; set; }
+        public string state { get; set; }
+        public string lobby_type { get; set; }
+        public string category { get; set; }
+        public int is_hot { get; set; }
+        public int rank { get; set; }
+        public string lobby_icon { get; set; }
+        public string lobby_bg_image { get; set; }
+        public int hot { get; set; }
+        public string cs_nick_name { get; set; }
+        public int room_type { get; set; }
+        public List<string> avatars { get; set; } = new List<string>();
+    }
+
+    // HobbyData (Models/Hobby.cs): a game of the catalogue.
+    public class Game
+    {
+        public int index { get; set; }
+        public string hb_id { get; set; }
+        public string hb_name { get; set; }
+        public string hb_image { get; set; }
+        public string hb_type { get; set; }
+        public string hb_icon { get; set; }
+        public string hb_unit { get; set; }
+        public int is_hot { get; set; }
+        public string hb_suggest_price { get; set; }
+    }
+
+    // RecomDetail (Models/Recom.cs): a banner.
+    public class Banner
+    {
+        public int id { get; set; }
+        public int recommend_type_id { get; set; }
+        public string img_url { get; set; }
+        public string img_link { get; set; }
+        public int order_id { get; set; }
+        public double create_time { get; set; }
+        public string title { get; set; }
+    }
+
+    // MatchIconList (Models/MapPlace.cs).
+    public class MatchIcons
+    {
+        public int game_id { get; set; }
+        public List<MatchIcon> data { get; set; } = new List<MatchIcon>();
+    }
+
+    public class MatchIcon
+    {
+        public string icon { get; set; }
+        public string url { get; set; }
+        public string num { get; set; }
+    }
+}

@@ -1,0 +1,37 @@
+// user/...: the signed-in user's games and the notice texts.
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace VoiceServer
+{
+    static class UserEndpoints
+    {
+        public static void Map(WebApplication app)
+        {
+            // The games the user likes (hobby_like: comma-separated hb_ids) first, then the hot ones.
+            app.MapGet("/user/gethobbybylike/limit/{limit:int}", (int limit, HttpRequest request, Store store) =>
+            {
+                lock (store.Gate)
+                {
+                    var liked = (UserOf(request, store)?.hobby_like ?? "").Split(',');
+                    var games = store.Games.OrderByDescending(g => liked.Contains(g.hb_id)).ThenByDescending(g => g.is_hot).ThenBy(g => g.index).Take(limit).ToList();
+                    return Results.Json(Store.Reply(games));
+                }
+            });
+
+            app.MapGet("/user/txt", (int type, Store store) =>
+            {
+                lock (store.Gate)
+                    return Results.Json(Store.Reply(store.Texts.TryGetValue(type, out var text) ? text : ""));
+            });
+        }
+
+        /// <summary>The user of the request's access token, if any.</summary>
+        public static User UserOf(HttpRequest request, Store store)
+        {
+            var token = request.Headers.Authorization.FirstOrDefault()?.Split(' ').Last() ?? "";
+            return store.Sessions.TryGetValue(token, out var id) ? store.Users.FirstOrDefault(u => u.user_id == id) : null;
+        }
+    }
+}

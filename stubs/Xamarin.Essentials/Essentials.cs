@@ -1,0 +1,121 @@
+// Stand-in for the outside package Xamarin.Essentials, whose off-device build throws for the
+// members Voice uses: the phone stand-in's device. It reports an Android phone on the Internet,
+// takes its screen from Xamarin.Forms' Device.Info, keeps the clipboard in memory (a test may set
+// it), and opens no browser: Browser.OpenAsync prints the address and keeps it in Browser.Opened.
+// Vibration does nothing.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace Xamarin.Essentials
+{
+    public readonly struct DevicePlatform : IEquatable<DevicePlatform>
+    {
+        readonly string name;
+        DevicePlatform(string name) { this.name = name; }
+
+        public static DevicePlatform Android { get; } = new DevicePlatform("Android");
+        public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
+        public static DevicePlatform UWP { get; } = new DevicePlatform("UWP");
+        public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
+
+        public bool Equals(DevicePlatform other) => name == other.name;
+        public override bool Equals(object obj) => obj is DevicePlatform other && Equals(other);
+        public override int GetHashCode() => name == null ? 0 : name.GetHashCode();
+        public override string ToString() => name ?? string.Empty;
+        public static bool operator ==(DevicePlatform left, DevicePlatform right) => left.Equals(right);
+        public static bool operator !=(DevicePlatform left, DevicePlatform right) => !left.Equals(right);
+    }
+
+    public static class DeviceInfo
+    {
+        public static DevicePlatform Platform => DevicePlatform.Android;
+        public static string Manufacturer => "Voice";
+        public static string Model => "phone stand-in";
+        public static string VersionString => "10";
+    }
+
+    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+
+    public static class Connectivity
+    {
+        public static NetworkAccess NetworkAccess => NetworkAccess.Internet;
+    }
+
+    public static class MainThread
+    {
+        public static bool IsMainThread => !Device.IsInvokeRequired;
+    }
+
+    public static class Clipboard
+    {
+        static string text;
+
+        public static bool HasText => !string.IsNullOrEmpty(text);
+
+        public static Task SetTextAsync(string value)
+        {
+            text = value;
+            return Task.CompletedTask;
+        }
+
+        public static Task<string> GetTextAsync() => Task.FromResult(text);
+    }
+
+    public class FeatureNotSupportedException : NotSupportedException
+    {
+        public FeatureNotSupportedException(string message) : base(message) { }
+    }
+
+    public static class Vibration
+    {
+        public static void Vibrate()
+        {
+        }
+
+        public static void Vibrate(TimeSpan duration)
+        {
+        }
+    }
+
+    public enum BrowserLaunchMode { SystemPreferred, External }
+
+    public static class Browser
+    {
+        /// <summary>Every address asked to be opened, oldest first.</summary>
+        public static List<string> Opened { get; } = new List<string>();
+
+        public static Task<bool> OpenAsync(string uri) => OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
+
+        public static Task<bool> OpenAsync(string uri, BrowserLaunchMode launchMode)
+        {
+            lock (Opened) Opened.Add(uri);
+            Console.WriteLine("[browser] " + uri);
+            return Task.FromResult(true);
+        }
+    }
+
+    public readonly struct DisplayInfo
+    {
+        public DisplayInfo(double width, double height, double density)
+        {
+            Width = width;
+            Height = height;
+            Density = density;
+        }
+
+        /// <summary>Pixels.</summary>
+        public double Width { get; }
+        /// <summary>Pixels.</summary>
+        public double Height { get; }
+        /// <summary>Pixels per device-independent unit.</summary>
+        public double Density { get; }
+    }
+
+    public static class DeviceDisplay
+    {
+        public static DisplayInfo MainDisplayInfo =>
+            new DisplayInfo(Device.Info.PixelScreenSize.Width, Device.Info.PixelScreenSize.Height, Device.Info.ScalingFactor);
+    }
+}

@@ -1,0 +1,73 @@
+// Stand-in for Xamarin.Forms' FormsAppCompatActivity: LoadApplication makes the app current, the
+// activity's start sends the app's start, and from its resume on the pages on screen (popups
+// included) are marked as drawn (IsPlatformEnabled, which DisplayAlert waits for) and get their
+// Appearing/Disappearing as the page renderers of a phone send them.
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms.Internals;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public class FormsAppCompatActivity : global::Android.App.Activity
+    {
+        Application application;
+        bool started;
+        List<Page> shown = new List<Page>();
+
+        protected void LoadApplication(Application application)
+        {
+            this.application = application;
+            Application.Current = application;
+        }
+
+        protected override void OnStart()
+        {
+            base.OnStart();
+            if (started || application == null)
+                return;
+            started = true;
+            application.SendStart();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            UiThread.ActionDone -= ShowPages;
+            UiThread.ActionDone += ShowPages;
+            ShowPages();
+        }
+
+        // Sends Disappearing to the pages that left the screen and Appearing to those that came on.
+        void ShowPages()
+        {
+            for (int round = 0; round < 5 && Application.Current == application; round++)
+            {
+                var now = OnScreen();
+                if (now.SequenceEqual(shown))
+                    return;
+                var before = shown;
+                shown = now;
+                foreach (var page in Enumerable.Reverse(before).Except(now))
+                    page.SendDisappearing();
+                foreach (var page in now.Except(before))
+                {
+                    page.IsPlatformEnabled = true;
+                    page.SendAppearing();
+                }
+            }
+        }
+
+        List<Page> OnScreen()
+        {
+            var pages = new List<Page>();
+            var page = application.NavigationProxy.ModalStack.LastOrDefault() ?? application.MainPage;
+            while (page != null)
+            {
+                pages.Add(page);
+                page = (page as IPageContainer<Page>)?.CurrentPage ?? (page as FlyoutPage)?.Detail;
+            }
+            pages.AddRange(Popups.OnScreen());
+            return pages;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// Rg.Plugins.Popup draws its popups over the Forms pages with a platform part of its own; here that
+// part is this lookup of its stack (PopupNavigation.Instance.PopupStack of the package's stand-in),
+// when the app holds that package.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public static class Popups
+    {
+        static object Navigation() =>
+            System.Type.GetType("Rg.Plugins.Popup.Services.PopupNavigation, Rg.Plugins.Popup")?.GetProperty("Instance")?.GetValue(null);
+
+        /// <summary>The popups on screen, the top one last.</summary>
+        public static List<Page> OnScreen()
+        {
+            var navigation = Navigation();
+            return (navigation?.GetType().GetProperty("PopupStack")?.GetValue(navigation) as IEnumerable)?.OfType<Page>().ToList() ?? new List<Page>();
+        }
+
+        /// <summary>Closes the top popup (PopupNavigation.Instance.PopAsync()).</summary>
+        public static void Pop()
+        {
+            var navigation = Navigation();
+            var pop = navigation.GetType().GetMethod("PopAsync");
+            pop.Invoke(navigation, pop.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray());
+        }
+    }
+}
