@@ -35,6 +35,10 @@ namespace Voice
         /// OnSleep sets this to true and OnResume sets it back to false.
         /// </summary>
         public static bool IsBackground = false;
+        /// <summary>The messaging session once RTMInit has started it; null before.</summary>
+        public IAgoraRTMService RTM { get; private set; }
+        /// <summary>The voice session once VoiceInit has started it; null before.</summary>
+        public IAgoraService VoiceCall { get; private set; }
 
         public App(Voice.Models.VerInfoRemote VerInfoRemote)
         {
@@ -310,6 +314,8 @@ namespace Voice
                 AgoraServiceRTM.Current.OnConnectionStateChanged += Current_OnConnectionStateChanged;
                 // The session starts 2000 ms later on a thread-pool continuation. It uses the
                 // userinfo passed in, not a fresh read.
+                if (Current is App app)
+                    app.RTM = AgoraServiceRTM.Current;
                 Task.Delay(2000).ContinueWith((t) =>
                 {
                     AgoraServiceRTM.Current.StartSession(token, (uint)userinfo.user_id, "YOUR_AGORA_APP_ID", Xamarin.Agora.Full.Forms.RTMAgoraProfile.LivecastChinaDevelopment);
@@ -332,6 +338,8 @@ namespace Voice
                     (uint)userinfo.user_id, "YOUR_AGORA_APP_ID",
                     VideoAgoraProfile.LivecastChinaDevelopment, false, true, 1);
                 AgoraService.Current.SetSpeakerEnabled(true);
+                if (Current is App app)
+                    app.VoiceCall = AgoraService.Current;
             }
         }
 

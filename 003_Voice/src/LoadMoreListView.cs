@@ -151,7 +151,7 @@ namespace Voice
 			}
 		}
 
-		public static readonly BindableProperty LoadStatusProperty = BindableProperty.Create(propertyName: nameof(LoadStatus), returnType: typeof(LoadMoreStatus), declaringType: typeof(LoadMoreListView), defaultValue: LoadMoreStatus.StatusDefault, mode: BindingMode.OneWay, propertyChanged: OnLoadStatusChanged);
+		public static readonly BindableProperty LoadStatusProperty = BindableProperty.Create(propertyName: nameof(LoadStatus), returnType: typeof(LoadMoreStatus), declaringType: typeof(LoadMoreListView), defaultValue: LoadMoreStatus.StatusDefault, defaultBindingMode: BindingMode.OneWay, propertyChanged: OnLoadStatusChanged);
 
 		public LoadMoreStatus LoadStatus
 		{
@@ -175,7 +175,7 @@ namespace Voice
 			loadMoreListView.NotifyLoadStatus((LoadMoreStatus)newValue);
 		}
 
-        public static readonly BindableProperty ItemsProperty = BindableProperty.Create(propertyName: nameof(Name), returnType: typeof(string), declaringType: typeof(LoadMoreListView), defaultValue: "", mode: BindingMode.OneWay);
+        public static readonly BindableProperty ItemsProperty = BindableProperty.Create(propertyName: nameof(Name), returnType: typeof(string), declaringType: typeof(LoadMoreListView), defaultValue: "", defaultBindingMode: BindingMode.OneWay);
 
         public string Name
         {

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Activity = Android.App.Activity;
+using AlertDialog = Android.App.AlertDialog;
 using Instrumentation = Android.App.Instrumentation;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -18,6 +19,7 @@ namespace Launcher
     {
         static readonly TimeSpan Patience = TimeSpan.FromSeconds(15);
         List<Page> popupsSeen = new List<Page>();
+        List<AlertDialog> nativeDialogsSeen = new List<AlertDialog>();
 
         Phone() { }
 
@@ -50,6 +52,8 @@ namespace Launcher
             var text = new StringBuilder();
             foreach (var dialog in Dialogs.Open.ToList())
                 text.AppendLine(dialog.ToString());
+            foreach (var dialog in NativeDialogs())
+                text.AppendLine(Describe(dialog));
             var page = TopPage(out var tabs);
             text.AppendLine($"page: {page.GetType().Name}" + (string.IsNullOrEmpty(page.Title) ? "" : $" \"{page.Title}\""));
             if (tabs != null)
@@ -70,6 +74,15 @@ namespace Launcher
                 dialog.Answer(text);
                 return;
             }
+            var native = NativeDialogs().LastOrDefault();
+            if (native != null)
+            {
+                var item = native.Items.ToList().IndexOf(text);
+                if (item < 0)
+                    throw new InvalidOperationException($"the dialog has no item \"{text}\"");
+                native.PerformItemClick(item);
+                return;
+            }
             var page = TopPage(out var tabs);
             var tab = tabs?.Children.FirstOrDefault(t => t.Title == text);
             if (tab != null)
@@ -77,7 +90,7 @@ namespace Launcher
                 tabs.CurrentPage = tab;
                 return;
             }
-            var target = Items(page).SelectMany(i => i.Children.Append(i)).FirstOrDefault(i => i.Text == text && i.Tap != null)
+            var target = All(Items(page)).FirstOrDefault(i => i.Text?.Trim() == text.Trim() && i.Tap != null)
                 ?? throw new InvalidOperationException($"nothing to tap shows \"{text}\"");
             target.Tap();
         });
@@ -87,7 +100,7 @@ namespace Launcher
         {
             var page = TopPage(out _);
             var names = Names(page);
-            var input = Items(page).SelectMany(i => i.Children.Append(i)).Select(i => i.Element).OfType<InputView>()
+            var input = All(Items(page)).Select(i => i.Element).OfType<InputView>()
                 .FirstOrDefault(e => (names.TryGetValue(e, out var n) && n == name) || Placeholder(e) == name)
                 ?? throw new InvalidOperationException($"no entry is named \"{name}\"");
             input.Text = text;
@@ -100,9 +113,12 @@ namespace Launcher
             Act(() =>
             {
                 var dialog = Dialogs.Open.LastOrDefault();
+                var native = NativeDialogs().LastOrDefault();
                 var popup = Popups.OnScreen().LastOrDefault();
                 if (dialog != null)
                     dialog.Answer(null);
+                else if (native != null)
+                    native.Dismiss();
                 else if (popup != null)
                 {
                     if (!popup.SendBackButtonPressed())
@@ -127,8 +143,20 @@ namespace Launcher
                 foreach (var popup in Popups.OnScreen().Except(popupsSeen))
                     Console.WriteLine("popup: " + popup.GetType().Name);
                 popupsSeen = Popups.OnScreen();
+                foreach (var dialog in NativeDialogs().Except(nativeDialogsSeen))
+                    Console.WriteLine(Describe(dialog));
+                nativeDialogsSeen = NativeDialogs();
             });
         }
+
+        // The Android dialogs (AlertDialog with a list of items) that the Android head shows.
+        static List<AlertDialog> NativeDialogs()
+        {
+            lock (Android.App.Dialog.Showing)
+                return Android.App.Dialog.Showing.OfType<AlertDialog>().ToList();
+        }
+
+        static string Describe(AlertDialog dialog) => $"dialog: {dialog.Title} " + string.Join(" ", dialog.Items.Select(i => "[" + i + "]"));
 
         // Popups first, then the top modal page, then the main page; inside it the current page of
         // each navigation or tabbed page.
@@ -166,6 +194,9 @@ namespace Launcher
             return items;
         }
 
+        // The items and, before each, what it holds (the texts and links of a row, the links of a text).
+        static IEnumerable<Item> All(IEnumerable<Item> items) => items.SelectMany(i => All(i.Children).Append(i));
+
         static void Walk(Element element, Action tap, Dictionary<Element, string> names, List<Item> items)
         {
             if (element is VisualElement visual && !visual.IsVisible)
@@ -176,8 +207,13 @@ namespace Launcher
             {
                 case Label label:
                     var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
-                    if (!string.IsNullOrEmpty(text))
-                        items.Add(new Item { Kind = "label", Text = text, Element = label, Tap = tap });
+                    if (string.IsNullOrEmpty(text))
+                        return;
+                    var item = new Item { Kind = "label", Text = text, Element = label, Tap = tap };
+                    // A span with its own tap (a link inside the text).
+                    foreach (var span in label.FormattedText?.Spans.Where(s => s.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) ?? Enumerable.Empty<Span>())
+                        item.Children.Add(new Item { Kind = "link", Text = span.Text, Element = label, Tap = () => { foreach (var g in span.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) g.SendTapped(label); } });
+                    items.Add(item);
                     return;
                 case Button button:
                     items.Add(new Item { Kind = "button", Text = button.Text, Element = button, Tap = button.IsEnabled ? button.SendClicked : (Action)null });

@@ -15,8 +15,6 @@ namespace Plugin.InputKit.Shared.Controls
     {
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IList), typeof(SelectionView),
             propertyChanged: (b, o, n) => ((SelectionView)b).Build());
-        public static readonly BindableProperty ItemDisplayBindingProperty = BindableProperty.Create(nameof(ItemDisplayBinding), typeof(BindingBase), typeof(SelectionView),
-            propertyChanged: (b, o, n) => ((SelectionView)b).Build());
         public static readonly BindableProperty ColumnNumberProperty = BindableProperty.Create(nameof(ColumnNumber), typeof(int), typeof(SelectionView), 2,
             propertyChanged: (b, o, n) => ((SelectionView)b).Build());
         public static readonly BindableProperty SelectionTypeProperty = BindableProperty.Create(nameof(SelectionType), typeof(SelectionType), typeof(SelectionView), SelectionType.Button,
@@ -47,7 +45,15 @@ namespace Plugin.InputKit.Shared.Controls
             propertyChanged: (b, o, n) => ((SelectionView)b).Paint());
 
         public IList ItemsSource { get => (IList)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public BindingBase ItemDisplayBinding { get => (BindingBase)GetValue(ItemDisplayBindingProperty); set => SetValue(ItemDisplayBindingProperty, value); }
+        BindingBase itemDisplayBinding;
+
+        /// <summary>The binding that gives an item's text (a plain property, as Picker's, so that
+        /// XAML hands the Binding itself over).</summary>
+        public BindingBase ItemDisplayBinding
+        {
+            get => itemDisplayBinding;
+            set { itemDisplayBinding = value; Build(); }
+        }
         public int ColumnNumber { get => (int)GetValue(ColumnNumberProperty); set => SetValue(ColumnNumberProperty, value); }
         public SelectionType SelectionType { get => (SelectionType)GetValue(SelectionTypeProperty); set => SetValue(SelectionTypeProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }

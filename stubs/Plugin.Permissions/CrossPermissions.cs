@@ -1,7 +1,8 @@
-// Stand-in for the outside package Plugin.Permissions: only what Voice uses. It answers as a phone
-// whose user has not been asked yet: a permission's status is Unknown until it is requested; a
-// request is answered by the user with UserAnswer (Granted unless a test sets otherwise), and the
-// answer is kept, so later checks return it. OpenAppSettings prints a line.
+// Stand-in for the outside package Plugin.Permissions: only what Voice uses. It answers as an
+// Android phone whose user has not been asked yet: a permission not granted checks as Denied (as
+// Android reports it) until it is requested; a request is answered by the user with UserAnswer
+// (Granted unless a test sets otherwise), and the answer is kept, so later checks return it.
+// OpenAppSettings prints a line.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -55,7 +56,7 @@ namespace Plugin.Permissions
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
         {
             lock (answers)
-                return Task.FromResult(answers.TryGetValue(permission, out var status) ? status : PermissionStatus.Unknown);
+                return Task.FromResult(answers.TryGetValue(permission, out var status) ? status : PermissionStatus.Denied);
         }
 
         public Task<PermissionStatus> CheckPermissionStatusAsync<T>() where T : BasePermission, new() =>

@@ -9,8 +9,10 @@ namespace Xamarin.Forms.Platform.Android
 {
     public static class Popups
     {
-        static object Navigation() =>
-            System.Type.GetType("Rg.Plugins.Popup.Services.PopupNavigation, Rg.Plugins.Popup")?.GetProperty("Instance")?.GetValue(null);
+        static readonly System.Reflection.PropertyInfo Instance =
+            System.Type.GetType("Rg.Plugins.Popup.Services.PopupNavigation, Rg.Plugins.Popup")?.GetProperty("Instance");
+
+        static object Navigation() => Instance?.GetValue(null);
 
         /// <summary>The popups on screen, the top one last.</summary>
         public static List<Page> OnScreen()

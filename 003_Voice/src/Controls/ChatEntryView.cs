@@ -13,5 +13,11 @@ namespace Voice.Controls
         public Action<int> KeyBoardReturnKeyAction { get; set; }
 
         public bool KeepOpen { get; set; }
+
+        /// <summary>The text typed so far (the desktop chat pages read the message through it).</summary>
+        public string GetTextBefore() => Text ?? string.Empty;
+
+        /// <summary>Empties the input (desktop chat pages, after sending).</summary>
+        public void ClearContent() => Text = string.Empty;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Forms;
 
 namespace Voice.Controls
@@ -15,5 +16,8 @@ namespace Voice.Controls
             get => (int)GetValue(RowWordCountProperty);
             set => SetValue(RowWordCountProperty, value);
         }
+
+        /// <summary>Called with the text's measured height (the desktop chat cells size their row by it).</summary>
+        public Action<double> GetTextBoxHeight;
     }
 }

@@ -347,7 +347,7 @@ namespace Voice.CustomCells
             namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "MessageData.Naming_type", "2", Image.SourceProperty, ImageSource.FromFile("Naming_Week02.png"), BindingMode.TwoWay));
             namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "MessageData.Naming_type", "3", Image.SourceProperty, ImageSource.FromFile("Naming_Month02.png"), BindingMode.TwoWay));
             namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "MessageData.Naming_type", "4", Image.SourceProperty, ImageSource.FromFile("Naming_Year02.png"), BindingMode.TwoWay));
-            namingLayout.Children.Add(namingIcon);
+            ((System.Collections.Generic.ICollection<View>)namingLayout.Children).Add(namingIcon);
             headerStack.Children.Add(namingLayout);
 
             contentStack.Children.Add(headerStack);

@@ -240,7 +240,7 @@ namespace Voice.CustomCells
             {
                 titleIcon.Triggers.Add(CreateTrigger(typeof(Image), "MessageData.Naming_type", (i + 1).ToString(), Image.SourceProperty, ImageSource.FromFile(titleIcons[i]), BindingMode.TwoWay));
             }
-            titleLayout.Children.Add(titleIcon);
+            ((System.Collections.Generic.ICollection<View>)titleLayout.Children).Add(titleIcon);
             headerStack.Children.Add(titleLayout);
             #endregion
 

@@ -2,8 +2,6 @@ using System;
 using Voice.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Candy.Model.WebApi;
-using AudioPlayer;
 using Voice.Helpers;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Views;

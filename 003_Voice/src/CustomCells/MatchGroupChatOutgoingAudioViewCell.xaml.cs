@@ -9,7 +9,6 @@ using Voice.ViewModels;
 using Voice.Views;
 using Voice.Helpers;
 using Rg.Plugins.Popup.Services;
-using Voice.Apis;
 using Acr.UserDialogs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

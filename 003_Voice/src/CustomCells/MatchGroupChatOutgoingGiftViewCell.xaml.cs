@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Voice.Models;
 using Voice.ViewModels;
 using Voice.Views;
-using Voice.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Extensions;

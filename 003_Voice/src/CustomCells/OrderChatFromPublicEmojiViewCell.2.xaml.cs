@@ -9,6 +9,11 @@ namespace Voice.CustomCells
 {
     public partial class OrderChatFromPublicEmojiViewCell : ViewCellWithSelectItemBackgroundColor
     {
+        private Label RoleName;
+        private Frame chattext;
+        private CachedImage gif_m;
+        private MyGifImage gif_wpf;
+
         /// <summary>
         /// Builds the cell in code; only RoleName, chattext, gif_m and gif_wpf are registered by
         /// name.
@@ -290,7 +295,7 @@ namespace Voice.CustomCells
             namingLabel.SetBinding(Label.TextProperty, new Binding("MessageData.Naming"));
             namingFrame.Content = namingLabel;
             namingGrid.Children.Add(namingFrame);
-            namingLayout.Children.Add(namingGrid);
+            ((System.Collections.Generic.ICollection<View>)namingLayout.Children).Add(namingGrid);
 
             var namingImage = new Image
             {
@@ -304,7 +309,7 @@ namespace Voice.CustomCells
             namingImage.Triggers.Add(CreateDataTrigger(typeof(Image), "MessageData.Naming_type", "2", Image.SourceProperty, ImageSource.FromFile("Naming_Week02.png"), BindingMode.TwoWay));
             namingImage.Triggers.Add(CreateDataTrigger(typeof(Image), "MessageData.Naming_type", "3", Image.SourceProperty, ImageSource.FromFile("Naming_Month02.png"), BindingMode.TwoWay));
             namingImage.Triggers.Add(CreateDataTrigger(typeof(Image), "MessageData.Naming_type", "4", Image.SourceProperty, ImageSource.FromFile("Naming_Year02.png"), BindingMode.TwoWay));
-            namingLayout.Children.Add(namingImage);
+            ((System.Collections.Generic.ICollection<View>)namingLayout.Children).Add(namingImage);
             headerStack.Children.Add(namingLayout);
             messageStack.Children.Add(headerStack);
 
@@ -367,7 +372,7 @@ namespace Voice.CustomCells
             gifStack.Children.Add((View)gifView);
             chatGrid.Children.Add(gifStack);
             chattext.Content = chatGrid;
-            popLayout.Children.Add(chattext);
+            ((System.Collections.Generic.ICollection<View>)popLayout.Children).Add(chattext);
 
             Constraint RelativeToChatText(Func<View, double> property, double factor)
             {
@@ -387,10 +392,10 @@ namespace Voice.CustomCells
                 return cornerImage;
             }
 
-            popLayout.Children.Add(CreatePopCorner(1, RelativeToChatText(view => view.Width, 0d), RelativeToChatText(view => view.Y, 0d)));
-            popLayout.Children.Add(CreatePopCorner(2, RelativeToChatText(view => view.Width, 1d), RelativeToChatText(view => view.Y, 0d)));
-            popLayout.Children.Add(CreatePopCorner(3, RelativeToChatText(view => view.Width, 1d), RelativeToChatText(view => view.Height, 0.9)));
-            popLayout.Children.Add(CreatePopCorner(4, RelativeToChatText(view => view.Width, 0d), RelativeToChatText(view => view.Height, 0.9)));
+            ((System.Collections.Generic.ICollection<View>)popLayout.Children).Add(CreatePopCorner(1, RelativeToChatText(view => view.Width, 0d), RelativeToChatText(view => view.Y, 0d)));
+            ((System.Collections.Generic.ICollection<View>)popLayout.Children).Add(CreatePopCorner(2, RelativeToChatText(view => view.Width, 1d), RelativeToChatText(view => view.Y, 0d)));
+            ((System.Collections.Generic.ICollection<View>)popLayout.Children).Add(CreatePopCorner(3, RelativeToChatText(view => view.Width, 1d), RelativeToChatText(view => view.Height, 0.9)));
+            ((System.Collections.Generic.ICollection<View>)popLayout.Children).Add(CreatePopCorner(4, RelativeToChatText(view => view.Width, 0d), RelativeToChatText(view => view.Height, 0.9)));
 
             messageStack.Children.Add(popLayout);
             outerStack.Children.Add(messageStack);

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
-using Voice.Const.CombileTypes;
 using Voice.Models;
-using Voice.Services.Interfaces;
-using Voice.Stores.Messages;
-using Voice.ViewModels.MessagePages;
 using Voice.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -14,10 +10,6 @@ namespace Voice.CustomCells
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderChatGiftViewCell : Voice.Controls.ViewCellWithSelectItemBackgroundColor
     {
-        private ObservableCollection<ListviewVlalue> listviewVlalue;
-
-
-        public ObservableCollection<ListviewVlalue> ListviewVlalue => listviewVlalue;
         public int RowWordCount = 34;
 
         public OrderChatGiftViewCell()

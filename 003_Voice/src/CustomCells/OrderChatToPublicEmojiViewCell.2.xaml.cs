@@ -282,7 +282,7 @@ namespace Voice.CustomCells
             {
                 namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "MessageData.Naming_type", type.ToString(), Image.SourceProperty, ImageSource.FromFile(namingIcons[type - 1]), BindingMode.OneWay));
             }
-            namingLayout.Children.Add(namingIcon);
+            ((System.Collections.Generic.ICollection<View>)namingLayout.Children).Add(namingIcon);
 
             return namingLayout;
         }

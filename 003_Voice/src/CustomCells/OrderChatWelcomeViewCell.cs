@@ -271,7 +271,7 @@ namespace Voice.CustomCells
                     Set(VisualElement.IsVisibleProperty, true)));
             }
             namingLayout.Children.Add(namingGrid, Constraint.Constant(0d), Constraint.Constant(2d));
-            namingLayout.Children.Add(namingImage);
+            ((System.Collections.Generic.ICollection<View>)namingLayout.Children).Add(namingImage);
 
             // Row
             var rowStack = new StackLayout

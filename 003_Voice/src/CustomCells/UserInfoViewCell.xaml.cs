@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Voice.API.Global;
 using Voice.Models;
 
 namespace Voice.CustomCells

@@ -1,6 +1,4 @@
 using Xamarin.Forms;
-using Voice.Entity;
-using Voice.ControlModels;
 
 namespace Voice.CustomCellsWPF
 {	

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Models;
 using Voice.Models;
 using Voice.ViewModels;
 using Voice.ViewsWPF;
@@ -64,7 +63,7 @@ namespace Voice.CustomCellsWPF
                                 hid = hobby.hobby_id;
                             }
                         }
-                        DependencyService.Get<IWPF>().OpenWindows(new ConfirmAnOrderPage(list, hid, null), 402, 682, (int)WindowControl.WindowShowPosition.居中, (int)WindowControl.WindowType.窗体应用程序, (int)WindowControl.WindowState.NormalState, (int)WindowControl.WindowFormStyle.窗体样式, -1, false, "-1");
+                        DependencyService.Get<IWPF>().OpenWindows(new Views.ConfirmAnOrderPage(list, hid, null), 402, 682, (int)WindowControl.WindowShowPosition.居中, (int)WindowControl.WindowType.窗体应用程序, (int)WindowControl.WindowState.NormalState, (int)WindowControl.WindowFormStyle.窗体样式, -1, false, "-1");
                     }
 
                     // Set only after the window is opened, so an exception above leaves the flag
@@ -152,7 +151,7 @@ namespace Voice.CustomCellsWPF
             // Opens the confirmation window with the cell's current skill id, so the order is for
             // the skill shown in the row.
             if (list != null)
-                DependencyService.Get<IWPF>().OpenWindows(new ConfirmAnOrderPage(list, model.hb_id, null), 402, 682, (int)WindowControl.WindowShowPosition.居中, (int)WindowControl.WindowType.窗体应用程序, (int)WindowControl.WindowState.NormalState, (int)WindowControl.WindowFormStyle.窗体样式, -1, false, "-1");
+                DependencyService.Get<IWPF>().OpenWindows(new Views.ConfirmAnOrderPage(list, model.hb_id, null), 402, 682, (int)WindowControl.WindowShowPosition.居中, (int)WindowControl.WindowType.窗体应用程序, (int)WindowControl.WindowState.NormalState, (int)WindowControl.WindowFormStyle.窗体样式, -1, false, "-1");
         }
 
         // 私聊

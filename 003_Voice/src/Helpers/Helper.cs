@@ -10,7 +10,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using Plugin.Screenshot;
 using Voice.Controls;
 using Voice.Interface;
 using Voice.Services;
@@ -370,7 +369,7 @@ namespace Voice.Helpers
         {
             try
             {
-                return await CrossScreenshot.Current.CaptureAsync();
+                return await Plugin.Screenshot.CrossScreenshot.Current.CaptureAsync();
             }
             catch (Exception ex)
             {

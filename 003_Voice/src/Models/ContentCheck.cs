@@ -44,6 +44,19 @@ namespace Voice.Models
                 return library.Library.Filter(text);
         }
 
+        /// <summary>The text with each banned word's characters replaced by mask (the chat pages pass '*').</summary>
+        public string SensitiveWordsReplace(string text, char mask)
+        {
+            string masked = SensitiveWordsReplace(text);
+            if (mask == '*' || string.IsNullOrEmpty(text))
+                return masked;
+            var chars = masked.ToCharArray();
+            for (int i = 0; i < chars.Length; i++)
+                if (chars[i] == '*' && text[i] != '*')
+                    chars[i] = mask;
+            return new string(chars);
+        }
+
         /// <summary>The banned words found in the text, as written there; empty when there are none.</summary>
         public List<string> FindSensitiveWords(string text)
         {

@@ -8,7 +8,6 @@ using System.Net.Http;
 using Xamarin.Essentials;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using Plugin.Screenshot;
 using Aliyun.OSS;
 using Aliyun.OSS.Common;
 using Plugin.Media;

@@ -250,7 +250,7 @@ namespace Voice.ViewModels
                 // under "AddImage".
                 if (Device.OS != TargetPlatform.iOS && Device.OS != TargetPlatform.Android)
                 {
-                    MediaFile file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
+                    var file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions
                     {
                         PhotoSize = PhotoSize.Small,
                         CompressionQuality = 92,
@@ -322,7 +322,7 @@ namespace Voice.ViewModels
             if (cameraStatus == PermissionStatus.Granted && storageStatus == PermissionStatus.Granted)
             {
                 // The photo is also saved to the device album.
-                MediaFile file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     SaveToAlbum = true
                 });

@@ -39,6 +39,11 @@ namespace Voice.ViewModels
         public UserInfoData ToUserData { get { return _ToUserData; } set { SetProperty(ref _ToUserData, value); } }
         private RoomQueueData _ChatHobbyDetail;
         public RoomQueueData ChatHobbyDetail { get { return _ChatHobbyDetail; } set { SetProperty(ref _ChatHobbyDetail, value); } }
+        /// <summary>
+        /// The last order between the two (bill/getlastbill), for the order button.
+        /// </summary>
+        private PayBillsItem _LastOrder;
+        public PayBillsItem LastOrder { get { return _LastOrder; } set { SetProperty(ref _LastOrder, value); } }
         private string _OutGoingText = string.Empty;
         public string OutGoingText { get { return _OutGoingText; } set { SetProperty(ref _OutGoingText, value); } }
 
@@ -139,14 +144,16 @@ namespace Voice.ViewModels
                 return null;
             var fromUser = GetUserNameAvatar(Message.User_id);
             var toUser = GetUserNameAvatar(Message.To_user_id);
+            var Data = Message as MessageData;
+            // Names the message itself carries win over an empty cache entry.
             return new PrivateChatMessageViewModel(MyId)
             {
                 MessageData = new MessageData(Message)
                 {
-                    User_name = fromUser.name,
-                    User_avatar_url = fromUser.avatar,
-                    To_user_name = toUser.name,
-                    To_user_avatar_url = toUser.avatar,
+                    User_name = string.IsNullOrEmpty(fromUser.name) ? Data?.User_name : fromUser.name,
+                    User_avatar_url = string.IsNullOrEmpty(fromUser.name) && !string.IsNullOrEmpty(Data?.User_avatar_url) ? Data.User_avatar_url : fromUser.avatar,
+                    To_user_name = string.IsNullOrEmpty(toUser.name) ? Data?.To_user_name : toUser.name,
+                    To_user_avatar_url = string.IsNullOrEmpty(toUser.name) && !string.IsNullOrEmpty(Data?.To_user_avatar_url) ? Data.To_user_avatar_url : toUser.avatar,
                 }
             };
         }
@@ -158,8 +165,11 @@ namespace Voice.ViewModels
         {
             try
             {
+                var Service = new UserService();
                 if (ChatHobbyDetail == null && OtherId > 0)
-                    ChatHobbyDetail = await new UserService().GetChatHobbyAsync(OtherId);
+                    ChatHobbyDetail = await Service.GetChatHobbyAsync(OtherId);
+                if (OtherId > 0)
+                    LastOrder = await Service.GetUserInfoLastOrderAsync(OtherId);
             }
             catch (Exception E) { Console.WriteLine(E.Message); }
             if (ChatHobbyDetail == null && !ViewSized)

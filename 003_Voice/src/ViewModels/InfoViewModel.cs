@@ -159,11 +159,15 @@ namespace Voice.ViewModels
             return Task.CompletedTask;
         }
 
-        private Task ReceiveChatLatestMessage(MessageData Message)
+        private async Task ReceiveChatLatestMessage(MessageData Message)
         {
             if (Message != null && MessageService.IsChatMessageType(Message) && MessageService.IsMyMessage(MyId, Message))
+            {
+                // The message carries the sender's name and avatar: keep them for the row.
+                await DataStore.InsertUserNameAvatarFromMessageData(Message, MyId);
+                UserNameAvatarDictionary.Remove(Message.User_id == MyId ? Message.To_user_id : Message.User_id);
                 LoadLatestMessageFromClient();
-            return Task.CompletedTask;
+            }
         }
 
         private async Task HandleHiddenMessage(MessageData Message)

@@ -36,10 +36,10 @@ namespace Voice.ViewModels {
             new DataTemplate(typeof(LobbyChatSystemPrivateViewCell));
 
         private static readonly DataTemplate OrderChatFromPublicDataTemplate =
-            new DataTemplate(typeof(LobbyChatFromPublicViewCell));
+            new DataTemplate(typeof(OrderChatFromPublicViewCell));
 
         private static readonly DataTemplate OrderChatToPublicDataTemplate =
-            new DataTemplate(typeof(LobbyChatToPublicViewCell));
+            new DataTemplate(typeof(OrderChatToPublicViewCell));
 
         private static readonly DataTemplate OrderChatMyImcomingDataTemplate =
             new DataTemplate(typeof(LobbyChatMyImcoingViewCell));
@@ -60,7 +60,7 @@ namespace Voice.ViewModels {
             new DataTemplate(typeof(LobbyChatMyOutgoingEmojiViewCell));
 
         private static readonly DataTemplate LobbyChatGiftDataTemplate =
-            new DataTemplate(typeof(LobbyChatGiftViewCell));
+            new DataTemplate(typeof(OrderChatGiftViewCell));
 
         private static readonly DataTemplate LobbyChatWelcomeTemplate =
             new DataTemplate(typeof(LobbyChatWelcomeViewCell));

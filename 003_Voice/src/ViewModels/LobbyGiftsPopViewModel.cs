@@ -215,11 +215,11 @@ namespace Voice.ViewModels
                 // as a room gift.
                 if (send_type == "2")
                 {
-                    ret = await DataStore.SendLobbyGifts(to_users, int.Parse(product_id), int.Parse(product_count), int.Parse(room_id), isLoading: true,user_type: int.Parse(send_user_type));
+                    ret = await DataStore.SendLobbyGifts(to_users, int.Parse(product_id), int.Parse(product_count), int.Parse(room_id), forceRefresh: true, send_user_type: int.Parse(send_user_type));
                 }
                 else
                 {
-                    ret = await DataStore.SendGifts(to_users, int.Parse(product_id), int.Parse(product_count), int.Parse(room_id), isLoading: true);
+                    ret = await DataStore.SendGifts(to_users, int.Parse(product_id), int.Parse(product_count), int.Parse(room_id), forceRefresh: true);
                 }
                 // The reply must parse as an int. If it doesn't, no success message goes out and
                 // user data is not refreshed.

@@ -427,6 +427,47 @@ namespace Voice.ViewModels
         }
         #endregion
 
+        #region Wait queues to seats (LobbyPopPage)
+        public ICommand inGodSeatCommand => new Command<object>(async arg => await InSeat(arg as LobbyQueueList, false));
+        public ICommand inBossSeatCommand => new Command<object>(async arg => await InSeat(arg as LobbyQueueList, true));
+        public ICommand outlobbyWaitCommand => new Command<object>(async arg => await OutLobbyWait());
+
+        /// <summary>
+        /// The host puts a waiting god (lobby/inseatgod) or boss (lobby/inseatboss) on a seat.
+        /// </summary>
+        protected async Task InSeat(LobbyQueueList item, bool boss)
+        {
+            if (item == null)
+                return;
+            try
+            {
+                var done = boss ? await DataStore.BossInSeatAsync(Lobby_ID, item.user_id, true) : await DataStore.GodInSeatAsync(Lobby_ID, item.user_id, true);
+                if (done)
+                {
+                    await RefreshLobby();
+                    await GetWaitLists();
+                }
+            }
+            catch (Exception E) { Console.WriteLine(E.Message); }
+        }
+
+        /// <summary>
+        /// The signed-in user leaves the wait queue (lobby/outlobbywait).
+        /// </summary>
+        protected async Task OutLobbyWait()
+        {
+            try
+            {
+                if (await DataStore.OutLobbyWaitQueueAsync(Lobby_ID, true))
+                {
+                    Settings.HasLobbyRoomQueue = false;
+                    await GetWaitLists();
+                }
+            }
+            catch (Exception E) { Console.WriteLine(E.Message); }
+        }
+        #endregion
+
         #region Chat
         protected UserNameAvatar GetUserNameAvatar(int UserId)
         {

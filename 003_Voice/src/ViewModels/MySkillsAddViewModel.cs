@@ -164,7 +164,7 @@ namespace Voice.ViewModels
             {
                 // A null reply throws on isbindcard, the exception is caught, and then no
                 // "getidbase" is sent.
-                UserInfoIdData item = await this.DataStore.GetUserIdWeixinAsync(true);
+                UserBaseData item = await this.DataStore.GetUserIdWeixinAsync(true);
                 if (item.isbindcard == 1)
                 {
                     // Only ever set to true here; an unbound account leaves any earlier true value

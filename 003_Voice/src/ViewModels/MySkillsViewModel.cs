@@ -235,11 +235,11 @@ namespace Voice.ViewModels
             {
                 if (Userinfodb.sexuality == 0)
                 {
-                    return "♀ " + Helpers.Helper.GetAgeByBirthdate(Userinfodb.birthdate.GetDateTimeFromUnixTime()).ToString();
+                    return "♀ " + Helpers.Helper.GetAgeByBirthdate(Helpers.Helper.GetDateTimeFromUnixTime(Userinfodb.birthdate)).ToString();
                 }
                 else if (Userinfodb.sexuality == 1)
                 {
-                    return "♂ " + Helpers.Helper.GetAgeByBirthdate(Userinfodb.birthdate.GetDateTimeFromUnixTime()).ToString();
+                    return "♂ " + Helpers.Helper.GetAgeByBirthdate(Helpers.Helper.GetDateTimeFromUnixTime(Userinfodb.birthdate)).ToString();
                 }
                 else
                 {

@@ -46,6 +46,7 @@ namespace Voice.ViewModels
         public int PageIndex_BOOS_cancel = 0;
         public int PageIndex_BOOS_servicedone = 0;
         public bool isFreshing = false;
+        public bool IsFreshing { get { return isFreshing; } set { SetProperty(ref isFreshing, value); } }
         public BillService BillDataStore;
         public bool Pay_Success = false;
         /// <summary>

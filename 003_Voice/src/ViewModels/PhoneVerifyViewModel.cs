@@ -25,12 +25,17 @@ namespace Voice.ViewModels
         {
             DataStore = new UserService();
             PayCodeCommand = new Command(async () => await SendPayCode());
-            CheckPayCommand = new Command(async () => MessagingCenter.Send(this, "checkresult", await CheckPayCode()));
+            CheckPayCommand = new Command(async () =>
+            {
+                var result = await CheckPayCode();
+                if (result != null)
+                    MessagingCenter.Send(this, "checkresult", result);
+            });
             CheckPayAddAccountCommand = new Command(async () =>
             {
                 var result = await CheckPayCode();
                 var page = WithdrawPage();
-                if (page != null)
+                if (result != null && page != null)
                     MessagingCenter.Send(page, "checkresult", result);
             });
         }
@@ -62,8 +67,9 @@ namespace Voice.ViewModels
 
         async Task<string> CheckPayCode()
         {
+            // A check already running answers for this tap too.
             if (IsBusy)
-                return "busy";
+                return null;
             IsBusy = true;
             try
             {

@@ -183,7 +183,7 @@ namespace Voice.ViewModels
 
                 // Pages hold 8 items; the list grows only when the reply code is 1.
                 var recommendRoot = await new UserService().GetHomeRecommendAsync(hb_id,
-                    pageIndex, rcmd_type,pageSize:8);
+                    pageIndex, rcmd_type, true, pagesize: 8);
                 if (recommendRoot != null && recommendRoot.code == 1)
                 {
                     foreach (var recommend in recommendRoot.data)

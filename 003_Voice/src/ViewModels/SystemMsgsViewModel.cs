@@ -340,7 +340,7 @@ namespace Voice.ViewModels
 
         async Task ClearSystemMessageStatus()
         {
-            sqlDB.ClearUserSystemTypeMessageStatus(MyId: this.MyId, MessageType: MessageService.MESSAGE_TYPE_SYSTEM);
+            sqlDB.ClearUserSystemTypeMessageStatus(MyId: this.MyId, Type: MessageService.MESSAGE_TYPE_SYSTEM);
             // Tells other pages to reload their unread counts from the database after the status
             // is cleared.
             MessagingCenter.Send<MessageService, String>(new MessageService(), "MobileRefreshMessageInfoFromDB", "1");
@@ -429,7 +429,7 @@ namespace Voice.ViewModels
                     : int.MaxValue;
 
                 IEnumerable<Message> Messages
-                    = sqlDB.GetUserSystemTypeMessageDescending(MyId, MessageService.MESSAGE_TYPE_SYSTEM, StartIndex: StartIndex, Interval: 30);
+                    = sqlDB.GetUserSystemTypeMessageDescending(MyId, MessageService.MESSAGE_TYPE_SYSTEM, CreateTime: StartIndex, Count: 30);
 
                 if (Messages == null || Messages.Count() == 0)
                 {

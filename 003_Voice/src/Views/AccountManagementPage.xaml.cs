@@ -3,7 +3,6 @@ using Voice.ViewModels;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Plugins.Toast;
 using Plugins.Toast.Abstractions;
 

@@ -35,10 +35,9 @@ using Rg.Plugins.Popup.Services;
 using Plugin.Permissions;
 
 using FFImageLoading.Forms;
-using PanCardView.Extensions;
-using PanCardView.Processors;
 
 using Xamarin.Forms.ImagePicker;
+using Xamarin.Agora.Full.Forms;
 
 namespace Voice.Views
 {

@@ -457,7 +457,7 @@ namespace Voice.Views
                         // handler returns at once.
                         Task.Run(async () =>
                         {
-                            await roomService.LeaveRoomQueueAsync(Room_ID, message.To_user_id, isDone: true);
+                            await roomService.LeaveRoomQueueAsync(Room_ID, message.To_user_id, forceRefresh: true);
                         });
 
                     }
@@ -469,7 +469,7 @@ namespace Voice.Views
 
                 // The server result is published through MessagingCenter to the handler above.
                 // HasCSRoom is reset to 0 on every outcome, success or not.
-                var data = await roomService.CSInRoomAsync(Room_ID, isDone: true);
+                var data = await roomService.CSInRoomAsync(Room_ID, forceRefresh: true);
                 if (data != null)
                 {
                     if (data.room_id > 0)
@@ -540,7 +540,7 @@ namespace Voice.Views
 
                 var Room_ID = string.IsNullOrEmpty(cellMessageData.Content.Extra) ? 0 : Convert.ToInt32(cellMessageData.Content.Extra);
 
-                var data = await roomService.CSInRoomAsync(Room_ID, isDone: true);
+                var data = await roomService.CSInRoomAsync(Room_ID, forceRefresh: true);
                 if (data != null)
                 {
                     if (data.room_id > 0)
@@ -600,7 +600,7 @@ namespace Voice.Views
 
                 // Flags are cleared before the server call, so they stay cleared even if leaving
                 // the queue fails.
-                await roomService.LeaveRoomQueueAsync(HasEnjoyRoom, ViewModel.UserData.user_id, isDone: true);
+                await roomService.LeaveRoomQueueAsync(HasEnjoyRoom, ViewModel.UserData.user_id, forceRefresh: true);
                 OnEndSession(null);
             }
 

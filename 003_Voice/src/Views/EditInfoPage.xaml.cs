@@ -235,7 +235,7 @@ namespace Voice.Views
             // Both permissions are always requested: the non-short-circuit & awaits the camera
             // check even when storage is denied. On denial the method returns before the float
             // button is shown again, so that is left to the picker-cancel callback.
-            if (!(await Controls.HelperCheckPermission.CheckPermissionsAsync(Permission.Storage) & await Controls.HelperCheckPermission.CheckPermissionsAsync(Permission.Camera))) return;
+            if (!(await HelperCheckPermission.CheckPermissionsAsync(Permission.Storage) & await HelperCheckPermission.CheckPermissionsAsync(Permission.Camera))) return;
 
             ImageSource first = await _imagePickerService.PickImageAsync();
             MainTabbedPage.ShowFloatButton(true);
@@ -273,7 +273,7 @@ namespace Voice.Views
             Helpers.Helper.IsHeadImage = false;
             Helpers.Helper.IsEditSkillImageSize = false;
             MainTabbedPage.ShowFloatButton(false);
-            if (!(await Controls.HelperCheckPermission.CheckPermissionsAsync(Permission.Storage) & await Controls.HelperCheckPermission.CheckPermissionsAsync(Permission.Camera))) return;
+            if (!(await HelperCheckPermission.CheckPermissionsAsync(Permission.Storage) & await HelperCheckPermission.CheckPermissionsAsync(Permission.Camera))) return;
 
             ImageSource first = await _showimagePickerService.PickImageAsync();
             MainTabbedPage.ShowFloatButton(true);

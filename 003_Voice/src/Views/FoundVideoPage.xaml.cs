@@ -10,7 +10,6 @@ namespace Voice.Views
 
     using PanCardView;
     using PanCardView.EventArgs;
-    using PanCardView.Extensions;
     using Xamarin.Forms.Internals;
     using Aliyun.OSS;
     using Plugin.Media.Abstractions;

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Extensions;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
@@ -19,12 +18,10 @@ using DLToolkit.Forms.Controls;
 using Refractored.XamForms.PullToRefresh;
 using Plugin.Calendars.Abstractions;
 using Plugin.Toast;
-using FFImageLoading.Forms.Placeholders;
 using FFImageLoading;
 using FFImageLoading.Cache;
 using FFImageLoading.Work;
 using FFImageLoading.Transformations;
-using FFImageLoading.Helpers.Exif;
 
 namespace Voice.Views
 {

@@ -18,10 +18,7 @@ using FFImageLoading.Forms;
 
 using DLToolkit.Forms.Controls;
 
-using PanCardView.Processors;
 
-using HtmlLabel.Forms.Plugin.Abstractions;
-using HtmlLabel.Forms.Plugin;
 
 using Refractored.XamForms.PullToRefresh;
 

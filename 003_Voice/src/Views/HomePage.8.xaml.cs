@@ -8,7 +8,6 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Plugin.Screenshot;
 using Voice.Controls;
 using Rg.Plugins.Popup.Services;
 using Microsoft.AspNetCore.SignalR.Client;

@@ -1,4 +1,3 @@
-using PanCardView.Extensions;
 using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using System;

@@ -10,7 +10,6 @@ using FFImageLoading.Forms;
 using System.ComponentModel;
 using Rg.Plugins.Popup.Extensions;
 using PanCardView.EventArgs;
-using PanCardView.Processors;
 using Voice.Models;
 
 namespace Voice.Views

@@ -33,7 +33,6 @@ namespace Voice.Views
     };
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views\\LobbyPage.xaml")]
     public partial class LobbyPage : ContentPage
     {
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)
@@ -41,17 +40,17 @@ namespace Voice.Views
 
             // A null CommandParameter converts to 0, which is the value an empty seat binds as its
             // user_id.
-            var id = Convert.ToInt32(((TapGestureRecognizer)sender).CommandParameter);
+            var id = Convert.ToInt32(((TappedEventArgs)e).Parameter);
 
 
             // Tapping one's own seat opens one's own detail page. The return keeps the other-user
             // profile from also being pushed.
-            if (App.Userinfo.user.user_id == id)
+            if (viewModel.UserData?.user_id == id)
             {
-                DbHelper.GetInstance().ToDetail(this.Navigation);
+                this.Navigation.PushAsync(new AboutMePage(id));
                 return;
             };
-            this.Navigation.PushAsync(new OtherUserInfoPage(id));
+            this.Navigation.PushAsync(new AboutMePage(id));
         }
 
         /// <summary>

@@ -524,7 +524,7 @@ namespace Voice.Views
                 }
                 else
                 {
-                    AlertPopPage otherPopPage = new AlertPopPage("Akeygifts_OK");
+                    AlertPopPage otherPopPage = new AlertPopPage("Akeygifts_OK", null);
                     otherPopPage.Result += (object sender1, bool answer) =>
                     {
                         if (answer)

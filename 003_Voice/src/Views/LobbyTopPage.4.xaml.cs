@@ -162,7 +162,7 @@ namespace Voice.Views
                 var sexImage = new Image
                 {
                     BackgroundColor = Color.Transparent,
-                    Source = new ImageSourceConverter().ConvertFromInvariantString("sexWIcon.png") as ImageSource,
+                    Source = new Xamarin.Forms.ImageSourceConverter().ConvertFromInvariantString("sexWIcon.png") as ImageSource,
                     VerticalOptions = LayoutOptions.Center,
                     WidthRequest = 10,
                     HeightRequest = 10,
@@ -177,7 +177,7 @@ namespace Voice.Views
                             Setters = {
                                 new Setter() {
                                     Property = Image.SourceProperty,
-                                    Value = new ImageSourceConverter().ConvertFromInvariantString("sexWIcon.png")
+                                    Value = new Xamarin.Forms.ImageSourceConverter().ConvertFromInvariantString("sexWIcon.png")
                                 }
                             }
                         },
@@ -187,7 +187,7 @@ namespace Voice.Views
                             Setters = {
                                 new Setter() {
                                     Property = Image.SourceProperty,
-                                    Value = new ImageSourceConverter().ConvertFromInvariantString("sexMIcon.png")
+                                    Value = new Xamarin.Forms.ImageSourceConverter().ConvertFromInvariantString("sexMIcon.png")
                                 }
                             }
                         }

@@ -24,7 +24,6 @@ using Rg.Plugins.Popup.Services;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.Permissions;
 using DLToolkit.Forms.Controls;
-using Plugin.Toast.Abstractions;
 using ImageCircle.Forms.Plugin;
 using FFImageLoading.Transformations;
 using Xamarin.Agora.Full.Forms;

@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Newtonsoft.Json.Linq;
-using Plugin.Screenshot;
 using DLToolkit.Forms.Controls;
 
 namespace Voice.Views

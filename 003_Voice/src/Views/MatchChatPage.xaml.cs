@@ -3,7 +3,6 @@ using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 using Newtonsoft.Json;
 using Plugin.AudioRecorder;
-using PanCardView.Extensions;
 using Refractored.XamForms.PullToRefresh;
 using System;
 using System.Collections.Generic;

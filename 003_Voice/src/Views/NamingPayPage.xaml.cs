@@ -139,7 +139,7 @@ namespace Voice.Views
                 CrossToastPopUp.Current.ShowToastSuccess("支付成功");
                 Navigation.PushAsync(new NamingRightPage());
                 Navigation.PopAllPopupAsync();
-                Navigation.PushPopupAsync(new BaseAlertPopPage("NamingAlert"));
+                Navigation.PushPopupAsync(new BaseAlertPopPage("NamingAlert", ""));
             }
             else
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -178,7 +178,7 @@ namespace Voice.Views
             if (urldata.rtype == "link")
             {
                 string _Dlink = urldata.content.IndexOf('?') >= 0 ? urldata.content + "&t1=" + DateTime.Now.Ticks.ToString() : urldata.content + "?t1=" + DateTime.Now.Ticks.ToString();
-                shareSDK.ShowShareUI(title: ShareTitle, deepLink: _Dlink, content: ShareContent, imageData: ShareMediaImageUrl, linkUrl: _Dlink, name: shareChannel.ToString(), isShortLink: false);
+                shareSDK.ShowShareUI(ShareTitle, _Dlink, ShareContent, ShareMediaImageUrl, _Dlink, shareChannel.ToString(), false);
             }
             else if (urldata.rtype == "cmd")
             {

@@ -250,7 +250,7 @@ namespace Voice.Views
             };
             namingLabel.SetBinding (Label.TextProperty, "UserInfoHobby.naming");
             namingFrame.Content = namingLabel;
-            namingLayout.Children.Add (namingFrame);
+            ((System.Collections.Generic.ICollection<View>)namingLayout.Children).Add (namingFrame);
 
             var namingIcon = new Image
             {
@@ -265,7 +265,7 @@ namespace Voice.Views
             namingIcon.Triggers.Add (CreateDataTrigger (typeof (Image), "UserInfoHobby.naming_type", BindingMode.TwoWay, "2", Image.SourceProperty, ImageSource.FromFile ("Naming_Week02.png")));
             namingIcon.Triggers.Add (CreateDataTrigger (typeof (Image), "UserInfoHobby.naming_type", BindingMode.TwoWay, "3", Image.SourceProperty, ImageSource.FromFile ("Naming_Month02.png")));
             namingIcon.Triggers.Add (CreateDataTrigger (typeof (Image), "UserInfoHobby.naming_type", BindingMode.TwoWay, "4", Image.SourceProperty, ImageSource.FromFile ("Naming_Year02.png")));
-            namingLayout.Children.Add (namingIcon);
+            ((System.Collections.Generic.ICollection<View>)namingLayout.Children).Add (namingIcon);
 
             nickLayout.Children.Add (namingLayout);
             infoLayout.Children.Add (nickLayout);

@@ -2,6 +2,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using NavigationPage = Xamarin.Forms.NavigationPage;
+using Application = Xamarin.Forms.Application;
+using ListView = Xamarin.Forms.ListView;
 using Voice.Models;
 using Voice.Services;
 using System;
@@ -392,7 +395,7 @@ namespace Voice.Views
                 // The 100 ms delay lets the list lay out newly added items before scrolling. With
                 // no Model given, it scrolls to the last item; an empty list does nothing.
                 Task.Delay(100).ContinueWith(t => Device.BeginInvokeOnMainThread(() => { 
-                MessagesListView.ScrollTo(Model, position: ScrollToPosition.End, animate: false);
+                MessagesListView.ScrollTo(Model, position: ScrollToPosition.End, animated: false);
                 }));
             }
         }

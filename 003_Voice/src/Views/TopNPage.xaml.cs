@@ -15,7 +15,6 @@ using Xamarin.Forms.Internals;
 using Plugin.Toast.Abstractions;
 using PanCardView;
 using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Animations;
 using Xamarin.Essentials;
 using Plugin.Geolocator.Abstractions;
 

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Navigation;
 using Rg.Plugins.Popup.Extensions;
 
 using Rg.Plugins.Popup.Extensions;

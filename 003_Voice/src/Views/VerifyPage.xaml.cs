@@ -128,7 +128,7 @@ namespace Voice.Views
         {
             base.OnDisappearing();
             // This ends page tracking for analytics under the page's type name.
-            DependencyService.Get<Helpers.ICommonTools>().UmengOnPageEnd(this.GetType().ToString());//友盟
+            DependencyService.Get<ICommonTools>().UmengOnPageEnd(this.GetType().ToString());//友盟
         }
 
         protected override void OnAppearing()
@@ -172,7 +172,7 @@ namespace Voice.Views
             
             code_1.Focus();
             // This starts page tracking under the same name that OnDisappearing uses to end it.
-            DependencyService.Get<Helpers.ICommonTools>().UmengOnPageStart(this.GetType().ToString());//友盟
+            DependencyService.Get<ICommonTools>().UmengOnPageStart(this.GetType().ToString());//友盟
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using Refractored.XamForms.PullToRefresh;
 using Voice.ViewModels;
 using Plugins.Toast;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 
 namespace Voice.Views
 {

@@ -5,6 +5,7 @@ using Voice.ViewModels;
 using Application = Xamarin.Forms.Application;
 using Plugin.Toast;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 using Voice.Models;

@@ -6,6 +6,8 @@ using Voice.Models;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using NavigationPage = Xamarin.Forms.NavigationPage;
+using Page = Xamarin.Forms.Page;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.Views

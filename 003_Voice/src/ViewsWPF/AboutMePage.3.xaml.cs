@@ -6,14 +6,12 @@ using System.Runtime.Serialization.Json;
 using System.Web;
 using Voice.Helpers;
 using Voice.Models;
-using Voice.ViewsIOS;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
     [QueryProperty(nameof(User_id), "user_id")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AboutMePage : ContentPage
     {
         /// <summary>

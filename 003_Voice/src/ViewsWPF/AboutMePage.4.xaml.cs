@@ -1,8 +1,5 @@
 using PanCardView;
-using PanCardView.Animations;
 using PanCardView.Controls;
-using PanCardView.Enums;
-using PanCardView.Extensions;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -14,7 +11,6 @@ using Microsoft.AspNetCore.SignalR.Client;
 namespace Voice.ViewsWPF
 {
     [QueryProperty(nameof(User_id), "user_id")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 
 
     public partial class AboutMePage : ContentPage

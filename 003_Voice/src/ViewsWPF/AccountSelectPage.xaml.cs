@@ -51,7 +51,7 @@ namespace Voice.ViewsWPF
             }
             else
             {
-                Navigation.PushAsync(new AddBankCardPage());
+                Navigation.PushAsync(new Views.AddBankCardPage());
             }
         }
 

@@ -1,6 +1,5 @@
 using System;
 using Voice.ViewsWPF;
-using Voice.ViewsMAC;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -13,7 +13,6 @@ using Voice.ViewModels;
 using Voice.Models;
 using Voice.Services;
 using Plugin.Settings;
-using Voice.CustomRenderer;
 using Voice.Helpers;
 using System.Runtime.CompilerServices;
 using Plugin.FilePicker;

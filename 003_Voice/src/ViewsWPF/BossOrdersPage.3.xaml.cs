@@ -5,11 +5,8 @@ using Plugin.Toast;
 using FFImageLoading.Forms;
 using Acr.UserDialogs;
 using System.Net.Http;
-using Voice.Controls.Group;
-using Voice.Controls.Group.Toolbar;
 using System.Timers;
 using Voice.ViewModels;
-using Voice.Models.OSS;
 using Aliyun.OSS;
 using Voice.Controls;
 using Rg.Plugins.Popup.Extensions;
@@ -18,7 +15,6 @@ using Voice.Controls.Touch;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BossOrdersPage : ContentPage
     {
         /// <summary>

@@ -7,9 +7,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Voice.Controls.Touch;
 using Voice.Models;
-using Voice.Models.ChatHub;
 using Voice.ViewModels;
-using Voice.ViewsWPF.EmojiCharts;
 using Xamarin.Forms;
 
 namespace Voice.ViewsWPF

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BossOrdersPage : ContentPage
     {
         /// <summary>

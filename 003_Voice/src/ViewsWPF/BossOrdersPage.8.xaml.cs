@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class BossOrdersPage : ContentPage
 	{
 		private DataTemplate CreateSelectedUserTemplate()

@@ -32,11 +32,8 @@ namespace Voice.ViewsWPF
 
         private bool _isAnimate;
 
-        private List<MessageData> giftShowingArr;
 
-        private bool isShowing;
 
-        private int iShowingStatusTime;
 
         /// <summary>
         /// Runs the room-conflict checks before anything else. If the user is already in a system
@@ -49,7 +46,7 @@ namespace Voice.ViewsWPF
             CanRefreshing = true;
             giftShowingArr = new List<MessageData>();
             InitializeComponent();
-            NavigationPage.SetHasNavigationBar(this, visible: false);
+            NavigationPage.SetHasNavigationBar(this, false);
             if (Settings.HasSystemRoom > 0)
             {
                 AlertPopPage alertPopPage = new AlertPopPage("MessageBox_OK", "", "您正在系统推荐房间，无法使用尊享下单");
@@ -57,7 +54,7 @@ namespace Voice.ViewsWPF
                 {
                     if (answer)
                     {
-                        DependencyService.Get<IWPF>().Close(base.Title, this, canMini: true, canClose: false);
+                        DependencyService.Get<IWPF>().Close(base.Title, this, true, false);
                     }
                 };
                 Navigation.PushModalAsync(alertPopPage);
@@ -69,7 +66,7 @@ namespace Voice.ViewsWPF
                 {
                     if (answer)
                     {
-                        DependencyService.Get<IWPF>().Close(base.Title, this, canMini: true, canClose: false);
+                        DependencyService.Get<IWPF>().Close(base.Title, this, true, false);
                     }
                 };
                 Navigation.PushModalAsync(alertPopPage2);
@@ -117,7 +114,7 @@ namespace Voice.ViewsWPF
                     {
                         if (answer)
                         {
-                            DependencyService.Get<IWPF>().Close(base.Title, null, canMini: true, canClose: true);
+                            DependencyService.Get<IWPF>().Close(base.Title, null, true, true);
                         }
                     };
                     Navigation.PushModalAsync(alertPopPage3);
@@ -131,7 +128,7 @@ namespace Voice.ViewsWPF
                     Device.BeginInvokeOnMainThread(delegate
                     {
                         Navigation.PushModalAsync(new AlertPopPage("MessageBox_OK", "", "您访问的房间已关闭"));
-                        DependencyService.Get<IWPF>().Close(base.Title, null, canMini: true, canClose: true);
+                        DependencyService.Get<IWPF>().Close(base.Title, null, true, true);
                     });
                 });
                 // InitRoomData picks the final room_id here. The gift-show subscription is keyed
@@ -155,7 +152,7 @@ namespace Voice.ViewsWPF
                     leaveHome();
                     Device.BeginInvokeOnMainThread(delegate
                     {
-                        DependencyService.Get<IWPF>().Close(base.Title, null, canMini: true, canClose: false);
+                        DependencyService.Get<IWPF>().Close(base.Title, null, true, false);
                     });
                 });
                 MessagingCenter.Subscribe(this, "ROOM_IS_KICKING", delegate (BossOrderViewModel sender)
@@ -164,7 +161,7 @@ namespace Voice.ViewsWPF
                     Device.BeginInvokeOnMainThread(delegate
                     {
                         Navigation.PushModalAsync(new AlertPopPage("MessageBox_OK", "", "您被管家踢出了房间"));
-                        DependencyService.Get<IWPF>().Close(base.Title, null, canMini: true, canClose: false);
+                        DependencyService.Get<IWPF>().Close(base.Title, null, true, false);
                     });
                 });
                 MessagingCenter.Subscribe(this, MessageService.MESSAGE_NOTICE, delegate (MessageService sender, MessageData arg)
@@ -196,7 +193,7 @@ namespace Voice.ViewsWPF
                                 {
                                     Device.BeginInvokeOnMainThread(delegate
                                     {
-                                        DependencyService.Get<IWPF>().OpenWindows(new TopUpPage(), 602, 602, 0, 1, 0, -1, -1, move: false, "-1", Pop: true, isPush: false, pass: false);
+                                        DependencyService.Get<IWPF>().OpenWindows(new TopUpPage(), 602, 602, 0, 1, 0, -1, -1, false, "-1", true, false, false);
                                     });
                                 }
                             };
@@ -274,7 +271,7 @@ namespace Voice.ViewsWPF
                 {
                     if (answer)
                     {
-                        DependencyService.Get<IWPF>().Close(base.Title, null, canMini: true, canClose: true);
+                        DependencyService.Get<IWPF>().Close(base.Title, null, true, true);
                     }
                 };
                 Navigation.PushModalAsync(alertPopPage);
@@ -285,13 +282,13 @@ namespace Voice.ViewsWPF
         {
             if (!Helper.IsFastClick(400))
             {
-                DependencyService.Get<IWPF>().Mini(base.Title, null, canMini: true, canClose: true);
+                DependencyService.Get<IWPF>().Mini(base.Title, null, true, true);
             }
         }
 
         private void OneOrderClick(object sender, EventArgs e)
         {
-            DependencyService.Get<IWPF>().OpenWindows(new OneOrderPage(viewModel.Orders, viewModel.Room.hb_id, viewModel.Room), 802, 602, 0, 1, 0, -1, -1, move: false, "-1", Pop: true, isPush: false, pass: false);
+            DependencyService.Get<IWPF>().OpenWindows(new OneOrderPage(viewModel.Orders, viewModel.Room.hb_id, viewModel.Room), 802, 602, 0, 1, 0, -1, -1, false, "-1", true, false, false);
         }
 
         public void EndRefreshing()

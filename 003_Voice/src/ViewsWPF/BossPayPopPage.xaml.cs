@@ -63,7 +63,7 @@ namespace Voice.ViewsWPF
             // The popup is closed before the confirmation window opens at 402 by 612.
             Navigation.PopPopupAsync(true);
             var window = DependencyService.Get<IWPF>();
-            window.OpenWindows(new ConfirmAnOrderPage(selected, 1, Room), 402, 612);
+            window.OpenWindows(new Views.ConfirmAnOrderPage(selected, 1, Room), 402, 612);
         }
 
 

@@ -2,12 +2,10 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
-using Voice.Api;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Essentials;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Voice.ViewsApp;
 namespace Voice.ViewsWPF
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]

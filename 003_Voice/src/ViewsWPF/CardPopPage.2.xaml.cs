@@ -171,7 +171,7 @@ namespace Voice.ViewsWPF
 			for (var type = 1; type <= namingIcons.Length; type++)
 				namingIcon.Triggers.Add(Trigger(typeof(CachedImage), new Binding("UserInfo.naming_type", BindingMode.TwoWay), type.ToString(),
 					Set(CachedImage.SourceProperty, ImageSource.FromFile(namingIcons[type - 1]))));
-			namingLayout.Children.Add(namingIcon);
+			((Layout<View>)namingLayout).Children.Add(namingIcon);
 
 			titleRow.Children.Add(namingLayout);
 			cardContent.Children.Add(titleRow);

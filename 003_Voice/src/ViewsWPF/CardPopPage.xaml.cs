@@ -248,7 +248,7 @@ namespace Voice.ViewsWPF
             if (list != null)
             {
                 PopupNavigation.Instance.PopAllAsync(true);
-                DependencyService.Get<IWPF>().OpenWindows(new ConfirmAnOrderPage(list, viewModel.HB_ID, Room), 402, 612, 0, 1, 0, -1, -1, false, "-1", true, false, false);
+                DependencyService.Get<IWPF>().OpenWindows(new Views.ConfirmAnOrderPage(list, viewModel.HB_ID, Room), 402, 612, 0, 1, 0, -1, -1, false, "-1", true, false, false);
             }
         }
         //---抱下麦

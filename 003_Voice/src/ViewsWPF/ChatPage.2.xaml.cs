@@ -15,7 +15,6 @@ using System.Linq;
 using Plugin.Toast;
 using SQLite;
 using static Voice.App;
-using Voice.Pages;
 
 namespace Voice.ViewsWPF
 {

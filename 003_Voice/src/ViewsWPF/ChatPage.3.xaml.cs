@@ -7,26 +7,17 @@ using Xamarin.Forms;
 
 using Acr.UserDialogs;
 using Voice.Controls;
-using Fendevo.H2o.Models;
 using System.IO;
 using System.Net.Http;
 using ImageCircle.Forms.Plugin.Abstractions;
 
-using Voice.Layout.LobbyPage;
-using Voice.Layout;
 using Rg.Plugins.Popup.Pages;
 using Plugin.AudioRecorder;
 using Rg.Plugins.Popup.Contracts;
-using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Services;
-using Voice.Layout.Popup;
-using Fendevo.H2o.Messages;
-using Voice.Layout.TabbedPage;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
 using Voice.ViewModels;
-using Xamarin.Forms.Extended;
-using Voice.Api;
 
 namespace Voice.ViewsWPF
 {

@@ -1,4 +1,3 @@
-using Voice.Api;
 using Voice.Controls;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -6,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatPage : ContentPage
     {
         /// <summary>

@@ -241,7 +241,7 @@ namespace Voice.ViewsWPF
                 {
                     ObservableCollection<RoomQueueData> ConfirmAnOrderData = new ObservableCollection<RoomQueueData>();
                     ConfirmAnOrderData.Add(RoomQueueData);
-                    DependencyService.Get<IWPF>().OpenWindows(new ConfirmAnOrderPage(ConfirmAnOrderData,RoomQueueData.hobby_id), 402, 612, 0, 1, 0, -1, -1, false, "-1", true, false, false);
+                    DependencyService.Get<IWPF>().OpenWindows(new Views.ConfirmAnOrderPage(ConfirmAnOrderData,RoomQueueData.hobby_id), 402, 612, 0, 1, 0, -1, -1, false, "-1", true, false, false);
                 });
             }
         }

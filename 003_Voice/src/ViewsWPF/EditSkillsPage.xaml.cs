@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Voice.Helpers.Actions;
 using Voice.ViewModels;
 using Voice.ViewsWPF;
 using Voice.Models;

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using Voice.ViewsWPF;
 using Voice.ViewModels;
 using Voice.Models;
-using static Voice.Models.Contents;
 
 namespace Voice.ViewsWPF
 {
@@ -230,7 +229,7 @@ namespace Voice.ViewsWPF
         {
             // Without a microphone an alert page opens instead of the recording popup. The popup
             // is told this page's name as its content target.
-            var hasMic = DependencyService.Get<Voice.ViewsWPF.IPcRecorder>().HasMic();
+            var hasMic = DependencyService.Get<IPcRecorder>().HasMic();
             if (!hasMic)
             {
                 Navigation.PushModalAsync(new AlertPopPage("NULLVOICE_CONFIRM", "", ""));

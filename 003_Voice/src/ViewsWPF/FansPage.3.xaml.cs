@@ -2,7 +2,6 @@ using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 using System;
 using System.Collections.Generic;
-using Voice.Server;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -6,7 +6,6 @@ using Voice.Models;
 using Voice.Services;
 using Voice.Views;
 using Voice.Helpers;
-using Voice.Cells;
 using System.Threading.Tasks;
 using Voice.Controls;
 using System.Net.Http;

@@ -10,13 +10,11 @@ using FFImageLoading.Forms;
 using PanCardView;
 
 using Voice.ViewModels;
-using Voice.ModelsV;
 
 using Voice.ViewsWPF;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FoundFPage : ContentPage
     {
         /// <summary>

@@ -9,8 +9,6 @@ using Voice.Helpers;
 using Voice.Models;
 using Voice.Services;
 using Voice.ViewModels;
-using Voice.ViewsAndroid;
-using Voice.ViewsMultiTabs;
 using Voice.ViewsWPF;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using Voice.CustomRenderers;
 using Voice.Models;
 using Voice.Services;
 using System;

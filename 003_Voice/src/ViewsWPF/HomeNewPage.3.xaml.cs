@@ -3,14 +3,12 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using Refractored.XamForms.PullToRefresh;
-using Voice.Api;
 using Voice.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomeNewPage : ContentPage
     {
         /// <summary>

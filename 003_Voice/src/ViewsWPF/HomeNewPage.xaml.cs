@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 using System.Net.Http;
 using Voice.Models;
-using Voice.AgoraHelpers;
 using Plugin.Toast;
 
 using Refractored.XamForms.PullToRefresh;
@@ -15,7 +14,6 @@ using Plugin.Media;
 using Newtonsoft.Json;
 using Plugin.Calendars;
 using Plugin.Calendars.Abstractions;
-using HtmlLabel.Forms.Plugin.Abstractions;
 using System.Net.Http.Headers;
 using Newtonsoft.Json.Linq;
 using Point = System.Drawing.Point;

@@ -228,7 +228,7 @@ namespace Voice.ViewsWPF
             };
             NamingLabel.SetBinding(Label.TextProperty, "naming");
             NamingFrame.Content = NamingLabel;
-            VIPStackView.Children.Add(NamingFrame);
+            ((Layout<View>)VIPStackView).Children.Add(NamingFrame);
 
             // This image is added after the frame and has no constraints, so it also sits at the
             // origin and is drawn on top of the frame's left end.
@@ -293,7 +293,7 @@ namespace Voice.ViewsWPF
                     }
                 }
             });
-            VIPStackView.Children.Add(NamingImage);
+            ((Layout<View>)VIPStackView).Children.Add(NamingImage);
             NameStack.Children.Add(VIPStackView);
 
             // EndAndExpand pushes this stack to the right end of the name line, after the badge.

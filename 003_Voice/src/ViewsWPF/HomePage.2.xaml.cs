@@ -8,27 +8,20 @@ using Voice.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Voice.CellsWPF;
 using Plugin.Toast;
 using Rg.Plugins.Popup.Services;
 using System.Linq;
-using Voice.ViewModelsWPF;
-using Voice.ViewsMobile;
 using Voice.CustomCellsWPF;
 using Xamarin.Agora.Full.Forms;
 using FFImageLoading;
 using Acr.UserDialogs;
-using Plugin.Screenshot;
-using Voice.Services.ApiLogin;
 using System.Collections;
-using static Voice.CellsWPF.FansModelCell;
 using Microsoft.AspNetCore.SignalR.Client;
 using System.Net.Http;
 
 namespace Voice.ViewsWPF
 {
     [QueryProperty(nameof(User_id), "user_id")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         /// <summary>
@@ -383,7 +376,7 @@ namespace Voice.ViewsWPF
         {
             //登出保留資料
             UserService.Logout(false, true, true);
-            DependencyService.Get<IWPF>().Logout(new LoginBPage());
+            DependencyService.Get<IWPF>().Logout(new Views.LoginBPage());
         }
 
         private void MyVip_Tapped(object sender, EventArgs e)
@@ -494,7 +487,7 @@ namespace Voice.ViewsWPF
                         AgoraService.Current.EndSession();
                     }
 
-                    DependencyService.Get<IWPF>().Logout(new LoginBPage());
+                    DependencyService.Get<IWPF>().Logout(new Views.LoginBPage());
                 }
                 else
                 {

@@ -36,19 +36,19 @@ namespace Voice.ViewsWPF
                     // the extra window arguments; anything else is treated as a private chat.
                     if (message.MessageData.Msg_type == MessageService.MESSAGE_TYPE_SYSTEM)
                     {
-                        DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(new SystemMsgsPage(), 650, 680, 0, 1, 2);
+                        DependencyService.Get<IWPF>().OpenWindows(new SystemMsgsPage(), 650, 680, 0, 1, 2);
                     }
                     else if (message.MessageData.Msg_type == MessageService.MESSAGE_TYPE_INTERACTION)
                     {
-                        DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(new InteractPage(), 650, 680, 0, 1, 2);
+                        DependencyService.Get<IWPF>().OpenWindows(new InteractPage(), 650, 680, 0, 1, 2);
                     }
                     else if (message.MessageData.Msg_type == MessageService.MESSAGE_TYPE_ORDER_PUSH)
                     {
-                        DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(new OrderPushPage(), 650, 680, 0, 1, 2);
+                        DependencyService.Get<IWPF>().OpenWindows(new OrderPushPage(), 650, 680, 0, 1, 2);
                     }
                     else
                     {
-                        DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(new ChatPage(message.MessageData), 652, 682);
+                        DependencyService.Get<IWPF>().OpenWindows(new ChatPage(message.MessageData), 652, 682);
                         // The title is set after OpenWindows so it applies to the chat window just
                         // opened.
                         int user_id = infoViewModel.UserInfo.user_id;
@@ -57,7 +57,7 @@ namespace Voice.ViewsWPF
                         // latest message the peer is the recipient, otherwise the sender.
                         string title = message.MessageData == null ? "" : message.MessageData.User_id == user_id ? message.MessageData.To_user_name : message.MessageData.User_name;
                         title = title + "- 私聊";
-                        DependencyService.Get<Voice.ViewsWPF.IWPF>().SetWindowTitle(title,true);
+                        DependencyService.Get<IWPF>().SetWindowTitle(title,true);
                     }
                 });
             }
@@ -70,7 +70,7 @@ namespace Voice.ViewsWPF
         {
             // The login popup is hidden after the window opens so it is not left over the home
             // page.
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(WPFHelper.InitMain(typeof(MySkillsAddPage)), 1002, 682);
+            DependencyService.Get<IWPF>().OpenWindows(WPFHelper.InitMain(typeof(MySkillsAddPage)), 1002, 682);
 
 
             if (popupLoginView != null) popupLoginView.IsVisible = false;
@@ -85,7 +85,7 @@ namespace Voice.ViewsWPF
             mypai.IsVisible = false;
             if (popupLoginView != null) popupLoginView.IsVisible = false;
 
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(WPFHelper.InitMain(typeof(SetBlacklistPage)), 1002, 682);
+            DependencyService.Get<IWPF>().OpenWindows(WPFHelper.InitMain(typeof(SetBlacklistPage)), 1002, 682);
 
 
 
@@ -105,7 +105,7 @@ namespace Voice.ViewsWPF
             // arg comes from the menu binding; a null or non-LatestMessageViewModel value fails on
             // MessageData.
             var message = arg as LatestMessageViewModel;
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(new ChatPage(message.MessageData), 652, 682);
+            DependencyService.Get<IWPF>().OpenWindows(new ChatPage(message.MessageData), 652, 682);
         }
         #endregion
 
@@ -122,7 +122,7 @@ namespace Voice.ViewsWPF
             // Same peer rule as the chat title: the profile shown is always the other user in the
             // conversation.
             var toUserid = message.IsMessageSendByMe ? message.MessageData.To_user_id : message.MessageData.User_id;
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(new AboutMePage(toUserid), 652, 682);
+            DependencyService.Get<IWPF>().OpenWindows(new AboutMePage(toUserid), 652, 682);
         }
         #endregion
         /// <summary>
@@ -137,7 +137,7 @@ namespace Voice.ViewsWPF
             var toUserid = message.IsMessageSendByMe ? message.MessageData.To_user_id : message.MessageData.User_id;
             SkillsSpecificationsPage skillsSpecificationsPage = new SkillsSpecificationsPage();
             skillsSpecificationsPage.user_id = toUserid;
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(skillsSpecificationsPage, 652, 682);
+            DependencyService.Get<IWPF>().OpenWindows(skillsSpecificationsPage, 652, 682);
         }
         #endregion
 
@@ -211,9 +211,9 @@ namespace Voice.ViewsWPF
             var sr = item.BindingContext as UserInfoData;
             var userid = sr.user_id;
 
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(new AboutMePage(userid), 652, 682);
+            DependencyService.Get<IWPF>().OpenWindows(new AboutMePage(userid), 652, 682);
 
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().SetWindowTitle(sr.nick_name + "的资料",false);
+            DependencyService.Get<IWPF>().SetWindowTitle(sr.nick_name + "的资料",false);
 
         }
 
@@ -227,8 +227,8 @@ namespace Voice.ViewsWPF
             // this path needs a logged-in record in SQLite.
             UserLoginDB userInfoDB = db.GetUserLogin();
 
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(new ChatPage(userInfoDB.user_id, sr), 652, 682);
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().SetWindowTitle(sr.nick_name,false);
+            DependencyService.Get<IWPF>().OpenWindows(new ChatPage(userInfoDB.user_id, sr), 652, 682);
+            DependencyService.Get<IWPF>().SetWindowTitle(sr.nick_name,false);
         }
 
 
@@ -243,7 +243,7 @@ namespace Voice.ViewsWPF
             // list row.
             skillsSpecificationsPage.show_hobby_id = sr.hb_id;
             skillsSpecificationsPage.show_hobby_name = sr.hb_name;
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().OpenWindows(skillsSpecificationsPage, 652, 682);
+            DependencyService.Get<IWPF>().OpenWindows(skillsSpecificationsPage, 652, 682);
         }
 
         #endregion

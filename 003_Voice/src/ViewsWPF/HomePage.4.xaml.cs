@@ -7,18 +7,13 @@ using Voice.Controls.Touch;
 using Voice.CustomCellsWPF;
 using Voice.Models;
 using Voice.Services;
-using Voice.SignalR;
-using Voice.UserControls;
 using Voice.ViewModels;
-using Voice.YouhuaLibrary;
-using Voice.YouhuaLibrary.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
     [QueryProperty("User_id", "user_id")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
 

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Voice.Controls;
 using Voice.Views;
-using Voice.Resources;
 using Voice.ViewModels;
 using Plugin.Toast;
 using Acr.UserDialogs;

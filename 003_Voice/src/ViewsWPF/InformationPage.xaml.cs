@@ -69,7 +69,7 @@ namespace Voice.ViewsWPF
             {
                 if (arg == "success")
                 {
-                    this.Navigation.PushAsync(new HobbyPopPage());
+                    this.Navigation.PushAsync(new Views.HobbyPopPage());
                 }
                 else
                 {

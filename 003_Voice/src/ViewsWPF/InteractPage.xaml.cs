@@ -6,9 +6,7 @@ using System.Threading.Tasks;
 using Voice.ViewModels;
 using Voice.Models;
 using Voice.Services;
-using Voice.Services.API;
 using Voice.Controls;
-using Voice.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,8 +1,5 @@
 using System;
 using System.Net.Http;
-using Voice.Controls.Class;
-using Voice.Controls.ViewModels;
-using Voice.Controls.Views;
 using Voice.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;

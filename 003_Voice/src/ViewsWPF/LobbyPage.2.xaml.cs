@@ -9,7 +9,6 @@ using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using Voice.Services;
 using Rg.Plugins.Popup.Pages;
-using System.Web.Services.Description;
 using Acr.UserDialogs;
 using Voice.ViewModels;
 using Voice.Helpers;
@@ -105,7 +104,7 @@ namespace Voice.ViewsWPF
         async void MoreClicked(object sender, EventArgs e)
         {
             if (Helper.IsFastClick(400)) return;
-            TranslateExtension i18l = new Helpers.TranslateExtension();
+            TranslateExtension i18l = new TranslateExtension();
             string action;
             // Only the host whose id matches the room's CS user sees the leave-seat and notice
             // actions.
@@ -235,7 +234,6 @@ namespace Voice.ViewsWPF
 
         }
 
-        int iScrollCount = 0;
         /// <summary>
         /// //消息滚动到底部
         /// </summary>

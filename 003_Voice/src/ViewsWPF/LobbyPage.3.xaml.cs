@@ -10,8 +10,6 @@ using Voice.CustomCells;
 using Voice.Helpers;
 using Voice.Views;
 using Xamarin.Forms;
-using Voice.ViewsWPF.LobbyViewCell;
-using Voice.ViewsWPF.LobbyPopPage;
 using System.Net.WebSockets;
 
 namespace Voice.ViewsWPF
@@ -695,7 +693,6 @@ namespace Voice.ViewsWPF
         {
          
         }
-        Voice.Controls.Touch.TouchActionType tType;
         public bool isBool = false;
         /// <summary>
         /// Tracks press state so that only a drag that began with a press moves the box; Exited and

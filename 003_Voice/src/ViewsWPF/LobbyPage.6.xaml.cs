@@ -1,12 +1,10 @@
 using System;
 using FFImageLoading.Transformations;
-using Voice.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LobbyPage : ContentPage
     {
         public LobbyPage(System.Collections.ObjectModel.ObservableCollection<Live.Models.OnlineFriend> onlineFriends)

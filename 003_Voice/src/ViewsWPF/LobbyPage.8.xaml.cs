@@ -6,14 +6,11 @@ using Refractored.XamForms.PullToRefresh;
 using System;
 using System.Net.Http;
 using Voice;
-using Voice.SQLiteDB;
-using Voice.WebService;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Voice.Controls;
 
 using Voice.Helpers;

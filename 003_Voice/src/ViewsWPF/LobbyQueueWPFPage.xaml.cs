@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Voice.Helpers;
 using Voice.Models;
-using Voice.Repository;
 using Voice.ViewModels;
 using Voice.ViewsWPF;
 using Xamarin.Essentials;

@@ -17,6 +17,12 @@ namespace Voice.ViewsWPF
     public partial class LobbyRoomsPage : ContentPage
     {
         public LobbyRoomsViewModel viewModel;
+        /// <summary>
+        /// Set by the opener together with defaultCategory: the first appearing shows that category
+        /// instead of the first one.
+        /// </summary>
+        public bool FirstLoad;
+        public string defaultCategory;
 
         public LobbyRoomsPage()
         {
@@ -31,6 +37,12 @@ namespace Voice.ViewsWPF
         protected override async void OnAppearing()
         {
             var success = await viewModel.ExecuteLoadLobbyCategoryCommand();
+            if (success && FirstLoad && !string.IsNullOrEmpty(defaultCategory))
+            {
+                FirstLoad = false;
+                GetLobbys(defaultCategory, 0, 0);
+                return;
+            }
             if (success && viewModel.LobbysCategory.Count>0)
             {
                 GetLobbys(viewModel.LobbysCategory[0], 0, 0);

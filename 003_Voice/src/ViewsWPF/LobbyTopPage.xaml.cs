@@ -1,9 +1,7 @@
 using FFImageLoading.Forms;
 using System;
 using Voice.Controls;
-using Voice.Entitys;
 using Voice.Helpers;
-using Voice.Helpers.Api;
 using Voice.ViewModels;
 using Voice.ViewsWPF;
 using Xamarin.Forms;

@@ -4,13 +4,8 @@ using Voice.Models;
 using Xamarin.Forms;
 using Voice.Helpers;
 using Voice.ViewModels;
-using Voice.ViewsWPF.User;
-using Voice.ViewsWPF.Equipment;
-using Voice.Models.Req;
-using Voice.MyServices;
 using Voice.Services;
 using Newtonsoft.Json;
-using Voice.ViewsWPF.Shelter;
 using Plugin.Settings;
 
 namespace Voice.ViewsWPF

@@ -1,5 +1,4 @@
 using System.Timers;
-using Voice.Common;
 using Voice.Models;
 using Voice.Services;
 using Voice.ViewModels;
@@ -7,7 +6,6 @@ using Voice.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Voice.Services.BaseMethod;
 
 namespace Voice.ViewsWPF
 {

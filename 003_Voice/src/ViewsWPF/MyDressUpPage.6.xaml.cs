@@ -1,13 +1,11 @@
 using PanCardView.Controls;
 using Voice.Views;
-using Voice.Views.Short;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyDressUpPage : ContentPage
     {
         /// <summary>

@@ -19,7 +19,7 @@ namespace Voice.ViewsWPF
         {
             InitializeComponent();
 
-            NavigationPage.SetHasNavigationBar(this, true);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, true);
 
             // On iOS, page content is kept inside the safe-area insets.
             this.On<Xamarin.Forms.PlatformConfiguration.iOS>().SetUseSafeArea(true);
@@ -35,7 +35,7 @@ namespace Voice.ViewsWPF
             // counts are requested.
             if (userinfodb == null)
             {
-                Navigation.PushAsync(new LoginBPage());
+                Navigation.PushAsync(new Views.LoginBPage());
             }
             else
             {

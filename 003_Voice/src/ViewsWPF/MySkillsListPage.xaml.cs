@@ -23,11 +23,11 @@ namespace Voice.ViewsWPF
         void BtnClose(object sender, EventArgs e)
         {
             // The "我的设置" key and flags must match those passed to Mini.
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().Close("我的设置", this, true, false);
+            DependencyService.Get<IWPF>().Close("我的设置", this, true, false);
         }
         void BtnMin(object sender, EventArgs e)
         {
-            DependencyService.Get<Voice.ViewsWPF.IWPF>().Mini("我的设置", this, true, false);
+            DependencyService.Get<IWPF>().Mini("我的设置", this, true, false);
         }
     }
 }

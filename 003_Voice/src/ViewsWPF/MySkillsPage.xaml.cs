@@ -6,9 +6,7 @@ using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
 using Plugin.FilePicker.Abstractions;
 using Voice.ViewModels;
-using APICloudAgoraDownload;
 using Voice.Models;
-using Voice.PCAudio;
 using Voice.Helpers;
 using Voice.Services;
 

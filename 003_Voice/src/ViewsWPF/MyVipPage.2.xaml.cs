@@ -1,10 +1,7 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Voice.Model;
-using Voice.Helper;
 using Newtonsoft.Json.Linq;
-using Voice.Common;
 using Newtonsoft.Json;
 using Voice.Views;
 

@@ -6,7 +6,6 @@ using Plugin.Calendars;
 using Plugin.Calendars.Abstractions;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Osn;
 using Plugin.Toast;
 using DLToolkit.Forms.Controls;
 using PanCardView;
@@ -14,16 +13,13 @@ using FFImageLoading.Forms;
 using Microsoft.AspNetCore.SignalR.Client;
 using Refractored.XamForms.PullToRefresh;
 using Acr.UserDialogs;
-using Plugin.InputKit.Shared.Configs;
 using Plugin.InputKit.Shared.Controls;
 using Aliyun.OSS;
 using Xam.Plugin.TabView;
 using Newtonsoft.Json.Linq;
-using PollyAndMonkeys;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyVipPage : ContentPage
     {
         private DataTemplate CreateVipItemTemplate()

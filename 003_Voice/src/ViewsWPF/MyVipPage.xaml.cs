@@ -5,7 +5,6 @@ using Refractored.XamForms.PullToRefresh;
 using Voice.Models;
 using Voice.Resx;
 using Voice.Services;
-using Voice.Utils;
 using Voice.ViewModels;
 using Voice.Views;
 using Xamarin.Forms;

@@ -183,7 +183,7 @@ namespace Voice.ViewsWPF
             }
             else
             {
-                CouponPage page = new CouponPage();
+                Views.CouponPage page = new Views.CouponPage();
                 quan_content.BindingContext = page.BindingContext;
                 Task.Delay(200).ContinueWith((t) =>
                 {

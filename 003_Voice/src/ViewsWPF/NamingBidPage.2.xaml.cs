@@ -1,7 +1,6 @@
 using Aliyun.OSS;
 using Voice.ViewModels;
 using Voice.Views;
-using Voice.Views.Chat;
 using Voice.Controls;
 
 using Xamarin.Forms;

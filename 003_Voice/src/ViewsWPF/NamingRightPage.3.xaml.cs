@@ -22,7 +22,6 @@ using Voice.ViewModels;
 using Voice.ViewModels.BaseAppData;
 using Voice.ViewModels.Enum;
 using Voice.ViewModels.UserDates;
-using PanCardView.Enums;
 using PanCardView.EventArgs;
 using PanCardView.Effects;
 using PanCardView.Callbacks;

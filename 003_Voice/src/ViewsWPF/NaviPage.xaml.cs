@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Voice.CommonClass;
 using Voice.Controls;
 using Voice.Models;
 using Voice.Services;
@@ -49,7 +48,7 @@ namespace Voice.ViewsWPF
         public void Button1_Click(object sender, EventArgs e)
         {
             
-            Navigation.PushAsync(new PhoneloginPage());
+            Navigation.PushAsync(new Views.PhoneloginPage());
 
         }
 
@@ -65,7 +64,7 @@ namespace Voice.ViewsWPF
         public void Button3_Click(object sender, EventArgs e)
         {
 
-            Navigation.PushAsync(new PasswordChangePage());
+            Navigation.PushAsync(new Views.PasswordChangePage());
 
         }
 
@@ -121,7 +120,7 @@ namespace Voice.ViewsWPF
 
         async void PasswordChange_Click(object sender, System.EventArgs e)
         {
-            await Navigation.PushAsync(new PasswordChangePage());
+            await Navigation.PushAsync(new Views.PasswordChangePage());
         }
 
         async void playOrders_Click(object sender, System.EventArgs e)
@@ -382,7 +381,7 @@ namespace Voice.ViewsWPF
 
         void Button34_Click(object sender, System.EventArgs e)
         {
-            Navigation.PushAsync(new HobbyPopPage());
+            Navigation.PushAsync(new Views.HobbyPopPage());
         }
 
         void Button35_Click(object sender, System.EventArgs e)
@@ -419,7 +418,7 @@ namespace Voice.ViewsWPF
 
         void Button41_Click(object sender, System.EventArgs e)
         {
-            Navigation.PushAsync(new AddBankCardPage());
+            Navigation.PushAsync(new Views.AddBankCardPage());
         }
 
         void Button42_Click(object sender, System.EventArgs e)
@@ -441,7 +440,7 @@ namespace Voice.ViewsWPF
 
         void Button45_Click(object sender, System.EventArgs e)
         {
-            Navigation.PushAsync(new LoginBPage());
+            Navigation.PushAsync(new Views.LoginBPage());
         }
 
        

@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Voice.Base;
 using Voice.Controls;
 using Voice.Models;
 using Voice.Services;

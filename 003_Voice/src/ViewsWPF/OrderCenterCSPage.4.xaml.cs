@@ -1,11 +1,6 @@
 using FFImageLoading.Forms;
 using Plugin.Settings;
 using Voice.Models;
-using Voice.Service;
-using Voice.Shared;
-using Voice.ViewsWPF.WidgetCs;
-using Voice.ViewsWPF.WidgetHd;
-using Voice.ViewsWPF.WidgetRe;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
@@ -15,7 +10,6 @@ namespace Voice.ViewsWPF
     /// <summary>
     /// 客服-订单中心（APP入口）
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderCenterCSPage : ContentPage
     {
         private static readonly Color BorderLineColor = Color.FromHex("#E7EAF0");

@@ -70,7 +70,7 @@ namespace Voice.ViewsWPF
 
         }
 
-        private void TabViewControl_PositionChanged(object sender, PositionChangedEventArgs e)
+        private void TabViewControl_PositionChanged(object sender, Xam.Plugin.TabView.PositionChangedEventArgs e)
         {
             var position = e.NewPosition;
         }

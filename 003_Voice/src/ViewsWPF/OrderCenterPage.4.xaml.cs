@@ -1,14 +1,12 @@
 using System.Collections; // 导入IList<>泛型类
 using System.Collections.Generic;
 using Acr.UserDialogs;
-using Voice.Modes;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderCenterPage : ContentPage
     {
         /// <summary>

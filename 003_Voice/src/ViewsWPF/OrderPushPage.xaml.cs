@@ -60,7 +60,7 @@ namespace Voice.ViewsWPF
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-                Navigation.PushAsync(new LoginBPage());
+                Navigation.PushAsync(new Views.LoginBPage());
             });
         }
         public void ToContentPage(string page)

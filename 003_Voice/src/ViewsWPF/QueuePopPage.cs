@@ -10,8 +10,8 @@ namespace Voice.ViewsWPF
     {
         BossOrderViewModel viewModel;
 
-        BossOrdersPage BossPage;
-        public QueuePopPage(BossOrdersPage bossPage,object bindingContext)
+        Page BossPage;
+        public QueuePopPage(Page bossPage,object bindingContext)
         {
             InitializeComponent();
             // Any other binding context, including null, leaves BindingContext unset, so the Waits

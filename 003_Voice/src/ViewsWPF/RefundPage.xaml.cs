@@ -25,7 +25,7 @@ namespace Voice.ViewsWPF
         {
             // Pushed onto the navigation stack rather than replacing this page, so back returns
             // here.
-            Navigation.PushAsync(new PhoneVerifyPage());
+            Navigation.PushAsync(new Views.PhoneVerifyPage());
         }
     }
 }

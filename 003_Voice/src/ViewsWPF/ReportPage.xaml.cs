@@ -1,8 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Voice.Model;
-using Voice.API;
 using FFImageLoading.Forms;
 
 

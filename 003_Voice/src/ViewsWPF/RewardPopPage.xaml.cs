@@ -5,7 +5,6 @@ using Rg.Plugins.Popup.Extensions;
 using Voice.Models;
 using Voice.Services;
 using Voice.ViewModels;
-using Voice.ViewsTV;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

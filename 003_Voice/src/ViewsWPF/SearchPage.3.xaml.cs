@@ -1,6 +1,5 @@
 using DLToolkit.Forms.Controls;
 using FFImageLoading.Forms;
-using Voice.Common;
 using Voice.CustomCellsWPF;
 using Voice.Models;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using System.Text;
 using Voice.CustomCells;
 using Voice.Models;
 using Voice.ViewModels;
-using Voice.ViewsWPF.IM;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
@@ -338,7 +337,7 @@ namespace Voice.ViewsWPF
         /// </summary>
         void Hobby_SelectedIndexChanged(System.Object sender, System.EventArgs e)
         {
-            Picker picker = (Picker)sender;
+            Xamarin.Forms.Picker picker = (Xamarin.Forms.Picker)sender;
             if (picker.SelectedItem != null && picker.SelectedIndex > 0)
             {
                 ((HobbyData)picker.SelectedItem).hb_search_range.Add(new HbSearchRange { range_name = "价格", min = 0, max = 0 });

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SelectGamesPage : ContentPage
     {
         /// <summary>

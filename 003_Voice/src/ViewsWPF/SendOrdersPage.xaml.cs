@@ -513,13 +513,13 @@ namespace Voice.ViewsWPF
         {
             // Closing and minimising go through the platform IWPF service, keyed by this page's
             // Title.
-            DependencyService.Get<ViewsWPF.IWPF>().Close(this.Title, this, true, false);
+            DependencyService.Get<IWPF>().Close(this.Title, this, true, false);
         }
 
         //点击最小化
         private void BtnMin(object sender, EventArgs e)
         {
-            DependencyService.Get<ViewsWPF.IWPF>().Mini(this.Title, this, true, false);
+            DependencyService.Get<IWPF>().Mini(this.Title, this, true, false);
         }
 
         /// <summary>

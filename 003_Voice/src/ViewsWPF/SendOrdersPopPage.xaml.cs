@@ -9,10 +9,7 @@ namespace Voice.ViewsWPF
     using System.Linq;
     using System.Net.NetworkInformation;
     using Voice.Controls;
-    using Voice.Event;
-    using Voice.Helper;
     using Voice.Models;
-    using Voice.ModelsWPF.ScreenDesign;
     using Voice.ViewModels;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

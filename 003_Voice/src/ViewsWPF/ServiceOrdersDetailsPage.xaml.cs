@@ -1,7 +1,6 @@
 using System;
 
 using Xamarin.Forms;
-using Voice.Model;
 using Voice.Helpers;
 using Voice.Services;
 using Xamarin.Essentials;

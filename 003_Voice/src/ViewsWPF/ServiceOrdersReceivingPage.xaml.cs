@@ -1,11 +1,8 @@
-using AgoraDemoForm.Code.Core;
 using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Voice.Tool;
-using Voice.API;
 using Acr.UserDialogs;
 
 namespace Voice.ViewsWPF

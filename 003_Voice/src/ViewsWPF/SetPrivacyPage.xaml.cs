@@ -1,12 +1,10 @@
 using System;
-using Voice.Droid.LocalModels;
 using Plugin.Toast;
 using Refractored.XamForms.PullToRefresh;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 using Rg.Plugins.Popup.Services;
-using Voice.StyleTools;
 using Xamarin.Essentials;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Plugin.Calendars;

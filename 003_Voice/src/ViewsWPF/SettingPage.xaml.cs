@@ -29,7 +29,6 @@ using Voice.ViewModels;
 using Plugin.Geolocator.Abstractions;
 using Plugin.Geolocator;
 using Xam.Plugin.TabView;
-using FFImageLoading.Helpers;
 using Acr.UserDialogs;
 using DLToolkit.Forms.Controls;
 using Microsoft.AspNetCore.SignalR.Client;

@@ -1,22 +1,12 @@
 using Voice.Helpers;
-using Voice.Model;
-using Voice.Utils;
 using Rg.Plugins.Popup.Services;
-using Voice.Model.Personal;
 using Plugin.Toast;
-using Voice.ViewModel.Personal;
 using System.Runtime;
-using Voice.User.Settings;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static System.Net.WebRequestMethods;
-using Voice.Service;
-using Voice.ViewsWPF.Space;
-using Voice.ViewsWPF.Chat;
 using Plugin.Media;
-using Voice.ViewsWPF.Account;
-using Voice.ViewsWPF.Popup;
 
 namespace Voice.ViewsWPF
 {

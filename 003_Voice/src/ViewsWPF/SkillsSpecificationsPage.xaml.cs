@@ -476,7 +476,7 @@ namespace Voice.ViewsWPF
                 // m_GodList is created just above, so this test is always true.
                 if (m_GodList != null)
                 {
-                    DependencyService.Get<IWPF>().OpenWindows(new ConfirmAnOrderPage(m_GodList,current_hobby.hobby_id, null),
+                    DependencyService.Get<IWPF>().OpenWindows(new Views.ConfirmAnOrderPage(m_GodList,current_hobby.hobby_id, null),
                                                             402, 612, 0, 1, 0, -1, -1, false, "-1", true, false, false);
                 }
             

@@ -1,7 +1,5 @@
 using System;
 using DLToolkit.Forms.Controls;
-using Voice.Model;
-using Voice.Tools;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -13,7 +13,6 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.Media.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Controls;
-using static Voice.Controls.ImTouchGestureListener;
 
 namespace Voice.ViewsWPF
 {

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SystemOrdersPage : ContentPage
     {
         private View CreateSeatItemView()

@@ -1,3 +1,5 @@
+using Xamarin.Forms;
+
 namespace Voice.ViewsWPF
 {
     public partial class SystemOrdersPage : Xamarin.Forms.ContentPage

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TextNeedsPage : ContentPage
     {
         private class SampleClass

@@ -4,18 +4,15 @@ using Newtonsoft.Json;
 using FFImageLoading.Forms;
 using Acr.UserDialogs;
 using Voice.Helpers;
-using Voice.ViewModel;
 using Voice.ViewsWPF;
 using System.Net.Http;
 
 
 
 
-using Voice.Toast;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TextNeedsPage : ContentPage
     {
         private object LoadGamePriceTemplate()

@@ -5,11 +5,8 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 using Voice.Views;
-using Voice.ViewsIOS;
-using Voice.Utils;
 using Voice.ViewsWPF;
 using Voice.ViewModels;
 

@@ -1,5 +1,4 @@
 using System;
-using AgoraRtcService;
 using Acr.UserDialogs;
 using Plugin.Badge.Abstractions;
 using Plugin.Settings;
@@ -11,8 +10,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Voice.Services;
 using static Voice.App;
-using VoiceApi;
-using ChatMessageType = Voice.Models.ChatMessageType;
 using System.Web;
 
 namespace Voice.ViewsWPF

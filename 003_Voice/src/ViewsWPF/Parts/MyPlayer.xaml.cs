@@ -1,9 +1,6 @@
-using Voice.Entity;
 using Xamarin.Forms;
 
 
-using Voice.Helper;
-using Voice.ViewModel;
 
 namespace Voice.ViewsWPF.Parts
 {

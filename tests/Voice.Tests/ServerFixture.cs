@@ -1,0 +1,26 @@
+using System;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Voice.Tests
+{
+    // The server stand-in, started in-process on a free loopback port; the app started after it
+    // talks to it (VOICE_API_URL, which the phone stand-in puts into App.ApiBackendUrl).
+    public sealed class ServerFixture : IDisposable
+    {
+        public ServerFixture()
+        {
+            Server = VoiceServer.Server.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            Server.StartAsync().GetAwaiter().GetResult();
+            Url = Server.Urls.First() + "/";
+            Environment.SetEnvironmentVariable("VOICE_API_URL", Url);
+        }
+
+        public WebApplication Server { get; }
+        public string Url { get; }
+        public VoiceServer.Store Store => Server.Services.GetRequiredService<VoiceServer.Store>();
+
+        public void Dispose() => Server.StopAsync().GetAwaiter().GetResult();
+    }
+}
