@@ -18,7 +18,6 @@ namespace Launcher
     public partial class Phone
     {
         static readonly TimeSpan Patience = TimeSpan.FromSeconds(15);
-        List<Page> popupsSeen = new List<Page>();
         List<AlertDialog> nativeDialogsSeen = new List<AlertDialog>();
 
         Phone() { }
@@ -90,8 +89,11 @@ namespace Launcher
                 tabs.CurrentPage = tab;
                 return;
             }
-            var target = All(Items(page)).FirstOrDefault(i => i.Text?.Trim() == text.Trim() && i.Tap != null)
-                ?? throw new InvalidOperationException($"nothing to tap shows \"{text}\"");
+            var shown = All(Items(page)).Where(i => i.Text?.Trim() == text.Trim()).ToList();
+            if (shown.Count == 0)
+                throw new InvalidOperationException($"nothing on the page shows \"{text}\"");
+            var target = shown.FirstOrDefault(i => i.Tap != null)
+                ?? throw new InvalidOperationException($"\"{text}\" does not take a tap (disabled or plain text)");
             target.Tap();
         });
 
@@ -121,7 +123,9 @@ namespace Launcher
                     native.Dismiss();
                 else if (popup != null)
                 {
-                    if (!popup.SendBackButtonPressed())
+                    // A popup closes on back unless its own OnBackButtonPressed keeps it.
+                    var keeps = popup.GetType().GetMethod("OnBackButtonPressed", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(Page);
+                    if (!(keeps && popup.SendBackButtonPressed()))
                         Popups.Pop();
                 }
                 else
@@ -140,9 +144,6 @@ namespace Launcher
                 throw new InvalidOperationException("the app crashed: " + UiThread.Crashes.Last().Message, UiThread.Crashes.Last());
             UiThread.Run(() =>
             {
-                foreach (var popup in Popups.OnScreen().Except(popupsSeen))
-                    Console.WriteLine("popup: " + popup.GetType().Name);
-                popupsSeen = Popups.OnScreen();
                 foreach (var dialog in NativeDialogs().Except(nativeDialogsSeen))
                     Console.WriteLine(Describe(dialog));
                 nativeDialogsSeen = NativeDialogs();
@@ -223,6 +224,14 @@ namespace Launcher
                     return;
                 case Image image when tap != null:
                     items.Add(new Item { Kind = "image", Text = SourceName(image.Source), Element = image, Tap = tap });
+                    return;
+                case CheckBox box:
+                    names.TryGetValue(box, out var boxName);
+                    items.Add(new Item { Kind = box.IsChecked ? "checkbox [x]" : "checkbox [ ]", Text = boxName, Element = box, Tap = box.IsEnabled ? () => box.IsChecked = !box.IsChecked : (Action)null });
+                    return;
+                case Switch toggle:
+                    names.TryGetValue(toggle, out var toggleName);
+                    items.Add(new Item { Kind = toggle.IsToggled ? "switch [on]" : "switch [off]", Text = toggleName, Element = toggle, Tap = toggle.IsEnabled ? () => toggle.IsToggled = !toggle.IsToggled : (Action)null });
                     return;
                 case InputView input when input is Entry || input is Editor:
                     names.TryGetValue(input, out var name);

@@ -17,7 +17,7 @@ namespace VoiceServer
                     {
                         var rooms = store.Rooms.Where(r => r.room_type == room_type && (category == "热门" ? r.is_hot == 1 : r.category == category)).ToList();
                         var page = rooms.OrderByDescending(r => r.hot).Skip((pageindex - 1) * pagesize).Take(pagesize).ToList();
-                        return Results.Json(new { timestamp = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), code = 1, msg = "", count = rooms.Count, data = page });
+                        return Results.Json(Store.ListReply(page, rooms.Count));
                     }
                 });
         }

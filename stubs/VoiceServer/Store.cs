@@ -25,8 +25,9 @@ namespace VoiceServer
         public static object Reply(object data, int code = 1, string msg = "") =>
             new { timestamp = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), code, msg, data };
 
-        public static object ListReply<T>(List<T> data) =>
-            new { timestamp = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), code = 1, msg = "", count = data.Count, data };
+        /// <summary>A list reply; count is the number of all matches, data the page of them.</summary>
+        public static object ListReply<T>(List<T> data, int? count = null) =>
+            new { timestamp = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), code = 1, msg = "", count = count ?? data.Count, data };
     }
 
     // UserInfoData (Models/UserInfo.cs): the fields the server keeps.

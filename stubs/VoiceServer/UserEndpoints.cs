@@ -20,6 +20,18 @@ namespace VoiceServer
                 }
             });
 
+            // The home tab's recommended users (RecommendRoot): those who like the game (hb_id 0: all),
+            // a page at a time from page 0.
+            app.MapGet("/user/recommend/hb_id/{hb_id:int}/rcmd_type/{rcmd_type:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}",
+                (int hb_id, int rcmd_type, int pageindex, int pagesize, Store store) =>
+                {
+                    lock (store.Gate)
+                    {
+                        var users = store.Users.Where(u => hb_id == 0 || (u.hobby_like ?? "").Split(',').Contains(hb_id.ToString())).ToList();
+                        return Results.Json(Store.ListReply(users.OrderBy(u => u.user_id).Skip(pageindex * pagesize).Take(pagesize).ToList(), users.Count));
+                    }
+                });
+
             app.MapGet("/user/txt", (int type, Store store) =>
             {
                 lock (store.Gate)

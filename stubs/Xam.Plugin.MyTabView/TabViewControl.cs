@@ -15,6 +15,7 @@ namespace Xam.Plugin.MyTabView
         public int OldPosition { get; set; }
     }
 
+    [ContentProperty(nameof(Content))]
     public class TabItem : BindableObject
     {
         public static readonly BindableProperty HeaderTextProperty = BindableProperty.Create(nameof(HeaderText), typeof(string), typeof(TabItem), string.Empty);

@@ -40,7 +40,7 @@ namespace Xamarin.Forms
             Registrar.ExtraAssemblies = assemblies.ToArray();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             foreach (var dependency in assemblies.Distinct().SelectMany(a => a.GetCustomAttributesData()).Where(d => d.AttributeType == typeof(DependencyAttribute)))
-                typeof(DependencyService).GetMethod(nameof(DependencyService.Register), Type.EmptyTypes)
+                typeof(DependencyService).GetMethods().Single(m => m.Name == nameof(DependencyService.Register) && m.GetGenericArguments().Length == 1 && m.GetParameters().Length == 0)
                     .MakeGenericMethod((Type)dependency.ConstructorArguments[0].Value).Invoke(null, null);
             IsInitialized = true;
         }

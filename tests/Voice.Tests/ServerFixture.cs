@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
@@ -6,7 +7,8 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Voice.Tests
 {
     // The server stand-in, started in-process on a free loopback port; the app started after it
-    // talks to it (VOICE_API_URL, which the phone stand-in puts into App.ApiBackendUrl).
+    // talks to it (VOICE_API_URL, which the phone stand-in puts into App.ApiBackendUrl) and keeps
+    // its files in a fresh folder (VOICE_DATA_DIR), as on a phone where it was just installed.
     public sealed class ServerFixture : IDisposable
     {
         public ServerFixture()
@@ -15,6 +17,7 @@ namespace Voice.Tests
             Server.StartAsync().GetAwaiter().GetResult();
             Url = Server.Urls.First() + "/";
             Environment.SetEnvironmentVariable("VOICE_API_URL", Url);
+            Environment.SetEnvironmentVariable("VOICE_DATA_DIR", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "voice-tests-" + Guid.NewGuid().ToString("N"))).FullName);
         }
 
         public WebApplication Server { get; }

@@ -1,3 +1,7 @@
+using System;
+using Voice.Helpers;
+using Voice.Models;
+using Voice.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Voice.Controls;
@@ -13,6 +17,18 @@ namespace Voice.CustomCells{
 		{
 			// Required before any named element such as username or RoleName exists.
 			InitializeComponent();
+		}
+
+		void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+		{
+			// As in the other lobby cells: every tap keeps the lobby alive; system ids and gift
+			// notices open no card.
+			LobbyHeartBeatHelper.Instant().HeartBeatTicketRestart();
+			var data = (MessageData)((TappedEventArgs)e).Parameter;
+			if (!data.Content.Type.Equals("BODY_TYPE_GIFT_MESSAGE") && data.User_id > 1000)
+			{
+				new CardPopPage(data.User_id, this).PopUserCard();
+			}
 		}
 	}
 }

@@ -73,6 +73,13 @@ namespace Voice.CustomCellsWPF
             });
         }
 
+        public static readonly BindableProperty UserInfoProperty = BindableProperty.Create(nameof(UserInfo), typeof(UserInfoData), typeof(UserInfoViewCell));
+        public static readonly BindableProperty UserDataProperty = BindableProperty.Create(nameof(UserData), typeof(string), typeof(UserInfoViewCell));
+        public static readonly BindableProperty UserHobbyProperty = BindableProperty.Create(nameof(UserHobby), typeof(string), typeof(UserInfoViewCell));
+        // The row's user, for the order built after "send_successs".
+        private string nick_name => UserInfo?.nick_name;
+        private string avatar_url => UserInfo?.avatar_url;
+
         public UserInfoData UserInfo
         {
             get { return (UserInfoData)GetValue(UserInfoProperty); }

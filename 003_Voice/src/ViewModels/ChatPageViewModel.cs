@@ -77,11 +77,21 @@ namespace Voice.ViewModels
         public ICommand SendMatchCommand => new Command(async () => await SendGift(true));
         public ICommand SendAppointCSMessageToCSCommand => new Command(async () => await SendAppointCSMessageToCS());
         public ICommand SendAppointCSHiddenCommandCommand => new Command<object>(async arg => await SendAppointCSCancel(arg));
+        // Desktop chat (ViewsWPF/ChatPage): new order with the chat's game, chat settings, a photo
+        // from the camera, the signed-in user's new avatar or nickname on their own messages, and
+        // whether scrolling to the top may load older messages (cleared by the page while one loads).
+        public ICommand OrderClickedCommand => new Command(() => { if (ChatHobbyDetail != null) Page?.ToConfirmAnOrderPage(ChatHobbyDetail); });
+        public ICommand ChatSettingCommand => new Command(() => Page?.ToChatSettingPage(OtherId));
+        public ICommand TakePhotosCommand => new Command(async () => await SelectedImages(true));
+        public ICommand RefreshAllAvatarInfoCommand => new Command<string>(arg => ReceiveHeadUrlUpdate(arg));
+        public ICommand RefreshAllNicknameInfoCommand => new Command<string>(arg => ReceiveNicknameUpdate(arg));
+        public bool CanWPFListScroll = true;
         #endregion
 
-        public ChatPageViewModel(ChatPage Page, MessageData Message, RoomQueueData ChatHobbyDetail = null, bool sendMessage = false, int is_cs = 0)
+        public ChatPageViewModel(Page Page, MessageData Message, RoomQueueData ChatHobbyDetail = null, bool sendMessage = false, int is_cs = 0)
         {
-            this.Page = Page;
+            // The desktop chat page (ViewsWPF) is handed in too; only the phone page gets the callbacks.
+            this.Page = Page as ChatPage;
             RawMessage = Message;
             this.ChatHobbyDetail = ChatHobbyDetail;
             this.is_cs = is_cs;
@@ -199,6 +209,7 @@ namespace Voice.ViewModels
                     {
                         for (int i = Models.Count - 1; i >= 0; i--)
                             ChatListViewSource.Insert(0, Models[i]);
+                        CanWPFListScroll = Models.Count > 0;
                         Page?.EndRefreshing();
                         if (first)
                             Page?.ScrollTo();
@@ -328,6 +339,15 @@ namespace Voice.ViewModels
             UserData.avatar_url = HeadUrl;
             foreach (var Item in ChatListViewSource.Where(m => m.MessageData.User_id == MyId))
                 Item.MessageData.User_avatar_url = HeadUrl;
+        }
+
+        private void ReceiveNicknameUpdate(string Nickname)
+        {
+            if (string.IsNullOrEmpty(Nickname) || UserData == null)
+                return;
+            UserData.nick_name = Nickname;
+            foreach (var Item in ChatListViewSource.Where(m => m.MessageData.User_id == MyId))
+                Item.MessageData.User_name = Nickname;
         }
 
         private void ClearPrivateChatMessageStatus()
@@ -470,7 +490,7 @@ namespace Voice.ViewModels
             }
         }
 
-        private async Task SelectedImages()
+        private async Task SelectedImages(bool IsCamera = false)
         {
             try
             {
@@ -478,7 +498,7 @@ namespace Voice.ViewModels
                 if (Picker == null)
                     return;
                 // The picker hands back a file image source; its file is the one sent.
-                var Source = await Picker.PickImageAsync(false) as FileImageSource;
+                var Source = await Picker.PickImageAsync(IsCamera) as FileImageSource;
                 Picker.ReleaseEvent();
                 if (Source == null || string.IsNullOrEmpty(Source.File))
                     return;

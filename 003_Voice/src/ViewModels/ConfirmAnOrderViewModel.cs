@@ -28,6 +28,20 @@ namespace Voice.ViewModels
 
         public Command GetHobbyCommand { get; set; }
         public Command GetCouponCommand { get; set; }
+        // The buyer's balance, shown by the desktop one-click order page (ViewsWPF/OneOrderPage).
+        private UserDataData _wallet;
+        public UserDataData wallet { get { return _wallet; } set { SetProperty(ref _wallet, value); } }
+        public Command GetWalletCommand => new Command(async () =>
+        {
+            try
+            {
+                wallet = await new UserService().GetUserWalletAsync(true);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
+            }
+        });
 
         public ConfirmAnOrderViewModel()
         {

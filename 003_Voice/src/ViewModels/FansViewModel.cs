@@ -18,7 +18,7 @@ namespace Voice.ViewModels
         public Command GetFansCommand { get; set; }
         public Command SetFocusCommand { get; set; }
         public int user_id;
-        private int PageIndex_Visit;
+        public int PageIndex_Visit;
         private int PageIndex_Visitor;
         public System.Collections.ObjectModel.ObservableCollection<UserVisitData> MyFocus { get; set; }
         public System.Collections.ObjectModel.ObservableCollection<UserVisitData> MyFans { get; set; }

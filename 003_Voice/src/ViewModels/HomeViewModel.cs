@@ -60,6 +60,30 @@ namespace Voice.ViewModels
         public Command outlobbyCommand { get; set; }
         public Command getlobbyCommand { get; set; }
 
+        // Desktop home page (ViewsWPF/HomePage): the signed-in user's profile and data, the unread
+        // badge, and the fans / followed / visitors tabs, which run through FansViewModel and
+        // FootprintViewModel.
+        UserInfoData userinfo;
+        public UserInfoData Userinfo { get { return userinfo; } set { SetProperty(ref userinfo, value); } }
+        UserDataData userData;
+        public UserDataData UserData { get { return userData; } set { SetProperty(ref userData, value); } }
+        string countValue = string.Empty;
+        public string CountValue { get { return countValue; } set { SetProperty(ref countValue, value); } }
+        public int PageSize { get; set; } = 8;
+        /// <summary>Set by the desktop home page; run after Userinfo is loaded.</summary>
+        public Action SetAutographToolTip;
+        public Command GetUserCommand { get; set; }
+        public Command GetUserDataCommand { get; set; }
+        public FansViewModel Fans { get; } = new FansViewModel();
+        public FootprintViewModel Footprint { get; } = new FootprintViewModel();
+        public ObservableCollection<UserVisitData> MyFans => Fans.MyFans;
+        public ObservableCollection<UserVisitData> MyFocus => Fans.MyFocus;
+        public ObservableCollection<UserVisitData> MyVisitors => Footprint.MyVisitors;
+        public Command GetFansCommand => Fans.GetFansCommand;
+        public Command GetFocusCommand => Fans.GetFocusCommand;
+        public Command GetVisitorCommand => Footprint.GetVisitorCommand;
+        public int PageIndex_Visit { get { return Fans.PageIndex_Visit; } set { Fans.PageIndex_Visit = value; } }
+
         public HomeViewModel()
         {
             Title = "首页";
@@ -82,6 +106,30 @@ namespace Voice.ViewModels
                 IsRefreshing = true;
                 await ExecuteLoadLobbyListCommand(new Dictionary<string, string> { { "is_hot", "1" }, { "pageindex", "0" }, { "pagesize", "24" }, { "category", "热门" } });
                 IsRefreshing = false;
+            });
+            GetUserCommand = new Command(async () =>
+            {
+                try
+                {
+                    Userinfo = await new UserService().GetUserInfoAsync(true);
+                    if (Userinfo != null)
+                        SetAutographToolTip?.Invoke();
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex);
+                }
+            });
+            GetUserDataCommand = new Command(async () =>
+            {
+                try
+                {
+                    UserData = await new UserService().GetUserDataAsync(true);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex);
+                }
             });
         }
 
@@ -191,7 +239,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var items = await new UserService().GetHomeRecommendAsync(hb_id, pageindex, rcmd_type, true, 8);
+                var items = await new UserService().GetHomeRecommendAsync(hb_id, pageindex, rcmd_type, true, PageSize);
                 if (items != null && items.code == 1 && items.data != null)
                 {
                     if (pageindex == 0)

@@ -46,7 +46,21 @@ namespace Voice.ViewModels
         public ICommand ReceiveSystemTypeLatestMessageCommand => new Command<MessageData>(async arg => await ReceiveSystemTypeLatestMessage(arg));
         public ICommand ReceiveChatLatestMessageCommand => new Command<MessageData>(async arg => await ReceiveChatLatestMessage(arg));
         public ICommand HandleHiddenMessageCommand => new Command<MessageData>(async arg => await HandleHiddenMessage(arg));
+        // Desktop pages (ViewsWPF): the signed-in user's own name or avatar changed (arg is the new
+        // value), a chat or notice window read its messages, or one opened (positive id) or closed
+        // (negative id); each rebuilds the rows from SQLite.
+        public ICommand RefreshAllAvatarInfoCommand => new Command<string>(arg => RefreshMyNameAvatar(me => me.avatar = arg));
+        public ICommand RefreshAllNicknameInfoCommand => new Command<string>(arg => RefreshMyNameAvatar(me => me.name = arg));
+        public ICommand WpfRefreshChatInfoFromDBCommand => new Command<string>(arg => LoadLatestMessageFromClient());
+        public ICommand WpfRefreshMessageInfoFromDBCommand => new Command<string>(arg => LoadLatestMessageFromClient());
+        public ICommand WPFChatPageToUserListChangeCommand => new Command<int>(arg => LoadLatestMessageFromClient());
+        // The desktop message list hands its rows, by index, to OpenLatestMessage.
+        public ICommand SystemTypeItemSelectedCommand => new Command<int>(index => OpenRow(SysListViewSource, index));
+        public ICommand PrivateChatItemSelectedCommand => new Command<int>(index => OpenRow(ChatListViewSource, index));
         #endregion
+
+        public Action<LatestMessageViewModel> OpenLatestMessage;
+        public UserInfoDB UserInfo => sqlDB?.GetUserInfo();
 
         public InfoViewModel(object InfoPage)
         {
@@ -176,6 +190,22 @@ namespace Voice.ViewModels
                 await LoadLatestMessage();
         }
 
+        private void OpenRow(IList<LatestMessageViewModel> Rows, int Index)
+        {
+            if (Index >= 0 && Index < Rows.Count)
+                OpenLatestMessage?.Invoke(Rows[Index]);
+        }
+
+        private void RefreshMyNameAvatar(Action<UserNameAvatar> Change)
+        {
+            if (MyId <= 0)
+                return;
+            var Me = GetUserNameAvatar(MyId);
+            Change(Me);
+            UserNameAvatarDictionary[MyId] = Me;
+            LoadLatestMessageFromClient();
+        }
+
         private UserNameAvatar GetUserNameAvatar(int UserId)
         {
             if (UserNameAvatarDictionary.ContainsKey(UserId))
@@ -257,6 +287,16 @@ namespace Voice.ViewModels
         }
 
         public string CountText => LatestMessageData.Count > 0 ? LatestMessageData.Count.ToString() : string.Empty;
+
+        public bool IsMessageSendByMe => MessageData != null && MessageData.User_id == MyId;
+
+        // The unread tip of the row: shown while it has unread messages, until the row is opened.
+        private bool? _ShowTip;
+        public bool ShowTip
+        {
+            get { return _ShowTip ?? LatestMessageData.Count > 0; }
+            set { _ShowTip = value; OnPropertyChanged(); }
+        }
 
         public override DataTemplate getTemplateSelector()
         {

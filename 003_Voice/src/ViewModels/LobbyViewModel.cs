@@ -83,6 +83,38 @@ namespace Voice.ViewModels
         public ICommand setChatClearCommand => new Command(async () => await SetChatClear());
         public ICommand setChatRevokeCommand => new Command<object>(async arg => await SetChatRevoke(arg as Message));
         public ICommand getBlackListCommand => new Command(async () => await GetBlackList());
+        // Desktop lobby (ViewsWPF/LobbyPage, LobbyQueueWPFPage): the wait lists one at a time, the
+        // user reloaded from SQLite, the notice marquee, and the microphone and speaker volumes
+        // (0 to 100, kept in Settings; 0 mutes, the only volume control the voice SDK offers here).
+        public ICommand getLobbyGodWaitListCommand => new Command(async () => await GetGodWaitList());
+        public ICommand getLobbyBossWaitListCommand => new Command(async () => await GetBossWaitList());
+        public ICommand getUserInfoCommand => new Command(() => Auth());
+        public ObservableCollection<MessageBody> MarqueeSource { get; private set; } = new ObservableCollection<MessageBody>();
+        public ICommand SetMarqueeCommand => new Command<object>(arg =>
+        {
+            if (arg is Message mes && mes.Content != null)
+                Device.BeginInvokeOnMainThread(() => MarqueeSource.Add(mes.Content));
+        });
+        private int _AppAudioMuteVolumn = Settings.AppAgoraAudioMuteVolumn;
+        public int AppAudioMuteVolumn { get { return _AppAudioMuteVolumn; } set { SetProperty(ref _AppAudioMuteVolumn, value); } }
+        private int _AppSpeakerVolumn = Settings.AppAgoraSpeakerVolumn;
+        public int AppSpeakerVolumn { get { return _AppSpeakerVolumn; } set { SetProperty(ref _AppSpeakerVolumn, value); } }
+        public ICommand AudioMuteCommand => new Command(() => ApplyAudioMuteVolumn());
+        public ICommand AudioMuteChangeVolumnCommand => new Command(() => ApplyAudioMuteVolumn());
+        public ICommand SpeakerCommand => new Command(() => ApplySpeakerVolumn());
+        public ICommand SpeakerChangeVolumnCommand => new Command(() => ApplySpeakerVolumn());
+
+        private void ApplyAudioMuteVolumn()
+        {
+            Settings.AppAgoraAudioMuteVolumn = AppAudioMuteVolumn;
+            AgoraService.Current?.SetAudioMute(AppAudioMuteVolumn == 0);
+        }
+
+        private void ApplySpeakerVolumn()
+        {
+            Settings.AppAgoraSpeakerVolumn = AppSpeakerVolumn;
+            AgoraService.Current?.MuteAllRemoteAudioStreams(AppSpeakerVolumn == 0);
+        }
         #endregion
 
         public LobbyViewModel()
@@ -278,14 +310,27 @@ namespace Voice.ViewModels
 
         protected async Task GetWaitLists()
         {
+            await GetGodWaitList();
+            await GetBossWaitList();
+        }
+
+        protected async Task GetGodWaitList()
+        {
             var gods = await DataStore.GetLobbyGodWaitAsync(Lobby_ID, true);
-            var bosses = await DataStore.GetLobbyBossWaitAsync(Lobby_ID, true);
             Device.BeginInvokeOnMainThread(() =>
             {
                 Waits.Clear();
                 foreach (var item in gods?.data ?? Enumerable.Empty<LobbyQueueList>())
                     Waits.Add(item);
                 LobbyQueue_Count = Waits.Count;
+            });
+        }
+
+        protected async Task GetBossWaitList()
+        {
+            var bosses = await DataStore.GetLobbyBossWaitAsync(Lobby_ID, true);
+            Device.BeginInvokeOnMainThread(() =>
+            {
                 LobbyBossQueueNoSeat.Clear();
                 foreach (var item in bosses?.data ?? Enumerable.Empty<LobbyQueueList>())
                     LobbyBossQueueNoSeat.Add(item);

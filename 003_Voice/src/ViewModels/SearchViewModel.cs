@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
+using PanCardView.Extensions;
 using Voice.Models;
 using Voice.Services;
 using Xamarin.Forms;

@@ -22,6 +22,7 @@ namespace Voice.Views
             // The view model is kept in a field as well as set as the binding context, so that the
             // handlers can call its commands directly.
             BindingContext = viewModel = new OrderCenterViewModel();
+            viewModel.orderCenterAcceptPage = this;
         }
         public void TopBarBack(object sender, EventArgs e)
         {

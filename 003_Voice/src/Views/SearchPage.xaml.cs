@@ -252,7 +252,7 @@ namespace Voice.Views
             {
                 if (v.user_id > 0)
                 {
-                    if (v.isgod == (int)UserTypeEnum.ShangJia)
+                    if (v.isgod == 1)
                     {
                         Navigation.PushAsync(new AboutMePage(v.user_id));
                     }
@@ -290,7 +290,7 @@ namespace Voice.Views
             {
                 if (v.user_id > 0)
                 {
-                    if (v.isgod == (int)UserTypeEnum.ShangJia)
+                    if (v.isgod == 1)
                     {
                         Navigation.PushAsync(new SkillsSpecificationsPage {
                             user_id = v.user_id

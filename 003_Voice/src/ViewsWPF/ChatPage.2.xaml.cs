@@ -35,9 +35,9 @@ namespace Voice.ViewsWPF
             // state changes so the recorder is not left running.
             if (Animation != null && Animation.IsPlaying)
             {
-                this.Animation.Loop = false;
-                this.PcRecorder.Stop();
-                this.Animation = null;
+                Animation.Loop = false;
+                PcRecorder.Stop();
+                Animation = null;
             }
             // The voice button toggles: a second click hides the panel and stops recording.
             if (Voice_detail.IsVisible)
@@ -65,7 +65,7 @@ namespace Voice.ViewsWPF
 
                 // Without a microphone only the close button is shown and recording is never
                 // started.
-                if (!this.PcRecorder.HasMic())
+                if (!PcRecorder.HasMic())
                 {
 
                     this.msgText.Text = "未发现录音设备或驱动程序未安装";
@@ -349,11 +349,11 @@ namespace Voice.ViewsWPF
         }
         void TapGestureRecognizer_Min(object sender, EventArgs e)
         {
-            DependencyService.Get<IWPF>().Mini((string)this.Title, (object)this, true, false);
+            DependencyService.Get<IWPF>().Mini((string)this.Title, this, true, false);
         }
         void TapGestureRecognizer_Close(object sender, EventArgs e)
         {
-            DependencyService.Get<IWPF>().Close((string)this.Title, (object)this, true, false);
+            DependencyService.Get<IWPF>().Close((string)this.Title, this, true, false);
         }
         void Gift_Tapped(object sender, EventArgs e)
         {

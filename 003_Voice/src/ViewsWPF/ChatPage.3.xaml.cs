@@ -32,6 +32,17 @@ namespace Voice.ViewsWPF
         private static IPcRecorder PcRecorder = DependencyService.Get<IPcRecorder>();
 
 
+        // 录音结束: stop recording and send the clip.
+        private async void Voice_Released()
+        {
+            await FinishTalking();
+        }
+        // 录音停止: stop recording, nothing is sent.
+        private async void Voice_Stop()
+        {
+            await FinishTalking2();
+        }
+
         private async Task FinishTalking()
         {
             try

@@ -128,6 +128,13 @@ namespace Voice.ViewsWPF
 
         }
 
+        /// <summary>
+        /// 点击一条发现: opens the video list, as 视频列表 does.
+        /// </summary>
+        private void SkipInnerFound(object sender, EventArgs e)
+        {
+            FoundVideo_Tapped(sender, e);
+        }
         private void LwFounds_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
 

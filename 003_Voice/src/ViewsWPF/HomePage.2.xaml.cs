@@ -36,7 +36,7 @@ namespace Voice.ViewsWPF
             {
                 UserInfoViewCell cell = new UserInfoViewCell();
                 // The cell receives the whole item as its user info rather than a single property.
-                cell.SetBinding(UserInfoViewCell.UserInfoProperty, "{Binding .}");
+                cell.SetBinding(UserInfoViewCell.UserInfoProperty, ".");
                 return cell;
             });
             loadMoreList.ItemTemplate = dt;

@@ -31,6 +31,7 @@ namespace Voice.ViewsWPF
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
             BindingContext = ViewModel = new InfoViewModel(this);
+            ViewModel.OpenLatestMessage = OpenLatestMessage;
             // Opening the messages tab counts as reading, so the unread badge count goes back to
             // zero.
             Settings.UnReadMessage = 0;
@@ -101,6 +102,20 @@ namespace Voice.ViewsWPF
         {
             (sender as ListView).SelectedItem = null;
             ViewModel.PrivateChatItemSelectedCommand.Execute(args.SelectedItemIndex);
+        }
+
+        // A notice row opens its list window by type, a chat row its chat window.
+        private void OpenLatestMessage(LatestMessageViewModel Row)
+        {
+            var type = Row.MessageData.Msg_type;
+            if (type == MessageService.MESSAGE_TYPE_SYSTEM)
+                ToSystemMessagePage();
+            else if (type == MessageService.MESSAGE_TYPE_INTERACTION)
+                ToInteractionMessagePage();
+            else if (type == MessageService.MESSAGE_TYPE_ORDER_PUSH)
+                ToOrderPushMessagePage();
+            else if (MessageService.IsChatMessageType(Row.MessageData))
+                ToPrivateChatPage(Row.MessageData);
         }
 
         public void ToSystemMessagePage()

@@ -301,6 +301,33 @@ namespace Voice.ViewsWPF
         /// <summary>
         /// Each read of these properties builds a new Command instance.
         /// </summary>
+        // Context menu of a row: 删除 checks the row and deletes the checked rows, 多选 shows the
+        // check boxes, 全选 shows them with every row checked.
+        private Task MenuItemDelete(InteractionMessageViewModel Model)
+        {
+            if (Model != null)
+            {
+                Model.IsChecked = true;
+                ViewModel.DeleteCheckBoxSelectedCommand.Execute(null);
+            }
+            return Task.CompletedTask;
+        }
+
+        private Task MenuItemSelectValid(InteractionMessageViewModel Model)
+        {
+            CanDelete = false;
+            CheckBoxVisibility = true;
+            return Task.CompletedTask;
+        }
+
+        private Task MenuItemSelectedAll(InteractionMessageViewModel Model)
+        {
+            MenuItemSelectValid(Model);
+            foreach (InteractionMessageViewModel item in ViewModel.InteractListViewSource)
+                item.IsChecked = true;
+            return Task.CompletedTask;
+        }
+
         public Command MenuItemDeleteCommand
         {
             get

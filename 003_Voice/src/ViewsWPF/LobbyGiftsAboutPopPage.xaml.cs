@@ -28,7 +28,7 @@ namespace Voice.ViewsWPF
         private void Regulation_Tapped(object sender, EventArgs e)
         {
             LobbyHeartBeatHelper.Instant().HeartBeatTicketRestart();
-            DependencyService.Get<IWPF>().OpenWindows(new NoticePage("https://res.example/voice/agreement/TreasureBox.html"));
+            DependencyService.Get<IWPF>().OpenWindows(new NoticePage("https://res.example/voice/agreement/TreasureBox.html"), 500, 550);
         }
         private void Num_Tapped(object sender, EventArgs e)
         {

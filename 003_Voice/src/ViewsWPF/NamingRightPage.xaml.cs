@@ -151,7 +151,7 @@ namespace Voice.ViewsWPF
             // below.
             var user_id = int.Parse(DataItem.naming_user_id); //赋值user_id
             // The window is opened at 362 by 662.
-            var DepenResultWPF = DependencyService.Get<IWPF>().OpenWindows(new NamingBidPage(user_id, 1), 362, 662); //打开下一窗口
+            DependencyService.Get<IWPF>().OpenWindows(new NamingBidPage(user_id, 1), 362, 662); //打开下一窗口
         }
         #endregion
 
@@ -221,7 +221,7 @@ namespace Voice.ViewsWPF
                 var target = new AboutMePage(int.Parse(result.naming_user_id));
                 // This OpenWindows overload passes three extra arguments (0, 1, 2) that the
                 // bid-detail window call does not.
-                var DepenResultWPF = DependencyService.Get<IWPF>().OpenWindows(target, 652, 682, 0, 1, 2);
+                DependencyService.Get<IWPF>().OpenWindows(target, 652, 682, 0, 1, 2);
             }
 
         }
