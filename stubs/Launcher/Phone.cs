@@ -36,15 +36,6 @@ namespace Launcher
             return phone;
         }
 
-        static partial void StartVoice(ref Phone phone);
-
-        public static Phone StartVoice()
-        {
-            Phone phone = null;
-            StartVoice(ref phone);
-            return phone ?? throw new NotSupportedException("Voice is not in this build: build with -p:BuildAll=true");
-        }
-
         /// <summary>The page on top: its type, title, tabs and the texts it shows.</summary>
         public string Show() => UiThread.Run(() =>
         {

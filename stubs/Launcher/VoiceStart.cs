@@ -6,10 +6,10 @@ namespace Launcher
 {
     public partial class Phone
     {
-        static partial void StartVoice(ref Phone phone)
+        public static Phone StartVoice()
         {
             Voice.App.ApiBackendUrl = Environment.GetEnvironmentVariable("VOICE_API_URL") ?? "http://127.0.0.1:5080/";
-            phone = Start(new Voice.Droid.MainActivity());
+            return Start(new Voice.Droid.MainActivity());
         }
     }
 }

@@ -34,6 +34,8 @@ namespace VoiceServer
             SettingEndpoints.Map(app);
             UserEndpoints.Map(app);
             LobbyEndpoints.Map(app);
+            ChatEndpoints.Map(app);
+            SignInEndpoints.Map(app);
             return app;
         }
     }

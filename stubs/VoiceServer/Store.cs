@@ -20,6 +20,14 @@ namespace VoiceServer
         public readonly List<MatchIcons> MatchIcons = new List<MatchIcons>();
         /// <summary>Notice texts by type (user/txt?type=1 is the home page's notice).</summary>
         public readonly Dictionary<int, string> Texts = new Dictionary<int, string>();
+        /// <summary>Private chat lines (message/sendchat) and the notices for users (system, interaction, order push).</summary>
+        public readonly List<ChatMessage> ChatMessages = new List<ChatMessage>();
+        public readonly List<ChatMessage> Notices = new List<ChatMessage>();
+        /// <summary>Who follows whom (user/setuserfocus) and who opened whose profile.</summary>
+        public readonly List<Follow> Follows = new List<Follow>();
+        public readonly List<Visit> Visits = new List<Visit>();
+        /// <summary>The SMS code last sent to each phone number (user/sendmsg), until it is used.</summary>
+        public readonly Dictionary<string, string> SmsCodes = new Dictionary<string, string>();
 
         /// <summary>The reply envelope of Models/Base.cs: timestamp, code, msg, data.</summary>
         public static object Reply(object data, int code = 1, string msg = "") =>
@@ -40,6 +48,10 @@ namespace VoiceServer
         public int sexuality { get; set; }
         public string autograph { get; set; }
         public string hobby_like { get; set; }
+        public int birthdate { get; set; }
+        /// <summary>The sign-in password (user/setnewpassword), never sent back.</summary>
+        [System.Text.Json.Serialization.JsonIgnore]
+        public string password { get; set; }
     }
 
     // LobbysDataItem (Models/Lobbys.cs).

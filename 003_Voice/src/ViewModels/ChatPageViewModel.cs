@@ -382,7 +382,7 @@ namespace Voice.ViewModels
                 Content = Content,
                 Msg_type = MessageService.MESSAGE_TYPE_CHAT,
                 Room = Room,
-                Status = 1,
+                Status = 0,
                 Create_time = ServerNow,
             };
         }

@@ -45,7 +45,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var result = await new UserService().SaveUserFocusAsync(user_id);
+                var result = await new UserService().SaveUserFocusAsync(user_id, forceRefresh: true);
                 if(result == 1)
                 {
                     MyFans.ForEach(m=> {
@@ -93,7 +93,7 @@ namespace Voice.ViewModels
             {
                 // The counter starts at 0 and goes up after each non-null page, so repeated calls
                 // add the next pages. There is no reset, so reloading adds duplicates.
-                var mRes = await DataStore.GetUserFocusAsync(PageIndex_Visit);
+                var mRes = await DataStore.GetUserFocusAsync(PageIndex_Visit, forceRefresh: true);
                 if(mRes != null)
                 {
                     foreach (var item in mRes)
@@ -121,7 +121,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var mRes = await DataStore.GetUserFansAsync(PageIndex_Visitor);
+                var mRes = await DataStore.GetUserFansAsync(PageIndex_Visitor, forceRefresh: true);
                 if (mRes != null)
                 {
                     foreach (var item in mRes)

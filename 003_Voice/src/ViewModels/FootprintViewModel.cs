@@ -50,7 +50,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var result = await userService.DelUserVisitAsync();
+                var result = await userService.DelUserVisitAsync(forceRefresh: true);
                 MyVisits.Clear();
                 if (result)
                 {
@@ -78,7 +78,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var result = await userService.DelUserVisitorAsync();
+                var result = await userService.DelUserVisitorAsync(forceRefresh: true);
                 MyVisitors.Clear();
                 if (result)
                 {
@@ -108,7 +108,7 @@ namespace Voice.ViewModels
             try
             {
                 PageIndex_Visit = 0;
-                var result = await DataStore.GetUserVisitAsync(PageIndex_Visit);
+                var result = await DataStore.GetUserVisitAsync(PageIndex_Visit, forceRefresh: true);
                 MyVisits.Clear();
                 if (result != null)
                 {
@@ -137,7 +137,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var result = await DataStore.GetUserVisitAsync(PageIndex_Visit);
+                var result = await DataStore.GetUserVisitAsync(PageIndex_Visit, forceRefresh: true);
                 if (result != null)
                 {
                     foreach (var item in result)
@@ -165,7 +165,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var result = await DataStore.GetUserVisitorAsync(PageIndex_Visitor);
+                var result = await DataStore.GetUserVisitorAsync(PageIndex_Visitor, forceRefresh: true);
                 if (result != null)
                 {
                     foreach (var item in result)
