@@ -200,6 +200,7 @@ namespace Voice
             Settings.AppStartAndResumeTimeTicket = DateTime.Now.Ticks.ToString();
             Settings.AppStartAndResumePlaySoundAndVibrateCount = 0;
             Settings.OpenPageHadCheckClipboard = false;
+            ShareLaunchAppToPage.currentLaunch.CheckAndLaunchToTargetPage();
             MainTabbedPage.ShowFloatButton(false);
             // The button is hidden first and shown again 20 ms later from a thread-pool
             // continuation.
@@ -248,6 +249,7 @@ namespace Voice
         protected override void OnResume()
         {
             Settings.OpenPageHadCheckClipboard = false;
+            ShareLaunchAppToPage.currentLaunch.CheckAndLaunchToTargetPage();
             if (IsInfoPageShow == InfoPageShowType.OnAppearingSleep)
             {
                 IsInfoPageShow = InfoPageShowType.OnAppearing;

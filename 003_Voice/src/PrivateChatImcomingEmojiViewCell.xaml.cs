@@ -7,7 +7,7 @@ using Voice.Views;
 using FFImageLoading.Forms;
 using Plugin.Geolocator;
 using System.Net.Http;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Services;
 using Voice.Controls;
 

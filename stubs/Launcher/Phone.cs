@@ -25,6 +25,10 @@ namespace Launcher
         /// <summary>Starts the activity as Android does: OnCreate, OnStart, OnResume.</summary>
         public static Phone Start(Activity activity)
         {
+            // A new start: no dialog or popup of the app that ran before stays on screen.
+            lock (Dialogs.Open)
+                Dialogs.Open.Clear();
+            Popups.Clear();
             var phone = new Phone();
             var system = new Instrumentation();
             phone.Act(() =>
@@ -88,15 +92,33 @@ namespace Launcher
             target.Tap();
         });
 
-        /// <summary>Fills in the entry or editor with that x:Name or placeholder.</summary>
+        /// <summary>Fills in the entry or editor with that x:Name or placeholder, or sets the date picker with that x:Name.</summary>
         public void Type(string name, string text) => Act(() =>
         {
             var page = TopPage(out _);
             var names = Names(page);
+            // A date picker takes the date its dialog would give (yyyy-MM-dd).
+            var picker = All(Items(page)).Select(i => i.Element).OfType<DatePicker>().FirstOrDefault(p => names.TryGetValue(p, out var n) && n == name);
+            if (picker != null)
+            {
+                picker.Date = DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                return;
+            }
             var input = All(Items(page)).Select(i => i.Element).OfType<InputView>()
                 .FirstOrDefault(e => (names.TryGetValue(e, out var n) && n == name) || Placeholder(e) == name)
                 ?? throw new InvalidOperationException($"no entry is named \"{name}\"");
             input.Text = text;
+        });
+
+        /// <summary>The keyboard's return (search, send, done) key on the entry with that x:Name or placeholder.</summary>
+        public void Enter(string name) => Act(() =>
+        {
+            var page = TopPage(out _);
+            var names = Names(page);
+            var entry = All(Items(page)).Select(i => i.Element).OfType<Entry>()
+                .FirstOrDefault(e => (names.TryGetValue(e, out var n) && n == name) || e.Placeholder == name)
+                ?? throw new InvalidOperationException($"no entry is named \"{name}\"");
+            ((IEntryController)entry).SendCompleted();
         });
 
         /// <summary>Android's back key: closes a dialog or popup, else goes to the page's back handling.</summary>
@@ -183,6 +205,9 @@ namespace Launcher
         {
             var items = new List<Item>();
             Walk(page, null, Names(page), items);
+            // The page's toolbar items (the navigation bar's buttons).
+            foreach (var tool in page.ToolbarItems.Where(t => !string.IsNullOrEmpty(t.Text)))
+                items.Add(new Item { Kind = "toolbar", Text = tool.Text, Element = tool, Tap = tool.IsEnabled ? ((IMenuItemController)tool).Activate : (Action)null });
             return items;
         }
 
@@ -227,6 +252,10 @@ namespace Launcher
                 case InputView input when input is Entry || input is Editor:
                     names.TryGetValue(input, out var name);
                     items.Add(new Item { Kind = input is Entry ? "entry" : "editor", Text = (name == null ? "" : name + " ") + $"[{Placeholder(input)}] {input.Text}", Element = input });
+                    return;
+                case DatePicker datePicker:
+                    names.TryGetValue(datePicker, out var pickerName);
+                    items.Add(new Item { Kind = "date", Text = (pickerName == null ? "" : pickerName + " ") + datePicker.Date.ToString("yyyy-MM-dd"), Element = datePicker });
                     return;
                 case ListView list:
                     Rows(list, names, items);

@@ -1,7 +1,7 @@
 // Stand-in for the outside package Plugin.Settings: only what Voice uses. The app's settings are
 // kept in a text file, settings.txt, in the app's data folder: $VOICE_DATA_DIR when set (tests
 // isolate themselves so), else LocalApplicationData/Voice. One line a setting: the name and the
-// value, both escaped, separated by a tab; the file is read once and written on each change.
+// value, both escaped, separated by a tab; the file is read once per data folder and written on each change.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,9 +25,20 @@ namespace Plugin.Settings
 {
     public static class CrossSettings
     {
-        static readonly Lazy<ISettings> current = new Lazy<ISettings>(() => new FileSettings(DataFolder()));
+        static FileSettings current;
 
-        public static ISettings Current => current.Value;
+        /// <summary>The settings of the data folder in use (a test's fresh install gets its own).</summary>
+        public static ISettings Current
+        {
+            get
+            {
+                var folder = DataFolder();
+                var settings = current;
+                if (settings == null || settings.Folder != folder)
+                    current = settings = new FileSettings(folder);
+                return settings;
+            }
+        }
 
         static string DataFolder()
         {
@@ -43,8 +54,11 @@ namespace Plugin.Settings
         readonly string path;
         readonly Dictionary<string, string> values = new Dictionary<string, string>();
 
+        public readonly string Folder;
+
         public FileSettings(string folder)
         {
+            Folder = folder;
             path = Path.Combine(folder, "settings.txt");
             if (!File.Exists(path)) return;
             foreach (var line in File.ReadAllLines(path))

@@ -51,8 +51,10 @@ namespace Rg.Plugins.Popup.Services
                     throw new InvalidOperationException("The page has already been pushed.");
                 stack.Add(page);
             }
+            // As on the phone, the popup hangs under the main page: its Navigation pushes there,
+            // also while it is closing.
             if (page.Parent == null && Application.Current != null)
-                page.Parent = Application.Current;
+                page.Parent = (Element)Application.Current.MainPage ?? Application.Current;
             Console.WriteLine("[popup] " + page.GetType().Name + " shown");
             page.SendAppearing();
             return Task.CompletedTask;

@@ -36,6 +36,11 @@ namespace VoiceServer
             LobbyEndpoints.Map(app);
             ChatEndpoints.Map(app);
             SignInEndpoints.Map(app);
+            ProfileEndpoints.Map(app);
+            OrderEndpoints.Map(app);
+            RoomEndpoints.Map(app);
+            SettingsEndpoints.Map(app);
+            WalletEndpoints.Map(app);
             return app;
         }
     }

@@ -23,7 +23,12 @@ namespace VoiceServer
                     return Results.Json(Store.Reply(null, 0, "手机号错误"));
                 var code = Random.Next(0, 10000).ToString("D4");
                 lock (store.Gate)
+                {
+                    // Type 7 (forgotten password) is for a number that has an account.
+                    if (args.GetValueOrDefault("type") == "7" && !store.Users.Any(u => u.user_name == mobile))
+                        return Results.Json(Store.Reply(null, -16, "用户不存在"));
                     store.SmsCodes[mobile] = code;
+                }
                 Console.WriteLine($"SMS code for {mobile} (type {args.GetValueOrDefault("type")}): {code}");
                 return Results.Json(Store.Reply(null));
             });
@@ -39,22 +44,27 @@ namespace VoiceServer
                 lock (store.Gate)
                 {
                     var user = store.Users.FirstOrDefault(u => u.user_name == args.GetValueOrDefault("mmq"));
-                    if (user == null || user.password == null || user.password != args.GetValueOrDefault("code"))
-                        return Results.Json(Store.Reply(null, 0, "账号或密码错误"));
+                    if (user == null)
+                        return Results.Json(Store.Reply(null, -12, "账号不存在"));
+                    if (user.password == null || user.password != args.GetValueOrDefault("code"))
+                        return Results.Json(Store.Reply(null, -15, "密码错误"));
                     return Results.Json(Store.Reply(SignIn(user, store)));
                 }
             });
 
             // Forgotten password: a new password for the number, with the code sent to it (type 7).
+            // The outcome is data (BaseInt): 1 set, -16 no such user, -17 wrong code.
             app.MapGet("/user/setnewpassword", (string mobile, string password, string code, Store store) =>
             {
                 lock (store.Gate)
                 {
                     var user = store.Users.FirstOrDefault(u => u.user_name == mobile);
-                    if (user == null || !UseCode(mobile, code, store))
-                        return Results.Json(Store.Reply(null, 0, "验证码错误"));
+                    if (user == null)
+                        return Results.Json(Store.Reply(-16));
+                    if (!UseCode(mobile, code, store))
+                        return Results.Json(Store.Reply(-17));
                     user.password = password;
-                    return Results.Json(Store.Reply(null));
+                    return Results.Json(Store.Reply(1));
                 }
             });
 

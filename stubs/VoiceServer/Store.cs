@@ -28,6 +28,34 @@ namespace VoiceServer
         public readonly List<Visit> Visits = new List<Visit>();
         /// <summary>The SMS code last sent to each phone number (user/sendmsg), until it is used.</summary>
         public readonly Dictionary<string, string> SmsCodes = new Dictionary<string, string>();
+        /// <summary>The gift catalogue, and each chat room's live state by lobby_id from its first entry (RoomEndpoints.cs).</summary>
+        public readonly List<Gift> Gifts = new List<Gift>();
+        public readonly Dictionary<int, LobbyState> Lobbies = new Dictionary<int, LobbyState>();
+
+        /// <summary>Companions' skills (user/getuserabout) and the orders placed with them (bill/createbill).</summary>
+        public readonly List<Skill> Skills = new List<Skill>();
+        public readonly List<Bill> Bills = new List<Bill>();
+
+        /// <summary>The wallet (WalletEndpoints.cs): income that may be withdrawn, bills, top-up orders, coupons,
+        /// withdrawers' IDs, payout accounts, withdrawals, the banks listed, the withdraw fee (percent), VIP states.</summary>
+        public readonly Dictionary<int, decimal> Incomes = new Dictionary<int, decimal>();
+        public readonly List<WalletBill> WalletBills = new List<WalletBill>();
+        public readonly List<Charge> Charges = new List<Charge>();
+        public readonly List<Coupon> Coupons = new List<Coupon>();
+        public readonly List<Identity> Identities = new List<Identity>();
+        public readonly List<PayAccount> Accounts = new List<PayAccount>();
+        public readonly List<Withdrawal> Withdrawals = new List<Withdrawal>();
+        public readonly List<BankName> Banks = new List<BankName>();
+        public int WithdrawFeeRate;
+        public readonly List<Vip> Vips = new List<Vip>();
+
+        /// <summary>Who blocked whom (user/editblackswitch), the adolescent-mode password of each user
+        /// who turned it on (user/setadolpwd), and each user's message settings (user/updateusersetting).</summary>
+        public readonly List<Follow> Blocks = new List<Follow>();
+        public readonly Dictionary<int, string> AdolescentPasswords = new Dictionary<int, string>();
+        public readonly Dictionary<int, Dictionary<string, int>> UserSettings = new Dictionary<int, Dictionary<string, int>>();
+        /// <summary>The share commands handed out by api/sharereturn, looked up by api/getbackcommand.</summary>
+        public readonly List<ShareCommand> Shares = new List<ShareCommand>();
 
         /// <summary>The reply envelope of Models/Base.cs: timestamp, code, msg, data.</summary>
         public static object Reply(object data, int code = 1, string msg = "") =>
@@ -49,6 +77,8 @@ namespace VoiceServer
         public string autograph { get; set; }
         public string hobby_like { get; set; }
         public int birthdate { get; set; }
+        /// <summary>1 for a companion (大神), whose profile opens from the home list.</summary>
+        public int isgod { get; set; }
         /// <summary>The sign-in password (user/setnewpassword), never sent back.</summary>
         [System.Text.Json.Serialization.JsonIgnore]
         public string password { get; set; }

@@ -1,4 +1,4 @@
-// user/...: the signed-in user's games and the notice texts.
+// user/...: the signed-in user's games, recommended users, search and the notice texts.
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -28,6 +28,39 @@ namespace VoiceServer
                     lock (store.Gate)
                     {
                         var users = store.Users.Where(u => hb_id == 0 || (u.hobby_like ?? "").Split(',').Contains(hb_id.ToString())).ToList();
+                        return Results.Json(Store.ListReply(users.OrderBy(u => u.user_id).Skip(pageindex * pagesize).Take(pagesize).ToList(), users.Count));
+                    }
+                });
+
+            // Search (SearchRoot): users whose nickname holds the words, or whose id they are (of one
+            // game, hb_id 0: any; of one sex, 2: any), a page at a time from page 0; and the games
+            // whose name holds them.
+            app.MapGet("/user/search", (string q, int hb_id, int sexuality, int pageindex, int pagesize, Store store) =>
+            {
+                q = (q ?? "").Trim();
+                lock (store.Gate)
+                {
+                    var users = store.Users.Where(u => !string.IsNullOrEmpty(u.nick_name) && (u.nick_name.Contains(q) || u.user_id.ToString() == q)
+                        && (hb_id <= 0 || (u.hobby_like ?? "").Split(',').Contains(hb_id.ToString()))
+                        && (sexuality == 2 || u.sexuality == sexuality)).ToList();
+                    var games = store.Games.Where(g => q != "" && (g.hb_name ?? "").Contains(q)).ToList();
+                    var page = users.OrderBy(u => u.user_id).Skip(pageindex * pagesize).Take(pagesize).ToList();
+                    return Results.Json(new
+                    {
+                        timestamp = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds(), code = 1, msg = "", count = users.Count,
+                        data = new { users = new { pageindex, pagesize, totalrecords = users.Count.ToString(), datas = page }, hobby = games }
+                    });
+                }
+            });
+
+            // The search page's recommended users (RecommendRoot): those with a profile, a page at a time.
+            app.MapGet("/user/searchrecommend/rcmd_type/{rcmd_type:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}",
+                (int rcmd_type, int pageindex, int pagesize, HttpRequest request, Store store) =>
+                {
+                    lock (store.Gate)
+                    {
+                        var me = UserOf(request, store);
+                        var users = store.Users.Where(u => u != me && !string.IsNullOrEmpty(u.nick_name)).ToList();
                         return Results.Json(Store.ListReply(users.OrderBy(u => u.user_id).Skip(pageindex * pagesize).Take(pagesize).ToList(), users.Count));
                     }
                 });

@@ -14,8 +14,15 @@ namespace Xamarin.Forms.Platform.Android
         bool started;
         List<Page> shown = new List<Page>();
 
+        static FormsAppCompatActivity last;
+
         protected void LoadApplication(Application application)
         {
+            // A new start replaces the app on screen (one app at a time): the pages of the one
+            // before leave the screen, as when Android closes its activity.
+            if (last != null && last != this)
+                last.LeaveScreen();
+            last = this;
             this.application = application;
             Application.Current = application;
         }
@@ -55,6 +62,14 @@ namespace Xamarin.Forms.Platform.Android
                     page.SendAppearing();
                 }
             }
+        }
+
+        void LeaveScreen()
+        {
+            UiThread.ActionDone -= ShowPages;
+            foreach (var page in Enumerable.Reverse(shown))
+                page.SendDisappearing();
+            shown = new List<Page>();
         }
 
         List<Page> OnScreen()

@@ -21,6 +21,14 @@ namespace Xamarin.Forms.Platform.Android
             return (navigation?.GetType().GetProperty("PopupStack")?.GetValue(navigation) as IEnumerable)?.OfType<Page>().ToList() ?? new List<Page>();
         }
 
+        /// <summary>A new start of the app: no popup of the one that ran before stays on screen.</summary>
+        public static void Clear()
+        {
+            var navigation = Navigation();
+            if (navigation != null)
+                Instance.SetValue(null, System.Activator.CreateInstance(navigation.GetType(), true));
+        }
+
         /// <summary>Closes the top popup (PopupNavigation.Instance.PopAsync()).</summary>
         public static void Pop()
         {

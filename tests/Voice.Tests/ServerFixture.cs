@@ -18,6 +18,8 @@ namespace Voice.Tests
             Url = Server.Urls.First() + "/";
             Environment.SetEnvironmentVariable("VOICE_API_URL", Url);
             Environment.SetEnvironmentVariable("VOICE_DATA_DIR", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "voice-tests-" + Guid.NewGuid().ToString("N"))).FullName);
+            // A fresh install is a fresh process on a phone: the database path the app keeps follows the new folder.
+            Voice.Models.SqlDB.SetDbPath();
         }
 
         public WebApplication Server { get; }

@@ -9,6 +9,9 @@ namespace Voice.Tests
     {
         static Phone StartVoice()
         {
+            // A login kept by an earlier test of this process (the app restores it) is dropped first.
+            new Voice.Models.SqlDB().Logout();
+            Voice.Helpers.Settings.AccessToken = "";
             var phone = Phone.StartVoice();
             // The privacy consent shows until it is agreed to once.
             if (phone.Show().Contains("page: PromptPopPage"))

@@ -60,11 +60,12 @@ namespace Voice.Helpers
         }
 
         /// <summary>
-        /// True when a user is signed in; otherwise opens the sign-in page and returns false.
+        /// True when a user is signed in (an access token and the user's row in SQLite, as App and
+        /// HomePage judge it); otherwise opens the sign-in page and returns false.
         /// </summary>
         public static bool IsLogin()
         {
-            if (!string.IsNullOrEmpty(Settings.AccessToken))
+            if (!string.IsNullOrEmpty(Settings.AccessToken) && new Voice.Models.SqlDB().GetUserInfo() != null)
                 return true;
             Device.BeginInvokeOnMainThread(() =>
             {

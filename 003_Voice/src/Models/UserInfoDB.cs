@@ -14,7 +14,7 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Voice.Helpers;
 using System.ComponentModel;
-using Plugin.Toast;
+using Plugins.Toast;
 using Acr.UserDialogs;
 using SQLite;
 

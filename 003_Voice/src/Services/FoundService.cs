@@ -8,7 +8,7 @@ using Voice.Models;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Voice.Helpers;
-using Plugin.Toast;
+using Plugins.Toast;
 
 namespace Voice.Services
 {

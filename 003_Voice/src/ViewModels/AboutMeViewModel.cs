@@ -224,7 +224,7 @@ namespace Voice.ViewModels
                     return;
                 }
                 SqlDB sqldb = new SqlDB();
-                if (sqldb.GetUserLogin().user_id == user_id)
+                if (sqldb.GetUserLogin()?.user_id == user_id)
                 {
                     isMe = 1;
                 }

@@ -72,9 +72,9 @@ namespace Voice.ViewModels
                     {
                         var code = bargaindata.data.money;
                         if(code == -5)
-                            Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("今日砍价次数已用光", Plugin.Toast.Abstractions.ToastLength.Short);
+                            Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("今日砍价次数已用光", Plugins.Toast.Abstractions.ToastLength.Short);
                         else if(code == -3)
-                            Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("此单砍价已结束", Plugin.Toast.Abstractions.ToastLength.Short);
+                            Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("此单砍价已结束", Plugins.Toast.Abstractions.ToastLength.Short);
                     }
                 }
             }

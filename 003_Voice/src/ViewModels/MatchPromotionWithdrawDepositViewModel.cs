@@ -119,7 +119,7 @@ namespace Voice.ViewModels
             {
                 // The reply is discarded; the page gets no message either way, so a failed send is
                 // silent.
-                var text = await DataStore.SendCodeAsync(mobile, 6);
+                var text = await DataStore.SendCodeAsync(mobile, 6, true);
             }
             catch (Exception ex)
             {
@@ -139,7 +139,7 @@ namespace Voice.ViewModels
 
             try
             {
-                userData = await DataStore.GetUserDataAsync();
+                userData = await DataStore.GetUserDataAsync(true);
             }
             catch (Exception ex)
             {
@@ -157,7 +157,7 @@ namespace Voice.ViewModels
 
             try
             {
-                var accs = await new BillService().GetUserAccount();
+                var accs = await new BillService().GetUserAccount(true);
                 // Cleared in place rather than replaced, so bindings to the same collection keep
                 // working.
                 userAccData.Clear();

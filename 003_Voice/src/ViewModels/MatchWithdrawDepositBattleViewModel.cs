@@ -136,7 +136,7 @@ namespace Voice.ViewModels
 
             try
             {
-                var text = await DataStore.SendCodeAsync(mobile, 6);
+                var text = await DataStore.SendCodeAsync(mobile, 6, true);
             }
             catch (Exception ex)
             {
@@ -156,7 +156,7 @@ namespace Voice.ViewModels
 
             try
             {
-                userData = await DataStore.GetUserDataAsync();
+                userData = await DataStore.GetUserDataAsync(true);
             }
             catch (Exception ex)
             {
@@ -174,7 +174,7 @@ namespace Voice.ViewModels
 
             try
             {
-                var accs = await new BillService().GetUserAccount();
+                var accs = await new BillService().GetUserAccount(true);
                 userAccData.Clear();
                 // Keeps the user_id of the last account returned; with no accounts it stays 0.
                 int user_id = 0;

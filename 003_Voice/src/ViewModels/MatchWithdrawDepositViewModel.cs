@@ -179,7 +179,7 @@ namespace Voice.ViewModels
 
             try
             {
-                UserDataData user = await DataStore.GetUserDataAsync();
+                UserDataData user = await DataStore.GetUserDataAsync(true);
                 userData = user;
             }
             catch (Exception ex)
@@ -201,7 +201,7 @@ namespace Voice.ViewModels
 
             try
             {
-                var result = await new BillService().GetUserAccount();
+                var result = await new BillService().GetUserAccount(true);
                 userAccData.Clear();
                 foreach (var i in result)
                 {

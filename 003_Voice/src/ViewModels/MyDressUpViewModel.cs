@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.Models;
 using Voice.Services;
 using Xamarin.Forms;

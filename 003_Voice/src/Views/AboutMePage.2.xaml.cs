@@ -1,7 +1,7 @@
 using System.Net.Http;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using PanCardView.EventArgs;

@@ -104,11 +104,11 @@ namespace Voice.Views
             var sqlDb = new SqlDB();
             var user_login_data = sqlDb.GetUserLogin();
             sqlDb.GetUserInfo();
-            cur_user_id = user_login_data.user_id;
+            cur_user_id = user_login_data?.user_id ?? 0;
 
             // Viewing one's own profile hides follow/chat and shows edit; any other profile logs
             // the visit and asks whether it is already followed.
-            if (user_login_data.user_id == _user_id)
+            if (cur_user_id == _user_id)
             {
                 slFocusChat.IsVisible = false;
                 isMe = 1;

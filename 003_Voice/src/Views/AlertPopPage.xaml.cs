@@ -1,5 +1,5 @@
-using Plugin.Toast;
-using Plugin.Toast.Abstractions;
+using Plugins.Toast;
+using Plugins.Toast.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

@@ -16,6 +16,8 @@ namespace Voice.Views
         public BillAllPage()
         {
             InitializeComponent();
+            // The bill rows show UserBillData's own fields (the XAML rows bind names it lacks).
+            lwBills.ItemTemplate = lwTopupBills.ItemTemplate = lwPayBills.ItemTemplate = CreateBillItemTemplate();
             NavigationPage.SetHasNavigationBar(this, true);
             BindingContext = _viewModel = new BillAllViewModel();
             if(_viewModel.User != null)

@@ -7,7 +7,7 @@ using Voice.Helpers;
 using Voice.Services;
 using Rg.Plugins.Popup.Extensions;
 using System.Timers;
-using Plugin.Toast;
+using Plugins.Toast;
 using Plugin.Media;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;

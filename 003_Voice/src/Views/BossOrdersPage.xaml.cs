@@ -7,7 +7,7 @@ using FFImageLoading.Forms;
 using Newtonsoft.Json;
 using Plugin.Badge.Abstractions;
 using Plugin.Permissions.Abstractions;
-using Plugin.Toast.Abstractions;
+using Plugins.Toast.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Helpers;
 using Voice.Models;
@@ -387,7 +387,7 @@ namespace Voice.Views
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            Plugin.Toast.CrossToastPopUp.Current.ShowToastSuccess(Info, Duration);
+                            Plugins.Toast.CrossToastPopUp.Current.ShowToastSuccess(Info, Duration);
                             return;
                         });
                     });
@@ -398,7 +398,7 @@ namespace Voice.Views
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            Plugin.Toast.CrossToastPopUp.Current.ShowToastSuccess(Info, Duration);
+                            Plugins.Toast.CrossToastPopUp.Current.ShowToastSuccess(Info, Duration);
                             return;
                         });
                     });

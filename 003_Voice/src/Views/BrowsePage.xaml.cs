@@ -1,5 +1,5 @@
 using System;
-using Plugin.Toast;
+using Plugins.Toast;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Voice.ViewModels;

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 using FFImageLoading.Forms;
 using Plugin.AudioRecorder;
 using Voice.Controls;
-using Plugin.Toast;
+using Plugins.Toast;
 using Plugin.Permissions;
 using Plugin.Settings;
 using Acr.UserDialogs;

@@ -9,7 +9,7 @@ using evlaRio.Modules;
 using evlaRio.Network;
 using evlaRio.Views;
 using Newtonsoft.Json;
-using Plugin.Toast;
+using Plugins.Toast;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,5 @@
 using Microsoft.AspNetCore.SignalR.Client;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using Voice.ApiServices;
 using Voice.ExtensionMethod;

@@ -2,7 +2,7 @@ using FFImageLoading;
 using Newtonsoft.Json;
 using PanCardView;
 using PanCardView.EventArgs;
-using Plugin.Toast;
+using Plugins.Toast;
 using System;
 using Voice.Custom;
 using Xamarin.Forms;

@@ -2,7 +2,7 @@ using System.Net.Http;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Plugin.Toast;
+using Plugins.Toast;
 using Microsoft.AspNetCore.SignalR.Client;
 
 namespace Voice.Views {

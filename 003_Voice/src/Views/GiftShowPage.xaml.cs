@@ -17,7 +17,7 @@ using Plugin.Media.Abstractions;
 using DLToolkit.Forms.Controls;
 using Refractored.XamForms.PullToRefresh;
 using Plugin.Calendars.Abstractions;
-using Plugin.Toast;
+using Plugins.Toast;
 using FFImageLoading;
 using FFImageLoading.Cache;
 using FFImageLoading.Work;

@@ -54,7 +54,7 @@ namespace Voice.Views
                     // marshalled back to the UI thread.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("感谢您的反馈", Plugin.Toast.Abstractions.ToastLength.Short);
+                        Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("感谢您的反馈", Plugins.Toast.Abstractions.ToastLength.Short);
                     });
                 });
             }
@@ -64,7 +64,7 @@ namespace Voice.Views
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("感谢您的反馈", Plugin.Toast.Abstractions.ToastLength.Short);
+                        Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("感谢您的反馈", Plugins.Toast.Abstractions.ToastLength.Short);
                     });
                 });
             }

@@ -1,6 +1,6 @@
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using Plugin.Toast;
+using Plugins.Toast;
 using System;
 using System.Threading.Tasks;
 

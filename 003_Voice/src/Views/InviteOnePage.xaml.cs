@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Models;

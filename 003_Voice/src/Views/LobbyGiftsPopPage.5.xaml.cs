@@ -4,7 +4,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using FFImageLoading.Forms;
 using Voice.ViewModels;
-using Plugin.Toast;
+using Plugins.Toast;
 
 namespace Voice.Views
 {

@@ -1,7 +1,7 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.Helpers;
 using Rg.Plugins.Popup.Services;
 using Acr.UserDialogs;

@@ -1,6 +1,6 @@
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

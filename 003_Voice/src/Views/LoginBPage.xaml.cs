@@ -169,6 +169,7 @@ namespace Voice.Views
             MessagingCenter.Unsubscribe<UserService, string>(this, "sendlogincode");
             MessagingCenter.Unsubscribe<LoginBPage, string>(this, "login_fail");
             MessagingCenter.Unsubscribe<VerifyPagett, int>(this, "lefttime");
+            MessagingCenter.Unsubscribe<UserService, string>(this, "registermobile_verifytt");
             KeyBoardHelperAction.getIntance().KeyboardHeight -= KeyboardHeightChange;
             DependencyService.Get<ICommonTools>().UmengOnPageEnd(this.GetType().ToString());
         }

@@ -190,7 +190,7 @@ namespace Voice.Views
                 List<string> list = check.FindSensitiveWords(editInfo.Text.Trim());
                 if (list != null && list.Count > 0)
                 {
-                    Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("包含非法字符");
+                    Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("包含非法字符");
                     return;
                 }
                 Button btn = (Button)sender;

@@ -13,7 +13,7 @@ using Acr.UserDialogs;
 using Voice.Helpers;
 using System.Linq;
 using Newtonsoft.Json;
-using Plugin.Toast;
+using Plugins.Toast;
 using Xamarin.Agora.Full.Forms;
 
 namespace Voice.Views

@@ -177,7 +177,7 @@ namespace Voice.Views
                         }
                         if (!DependencyService.Get<ICommonTools>().pullApp(tenxLink))
                         {
-                            Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("请安装游戏");
+                            Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("请安装游戏");
                         };
                     });
                     return;
@@ -348,11 +348,11 @@ namespace Voice.Views
 
                             if (DependencyService.Get<ICommonTools>().ExportBitmapAsPNG(DataBase64))
                             {
-                                Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("保存到相册成功");
+                                Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("保存到相册成功");
                             }
                             else
                             {
-                                Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("保存到相册失败");
+                                Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("保存到相册失败");
                             }
 
                             userDialogs.HideLoading();
@@ -929,7 +929,7 @@ namespace Voice.Views
                                 {
                                     hybridWebView.Eval("payResult(false)");
                                     Navigation.PushAsync(new TopUpPage());
-                                    Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("小鱼干不足，请先充值");
+                                    Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("小鱼干不足，请先充值");
                                 });
 
                             }
@@ -939,7 +939,7 @@ namespace Voice.Views
                                 {
                                     hybridWebView.Eval("payResult(false)");
                                     Navigation.PushAsync(new TopUpPage());
-                                    Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("战利品不足以兑换");
+                                    Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("战利品不足以兑换");
                                 });
                             }
                             else
@@ -947,7 +947,7 @@ namespace Voice.Views
                                 Device.BeginInvokeOnMainThread(() =>
                                 {
                                     hybridWebView.Eval("payResult(false)");
-                                    Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("支付失败，请重新尝试");
+                                    Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("支付失败，请重新尝试");
                                 });
                             }
                         }

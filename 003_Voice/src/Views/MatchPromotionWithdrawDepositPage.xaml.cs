@@ -1,4 +1,4 @@
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
@@ -96,7 +96,7 @@ namespace Voice.Views
                 if (arg == "0")
                 {
                     //接口返回错误
-                    CrossToastPopUp.Current.ShowToastMessage("接口错误", Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage("接口错误", Plugins.Toast.Abstractions.ToastLength.Long);
                 }
                 else if (arg != "-1")
                 {
@@ -119,11 +119,11 @@ namespace Voice.Views
             {
                 if (arg == "error")
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("error", Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage("error", Plugins.Toast.Abstractions.ToastLength.Long);
                 }
                 else if (arg == "-301")
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("验证码错误", Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage("验证码错误", Plugins.Toast.Abstractions.ToastLength.Long);
                 }
                 else
                 {
@@ -167,11 +167,11 @@ namespace Voice.Views
             {
                 if (arg == "success")
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("验证码已发送", Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage("验证码已发送", Plugins.Toast.Abstractions.ToastLength.Long);
                 }
                 else
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("发送失败", Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage("发送失败", Plugins.Toast.Abstractions.ToastLength.Long);
                 }
             });
             MessagingCenter.Unsubscribe<MatchPromotionWithdrawDepositViewModel, string>(this, "withdrawdesc");
@@ -214,13 +214,13 @@ namespace Voice.Views
             int num = Int32.Parse(num_str.Substring(0, num_str.IndexOf('.')));
             if (num < 0)
             {
-                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugins.Toast.Abstractions.ToastLength.Long);
                 return;
             }
             AccountData accData = (AccountData)pickerAccount.SelectedItem;
             if (accData == null)
             {
-                CrossToastPopUp.Current.ShowToastMessage("请选择提现至", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("请选择提现至", Plugins.Toast.Abstractions.ToastLength.Long);
                 return;
             }
             // Pay type 3 (dried-fish credit) needs at least 2; every other account type needs at
@@ -229,7 +229,7 @@ namespace Voice.Views
             {
                 if (amount < 2)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于2元)", Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于2元)", Plugins.Toast.Abstractions.ToastLength.Long);
                     return;
                 }
                 // This checks the typed text as well as the amount field, because the field only
@@ -237,7 +237,7 @@ namespace Voice.Views
                 // counts as 0.
                 if (Convert.ToDecimal((lbAmount.Text.Trim() == "") ? "0" : lbAmount.Text.Trim()) < 2)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("余额不足2元，不能兑换小鱼干！", Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage("余额不足2元，不能兑换小鱼干！", Plugins.Toast.Abstractions.ToastLength.Long);
                     return;
                 }
             }
@@ -245,12 +245,12 @@ namespace Voice.Views
             {
                 if (amount < 10)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于10元)", Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于10元)", Plugins.Toast.Abstractions.ToastLength.Long);
                     return;
                 }
                 if (Convert.ToDecimal((lbAmount.Text.Trim() == "") ? "0" : lbAmount.Text.Trim()) < 10)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("提现金额不足10元，不能提现！", Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage("提现金额不足10元，不能提现！", Plugins.Toast.Abstractions.ToastLength.Long);
                     return;
                 }
             }
@@ -263,7 +263,7 @@ namespace Voice.Views
             }
             else
             {
-                CrossToastPopUp.Current.ShowToastMessage("请填写验证码", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("请填写验证码", Plugins.Toast.Abstractions.ToastLength.Long);
                 return;
             }
 
@@ -321,7 +321,7 @@ namespace Voice.Views
             }
             else
             {
-                CrossToastPopUp.Current.ShowToastMessage("提现金额错误，请修改", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("提现金额错误，请修改", Plugins.Toast.Abstractions.ToastLength.Long);
             }
         }
 
@@ -404,7 +404,7 @@ namespace Voice.Views
             }
             if (string.IsNullOrEmpty(lbAmount.Text.Trim()) || !Helpers.Helper.IsIntegerOrDecimal(lbAmount.Text.Trim()))
             {
-                CrossToastPopUp.Current.ShowToastMessage("您输入的提现金额错误", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("您输入的提现金额错误", Plugins.Toast.Abstractions.ToastLength.Long);
                 return;
             }
 
@@ -413,7 +413,7 @@ namespace Voice.Views
             string left = (string.IsNullOrEmpty(lbBalance.Text.Trim()) || lbBalance.Text.Trim() == ".") ? "0" : lbBalance.Text.Trim().Replace("币", ""); //需要格式化配比
             if (Convert.ToDecimal(amount, usCulture) > Convert.ToDecimal(left, usCulture))
             {
-                CrossToastPopUp.Current.ShowToastMessage("超出账户余额，不能提现！", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("超出账户余额，不能提现！", Plugins.Toast.Abstractions.ToastLength.Long);
             }
         }
 
@@ -430,7 +430,7 @@ namespace Voice.Views
             int num = Int32.Parse(num_str.Substring(0, num_str.IndexOf('.')));
             if (num < 0)
             {
-                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugins.Toast.Abstractions.ToastLength.Long);
                 return;
             }
             // "Withdraw all" copies the available balance into the amount entry and recomputes the
@@ -490,7 +490,7 @@ namespace Voice.Views
         {
             if (string.IsNullOrEmpty(lbAmount.Text))
             {
-                CrossToastPopUp.Current.ShowToastMessage("请输入提现金额", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("请输入提现金额", Plugins.Toast.Abstractions.ToastLength.Long);
                 lbAmount.Text = "";
                 lbAmountGet.Text = "";
                 lbAmountFee.Text = "";
@@ -510,7 +510,7 @@ namespace Voice.Views
                         lbAmount.Text = "";
                         lbAmountGet.Text = "";
                         lbAmountFee.Text = "";
-                        CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于2元)", Plugin.Toast.Abstractions.ToastLength.Long);
+                        CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于2元)", Plugins.Toast.Abstractions.ToastLength.Long);
                         return;
                     }
                     if (Convert.ToDecimal((lbAccountAviliable.Text.Trim() == "") ? "0" : lbAccountAviliable.Text.Trim()) < 2)
@@ -518,7 +518,7 @@ namespace Voice.Views
                         lbAmount.Text = "";
                         lbAmountGet.Text = "";
                         lbAmountFee.Text = "";
-                        CrossToastPopUp.Current.ShowToastMessage("余额不足2元，不能兑换小鱼干！", Plugin.Toast.Abstractions.ToastLength.Long);
+                        CrossToastPopUp.Current.ShowToastMessage("余额不足2元，不能兑换小鱼干！", Plugins.Toast.Abstractions.ToastLength.Long);
                         return;
                     }
                 }
@@ -526,19 +526,19 @@ namespace Voice.Views
                 {
                     if (_amount < 10)
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于10元)", Plugin.Toast.Abstractions.ToastLength.Long);
+                        CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于10元)", Plugins.Toast.Abstractions.ToastLength.Long);
                         return;
                     }
                     if (Convert.ToDecimal((lbAccountAviliable.Text.Trim() == "") ? "0" : lbAccountAviliable.Text.Trim()) < 10)
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("提现金额不足10元，不能提现！", Plugin.Toast.Abstractions.ToastLength.Long);
+                        CrossToastPopUp.Current.ShowToastMessage("提现金额不足10元，不能提现！", Plugins.Toast.Abstractions.ToastLength.Long);
                         return;
                     }
                 }
             }
             else if (!string.IsNullOrEmpty(lbAmount.Text) && Convert.ToDecimal(lbAmount.Text) < 10)
             {
-                CrossToastPopUp.Current.ShowToastMessage("提现金额需大于等于10元", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("提现金额需大于等于10元", Plugins.Toast.Abstractions.ToastLength.Long);
                 lbAmount.Text = "";
                 lbAmountGet.Text = "";
                 lbAmountFee.Text = "";
@@ -549,7 +549,7 @@ namespace Voice.Views
             if (string.IsNullOrEmpty(lbAmount.Text) ||
                 !System.Text.RegularExpressions.Regex.IsMatch(lbAmount.Text, @"^[1-9][0-9]*([0-9]+([.]{1}[0-9]{1,2}))?$"))
             {
-                CrossToastPopUp.Current.ShowToastMessage("请输入整数或者两位小数", Plugin.Toast.Abstractions.ToastLength.Long);
+                CrossToastPopUp.Current.ShowToastMessage("请输入整数或者两位小数", Plugins.Toast.Abstractions.ToastLength.Long);
                 lbAmount.Text = "";
                 return;
             }

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Helpers;
 using Voice.Models;
@@ -77,7 +77,7 @@ namespace Voice.Views
                 switch (arg)
                 {
                     case "0":
-                        CrossToastPopUp.Current.ShowToastMessage("接口错误", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("接口错误", Plugins.Toast.Abstractions.ToastLength.Short);
                         break;
                     case "-1":
                         break;
@@ -105,11 +105,11 @@ namespace Voice.Views
                 // verification code. Anything else counts as a submitted withdrawal.
                 if (arg.StartsWith("err"))
                 {
-                    CrossToastPopUp.Current.ShowToastMessage(arg, Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage(arg, Plugins.Toast.Abstractions.ToastLength.Short);
                 }
                 else if (arg == "-301")
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("验证码错误", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("验证码错误", Plugins.Toast.Abstractions.ToastLength.Short);
                 }
                 else
                 {
@@ -154,11 +154,11 @@ namespace Voice.Views
             MessagingCenter.Subscribe<Services.UserService, string>(this, "send_withdraw", (sender, arg) => {
                 if ("success" == arg)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("验证码已发送", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("验证码已发送", Plugins.Toast.Abstractions.ToastLength.Short);
                 }
                 else
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("发送失败", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("发送失败", Plugins.Toast.Abstractions.ToastLength.Short);
                 }
             });
 
@@ -200,13 +200,13 @@ namespace Voice.Views
             base.OnDisappearing();
             MessagingCenter.Unsubscribe<Services.UserService, string>(this, "send_withdraw");
 
-            MessagingCenter.Unsubscribe<MatchWithdrawDepositViewModel, IEnumerable<AccountData>>(this, "account");
+            MessagingCenter.Unsubscribe<MatchWithdrawDepositBattleViewModel, IEnumerable<AccountData>>(this, "account");
 
-            MessagingCenter.Unsubscribe<MatchWithdrawDepositViewModel, string>(this, "refundno");
+            MessagingCenter.Unsubscribe<MatchWithdrawDepositBattleViewModel, string>(this, "refundno");
 
-            MessagingCenter.Unsubscribe<MatchWithdrawDepositViewModel, string>(this, "checkbill");
+            MessagingCenter.Unsubscribe<MatchWithdrawDepositBattleViewModel, string>(this, "checkbill");
 
-            MessagingCenter.Unsubscribe<MatchWithdrawDepositViewModel, string>(this, "withdrawdesc");
+            MessagingCenter.Unsubscribe<MatchWithdrawDepositBattleViewModel, string>(this, "withdrawdesc");
 
             MessagingCenter.Unsubscribe<AddBankCardViewModel, bool>(this, "setresult");
 
@@ -220,7 +220,7 @@ namespace Voice.Views
             var dot = xe.IndexOf('.');
             if (int.Parse(dot >= 0 ? xe.Substring(0, dot) : xe) < 0)
             {
-                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
 
@@ -230,7 +230,7 @@ namespace Voice.Views
 
             if (acc == null)
             {
-                CrossToastPopUp.Current.ShowToastMessage("请选择提现至", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("请选择提现至", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
             //检查提现金额
@@ -240,12 +240,12 @@ namespace Voice.Views
                 // stored value and the current text are checked.
                 if (amount < 100)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于100元)", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于100元)", Plugins.Toast.Abstractions.ToastLength.Short);
                     return;
                 }
                 if (Convert.ToDecimal(lbAmount.Text.Trim() == "" ? "0" : lbAmount.Text.Trim()) < 100)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能兑换小鱼干！", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能兑换小鱼干！", Plugins.Toast.Abstractions.ToastLength.Short);
                     return;
                 }
             }
@@ -253,18 +253,18 @@ namespace Voice.Views
             {
                 if (amount < 100)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于100元)", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于100元)", Plugins.Toast.Abstractions.ToastLength.Short);
                     return;
                 }
                 // Digits only: "100.5" or "1e3" fail here even though they parse as decimals.
                 if (!Regex.IsMatch(lbAmount.Text.Trim(), "^([0-9]{1,})$"))
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("提现金额应为整数", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("提现金额应为整数", Plugins.Toast.Abstractions.ToastLength.Short);
                     return;
                 }
                 if (Convert.ToDecimal(lbAmount.Text.Trim() == "" ? "0" : lbAmount.Text.Trim()) < 100)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能提现！", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能提现！", Plugins.Toast.Abstractions.ToastLength.Short);
                     return;
                 }
             }
@@ -277,7 +277,7 @@ namespace Voice.Views
             }
             else
             {
-                CrossToastPopUp.Current.ShowToastMessage("请填写验证码", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("请填写验证码", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
 
@@ -327,7 +327,7 @@ namespace Voice.Views
             }
             else
             {
-                CrossToastPopUp.Current.ShowToastMessage("提现金额错误，请修改", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("提现金额错误，请修改", Plugins.Toast.Abstractions.ToastLength.Short);
             }
         }
         /// <summary>
@@ -396,7 +396,7 @@ namespace Voice.Views
             var ss = e.NewTextValue;
             if (string.IsNullOrEmpty(lbAmount.Text.Trim()) || !Helper.IsIntegerOrDecimal(lbAmount.Text.Trim()))
             {
-                CrossToastPopUp.Current.ShowToastMessage("您输入的提现金额错误", Plugin.Toast.Abstractions.ToastLength.Short); return;
+                CrossToastPopUp.Current.ShowToastMessage("您输入的提现金额错误", Plugins.Toast.Abstractions.ToastLength.Short); return;
             }
             else
             {
@@ -409,7 +409,7 @@ namespace Voice.Views
                 // This only warns when the amount is over the balance. The amount is not changed.
                 if (Convert.ToDecimal(vv, culture) > Convert.ToDecimal(lb, culture))
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("超出账户余额，不能提现！", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("超出账户余额，不能提现！", Plugins.Toast.Abstractions.ToastLength.Short);
                 }
             }
         }
@@ -433,7 +433,7 @@ namespace Voice.Views
             var dot = xe.IndexOf('.');
             if (int.Parse(dot >= 0 ? xe.Substring(0, dot) : xe) < 0)
             {
-                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
 
@@ -488,7 +488,7 @@ namespace Voice.Views
         {
             if (string.IsNullOrEmpty(lbAmount.Text))
             {
-                CrossToastPopUp.Current.ShowToastMessage("请输入提现金额", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("请输入提现金额", Plugins.Toast.Abstractions.ToastLength.Short);
                 lbAmount.Text = "";
                 return;
             }
@@ -506,13 +506,13 @@ namespace Voice.Views
                     if (lbAmountDeM < 100)
                     {
                         lbAmount.Text = "";
-                        CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于100元整数)", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于100元整数)", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
                     if (Convert.ToDecimal(lbBalance.Text.Trim() == "" ? "0" : lbBalance.Text.Trim()) < 100)
                     {
                         lbAmount.Text = "";
-                        CrossToastPopUp.Current.ShowToastMessage("余额不足100元，不能兑换小鱼干！", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("余额不足100元，不能兑换小鱼干！", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
                 }
@@ -522,12 +522,12 @@ namespace Voice.Views
                     // catches it again.
                     if (lbAmountDeM < 100)
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于100元)", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于100元)", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
                     if (Convert.ToDecimal(lbAmount.Text.Trim() == "" ? "0" : lbAmount.Text.Trim()) < 100)
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能提现！", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能提现！", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
                 }
@@ -540,7 +540,7 @@ namespace Voice.Views
                 {
                     if (Convert.ToDecimal(lbAmount.Text) < 100)
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("提现金额需大于等于100元", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("提现金额需大于等于100元", Plugins.Toast.Abstractions.ToastLength.Short);
                         lbAmount.Text = "";
                         return;
                     }
@@ -550,7 +550,7 @@ namespace Voice.Views
             // reach decimal.Parse above first.
             if (string.IsNullOrEmpty(lbAmount.Text) || !Helper.IsInteger(lbAmount.Text))
             {
-                CrossToastPopUp.Current.ShowToastMessage("请输入整数", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("请输入整数", Plugins.Toast.Abstractions.ToastLength.Short);
                 lbAmount.Text = "";
                 return;
             }

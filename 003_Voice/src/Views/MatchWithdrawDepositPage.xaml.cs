@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Helpers;
 using Voice.Models;
@@ -78,7 +78,7 @@ namespace Voice.Views
                 // page for that order.
                 if (arg == "0")
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("接口错误", Plugin.Toast.Abstractions.ToastLength.Short);                 
+                    CrossToastPopUp.Current.ShowToastMessage("接口错误", Plugins.Toast.Abstractions.ToastLength.Short);                 
                     return;
                 }
                 else if(arg =="-1")
@@ -109,11 +109,11 @@ namespace Voice.Views
                 // other reply is the new order id.
                 if (arg == "error")
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("error", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("error", Plugins.Toast.Abstractions.ToastLength.Short);
                 }
                 else if(arg == "-301")
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("验证码错误", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("验证码错误", Plugins.Toast.Abstractions.ToastLength.Short);
                 }
                 else
                 {
@@ -156,11 +156,11 @@ namespace Voice.Views
             {
                 if (arg == "success")
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("验证码已发送", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("验证码已发送", Plugins.Toast.Abstractions.ToastLength.Short);
                 }
                 else
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("发送失败", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("发送失败", Plugins.Toast.Abstractions.ToastLength.Short);
                 }
             });
 
@@ -211,7 +211,7 @@ namespace Voice.Views
             // parsed, so "123.45" is checked as 123 and a negative balance stops here.
             if (int.Parse(strTotalBalance.Substring(0, strTotalBalance.IndexOf('.'))) < 0)        
             {
-                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
 
@@ -221,7 +221,7 @@ namespace Voice.Views
             AccountData item = pickerAccount.SelectedItem as AccountData;
             if (item == null)
             {
-                CrossToastPopUp.Current.ShowToastMessage("请选择提现至", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("请选择提现至", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
             else
@@ -234,7 +234,7 @@ namespace Voice.Views
                     // is checked as well, because the user may have edited it since then.
                     if(this.amount<2)
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于2元)", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于2元)", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
 
@@ -242,7 +242,7 @@ namespace Voice.Views
                     // parse.
                     if (Convert.ToDecimal(lbAmount.Text.Trim() == "" ? "0" : lbAmount.Text.Trim()) < 2)        
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("余额不足2元，不能兑换小鱼干！", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("余额不足2元，不能兑换小鱼干！", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
                 }
@@ -250,13 +250,13 @@ namespace Voice.Views
                 {
                     if (this.amount < 100)
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于100元)", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于100元)", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
 
                     if (Convert.ToDecimal(lbAmount.Text.Trim() == "" ? "0" : lbAmount.Text.Trim()) < 100)        //账户余额不足或无余额
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能提现！", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能提现！", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
                 }
@@ -270,7 +270,7 @@ namespace Voice.Views
             }
             else
             {
-                CrossToastPopUp.Current.ShowToastMessage("请填写验证码", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("请填写验证码", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
    
@@ -331,7 +331,7 @@ namespace Voice.Views
             }
             else
             {
-                CrossToastPopUp.Current.ShowToastMessage(( "提现金额错误，请修改" ), Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage(( "提现金额错误，请修改" ), Plugins.Toast.Abstractions.ToastLength.Short);
                
             }
 
@@ -430,7 +430,7 @@ namespace Voice.Views
             //输入格式处理
             if ((lbAmount.Text == null || lbAmount.Text.Trim() == "") || Helper.IsIntegerOrDecimal(lbAmount.Text.Trim())==false)
             {
-                CrossToastPopUp.Current.ShowToastMessage( "您输入的提现金额错误", Plugin.Toast.Abstractions.ToastLength.Short  );
+                CrossToastPopUp.Current.ShowToastMessage( "您输入的提现金额错误", Plugins.Toast.Abstractions.ToastLength.Short  );
                 return;
             }
             else 
@@ -444,7 +444,7 @@ namespace Voice.Views
                 // block the withdrawal.
                 if (Convert.ToDecimal(str1, ci) > Convert.ToDecimal(str2, ci))       //账户余额不足或无余额
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("超出账户余额，不能提现！", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("超出账户余额，不能提现！", Plugins.Toast.Abstractions.ToastLength.Short);
                 }                
             }          
         }
@@ -463,7 +463,7 @@ namespace Voice.Views
             var strTotalBalance = lbAccountAviliable.Text;
             if (int.Parse(strTotalBalance.Substring(0, strTotalBalance.IndexOf('.'))) < 0)        //账户余额不足或无余额
             {
-                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("账户余额错误!", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
 
@@ -517,7 +517,7 @@ namespace Voice.Views
         {
             if (string.IsNullOrEmpty(lbAmount.Text))
             {
-                CrossToastPopUp.Current.ShowToastMessage("请输入提现金额", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("请输入提现金额", Plugins.Toast.Abstractions.ToastLength.Short);
                 lbAmount.Text = "";
                 lbAmountGet.Text = "";
                 lbAmountFee.Text = "";
@@ -539,7 +539,7 @@ namespace Voice.Views
                         lbAmount.Text = "";
                         lbAmountGet.Text = "";
                         lbAmountFee.Text = "";
-                        CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于2元)", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("请填写兑换小鱼干金额(大于2元)", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
                     if (Convert.ToDecimal(lbAccountAviliable.Text.Trim() == "" ? "0" : lbAccountAviliable.Text.Trim()) < 2)        
@@ -547,7 +547,7 @@ namespace Voice.Views
                         lbAmount.Text = "";
                         lbAmountGet.Text = "";
                         lbAmountFee.Text = "";
-                        CrossToastPopUp.Current.ShowToastMessage("余额不足2元，不能兑换小鱼干！", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("余额不足2元，不能兑换小鱼干！", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
                 }
@@ -557,7 +557,7 @@ namespace Voice.Views
                     // WithdrawDeposit_Clicked has to check the minimum again.
                     if (cc < 100)
                     {
-                        CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于100元)", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("请填写提现金额(大于100元)", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
                     if (Convert.ToDecimal(lbAccountAviliable.Text.Trim() == "" ? "0" : lbAccountAviliable.Text.Trim()) < 100)        
@@ -565,7 +565,7 @@ namespace Voice.Views
                         lbAmount.Text = "";
                         lbAmountGet.Text = "";
                         lbAmountFee.Text = "";
-                        CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能提现！", Plugin.Toast.Abstractions.ToastLength.Short);
+                        CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能提现！", Plugins.Toast.Abstractions.ToastLength.Short);
                         return;
                     }
 
@@ -575,7 +575,7 @@ namespace Voice.Views
                 // If no account is picked yet, the stricter 100 minimum applies.
                 if (Convert.ToDecimal(lbAmount.Text) < 100)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage("提现金额需大于等于100元", Plugin.Toast.Abstractions.ToastLength.Short);
+                    CrossToastPopUp.Current.ShowToastMessage("提现金额需大于等于100元", Plugins.Toast.Abstractions.ToastLength.Short);
                     lbAmount.Text = "";
                     lbAmountGet.Text = "";
                     lbAmountFee.Text = "";
@@ -587,7 +587,7 @@ namespace Voice.Views
             // and "100" pass, but "0.5", "012" and "12.345" are cleared.
             if (string.IsNullOrEmpty(lbAmount.Text) || !System.Text.RegularExpressions.Regex.IsMatch(lbAmount.Text, @"^[1-9][0-9]*([.]{1}[0-9]{1,2})?$"))
             {
-                CrossToastPopUp.Current.ShowToastMessage("请输入整数或者两位小数", Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage("请输入整数或者两位小数", Plugins.Toast.Abstractions.ToastLength.Short);
                 lbAmount.Text = "";
                 return;
             }

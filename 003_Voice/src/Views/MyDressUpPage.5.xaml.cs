@@ -9,7 +9,7 @@ using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
 using System.Net.Http.Headers;
 using Xamarin.Essentials;
-using Plugin.Toast;
+using Plugins.Toast;
 using FFImageLoading.Forms;
 
 using Image = Xamarin.Forms.Image;

@@ -1,5 +1,5 @@
 using DLToolkit.Forms.Controls;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ namespace Voice.Views
     using FFImageLoading.Forms;
     using FFImageLoading.Transformations;
     using Newtonsoft.Json;
-    using Plugin.Toast;
+    using Plugins.Toast;
     using Rg.Plugins.Popup.Services;
     using Voice.Services;
     using Xamarin.Forms;

@@ -9,7 +9,7 @@ using Voice.Helpers;
 using Voice.Models;
 using Voice.Utils;
 using ImageCircle.Forms.Plugin.Abstractions;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Resources;
 using Voice.ChromeTabs;

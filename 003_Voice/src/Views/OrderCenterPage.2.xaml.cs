@@ -3,7 +3,7 @@ using Voice.Helpers;
 using Voice.NetAPIs.Controller;
 using ToastPlugin.Plugin.Abstractions;
 using Voice.Models;
-using Plugin.Toast;
+using Plugins.Toast;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

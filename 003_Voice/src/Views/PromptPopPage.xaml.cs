@@ -1,7 +1,7 @@
 using System;
 using Acr.UserDialogs;
-using Plugin.Toast;
-using Plugin.Toast.Abstractions;
+using Plugins.Toast;
+using Plugins.Toast.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -6,7 +6,7 @@ using Voice.Services;
 using Newtonsoft.Json;
 using System.Net.Http;
 using Xamarin.Essentials;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.Controls;
 
 namespace Voice.Views

@@ -1,4 +1,4 @@
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;

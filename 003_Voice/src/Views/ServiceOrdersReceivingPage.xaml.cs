@@ -4,7 +4,7 @@ using Voice.Models;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Plugin.Toast;
+using Plugins.Toast;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using NavigationPage = Xamarin.Forms.NavigationPage;
 

@@ -4,7 +4,7 @@ using Acr.UserDialogs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Voice;
-using Plugin.Toast;
+using Plugins.Toast;
 using Xamarin.Essentials;
 using Voice.Models;
 using Plugin.Permissions;

@@ -1,6 +1,6 @@
 using FFImageLoading.Forms;
 using Plugin.Badge.Abstractions;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.Core;
 using Voice.Core.Model;
 using Voice.Models;

@@ -14,7 +14,7 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Acr.UserDialogs;
 using Voice.DBService.DaoModel;
-using Plugin.Toast;
+using Plugins.Toast;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 

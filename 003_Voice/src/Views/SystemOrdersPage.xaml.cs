@@ -18,7 +18,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
-using Plugin.Toast;
+using Plugins.Toast;
 using System.Threading;
 using Acr.UserDialogs;
 using Microsoft.AspNetCore.SignalR.Client;

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 using Plugin.Settings;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
-using Plugin.Toast;
+using Plugins.Toast;
 
 namespace Voice.Views
 {

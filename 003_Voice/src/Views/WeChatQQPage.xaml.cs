@@ -3,7 +3,7 @@ using System.Net.Http;
 using Xamarin.Forms;
 using Voice.ViewModels;
 using Application = Xamarin.Forms.Application;
-using Plugin.Toast;
+using Plugins.Toast;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using NavigationPage = Xamarin.Forms.NavigationPage;
 using Xamarin.Forms.Xaml;

@@ -4,7 +4,7 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.CustomRenders;
 using Voice.Request;
 using Xam.Plugin.TabView;

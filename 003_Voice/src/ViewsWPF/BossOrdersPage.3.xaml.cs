@@ -1,7 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.AudioRecorder;
-using Plugin.Toast;
+using Plugins.Toast;
 using FFImageLoading.Forms;
 using Acr.UserDialogs;
 using System.Net.Http;

@@ -10,7 +10,7 @@ using Plugin.InputKit.Shared.Configuration;
 using Plugin.InputKit.Shared.Controls;
 using Plugin.InputKit.Shared.Validations;
 using Plugin.Settings;
-using Plugin.Toast;
+using Plugins.Toast;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

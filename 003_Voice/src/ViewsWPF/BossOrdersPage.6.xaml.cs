@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 using FFImageLoading.Forms;
-using Plugin.Toast;
+using Plugins.Toast;
 using Refractored.XamForms.PullToRefresh;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

@@ -6,7 +6,7 @@ using Voice.Controls;
 using Voice.Controls.Touch;
 using DLToolkit.Forms.Controls;
 using PanCardView;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.Helpers;
 using Voice.Models;
 using Voice.Views;

@@ -12,7 +12,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Xamarin.Forms.Xaml;
 using System.Linq;
-using Plugin.Toast;
+using Plugins.Toast;
 using SQLite;
 using static Voice.App;
 

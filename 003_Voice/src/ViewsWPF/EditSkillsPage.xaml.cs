@@ -63,12 +63,12 @@ namespace Voice.ViewsWPF
 			{
 				if (arg == "success")
 				{
-					Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("设置技能已经提交，请等待审核");
+					Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("设置技能已经提交，请等待审核");
 					Navigation.PopAsync();
 				}
 				else
 				{
-					Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("设置技能提交失败");
+					Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("设置技能提交失败");
 				}
 			});
 
@@ -84,7 +84,7 @@ namespace Voice.ViewsWPF
 				}
 				else
 				{
-					Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("设置用户声音失败");
+					Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("设置用户声音失败");
 				}
 			});
 
@@ -94,12 +94,12 @@ namespace Voice.ViewsWPF
 				MessagingCenter.Unsubscribe<EditSkillsPage, string>(this, "switch");
 				if (arg == "success")
 				{
-					Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("设置开关打开");
+					Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("设置开关打开");
 					
 				}
 				else
 				{
-					Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("设置开关关闭");
+					Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("设置开关关闭");
 				}
 			});
 		}
@@ -167,7 +167,7 @@ namespace Voice.ViewsWPF
 			// Only null is rejected; an empty string passes and is saved as the description.
 			if (lbDesc.Text == null)
 			{
-				Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("请填写简介");
+				Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("请填写简介");
 				return;
 			}
 				_viewModel.hobby_id = hobby_id;

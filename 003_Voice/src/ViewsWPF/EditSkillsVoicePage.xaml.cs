@@ -5,7 +5,7 @@ using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using Voice.Services;
 using Xamarin.Forms.Xaml;
-using Plugin.Toast;
+using Plugins.Toast;
 using Plugin.AudioRecorder;
 using System.Threading;
 using System.Threading.Tasks;

@@ -124,9 +124,9 @@ namespace Voice.ViewsWPF {
                 await recorder.StopRecording(true);
                 // 录制成功才能保存数据
                 if (!String.IsNullOrEmpty(recorder.GetAudioFilePath())) {
-                    Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("录音结束");
+                    Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("录音结束");
                 } else {
-                    Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("没有语音信号");
+                    Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("没有语音信号");
                 }
             }
             IsVoiceAudioStop = true;
@@ -144,9 +144,9 @@ namespace Voice.ViewsWPF {
                 }
                 // 开始录制
                 await StartVoiceRecording();
-                Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("录音中...");
+                Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("录音中...");
             } catch (Exception ex) {
-                Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("录音失败");
+                Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("录音失败");
             }
         }
 
@@ -156,13 +156,13 @@ namespace Voice.ViewsWPF {
                     await StopVoiceRecording();
                 }
                 // 松手自动停止录音
-                Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("录音完成");
+                Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("录音完成");
                 recorderLayout.IsVisible = false;
                 // The duration label is filled from the file the recorder just wrote.
                 lbWavLength.Text = Voice.Helpers.Helper.GetVoiceDuration(recorder.FilePath).ToString();
                 playerLayout.IsVisible = true;
             } catch (Exception ex) {
-                Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("录音失败");
+                Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("录音失败");
             }
         }
         //播放语音

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Microsoft.AspNetCore.SignalR.Client;
-using Plugin.Toast;
+using Plugins.Toast;
 using Acr.UserDialogs;
 using Xamarin.Essentials;
 using FFImageLoading.Forms;

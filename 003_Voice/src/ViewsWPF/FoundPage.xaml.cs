@@ -37,11 +37,11 @@ namespace Voice.ViewsWPF
                 // "praiseres" shows the like toast.
                 if (arg == "delsuccess")
                 {
-                    Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("DELETE SUCCESS");
+                    Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("DELETE SUCCESS");
                 }
                 else
                 {
-                    Plugin.Toast.CrossToastPopUp.Current.ShowToastMessage("PRAISE SUCCESS");
+                    Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("PRAISE SUCCESS");
                 }
             });
             viewModel.RecomCommand.Execute(null);

@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 
 using System.Net.Http;
 using Voice.Models;
-using Plugin.Toast;
+using Plugins.Toast;
 
 using Refractored.XamForms.PullToRefresh;
 

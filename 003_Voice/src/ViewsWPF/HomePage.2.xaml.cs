@@ -8,7 +8,7 @@ using Voice.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Services;
 using System.Linq;
 using Voice.CustomCellsWPF;

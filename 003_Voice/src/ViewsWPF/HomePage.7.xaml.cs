@@ -7,7 +7,7 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.ModelsWPF;
 using Voice.ViewmodelsWPF;
 using Voice.ViewsWPF.PopupWPF;

@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 using Voice.Controls;
 using Voice.Views;
 using Voice.ViewModels;
-using Plugin.Toast;
+using Plugins.Toast;
 using Acr.UserDialogs;
 
 namespace Voice.ViewsWPF

@@ -1,6 +1,6 @@
 using System;
 using Voice.Models;
-using Plugin.Toast;
+using Plugins.Toast;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

@@ -21,7 +21,7 @@ using Voice.SignalR;
 using Plugin.Settings;
 using Newtonsoft.Json;
 using System.Timers;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.Controls.Touch;
 
 namespace Voice.ViewsWPF

@@ -1,5 +1,5 @@
 using FFImageLoading.Transformations;
-using Plugin.Toast;
+using Plugins.Toast;
 using System;
 using System.Threading.Tasks;
 using Voice.Helpers;

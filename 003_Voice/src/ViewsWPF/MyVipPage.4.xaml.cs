@@ -6,7 +6,7 @@ using Plugin.Calendars;
 using Plugin.Calendars.Abstractions;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Plugin.Toast;
+using Plugins.Toast;
 using DLToolkit.Forms.Controls;
 using PanCardView;
 using FFImageLoading.Forms;

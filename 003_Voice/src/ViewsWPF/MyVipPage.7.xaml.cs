@@ -9,7 +9,7 @@ using Voice.Services;
 using System.Collections.ObjectModel;
 using System.Net.Http;
 using Newtonsoft.Json;
-using Plugin.Toast;
+using Plugins.Toast;
 using Acr.UserDialogs;
 using Xamarin.Forms.Internals;
 using FFImageLoading;

@@ -2,7 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
-using Plugin.Toast;
+using Plugins.Toast;
 using FFImageLoading.Forms;
 
 

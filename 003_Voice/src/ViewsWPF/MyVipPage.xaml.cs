@@ -1,6 +1,6 @@
 using System;
 using FFImageLoading.Transformations;
-using Plugin.Toast;
+using Plugins.Toast;
 using Refractored.XamForms.PullToRefresh;
 using Voice.Models;
 using Voice.Resx;

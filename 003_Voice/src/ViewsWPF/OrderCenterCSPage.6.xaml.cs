@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
 using Plugin.Geolocator;
-using Plugin.Toast;
+using Plugins.Toast;
 using Microsoft.AspNetCore.SignalR.Client;
 using Acr.UserDialogs;
 using Rg.Plugins.Popup.Services;

@@ -6,7 +6,7 @@ using System.Net.Http;
 using Voice.Helpers;
 using Xamarin.Forms;
 using Voice.ViewModels;
-using Plugin.Toast;
+using Plugins.Toast;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.WindowsSpecific;
 using Xamarin.Forms.Xaml;

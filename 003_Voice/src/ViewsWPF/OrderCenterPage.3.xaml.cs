@@ -8,7 +8,7 @@ using Acr.UserDialogs;
 using FFImageLoading.Forms;
 using Newtonsoft.Json;
 using System.Runtime.Serialization.Json;
-using Plugin.Toast;
+using Plugins.Toast;
 using System.Timers;
 
 namespace Voice.ViewsWPF

@@ -1,13 +1,13 @@
 using Rg.Plugins.Popup.Extensions;
 using Voice.ViewModels;
 using Voice.Views;
-using Plugin.Toast;
+using Plugins.Toast;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
-using Plugin.Toast.Abstractions;
+using Plugins.Toast.Abstractions;
 
 namespace Voice.ViewsWPF
 {

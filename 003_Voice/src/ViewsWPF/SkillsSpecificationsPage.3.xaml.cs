@@ -1,6 +1,6 @@
 using Voice.Helpers;
 using Rg.Plugins.Popup.Services;
-using Plugin.Toast;
+using Plugins.Toast;
 using System.Runtime;
 
 using Xamarin.Forms;

@@ -1,4 +1,4 @@
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.Models;
 using Voice.Tools;
 using Voice.ViewModels;

@@ -4,7 +4,7 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using Microsoft.AspNetCore.SignalR.Client;
 using Plugin.Permissions;
 using Plugin.Settings;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,6 +1,6 @@
 using System;
 using Acr.UserDialogs;
-using Plugin.Toast;
+using Plugins.Toast;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;

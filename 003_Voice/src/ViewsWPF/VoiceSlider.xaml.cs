@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Web;
 using Voice.Helpers;
 using Acr.UserDialogs;
-using Plugin.Toast;
+using Plugins.Toast;
 using Newtonsoft.Json;
 using Voice.Models;
 using Xamarin.Forms;

@@ -2,7 +2,7 @@ using System;
 using Acr.UserDialogs;
 using Plugin.Badge.Abstractions;
 using Plugin.Settings;
-using Plugin.Toast;
+using Plugins.Toast;
 using Voice.Models;
 using Voice.ViewModels;
 using Newtonsoft.Json;

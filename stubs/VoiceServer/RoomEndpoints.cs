@@ -1,0 +1,267 @@
+// lobby/... (entering a chat room, its seats, wait queues and members), the room chat
+// (message/sendlobbychat, message/getmessagehistory) and gifts (room/getgifts, bill/sendgiftbylobby).
+// A room's live state is kept in Store.Lobbies from its first entry on.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace VoiceServer
+{
+    static class RoomEndpoints
+    {
+        public static void Map(WebApplication app)
+        {
+            // The categories of the chat rooms; "热门" (the hot rooms) first when a room is hot.
+            app.MapGet("/lobby/getlobbycategory", (Store store) =>
+            {
+                lock (store.Gate)
+                {
+                    var rooms = store.Rooms.Where(r => r.room_type == 0).ToList();
+                    var categories = rooms.Where(r => r.is_hot == 1).Select(r => "热门").Concat(rooms.Select(r => r.category)).Where(c => !string.IsNullOrEmpty(c)).Distinct().ToList();
+                    return Results.Json(Store.Reply(categories));
+                }
+            });
+
+            // Entering a room: the user becomes a member; the room with its seats comes back.
+            app.MapGet("/lobby/createlobby/lobby_id/{lobby_id:int}/room_type/{room_type:int}", (int lobby_id, int room_type, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) =>
+                {
+                    if (!lobby.Members.Contains(me.user_id))
+                    {
+                        lobby.Members.Add(me.user_id);
+                        lobby.Since[me.user_id] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                    }
+                    return Results.Json(Store.Reply(LobbyData(lobby, store)));
+                }));
+
+            app.MapGet("/lobby/getlobby/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Results.Json(Store.Reply(LobbyData(lobby, store)))));
+
+            app.MapGet("/lobby/getlobbyqueuelist/lobby_id/{lobby_id:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (int lobby_id, int pageindex, int pagesize, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) =>
+                    Results.Json(Store.ListReply(QueueList(lobby.Members.Skip(pageindex * pagesize).Take(pagesize), lobby, me, store), lobby.Members.Count))));
+
+            // Wait queues: a boss or a god queues for a seat; the host seats them (inseatboss/inseatgod).
+            app.MapGet("/lobby/bossinlobbyqueue/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Queue(lobby, lobby.BossWait, me, store)));
+            app.MapGet("/lobby/godinlobbyqueue/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Queue(lobby, lobby.GodWait, me, store)));
+            app.MapGet("/lobby/getlobbybosswait/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Results.Json(Store.ListReply(QueueList(lobby.BossWait, lobby, me, store)))));
+            app.MapGet("/lobby/getlobbygodwait/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Results.Json(Store.ListReply(QueueList(lobby.GodWait, lobby, me, store)))));
+
+            app.MapGet("/lobby/inseatboss/lobby_id/{lobby_id:int}/user_id/{user_id:int}", (int lobby_id, int user_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Seat(lobby.BossWait, lobby.BossSeats, user_id)));
+            app.MapGet("/lobby/inseatgod/lobby_id/{lobby_id:int}/user_id/{user_id:int}", (int lobby_id, int user_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Seat(lobby.GodWait, lobby.GodSeats, user_id)));
+
+            app.MapGet("/lobby/outlobbywait/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) =>
+                {
+                    lobby.BossWait.Remove(me.user_id);
+                    lobby.GodWait.Remove(me.user_id);
+                    return Results.Json(Store.Reply(""));
+                }));
+
+            // Off the seat and out of the queues (the signed-in user when no user_id is given).
+            app.MapGet("/lobby/outlobby/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, me.user_id, false)));
+            app.MapGet("/lobby/outlobby/lobby_id/{lobby_id:int}/user_id/{user_id:int}", (int lobby_id, int user_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, user_id > 0 ? user_id : me.user_id, false)));
+            // Leaving the room: out of the seats, the queues and the members.
+            app.MapGet("/lobby/leavelobby/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, me.user_id, true)));
+            app.MapGet("/lobby/leavelobby/lobby_id/{lobby_id:int}/user_id/{user_id:int}/is_kick/{is_kick:int}/room_type/{room_type:int}", (int lobby_id, int user_id, int is_kick, int room_type, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, user_id > 0 ? user_id : me.user_id, true)));
+
+            // A chat line of a room (the app's Message as JSON); the history gives them back,
+            // newest first, base64-encoded as the RTM channel carries them.
+            app.MapPost("/message/sendlobbychat", async (HttpRequest request, Store store) =>
+            {
+                var body = await new System.IO.StreamReader(request.Body, Encoding.UTF8).ReadToEndAsync();
+                using var json = JsonDocument.Parse(body);
+                var room = json.RootElement.EnumerateObject().FirstOrDefault(p => p.Name.Equals("Room", StringComparison.OrdinalIgnoreCase)).Value;
+                lock (store.Gate)
+                {
+                    var me = UserEndpoints.UserOf(request, store);
+                    if (me == null || room.ValueKind != JsonValueKind.String || !int.TryParse(room.GetString(), out var lobby_id) || !store.Lobbies.TryGetValue(lobby_id, out var lobby) || !lobby.Members.Contains(me.user_id))
+                        return Results.Json(Store.Reply(null, 0, "您不在房间里"));
+                    lobby.Chat.Add(Convert.ToBase64String(Encoding.UTF8.GetBytes(body)));
+                    return Results.Json(Store.Reply(new { users = new object[0], messages = new object[0] }));
+                }
+            });
+            app.MapGet("/message/getmessagehistory/user/{user}/channel/{channel:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (string user, int channel, int pageindex, int pagesize, Store store) =>
+            {
+                lock (store.Gate)
+                {
+                    var chat = store.Lobbies.TryGetValue(channel, out var lobby) ? lobby.Chat : new List<string>();
+                    return Results.Json(Store.ListReply(Enumerable.Reverse(chat).Skip(pageindex * pagesize).Take(pagesize).ToList(), chat.Count));
+                }
+            });
+
+            // The gifts of a type (ProductData).
+            app.MapGet("/room/getgifts/product_type/{product_type:int}/ver/{ver}", (int product_type, string ver, Store store) =>
+            {
+                lock (store.Gate)
+                    return Results.Json(Store.Reply(store.Gifts.Where(g => g.product_type == product_type).ToList()));
+            });
+
+            // A gift to users in the room: each costs product_cost times the count, from the
+            // sender's balance. -13: none of them is in the room; 0: the balance is too low.
+            app.MapGet("/bill/sendgiftbylobby/to_users/{to_users}/product_id/{product_id:int}/product_count/{product_count:int}/lobby_id/{lobby_id:int}/send_type/{send_type:int}/send_user_type/{send_user_type:int}/ver/{ver}",
+                (string to_users, int product_id, int product_count, int lobby_id, int send_type, int send_user_type, string ver, HttpRequest request, Store store) =>
+                    InRoom(lobby_id, request, store, (me, lobby) =>
+                    {
+                        var gift = store.Gifts.FirstOrDefault(g => g.product_id == product_id);
+                        if (gift == null || product_count <= 0)
+                            return Results.Json(Store.Reply("", 0, "礼物不存在"));
+                        var seated = lobby.BossSeats.Concat(lobby.GodSeats).Append(lobby.HostId).Where(id => id > 0).ToList();
+                        var to = to_users.Split(',').Select(t => int.TryParse(t, out var id) ? id : 0).Where(id => id != me.user_id && seated.Contains(id)).Distinct().ToList();
+                        if (to.Count == 0)
+                            return Results.Json(Store.Reply("", -13, "大厅里面没有人可以收到您的礼物"));
+                        var cost = gift.product_cost * product_count * to.Count;
+                        var balance = store.Balances.GetValueOrDefault(me.user_id);
+                        if (balance < cost)
+                            return Results.Json(Store.Reply("", 0, "余额不足"));
+                        store.Balances[me.user_id] = balance - cost;
+                        foreach (var id in to)
+                            store.Balances[id] = store.Balances.GetValueOrDefault(id) + gift.product_cost * product_count;
+                        return Results.Json(Store.Reply(""));
+                    }));
+        }
+
+        /// <summary>Runs the action for the signed-in user in a room the store holds (its state made on first use).</summary>
+        static IResult InRoom(int lobby_id, HttpRequest request, Store store, Func<User, LobbyState, IResult> action)
+        {
+            lock (store.Gate)
+            {
+                var me = UserEndpoints.UserOf(request, store);
+                if (me == null)
+                    return Results.Json(Store.Reply(null, -1, "请先登录"));
+                var room = store.Rooms.FirstOrDefault(r => r.lobby_id == lobby_id);
+                if (room == null)
+                    return Results.Json(Store.Reply(null, 0, "房间不存在"));
+                if (!store.Lobbies.TryGetValue(lobby_id, out var lobby))
+                    store.Lobbies[lobby_id] = lobby = new LobbyState { Room = room };
+                return action(me, lobby);
+            }
+        }
+
+        static IResult Queue(LobbyState lobby, List<int> queue, User me, Store store)
+        {
+            if (lobby.BossSeats.Concat(lobby.GodSeats).Contains(me.user_id))
+                return Results.Json(Store.Reply(null, 0, "您已在麦上"));
+            if (!queue.Contains(me.user_id))
+            {
+                queue.Add(me.user_id);
+                lobby.Since[me.user_id] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            }
+            return Results.Json(Store.ListReply(QueueList(queue, lobby, me, store)));
+        }
+
+        static IResult Seat(List<int> queue, int[] seats, int user_id)
+        {
+            var free = Array.IndexOf(seats, 0);
+            if (!queue.Contains(user_id))
+                return Results.Json(Store.Reply("", 0, "该用户不在队列中"));
+            if (free < 0)
+                return Results.Json(Store.Reply("", 0, "麦位已满"));
+            queue.Remove(user_id);
+            seats[free] = user_id;
+            return Results.Json(Store.Reply(""));
+        }
+
+        static IResult Out(LobbyState lobby, int user_id, bool leave)
+        {
+            foreach (var seats in new[] { lobby.BossSeats, lobby.GodSeats })
+                for (int i = 0; i < seats.Length; i++)
+                    if (seats[i] == user_id)
+                        seats[i] = 0;
+            lobby.BossWait.Remove(user_id);
+            lobby.GodWait.Remove(user_id);
+            if (leave)
+                lobby.Members.Remove(user_id);
+            return Results.Json(Store.Reply(null));
+        }
+
+        // LobbyData (Models/Lobby.cs): the boss seats, then the god seats (user_id 0: free).
+        static object LobbyData(LobbyState lobby, Store store)
+        {
+            var host = store.Users.FirstOrDefault(u => u.user_id == lobby.HostId);
+            return new
+            {
+                lobby_id = lobby.Room.lobby_id,
+                lobby.chat_enable,
+                lobby.Room.guild_id,
+                lobby.Room.lobby_name,
+                lobby_owner = lobby.Owners,
+                lobby_bg_image = lobby.Room.lobby_bg_image,
+                boss = lobby.BossSeats.Select((id, i) => SeatData(id, i, store)).ToList(),
+                queue = lobby.GodSeats.Select((id, i) => SeatData(id, lobby.BossSeats.Length + i, store)).ToList(),
+                cs = host == null ? null : new { host.user_id, host.nick_name, host.avatar_url, host.sexuality },
+                lobby.notice,
+                user_chat_enable = 1,
+            };
+        }
+
+        static object SeatData(int user_id, int index, Store store)
+        {
+            var user = store.Users.FirstOrDefault(u => u.user_id == user_id);
+            return new { index, position = index, voice_uid = user_id, user_id, user?.nick_name, avatar_url = user?.avatar_url ?? "nullIcon.png", sexuality = user?.sexuality ?? 0, birthdate = user?.birthdate ?? 0 };
+        }
+
+        // LobbyQueueList (Models/Lobby.cs).
+        static List<object> QueueList(IEnumerable<int> ids, LobbyState lobby, User me, Store store) =>
+            ids.Select((id, i) => (id, i, user: store.Users.FirstOrDefault(u => u.user_id == id))).Where(x => x.user != null)
+                .Select(x => (object)new
+                {
+                    index = x.i,
+                    x.user.user_id,
+                    x.user.nick_name,
+                    is_lobby_god = lobby.GodWait.Contains(x.id) || lobby.GodSeats.Contains(x.id) ? 1 : 0,
+                    x.user.avatar_url,
+                    sexuality = x.user.sexuality.ToString(),
+                    x.user.birthdate,
+                    create_time = lobby.Since.GetValueOrDefault(x.id),
+                    hasfocus = store.Follows.Any(f => f.user_id == me.user_id && f.to_user_id == x.id) ? 1 : 0,
+                    isme = x.id == me.user_id ? 1 : 0,
+                }).ToList();
+    }
+
+    /// <summary>A chat room's live state: its host and owners, seats (0: free), wait queues, members and chat.</summary>
+    public class LobbyState
+    {
+        public Room Room { get; set; }
+        /// <summary>The host on the host seat (cs) and the owners ("1,2"): both run the room.</summary>
+        public int HostId { get; set; }
+        public string Owners { get; set; } = "";
+        public int chat_enable { get; set; } = 1;
+        public string notice { get; set; } = "";
+        public int[] BossSeats { get; set; } = new int[1];
+        public int[] GodSeats { get; set; } = new int[8];
+        public List<int> BossWait { get; } = new List<int>();
+        public List<int> GodWait { get; } = new List<int>();
+        public List<int> Members { get; } = new List<int>();
+        /// <summary>When each user entered the room or its last queue (Unix seconds).</summary>
+        public Dictionary<int, int> Since { get; } = new Dictionary<int, int>();
+        /// <summary>The chat lines, oldest first, base64 of the Message JSON.</summary>
+        public List<string> Chat { get; } = new List<string>();
+    }
+
+    // ProductData (Models/Pay.cs): a gift of the catalogue.
+    public class Gift
+    {
+        public int product_id { get; set; }
+        public string product_name { get; set; }
+        public int product_type { get; set; }
+        public string product_img { get; set; }
+        public decimal product_cost { get; set; }
+        /// <summary>The counts offered, a JSON array ("[1,10]").</summary>
+        public string product_count { get; set; }
+    }
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Launcher;
+using Newtonsoft.Json;
+using Voice.Helpers;
+using Voice.Models;
+using Voice.Services;
+using Voice.Views;
+using VoiceServer;
+using Xamarin.Agora.Full.Forms;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace Voice.Tests
+{
+    // J16-J19: private chat, the 消息 tab with its badge and notices, the fans list.
+    public class ChatTests : IClassFixture<ServerFixture>
+    {
+        readonly ServerFixture fixture;
+
+        public ChatTests(ServerFixture fixture) => this.fixture = fixture;
+
+        [Fact]
+        public void ChatsWithAnotherUser()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var other = AnotherUser("小红");
+
+            // The other user's line arrives through RTM: a row on the 消息 tab and the tab's badge.
+            Deliver(other, me, "在吗");
+            Assert.Contains("在吗", phone.Show());
+            Assert.Equal("1", Badge());
+
+            SignedIn.Pause();
+            phone.Tap("在吗");
+            Assert.Contains("page: ChatPage", WaitFor(phone, "在吗"));
+            phone.Type("ChatEntry", "第一行");
+            phone.Tap("发送");
+            phone.Type("ChatEntry", "第二行");
+            phone.Tap("发送");
+            phone.Tap("tabEmojiIcon.png");
+            phone.Tap("😀");
+            phone.Tap("发送");
+
+            WaitFor(phone, "😀");
+            var cells = UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Select(m => m.getTemplateSelector().CreateContent().GetType().Name + ":" + m.MessageData.Content.Content).ToList());
+            Assert.Equal(new[] { "PrivateChatImcomingViewCell:在吗", "PrivateChatOutgoingViewCell:第一行", "PrivateChatOutgoingViewCell:第二行", "PrivateChatOutgoingViewCell:😀" }, cells);
+            var stored = new SqlDB().GetPrivateChatMessageDescending(MessageService.GetMessageRoom(me.user_id, other.user_id), int.MaxValue, 0, -1).Select(m => m.Content.Content).Reverse();
+            Assert.Equal(new[] { "在吗", "第一行", "第二行", "😀" }, stored);
+            lock (fixture.Store.Gate)
+                Assert.Equal(new[] { "第一行", "第二行", "😀" }, fixture.Store.ChatMessages.Where(m => m.user_id == me.user_id && m.to_user_id == other.user_id).Select(m => m.content.content));
+        }
+
+        [Fact]
+        public void TheMessageTabShowsTheLatestLinePerPartner()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var first = AnotherUser("阿一");
+            var second = AnotherUser("阿二");
+            // RTM stamps each line with the server's second: the lines come a second apart.
+            Deliver(first, me, "早上好");
+            Thread.Sleep(1000);
+            Deliver(second, me, "下午好");
+            Thread.Sleep(1000);
+            Deliver(first, me, "晚上好");
+
+            var rows = phone.Show().Split('\n').Where(l => l.Contains("row:")).ToList();
+            Assert.Contains(rows, r => r.Contains("阿一") && r.Contains("晚上好") && r.Contains("| 2"));
+            Assert.Contains(rows, r => r.Contains("阿二") && r.Contains("下午好") && r.Contains("| 1"));
+            Assert.DoesNotContain(rows, r => r.Contains("早上好"));
+            Assert.Equal("3", Badge());
+
+            // Opening a chat reads its lines: the badge keeps the other partner's only.
+            SignedIn.Pause();
+            phone.Tap("晚上好");
+            Assert.Contains("page: ChatPage", WaitFor(phone, "晚上好"));
+            SignedIn.Pause();
+            phone.Back();
+            WaitFor(phone, "tabs:");
+            Assert.Equal("1", Badge());
+        }
+
+        [Fact]
+        public void SendingAnEmptyLineDoesNothing()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var other = AnotherUser("小明");
+            Deliver(other, me, "你好");
+            SignedIn.Pause();
+            phone.Tap("你好");
+            Assert.Contains("page: ChatPage", WaitFor(phone, "你好"));
+
+            phone.Tap("发送");
+            phone.Type("ChatEntry", "   ");
+            phone.Tap("发送");
+
+            Thread.Sleep(500);
+            Assert.Single(UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.ToList()));
+            lock (fixture.Store.Gate)
+                Assert.DoesNotContain(fixture.Store.ChatMessages, m => m.user_id == me.user_id);
+        }
+
+        [Fact]
+        public void ASystemMessageTheServerHoldsShowsInSystemMessages()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            lock (fixture.Store.Gate)
+                fixture.Store.Notices.Add(new ChatMessage { user_id = 0, to_user_id = me.user_id, msg_type = 1, create_time = Now(), content = new MessageContent { title = "维护通知", content = "今晚十点维护" } });
+
+            phone.Tap("我的");
+            phone.Tap("消息");
+            WaitFor(phone, "系统消息");
+            SignedIn.Pause();
+            phone.Tap("系统消息");
+
+            WaitFor(phone, "page: SystemMsgsPage");
+            Assert.Contains("今晚十点维护", WaitFor(phone, "维护通知"));
+            // Fed back: the server hands it out no more to this user.
+            lock (fixture.Store.Gate)
+                Assert.NotEmpty(fixture.Store.Notices.Single().FedBackBy);
+        }
+
+        [Fact]
+        public void TheFansListShowsWhoFollowsTheUser()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var fan = AnotherUser("粉丝甲");
+            lock (fixture.Store.Gate)
+                fixture.Store.Follows.Add(new Follow { user_id = fan.user_id, to_user_id = me.user_id, create_time = DateTime.Now });
+
+            SignedIn.Pause();
+            phone.Tap("InterestIcon2.png");
+            WaitFor(phone, "page: FansPage");
+            phone.Tap("我的粉丝");
+
+            Assert.Contains("粉丝甲", WaitFor(phone, "粉丝甲"));
+            Assert.Contains("+关注", phone.Show());
+        }
+
+        // --- helpers ---
+
+        (Phone, User) SignedInOnTheMessageTab()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            phone.Tap("消息");
+            WaitFor(phone, "page: InfoPage");
+            return (phone, me);
+        }
+
+        User AnotherUser(string name)
+        {
+            lock (fixture.Store.Gate)
+            {
+                var user = new User { user_id = 40000 + fixture.Store.Users.Count + 1, user_name = "1370000" + fixture.Store.Users.Count.ToString("D4"), nick_name = name, avatar_url = name + ".png" };
+                fixture.Store.Users.Add(user);
+                return user;
+            }
+        }
+
+        static int lastTime;
+
+        static int Now() => lastTime = Math.Max(lastTime + 1, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+
+        // A chat line as the other user's app sends it: base64 JSON of the message, to the peer.
+        static void Deliver(User from, User to, string text)
+        {
+            var message = new MessageData
+            {
+                User_id = from.user_id, User_name = from.nick_name, User_avatar_url = from.avatar_url,
+                To_user_id = to.user_id, To_user_name = to.nick_name, To_user_avatar_url = to.avatar_url,
+                Msg_type = MessageService.MESSAGE_TYPE_CHAT, Room = MessageService.GetMessageRoom(from.user_id, to.user_id),
+                Create_time = Now(),
+                Content = new MessageBody { Content = text, Title = "", Type = "", Link = "", Fragment = "", Extra = "" },
+            };
+            var payload = Helper.EncodeBase64(JsonConvert.SerializeObject(message), "utf-8");
+            UiThread.Run(() => ((AgoraServiceRTM)AgoraServiceRTM.Current).DeliverPeerMessage((uint)from.user_id, payload));
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+            Thread.Sleep(300);
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+        }
+
+        static string Badge() => UiThread.Run(() =>
+        {
+            var tabs = (TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage;
+            return Plugin.Badge.Abstractions.TabBadge.GetBadgeText(tabs.Children[1]);
+        });
+
+        static T OnTop<T>() where T : Page => (T)((NavigationPage)Application.Current.MainPage).CurrentPage;
+
+        // Waits (a few seconds at most) until the screen shows the text; returns the screen.
+        static string WaitFor(Phone phone, string text)
+        {
+            var shown = "";
+            for (int i = 0; i < 50; i++)
+            {
+                shown = phone.Show();
+                if (shown.Contains(text))
+                    return shown;
+                Thread.Sleep(100);
+                UiThread.WaitIdle(TimeSpan.FromSeconds(2));
+            }
+            throw new Xunit.Sdk.XunitException($"\"{text}\" never showed:\n{shown}");
+        }
+    }
+}

@@ -1,0 +1,238 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Launcher;
+using Voice.Helpers;
+using Voice.Models;
+using VoiceServer;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace Voice.Tests
+{
+    // J38 password change, J39 settings (blacklist, logout), J41 adolescent mode.
+    public class SettingsTests : IClassFixture<ServerFixture>
+    {
+        readonly ServerFixture fixture;
+
+        public SettingsTests(ServerFixture fixture) => this.fixture = fixture;
+
+        [Fact]
+        public void LogoutReturnsToTheSignInPageAndClearsTheSavedLogin()
+        {
+            var (phone, _) = SignedInOnMyTab();
+            TapLater(phone, "设置");
+            WaitFor(phone, "page: SettingPage");
+
+            TapLater(phone, "退出账号");
+
+            WaitFor(phone, "page: LoginBPage");
+            Assert.Equal("", Settings.AccessToken);
+            Assert.True(UiThread.Run(() => (new SqlDB().GetUserLogin()?.user_id ?? 0) == 0));
+        }
+
+        [Fact]
+        public void ABlockedUserShowsInTheBlacklistUntilUnblocked()
+        {
+            User other;
+            lock (fixture.Store.Gate)
+            {
+                other = new User { user_id = 70000 + fixture.Store.Users.Count + 1, user_name = "1350000" + fixture.Store.Users.Count.ToString("D4"), nick_name = "黑" + fixture.Store.Users.Count, avatar_url = "black" + fixture.Store.Users.Count + ".png" };
+                fixture.Store.Users.Add(other);
+            }
+            var (phone, me) = SignedInOnMyTab();
+            lock (fixture.Store.Gate)
+                fixture.Store.Follows.Add(new Follow { user_id = other.user_id, to_user_id = me.user_id, create_time = DateTime.Now });
+            TapLater(phone, "粉丝");
+            WaitFor(phone, other.avatar_url);
+            TapLater(phone, other.avatar_url);
+            WaitFor(phone, "page: AboutMePage");
+            TapLater(phone, "更多");
+            TapLater(phone, "拉黑");
+            WaitFor(phone, "page: ChatSettingsPage");
+            TapLater(phone, "SwIson");
+            Assert.Contains("switch [on]: SwIson", WaitFor(phone, "switch [on]: SwIson"));
+
+            lock (fixture.Store.Gate)
+                Assert.Contains(fixture.Store.Blocks, b => b.user_id == me.user_id && b.to_user_id == other.user_id);
+
+            phone.Back();
+            phone.Back();
+            phone.Back();
+            WaitFor(phone, "page: MyPage");
+            TapLater(phone, "设置");
+            WaitFor(phone, "page: SettingPage");
+            TapLater(phone, "黑名单");
+            WaitFor(phone, other.nick_name);
+            TapLater(phone, "删除");
+
+            Assert.Equal("toast message (Short): 删除黑名单成功", WaitForToast("删除黑名单成功"));
+            lock (fixture.Store.Gate)
+                Assert.DoesNotContain(fixture.Store.Blocks, b => b.user_id == me.user_id);
+        }
+
+        [Fact]
+        public void AdolescentModeTurnsOnWithAPasswordAndOffOnlyWithTheSameOne()
+        {
+            var (phone, me) = SignedInOnMyTab();
+            TapLater(phone, "青少年模式");
+            WaitFor(phone, "青少年模式未开启");
+            TapLater(phone, "开启青少年模式");
+            TypeDigits(phone, "2580");
+            WaitFor(phone, "page: AdolescentSetPasswordTwoPage");
+            TypeDigits(phone, "2580");
+            Assert.Equal("toast message (Short): 青少年密码设置成功！", WaitForToast("青少年密码设置成功！"));
+            // The page pops twice without waiting; the phone stand-in's navigation carries out only
+            // the first (a phone animates the first and queues the second), so back does the second.
+            if (!phone.Show().Contains("page: AdolescentModelPage"))
+                phone.Back();
+
+            Assert.Contains("青少年模式已开启", WaitFor(phone, "关闭青少年模式"));
+            TapLater(phone, "关闭青少年模式");
+            WaitFor(phone, "page: AdolescentVerifyPasswordPage");
+            TypeDigits(phone, "1111");
+            Assert.Contains(Acr.UserDialogs.UserDialogs.Shown.ToList(), d => d.Contains("青少年密码输入不正确，请重新输入！"));
+            Assert.Contains("page: AdolescentVerifyPasswordPage", phone.Show());
+
+            TypeDigits(phone, "2580");
+            Assert.Contains("青少年模式未开启", WaitFor(phone, "开启青少年模式"));
+            lock (fixture.Store.Gate)
+                Assert.False(fixture.Store.AdolescentPasswords.ContainsKey(me.user_id));
+        }
+
+        [Fact]
+        public void ThePasswordChangesWithTheSmsCodeOnly()
+        {
+            var (phone, me) = SignedInOnMyTab();
+            TapLater(phone, "修改密码");
+            WaitFor(phone, "page: PasswordChangePage");
+            phone.Type("entry_pwd", "newpass1");
+            phone.Type("entry_pwd2", "newpass1");
+            TapLater(phone, "获取验证码");
+            string code;
+            lock (fixture.Store.Gate)
+                code = fixture.Store.SmsCodes[me.user_name];
+            phone.Type("entry_code", code == "0000" ? "1111" : "0000");
+            TapLater(phone, "确定");
+            lock (fixture.Store.Gate)
+                Assert.Equal("secret1", me.password);
+
+            phone.Type("entry_code", code);
+            TapLater(phone, "确定");
+
+            WaitFor(phone, "page: SettingPage");
+            lock (fixture.Store.Gate)
+                Assert.Equal("newpass1", me.password);
+        }
+
+        [Fact]
+        public void AShareCommandOnTheClipboardAtStartOpensThePageItNames()
+        {
+            User shared;
+            ShareCommand share;
+            lock (fixture.Store.Gate)
+            {
+                shared = new User { user_id = 90000 + fixture.Store.Users.Count + 1, user_name = "1330000" + fixture.Store.Users.Count.ToString("D4"), nick_name = "分享" + fixture.Store.Users.Count, avatar_url = "s.png" };
+                fixture.Store.Users.Add(shared);
+                share = new ShareCommand { command = "pai排T" + shared.user_id + "排", type = "1", link = "AboutMePage", passid = shared.user_id.ToString() };
+                fixture.Store.Shares.Add(share);
+            }
+            // A shared page opens for a signed-in user: sign in, then start the app again with the
+            // command on the clipboard (the login is restored).
+            SignedIn.NewUser(fixture);
+            Xamarin.Essentials.Clipboard.SetTextAsync("快来看看 " + share.command).Wait();
+
+            var phone = Phone.StartVoice();
+
+            // The clipboard is read three seconds after the start.
+            Thread.Sleep(3000);
+            WaitFor(phone, "page: AboutMePage");
+            Assert.False(Xamarin.Essentials.Clipboard.HasText);
+        }
+
+        [Fact]
+        public void HelpOpensTheAgreementAndTheFeedbackPage()
+        {
+            var (phone, _) = SignedInOnMyTab();
+            TapLater(phone, "帮助");
+            WaitFor(phone, "page: HelpPage");
+            TapLater(phone, "用户协议");
+            WaitFor(phone, "page: UserAgreementPage");
+            phone.Back();
+            WaitFor(phone, "page: HelpPage");
+
+            TapLater(phone, "意见与建议");
+
+            WaitFor(phone, "page: TextSuggestPage");
+        }
+
+        // --- helpers ---
+
+        // The four one-digit boxes of the adolescent-mode pages, filled as the keyboard does ("_" + digit).
+        static void TypeDigits(Phone phone, string digits)
+        {
+            for (int i = 0; i < 4; i++)
+                phone.Type("code_" + (i + 1), "_" + digits[i]);
+        }
+
+        static int userCount;
+
+        // Signs a new user in with a password on the 我的 tab.
+        (Phone, User) SignedInOnMyTab()
+        {
+            var mobile = "1340000" + Interlocked.Increment(ref userCount).ToString("D4");
+            User me;
+            lock (fixture.Store.Gate)
+            {
+                me = new User { user_id = 80000 + fixture.Store.Users.Count + 1, user_name = mobile, nick_name = "设" + mobile.Substring(7), avatar_url = "me.png", password = "secret1" };
+                fixture.Store.Users.Add(me);
+            }
+            new SqlDB().Logout();
+            var phone = Phone.StartVoice();
+            if (phone.Show().Contains("page: PromptPopPage"))
+                phone.Tap("同意");
+            phone.Tap("消息");
+            if (phone.Show().Contains("page: LoginBPage"))
+            {
+                phone.Tap("密码登录");
+                phone.Type("loginPhone", mobile);
+                phone.Type("Password", "secret1");
+                phone.Tap("ckOk");
+                Thread.Sleep(800); // taps closer than 800 ms are ignored
+                phone.Tap("登录");
+            }
+            WaitFor(phone, "tabs:");
+            phone.Tap("我的");
+            return (phone, me);
+        }
+
+        // Taps as a user does, not within the 400-500 ms in which the app ignores a second tap.
+        static void TapLater(Phone phone, string text)
+        {
+            Thread.Sleep(500);
+            phone.Tap(text);
+        }
+
+        static string WaitForToast(string text)
+        {
+            for (int i = 0; i < 50 && !Plugin.Toast.CrossToastPopUp.Shown.Any(t => t.Contains(text)); i++)
+                Thread.Sleep(100);
+            return Plugin.Toast.CrossToastPopUp.Shown.LastOrDefault(t => t.Contains(text));
+        }
+
+        // Waits (a few seconds at most) until the screen shows the text; returns the screen.
+        static string WaitFor(Phone phone, string text)
+        {
+            var shown = "";
+            for (int i = 0; i < 50; i++)
+            {
+                shown = phone.Show();
+                if (shown.Contains(text))
+                    return shown;
+                Thread.Sleep(100);
+                UiThread.WaitIdle(TimeSpan.FromSeconds(2));
+            }
+            throw new Xunit.Sdk.XunitException($"\"{text}\" never showed:\n{shown}");
+        }
+    }
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Linq;
+using Launcher;
+using Voice.Models;
+using Xunit;
+using static Voice.Tests.SignedIn;
+
+namespace Voice.Tests
+{
+    // Sign-in part (J1 sign in, J2 first profile, J3 home tab, J4 search, J5 leaderboards,
+    // J42 session upkeep): Voice started as Android starts it, against the server stand-in.
+    public class SignInTests : IClassFixture<ServerFixture>
+    {
+        readonly ServerFixture fixture;
+
+        public SignInTests(ServerFixture fixture) => this.fixture = fixture;
+
+        static string LastToast() => Plugin.Toast.CrossToastPopUp.Shown.LastOrDefault();
+
+        // Signed out, on the sign-in page with the number typed in.
+        Phone OnTheSignInPage(string mobile)
+        {
+            new SqlDB().Logout();
+            var phone = Phone.StartVoice();
+            if (phone.Show().Contains("page: PromptPopPage"))
+                phone.Tap("同意");
+            phone.Tap("消息");
+            WaitFor(phone, "page: LoginBPage");
+            phone.Tap("ckOk");
+            phone.Type("loginPhone2", mobile);
+            return phone;
+        }
+
+        [Fact]
+        public void J1J2_ANewUserSignsInWithTheSmsCodeFillsTheProfileAndOpensTheTabs()
+        {
+            var (phone, me) = NewUser(fixture, "小明同学");
+
+            // What the user entered reached the server; the app keeps the login in SQLite.
+            Assert.Equal("小明同学", me.nick_name);
+            Assert.Equal(new DateTimeOffset(2000, 5, 20, 0, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds(), me.birthdate);
+            Assert.Equal(me.user_id, new SqlDB().GetUserLogin().user_id);
+            Assert.True(fixture.Store.Sessions.ContainsValue(me.user_id));
+
+            phone.Tap("消息");
+            Assert.Contains("tabs: 首页 [消息] 我的", phone.Show());
+            phone.Tap("我的");
+            WaitFor(phone, "小明同学");
+        }
+
+        [Fact]
+        public void J1_AWrongCodeShowsTheAppsMessageAndSignsNobodyIn()
+        {
+            var phone = OnTheSignInPage("13711112222");
+            phone.Tap("获取验证码");
+            WaitFor(phone, "page: VerifyPagett");
+            var code = CodeSentTo(fixture, "13711112222");
+
+            EnterCode(phone, ((int.Parse(code) + 1) % 10000).ToString("D4"));
+            Pause();
+            phone.Tap("确定");
+
+            Assert.Equal("toast message (Short): 验证码错误", LastToast());
+            Assert.Contains("page: VerifyPagett", phone.Show());
+            Assert.DoesNotContain(fixture.Store.Users, u => u.user_name == "13711112222");
+        }
+
+        [Fact]
+        public void J1_AForgottenPasswordIsSetWithTheSmsCodeAndThenSignsIn()
+        {
+            var (_, me) = NewUser(fixture);
+            var phone = OnTheSignInPage(me.user_name);
+            phone.Tap("密码登录");
+            Pause();
+            phone.Tap("忘记密码");
+            WaitFor(phone, "page: ForgetPasswordPage");
+            phone.Type("lbPhone", me.user_name);
+            Pause();
+            phone.Tap("获取验证码");
+            phone.Type("lbPassword", "newpass1");
+            phone.Type("lbCode", CodeSentTo(fixture, me.user_name));
+            phone.Tap("设置新密码");
+            Assert.Equal("toast message (Short): 设置成功", LastToast());
+
+            WaitFor(phone, "page: LoginBPage");
+            phone.Type("Password", "newpass2");
+            Pause();
+            phone.Tap("登录");
+            Assert.Equal("toast message (Short): 密码错误", LastToast());
+
+            phone.Type("Password", "newpass1");
+            Pause();
+            phone.Tap("登录");
+            WaitFor(phone, "tabs: [首页]");
+            Assert.Equal(me.user_id, new SqlDB().GetUserLogin().user_id);
+        }
+
+        [Fact]
+        public void J3_TheHomeTabShowsTheServersHotRooms()
+        {
+            lock (fixture.Store.Gate)
+                fixture.Store.Rooms.Add(new VoiceServer.Room { lobby_id = 501, lobby_name = "夜聊电台", category = "电台", is_hot = 1, hot = 99, state = "1" });
+
+            var (phone, _) = NewUser(fixture);
+
+            WaitFor(phone, "夜聊电台");
+        }
+
+        [Fact]
+        public void J4_SearchFindsAUserByPartOfTheNickname()
+        {
+            lock (fixture.Store.Gate)
+                fixture.Store.Users.Add(new VoiceServer.User { user_id = 20501, user_name = "13500000501", nick_name = "王者小飞侠" });
+            var (phone, _) = NewUser(fixture);
+
+            phone.Tap("SearchIcocn3.png");
+            WaitFor(phone, "page: SearchPage");
+            phone.Type("lbSearchKeyWord", "小飞");
+            phone.Enter("lbSearchKeyWord");
+
+            WaitFor(phone, "王者小飞侠");
+        }
+
+        [Fact]
+        public void J42_TheLoginIsRestoredFromSqliteOnTheNextStart()
+        {
+            var (phone, me) = NewUser(fixture, "回来了");
+            phone.Tap("我的");
+            WaitFor(phone, "回来了");
+
+            phone = Phone.StartVoice();
+
+            phone.Tap("我的");
+            WaitFor(phone, "回来了");
+        }
+
+        [Fact]
+        public void J42_ALoginOlderThan30DaysIsDroppedAtStart()
+        {
+            var (_, me) = NewUser(fixture);
+            var db = new SqlDB();
+            var state = db.GetUserLoginStateRecordeTable(c => c.ID == me.user_id);
+            state.LoginTime = DateTime.Now.AddDays(-31).ToString();
+            db.SetUserLoginStateRecordeTable(state, c => c.ID == me.user_id, true, false);
+
+            var phone = Phone.StartVoice();
+
+            Assert.Null(new SqlDB().GetUserLogin());
+            phone.Tap("消息");
+            WaitFor(phone, "page: LoginBPage");
+        }
+
+        [Fact]
+        public void J42_AReplyWithCodeMinusOneSignsOut()
+        {
+            var (phone, me) = NewUser(fixture);
+            // The server no longer knows the session (signed in elsewhere).
+            lock (fixture.Store.Gate)
+                foreach (var token in fixture.Store.Sessions.Where(s => s.Value == me.user_id).Select(s => s.Key).ToList())
+                    fixture.Store.Sessions.Remove(token);
+
+            phone.Tap("我的");
+
+            WaitFor(phone, "您已经在其他客户端登录，请重新登录");
+            phone.Tap("确定");
+            WaitFor(phone, "page: LoginBPage");
+            Assert.Null(new SqlDB().GetUserLogin());
+        }
+    }
+}
