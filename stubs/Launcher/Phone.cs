@@ -92,7 +92,9 @@ namespace Launcher
             target.Tap();
         });
 
-        /// <summary>Fills in the entry or editor with that x:Name or placeholder, or sets the date picker with that x:Name.</summary>
+        /// <summary>Fills in the entry or editor with that x:Name or placeholder, or sets the date picker with that x:Name.
+        /// A text that ends with the two characters \n then presses the keyboard's return key: an entry's Completed
+        /// (search, send, done), a new line in an editor.</summary>
         public void Type(string name, string text) => Act(() =>
         {
             var page = TopPage(out _);
@@ -107,18 +109,12 @@ namespace Launcher
             var input = All(Items(page)).Select(i => i.Element).OfType<InputView>()
                 .FirstOrDefault(e => (names.TryGetValue(e, out var n) && n == name) || Placeholder(e) == name)
                 ?? throw new InvalidOperationException($"no entry is named \"{name}\"");
-            input.Text = text;
-        });
-
-        /// <summary>The keyboard's return (search, send, done) key on the entry with that x:Name or placeholder.</summary>
-        public void Enter(string name) => Act(() =>
-        {
-            var page = TopPage(out _);
-            var names = Names(page);
-            var entry = All(Items(page)).Select(i => i.Element).OfType<Entry>()
-                .FirstOrDefault(e => (names.TryGetValue(e, out var n) && n == name) || e.Placeholder == name)
-                ?? throw new InvalidOperationException($"no entry is named \"{name}\"");
-            ((IEntryController)entry).SendCompleted();
+            var enter = text.EndsWith("\\n");
+            if (enter)
+                text = text.Substring(0, text.Length - 2);
+            input.Text = enter && input is Editor ? text + "\n" : text;
+            if (enter && input is Entry entry)
+                ((IEntryController)entry).SendCompleted();
         });
 
         /// <summary>Android's back key: closes a dialog or popup, else goes to the page's back handling.</summary>

@@ -1,5 +1,5 @@
 // The phone stand-in's console: `dotnet run --project stubs/Launcher [voice|toast-sample]`, then
-// typed commands: show, tap TEXT, type NAME TEXT, enter NAME, back, quit.
+// typed commands: show, tap TEXT, type NAME TEXT (a TEXT ending in \n then presses return), back, quit.
 using System;
 
 namespace Launcher
@@ -28,7 +28,7 @@ namespace Launcher
                 Console.Error.WriteLine("start failed: " + e.Message);
                 return 1;
             }
-            Console.WriteLine("started " + mode + "; commands: show, tap TEXT, type NAME TEXT, enter NAME, back, quit");
+            Console.WriteLine("started " + mode + "; commands: show, tap TEXT, type NAME TEXT (TEXT\\n: then the return key), back, quit");
 
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -49,9 +49,6 @@ namespace Launcher
                         case "type" when words.Length > 1:
                             phone.Type(words[1], words.Length > 2 ? words[2] : "");
                             break;
-                        case "enter" when words.Length > 1:
-                            phone.Enter(line.Trim().Substring(6).Trim());
-                            break;
                         case "back":
                             if (!phone.Back())
                                 Console.WriteLine("back: nothing to go back to");
@@ -59,7 +56,7 @@ namespace Launcher
                         case "quit":
                             return 0;
                         default:
-                            Console.WriteLine("commands: show, tap TEXT, type NAME TEXT, enter NAME, back, quit");
+                            Console.WriteLine("commands: show, tap TEXT, type NAME TEXT (TEXT\\n: then the return key), back, quit");
                             break;
                     }
                 }

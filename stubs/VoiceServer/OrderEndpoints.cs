@@ -1,5 +1,6 @@
 // bill/..., setting/gethobby: the games that can be ordered, direct orders of a companion's skill
-// (ConfirmAnOrderPage → PayPage) paid from the balance, and the order center's lists.
+// (ConfirmAnOrderPage → PayPage) paid from the balance, the order center's lists, and bargaining
+// (砍一砍: BargainPage opens it, friends cut through the shared link, each gets a coupon).
 // Alipay/WeChat orders stay unpaid: their pay SDK stand-ins never answer paid.
 using System;
 using System.Collections.Generic;
@@ -82,6 +83,66 @@ namespace VoiceServer
                 Bills(request, store, pageindex, pagesize, (me, b) => b.user_id == me));
             app.MapGet("/bill/mygodbills/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (int pageindex, int pagesize, HttpRequest request, Store store) =>
                 Bills(request, store, pageindex, pagesize, (me, b) => b.to_user_id == me.ToString()));
+            // Bargain: the user's bargain on a paid order, made once (is_new 1 the first time).
+            // optimum_index is the helper whose cut is the biggest, drawn when it is made.
+            app.MapGet("/bill/createbargin/order_id/{order_id}", (string order_id, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var bill = store.Bills.FirstOrDefault(b => b.order_id == order_id && b.user_id == me.user_id && b.status >= 1);
+                if (bill == null)
+                    return Store.Reply(null, 0, "订单不存在");
+                var bargain = store.Bargains.FirstOrDefault(b => b.order_id == order_id);
+                var is_new = bargain == null ? 1 : 0;
+                if (bargain == null)
+                    store.Bargains.Add(bargain = new Bargain
+                    {
+                        bargain_id = store.Bargains.Count + 1, order_id = order_id, user_id = me.user_id, user_name = me.user_name,
+                        create_time = (int)DateTimeOffset.Now.ToUnixTimeSeconds(), bill_amount = bill.amount, optimum_index = Random.Shared.Next(1, 6),
+                    });
+                return Store.Reply(new { bargain.bargain_id, bargain.order_id, bargain.user_id, bargain.user_name, bargain.create_time, bargain.bill_amount, is_new, bargain.optimum_index });
+            }));
+
+            // BargainMoney: a friend cuts the order: a tenth of its amount (twice that for the
+            // optimum_index-th helper). money -3 once the cuts reach half the amount (or there is no
+            // bargain), -5 when the friend has cut today already.
+            app.MapGet("/bill/barginmoney/order_id/{order_id}", (string order_id, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var bargain = store.Bargains.FirstOrDefault(b => b.order_id == order_id);
+                var owner = store.Users.FirstOrDefault(u => u.user_id == bargain?.user_id);
+                decimal money = -3;
+                if (store.Bargains.Any(b => b.Cuts.Any(c => c.user_id == me.user_id && c.time.Date == DateTime.Today)))
+                    money = -5;
+                else if (bargain != null && bargain.Cuts.Sum(c => c.money) < bargain.bill_amount / 2)
+                {
+                    money = Math.Round(bargain.bill_amount / 10 * (bargain.Cuts.Count + 1 == bargain.optimum_index ? 2 : 1), 2);
+                    bargain.Cuts.Add(new Cut { user_id = me.user_id, money = money, time = DateTime.Now });
+                }
+                return Store.Reply(new { nick_name = owner?.nick_name, money, order_id });
+            }));
+
+            // BaseString: the friend's cut becomes a coupon of that money, once.
+            app.MapGet("/bill/bargingetcoupon/order_id/{order_id}", (string order_id, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var cut = store.Bargains.FirstOrDefault(b => b.order_id == order_id)?.Cuts.FirstOrDefault(c => c.user_id == me.user_id && !c.coupon_taken);
+                if (cut == null)
+                    return Store.Reply(null, 0, "没有可领取的红包");
+                cut.coupon_taken = true;
+                var coupon = new Coupon
+                {
+                    id = store.Coupons.Count + 1, user_id = me.user_id, coupon_id = "B" + order_id, coupon_name = "砍价红包", money = cut.money,
+                    begin_time = DateTime.Now, end_time = DateTime.Now.AddDays(7), desc = "帮好友砍价获得",
+                };
+                store.Coupons.Add(coupon);
+                return Store.Reply(coupon.coupon_id);
+            }));
+        }
+
+        static IResult Signed(HttpRequest request, Store store, Func<User, object> reply)
+        {
+            lock (store.Gate)
+            {
+                var me = UserEndpoints.UserOf(request, store);
+                return Results.Json(me == null ? Store.Reply(null, -1, "请重新登录") : reply(me));
+            }
         }
 
         static IResult Bills(HttpRequest request, Store store, int pageindex, int pagesize, Func<int, Bill, bool> mine)
@@ -111,7 +172,8 @@ namespace VoiceServer
         }
     }
 
-    // UserHobbyInfoData (Models/User.cs): a companion's skill; isaudit 1 once approved.
+    // UserHobbyInfoData (Models/User.cs): a companion's skill; isaudit 0 while its application
+    // (user/auditinput) waits for the operator's check, 1 once approved, 2 refused (audit_reason).
     public class Skill
     {
         public int user_id { get; set; }
@@ -127,6 +189,11 @@ namespace VoiceServer
         public string stop_hour { get; set; }
         public int isavailable { get; set; } = 1;
         public int isaudit { get; set; }
+        /// <summary>"0": the skill itself (not one of its service options).</summary>
+        public string hobby_detail_id { get; set; } = "0";
+        public int hobby_voice_length { get; set; }
+        public DateTime create_time { get; set; } = DateTime.Now;
+        public string audit_reason { get; set; } = "";
     }
 
     // PayBillsItem (Models/PayBillsItem.cs): one companion's part of an order.
@@ -155,5 +222,26 @@ namespace VoiceServer
         public string pay_time { get; set; }
         public int status { get; set; }
         public string status_name { get; set; }
+    }
+
+    // BargainData (Models/Bargain.cs) and the friends' cuts.
+    public class Bargain
+    {
+        public int bargain_id { get; set; }
+        public string order_id { get; set; }
+        public int user_id { get; set; }
+        public string user_name { get; set; }
+        public int create_time { get; set; }
+        public decimal bill_amount { get; set; }
+        public int optimum_index { get; set; }
+        public List<Cut> Cuts { get; } = new List<Cut>();
+    }
+
+    public class Cut
+    {
+        public int user_id { get; set; }
+        public decimal money { get; set; }
+        public DateTime time { get; set; }
+        public bool coupon_taken { get; set; }
     }
 }

@@ -1,5 +1,7 @@
 // user/..., log/...: another user's profile (AboutMePage), whether it is followed, the visit log,
-// and the signed-in user's own nickname and signature (EditNickNamePage, EditSignaturePage).
+// the signed-in user's own nickname and signature (EditNickNamePage, EditSignaturePage), the
+// application to become a companion (SelectGamesPage → BigGodDatumPage, ApplyPlanPage) and the
+// companion's own skills (EditSkillsPage).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -83,6 +85,68 @@ namespace VoiceServer
                     return Results.Json(Store.Reply(null));
                 }
             });
+
+            // BaseInt: 1 when the user has applied for the game already (waiting or approved), 0 when
+            // an application may be made (none yet, or the last one was refused).
+            app.MapGet("/user/auditcheck", (int hb_id, HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(store.Skills.Any(s => s.user_id == me.user_id && s.hobby_id == hb_id && s.isaudit != 2) ? 1 : 0)));
+
+            // The application: the screenshot's and the voice's addresses, the introduction; it waits
+            // for the operator's check (isaudit 0). EXISTS_SKILL_AUDIT when one is there already.
+            app.MapGet("/user/auditinput", (int hb_id, string hb_img, string hb_voice, string hb_desc, int? hb_voice_length, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var game = store.Games.FirstOrDefault(g => g.hb_id == hb_id.ToString());
+                if (game == null)
+                    return Store.Reply(null, 0, "没有该游戏");
+                if (store.Skills.Any(s => s.user_id == me.user_id && s.hobby_id == hb_id && s.isaudit != 2))
+                    return Store.Reply(null, 0, "EXISTS_SKILL_AUDIT");
+                store.Skills.RemoveAll(s => s.user_id == me.user_id && s.hobby_id == hb_id);
+                int.TryParse(game.hb_suggest_price, out var price);
+                store.Skills.Add(new Skill
+                {
+                    user_id = me.user_id, hobby_id = hb_id, hobby_name = game.hb_name, hobby_icon = game.hb_icon, hobby_unit = game.hb_unit,
+                    hobby_price = price, hobby_img = hb_img, hobby_voice = hb_voice, hobby_voice_length = hb_voice_length ?? 0, hobby_desc = hb_desc ?? "",
+                });
+                return Store.Reply(null);
+            }));
+
+            // UserAudit: the user's applications, newest first, with their state.
+            app.MapGet("/user/getuseraudit", (HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(store.Skills.Where(s => s.user_id == me.user_id).OrderByDescending(s => s.create_time).Select(s => new
+                {
+                    audit_id = store.Skills.IndexOf(s) + 1, s.user_id, hb_id = s.hobby_id, hb_name = s.hobby_name, hb_icon = s.hobby_icon, s.create_time,
+                    status = s.isaudit == 1 ? "审核通过" : s.isaudit == 2 ? "审核未通过" : "审核中",
+                    status_color = s.isaudit == 1 ? "#2C9EFF" : s.isaudit == 2 ? "#E2442B" : "#97979F",
+                    status_num = s.isaudit, s.isaudit, s.audit_reason,
+                }).ToList())));
+
+            // BaseInt: 1 when the user has an approved skill (MyPage's 我的技能 opens it), else 0.
+            app.MapGet("/user/hasuserhobby", (HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(store.Skills.Any(s => s.user_id == me.user_id && s.isaudit == 1) ? 1 : 0)));
+
+            // UserHobbys: the user's approved skills as the edit page reads them.
+            app.MapGet("/user/getuserhobbyedit", (HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(store.Skills.Where(s => s.user_id == me.user_id && s.isaudit == 1).ToList())));
+
+            // BaseInt 1: the skill's price, introduction, picture, voice and hours are changed.
+            app.MapGet("/user/edituserskill", (int hobby_id, string hobby_desc, int? hobby_price, string hobby_voice, int? hobby_voice_length, string hobby_img, string start_hour, string stop_hour, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var skill = store.Skills.FirstOrDefault(s => s.user_id == me.user_id && s.hobby_id == hobby_id && s.isaudit == 1);
+                if (skill == null)
+                    return Store.Reply(0, 0, "没有该技能");
+                (skill.hobby_desc, skill.hobby_price, skill.hobby_voice, skill.hobby_voice_length) = (hobby_desc ?? "", hobby_price ?? skill.hobby_price, hobby_voice, hobby_voice_length ?? 0);
+                (skill.hobby_img, skill.start_hour, skill.stop_hour) = (hobby_img, start_hour, stop_hour);
+                return Store.Reply(1);
+            }));
+        }
+
+        static IResult Signed(HttpRequest request, Store store, Func<User, object> reply)
+        {
+            lock (store.Gate)
+            {
+                var me = UserEndpoints.UserOf(request, store);
+                return Results.Json(me == null ? Store.Reply(null, -1, "请重新登录") : reply(me));
+            }
         }
     }
 }

@@ -41,6 +41,8 @@ namespace VoiceServer
             RoomEndpoints.Map(app);
             SettingsEndpoints.Map(app);
             WalletEndpoints.Map(app);
+            FoundEndpoints.Map(app);
+            MatchEndpoints.Map(app);
             return app;
         }
     }

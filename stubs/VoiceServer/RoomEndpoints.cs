@@ -1,6 +1,7 @@
 // lobby/... (entering a chat room, its seats, wait queues and members), the room chat
 // (message/sendlobbychat, message/getmessagehistory) and gifts (room/getgifts, bill/sendgiftbylobby).
-// A room's live state is kept in Store.Lobbies from its first entry on.
+// A room's live state is kept in Store.Lobbies from its first entry on. room/...: the premium order
+// rooms and system-recommended rooms (Store.OrderRooms), their chat (message/sendbossorderchat).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -133,6 +134,222 @@ namespace VoiceServer
                             store.Balances[id] = store.Balances.GetValueOrDefault(id) + gift.product_cost * product_count;
                         return Results.Json(Store.Reply(""));
                     }));
+
+            MapOrderRooms(app);
+        }
+
+        // The premium order room (J10: room/createroom ... and its chat) and the system-recommended
+        // room (J11: room/systemorder ...), kept in Store.OrderRooms.
+        static void MapOrderRooms(WebApplication app)
+        {
+            // The boss's premium room: their open one, else a new one with no host yet.
+            app.MapGet("/room/createroom/type/{type:int}", (int type, HttpRequest request, Store store) =>
+                Signed(request, store, me =>
+                {
+                    var room = store.OrderRooms.Values.FirstOrDefault(r => !r.Closed && !r.System && r.BossId == me.user_id);
+                    if (room == null)
+                        store.OrderRooms[NextRoomId(store)] = room = new OrderRoom { room_id = NextRoomId(store), BossId = me.user_id };
+                    return RoomReply(room, store);
+                }));
+            app.MapGet("/room/getroomqueue/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) => RoomReply(room, store)));
+
+            // The boss waits for a customer-service host: the data is the room's place in that line (1: next).
+            app.MapGet("/room/bossinqueue/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) =>
+                {
+                    if (me.user_id != room.BossId)
+                        return Results.Json(Store.Reply(0, 0, "您不是房主"));
+                    if (!store.BossQueue.Contains(room_id))
+                        store.BossQueue.Add(room_id);
+                    return Results.Json(Store.Reply(store.BossQueue.IndexOf(room_id) + 1));
+                }));
+            app.MapGet("/room/getbossqueuenumber/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) => Results.Json(Store.Reply(store.BossQueue.IndexOf(room_id) + 1))));
+            app.MapGet("/room/outbossqueue/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) =>
+                {
+                    store.BossQueue.Remove(room_id);
+                    return Results.Json(Store.Reply(null));
+                }));
+
+            // A companion joins the room's queue (waiting: no seat); the boss or host picks one (selected, 1-2)
+            // or seats all who wait (inseat, 1-8); mute_type 1 mutes a user for the room, 0 lets them speak.
+            app.MapGet("/room/inroomqueue/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) =>
+                {
+                    if (me.user_id != room.BossId && me.user_id != room.CsId && room.Queue.All(q => q.user_id != me.user_id))
+                        room.Queue.Add(new OrderSeat { user_id = me.user_id });
+                    return RoomReply(room, store);
+                }));
+            app.MapGet("/room/selected/room_id/{room_id:int}/user_id/{user_id:int}", (int room_id, int user_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) => Select(room, me, user_id, store)));
+            app.MapGet("/room/inseat/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) =>
+                {
+                    foreach (var seat in room.Queue.Where(q => q.position == 0 && q.selected_position == 0))
+                        seat.position = Enumerable.Range(1, 8).FirstOrDefault(p => room.Queue.All(q => q.position != p));
+                    return RoomReply(room, store);
+                }));
+            app.MapGet("/room/setaudiomute/room_id/{room_id:int}/user_id/{user_id:int}/user_type/{user_type:int}/mute_type/{mute_type:int}",
+                (int room_id, int user_id, int user_type, int mute_type, HttpRequest request, Store store) =>
+                    InOrderRoom(room_id, request, store, (me, room) =>
+                    {
+                        if (mute_type == 1)
+                            room.Muted.Add(user_id);
+                        else
+                            room.Muted.Remove(user_id);
+                        return RoomReply(room, store);
+                    }));
+
+            // Leaving (the signed-in user, or the one named; is_kick 1: put out by the host): the boss's leaving
+            // closes the room, the host's leaves it without one, a companion's frees their place.
+            app.MapGet("/room/leaveroom/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) => Leave(room, me.user_id, store)));
+            app.MapGet("/room/leaveroom/room_id/{room_id:int}/user_id/{user_id:int}/is_kick/{is_kick:int}", (int room_id, int user_id, int is_kick, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) => Leave(room, user_id > 0 ? user_id : me.user_id, store)));
+
+            // A chat line of the room (the app's Message as JSON; its "room" names the room), kept with the room.
+            app.MapPost("/message/sendbossorderchat", (HttpRequest request, Store store) => OrderChat(request, store));
+            app.MapPost("/message/sendnumberchat", (HttpRequest request, Store store) => OrderChat(request, store));
+
+            // A system-recommended order: up to 8 companions with an approved skill of the game, in the price
+            // range and of the sex asked for (1 men, 0 women, 2 either), seated in the user's system room;
+            // refresh "true" seats another batch. No companion fits: no room (data null).
+            app.MapGet("/room/systemorder/{**rest}", (string rest, HttpRequest request, Store store) =>
+                Signed(request, store, me =>
+                {
+                    var args = Args(rest, "hb_id", "hpd_ids", "price_min", "price_max", "sex", "desc", "refresh");
+                    int.TryParse(args.GetValueOrDefault("hb_id"), out var hb_id);
+                    int.TryParse(args.GetValueOrDefault("price_min"), out var min);
+                    int.TryParse(args.GetValueOrDefault("price_max"), out var max);
+                    var sex = int.TryParse(args.GetValueOrDefault("sex"), out var s) ? s : 2;
+                    var room = store.OrderRooms.Values.FirstOrDefault(r => !r.Closed && r.System && r.BossId == me.user_id);
+                    var shown = args.GetValueOrDefault("refresh") == "true" && room != null ? room.Queue.Select(q => q.user_id).ToList() : new List<int>();
+                    var found = store.Skills.Where(k => k.hobby_id == hb_id && k.isaudit == 1 && k.isavailable == 1 && k.user_id != me.user_id && !shown.Contains(k.user_id)
+                            && k.hobby_price >= min && (max <= 0 || k.hobby_price <= max)
+                            && store.Users.Any(u => u.user_id == k.user_id && (sex == 2 || u.sexuality == sex)))
+                        .GroupBy(k => k.user_id).Select(g => g.First()).Take(8).ToList();
+                    if (found.Count == 0)
+                        return Results.Json(Store.Reply(null));
+                    if (room == null)
+                        store.OrderRooms[NextRoomId(store)] = room = new OrderRoom { room_id = NextRoomId(store), BossId = me.user_id, System = true };
+                    room.hb_id = hb_id;
+                    room.Queue.Clear();
+                    room.Queue.AddRange(found.Select((k, i) => new OrderSeat { user_id = k.user_id, position = i + 1, Skill = k }));
+                    return RoomReply(room, store);
+                }));
+            app.MapGet("/room/getsystemroomqueue", (HttpRequest request, Store store) =>
+                Signed(request, store, me =>
+                {
+                    var room = store.OrderRooms.Values.FirstOrDefault(r => !r.Closed && r.System && (r.BossId == me.user_id || r.Queue.Any(q => q.user_id == me.user_id)));
+                    return room == null ? Results.Json(Store.Reply(null, 0, "房间不存在")) : RoomReply(room, store);
+                }));
+            app.MapGet("/room/systemselected/room_id/{room_id:int}/user_id/{user_id:int}", (int room_id, int user_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) => Select(room, me, user_id, store)));
+            app.MapGet("/room/leavesystemroom/room_id/{room_id:int}/user_id/{user_id:int}", (int room_id, int user_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) => Leave(room, user_id > 0 ? user_id : me.user_id, store)));
+        }
+
+        static IResult Signed(HttpRequest request, Store store, Func<User, IResult> action)
+        {
+            lock (store.Gate)
+            {
+                var me = UserEndpoints.UserOf(request, store);
+                return me == null ? Results.Json(Store.Reply(null, -1, "请先登录")) : action(me);
+            }
+        }
+
+        /// <summary>Runs the action for the signed-in user in an open order room; a closed or unknown one answers code 0.</summary>
+        static IResult InOrderRoom(int room_id, HttpRequest request, Store store, Func<User, OrderRoom, IResult> action) =>
+            Signed(request, store, me => store.OrderRooms.TryGetValue(room_id, out var room) && !room.Closed
+                ? action(me, room)
+                : Results.Json(Store.Reply(null, 0, "房间已关闭")));
+
+        static int NextRoomId(Store store) => 5001 + store.OrderRooms.Count;
+
+        static IResult Select(OrderRoom room, User me, int user_id, Store store)
+        {
+            var seat = room.Queue.FirstOrDefault(q => q.user_id == user_id);
+            var free = Enumerable.Range(1, 2).FirstOrDefault(p => room.Queue.All(q => q.selected_position != p));
+            if (me.user_id != room.BossId && me.user_id != room.CsId)
+                return Results.Json(Store.Reply(null, 0, "您不是房主"));
+            if (seat == null || free == 0)
+                return Results.Json(Store.Reply(null, 0, seat == null ? "该用户不在队列中" : "已选满"));
+            if (seat.selected_position == 0)
+                seat.selected_position = free;
+            return RoomReply(room, store);
+        }
+
+        static IResult Leave(OrderRoom room, int user_id, Store store)
+        {
+            if (user_id == room.BossId)
+            {
+                room.Closed = true;
+                store.BossQueue.Remove(room.room_id);
+            }
+            else if (user_id == room.CsId)
+                room.CsId = 0;
+            else
+                room.Queue.RemoveAll(q => q.user_id == user_id);
+            return Results.Json(Store.Reply(null));
+        }
+
+        static async System.Threading.Tasks.Task<IResult> OrderChat(HttpRequest request, Store store)
+        {
+            var body = await new System.IO.StreamReader(request.Body, Encoding.UTF8).ReadToEndAsync();
+            using var json = JsonDocument.Parse(body);
+            var field = json.RootElement.EnumerateObject().FirstOrDefault(p => p.Name.Equals("Room", StringComparison.OrdinalIgnoreCase)).Value;
+            lock (store.Gate)
+            {
+                var me = UserEndpoints.UserOf(request, store);
+                if (me == null)
+                    return Results.Json(Store.Reply(null, -1, "请先登录"));
+                if (field.ValueKind != JsonValueKind.String || !int.TryParse(field.GetString(), out var room_id) || !store.OrderRooms.TryGetValue(room_id, out var room) || room.Closed
+                    || (me.user_id != room.BossId && me.user_id != room.CsId && room.Queue.All(q => q.user_id != me.user_id)))
+                    return Results.Json(Store.Reply(null, 0, "您不在房间里"));
+                room.Chat.Add(body);
+                var sent = new { user_id = me.user_id, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+                return Results.Json(Store.Reply(new { users = new[] { new { id = me.user_id, name = me.nick_name, avatar = me.avatar_url } }, messages = new[] { sent } }));
+            }
+        }
+
+        /// <summary>The values after each name in a path such as hb_id/3/desc//refresh/false ("" for an empty one).</summary>
+        static Dictionary<string, string> Args(string rest, params string[] names)
+        {
+            var parts = (rest ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
+            var args = new Dictionary<string, string>();
+            for (int i = 0; i < parts.Length; i++)
+                if (names.Contains(parts[i]))
+                    args[parts[i]] = i + 1 < parts.Length && !names.Contains(parts[i + 1]) ? Uri.UnescapeDataString(parts[++i]) : "";
+            return args;
+        }
+
+        // RoomData (Models/Room.cs): the boss, the host (none: null), the companions with their seats.
+        static IResult RoomReply(OrderRoom room, Store store) => Results.Json(Store.Reply(new
+        {
+            room.room_id,
+            boss = Person(room.BossId, room, store),
+            cs = room.CsId > 0 ? Person(room.CsId, room, store) : null,
+            queue = room.Queue.Select((q, i) =>
+            {
+                var user = store.Users.FirstOrDefault(u => u.user_id == q.user_id);
+                return new
+                {
+                    index = i, q.position, q.selected_position, voice_uid = q.user_id, q.user_id, user?.nick_name, avatar_url = user?.avatar_url ?? "nullIcon.png",
+                    sexuality = user?.sexuality ?? 0, birthdate = user?.birthdate ?? 0, audiomute_globa = room.Muted.Contains(q.user_id) ? 1 : 0,
+                    hobby_id = q.Skill?.hobby_id ?? room.hb_id, q.Skill?.hobby_name, hobby_price = q.Skill?.hobby_price.ToString(), q.Skill?.hobby_unit,
+                    q.Skill?.hobby_icon, q.Skill?.hobby_img, hobby_voice = q.Skill?.hobby_voice ?? "",
+                };
+            }).ToList(),
+            room.hb_id,
+            room.chat_enable,
+        }));
+
+        static object Person(int user_id, OrderRoom room, Store store)
+        {
+            var user = store.Users.FirstOrDefault(u => u.user_id == user_id);
+            return new { voice_uid = user_id, user_id, user?.nick_name, avatar_url = user?.avatar_url ?? "nullIcon.png", sexuality = user?.sexuality ?? 0, birthdate = user?.birthdate ?? 0, audiomute_globa = room.Muted.Contains(user_id) ? 1 : 0 };
         }
 
         /// <summary>Runs the action for the signed-in user in a room the store holds (its state made on first use).</summary>
@@ -231,6 +448,42 @@ namespace VoiceServer
                     hasfocus = store.Follows.Any(f => f.user_id == me.user_id && f.to_user_id == x.id) ? 1 : 0,
                     isme = x.id == me.user_id ? 1 : 0,
                 }).ToList();
+    }
+
+    /// <summary>A premium order room (its boss, the customer-service host once one takes it, the companions in it
+    /// and its chat), or a system-recommended room (its boss and the companions the order matched).</summary>
+    public class OrderRoom
+    {
+        public int room_id { get; set; }
+        public bool System { get; set; }
+        public bool Closed { get; set; }
+        public int BossId { get; set; }
+        public int CsId { get; set; }
+        public int hb_id { get; set; }
+        public int chat_enable { get; set; } = 1;
+        public List<OrderSeat> Queue { get; } = new List<OrderSeat>();
+        /// <summary>The users the host muted for the room (audiomute_globa 1).</summary>
+        public HashSet<int> Muted { get; } = new HashSet<int>();
+        /// <summary>The chat lines, oldest first, as the app's Message JSON.</summary>
+        public List<string> Chat { get; } = new List<string>();
+    }
+
+    /// <summary>A companion in an order room: position 1-8 on a seat (0: waiting), selected_position 1-2 once picked;
+    /// in a system room, the skill the order matched.</summary>
+    public class OrderSeat
+    {
+        public int user_id { get; set; }
+        public int position { get; set; }
+        public int selected_position { get; set; }
+        public Skill Skill { get; set; }
+    }
+
+    // HbSearchRange (Models/Hobby.cs): a price range of a game's orders.
+    public class PriceRange
+    {
+        public string range_name { get; set; }
+        public int min { get; set; }
+        public int max { get; set; }
     }
 
     /// <summary>A chat room's live state: its host and owners, seats (0: free), wait queues, members and chat.</summary>

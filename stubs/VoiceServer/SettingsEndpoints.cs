@@ -1,6 +1,6 @@
 // api/sharereturn, api/getbackcommand: share commands; user/...: the signed-in user's own settings:
-// blacklist, message settings, password (with the SMS
-// code sent to the user's number) and adolescent mode.
+// blacklist, message settings, password, phone number and account cancelling (with the SMS code
+// sent to the number), the real-name ID and adolescent mode; found/getcdnsetting: where uploads go.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,11 +43,12 @@ namespace VoiceServer
             app.MapGet("/user/getuserblacklist/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (int pageindex, int pagesize, HttpRequest request, Store store) =>
                 Signed(request, store, me => Blacklist(me, store, pageindex, pagesize)));
 
-            // Message settings (UserSettingData): all on until the user turns one off.
+            // Message settings (UserSettingData): until the user changes one, the app's own defaults
+            // (SqlDB.GetUserSetting: order messages and vibration off, the others on).
             app.MapGet("/user/getusersetting", (HttpRequest request, Store store) => Signed(request, store, me =>
             {
                 var set = store.UserSettings.GetValueOrDefault(me.user_id) ?? new Dictionary<string, int>();
-                var data = MessageFields.ToDictionary(f => f, f => (object)set.GetValueOrDefault(f, 1));
+                var data = MessageFields.ToDictionary(f => f, f => (object)set.GetValueOrDefault(f, f == "msg_chat_notify" || f == "msg_vibration" ? 0 : 1));
                 data["user_id"] = me.user_id;
                 return Store.Reply(data);
             }));
@@ -69,6 +70,49 @@ namespace VoiceServer
                 me.password = password;
                 return Store.Reply(null);
             }));
+
+            // A new number for the account (UpdateBindPhonePage): the code is the one last sent to a
+            // number that no account has yet; the password given becomes the sign-in password.
+            app.MapGet("/user/changemobile", (string password, string code, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var mobile = store.SmsCodes.FirstOrDefault(c => c.Value == code && !store.Users.Any(u => u.user_name == c.Key)).Key;
+                if (string.IsNullOrEmpty(password) || !UseCode(mobile, code, store))
+                    return Store.Reply(null, 0, "验证码错误");
+                me.user_name = mobile;
+                me.password = password;
+                return Store.Reply(null);
+            }));
+
+            // Cancelling the account, with the code last sent to its number: the account and its
+            // sign-ins are gone (the number may sign up again as a new user).
+            app.MapGet("/user/cancelaccount", (string code, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                if (!UseCode(me.user_name, code, store))
+                    return Store.Reply(null, 0, "验证码错误");
+                store.Users.Remove(me);
+                foreach (var token in store.Sessions.Where(s => s.Value == me.user_id).Select(s => s.Key).ToList())
+                    store.Sessions.Remove(token);
+                return Store.Reply(null);
+            }));
+
+            // The real-name check (IDAuthSavePage): name, ID number and the photos' addresses are bound
+            // (status 1, no longer changed by the page); user/getUserIdentitycard returns them.
+            app.MapGet("/user/updateidentybind", (string front, string back, string idname, string idno, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                if (string.IsNullOrEmpty(idname) || string.IsNullOrEmpty(idno))
+                    return Store.Reply(0, 0, "请填写身份证信息");
+                store.Identities.RemoveAll(i => i.user_id == me.user_id);
+                store.Identities.Add(new Identity { user_id = me.user_id, isbindcard = 1, identity_status = 1, identityname = idname, identitycard = idno, identycard_front = front ?? "", identycard_back = back ?? "" });
+                return Store.Reply(1);
+            }));
+
+            // Where uploads go (Upload.PutFile, CDNSettingData): the cloud-storage stand-in keeps the
+            // files in the app's data folder; their addresses are named under this server.
+            app.MapGet("/found/getcdnsetting", (HttpRequest request) =>
+            {
+                var self = $"{request.Scheme}://{request.Host}/";
+                return Results.Json(Store.Reply(new { AccessKeyId = "voice", AccessKeySecret = "", Bucket = "voice", Endpoint = self, Host = self + "oss/" }));
+            });
 
             // Adolescent mode is on while the user has its password; the right password turns it off.
             app.MapGet("/user/issetadolpwd", (HttpRequest request, Store store) => Signed(request, store, me =>

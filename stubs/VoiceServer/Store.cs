@@ -31,6 +31,10 @@ namespace VoiceServer
         /// <summary>The gift catalogue, and each chat room's live state by lobby_id from its first entry (RoomEndpoints.cs).</summary>
         public readonly List<Gift> Gifts = new List<Gift>();
         public readonly Dictionary<int, LobbyState> Lobbies = new Dictionary<int, LobbyState>();
+        /// <summary>The premium order rooms and the system-recommended rooms by room_id (closed ones stay, marked), and
+        /// the premium rooms whose boss waits for a customer-service host, first come first (RoomEndpoints.cs).</summary>
+        public readonly Dictionary<int, OrderRoom> OrderRooms = new Dictionary<int, OrderRoom>();
+        public readonly List<int> BossQueue = new List<int>();
 
         /// <summary>Companions' skills (user/getuserabout) and the orders placed with them (bill/createbill).</summary>
         public readonly List<Skill> Skills = new List<Skill>();
@@ -48,6 +52,13 @@ namespace VoiceServer
         public readonly List<BankName> Banks = new List<BankName>();
         public int WithdrawFeeRate;
         public readonly List<Vip> Vips = new List<Vip>();
+        /// <summary>The dress-up frames on offer (user/getframes), each in its group (headvip, cardgod ...).</summary>
+        public readonly List<DressUpFrame> Frames = new List<DressUpFrame>();
+        /// <summary>Naming rights (WalletEndpoints.cs): the packages and markups on offer (naming/getsetting,
+        /// product_type 5 and 6), each named user's naming with its lead bid, and the bids.</summary>
+        public readonly List<NamingProduct> NamingProducts = new List<NamingProduct>();
+        public readonly List<NamingState> Namings = new List<NamingState>();
+        public readonly List<NamingBid> NamingBids = new List<NamingBid>();
 
         /// <summary>Who blocked whom (user/editblackswitch), the adolescent-mode password of each user
         /// who turned it on (user/setadolpwd), and each user's message settings (user/updateusersetting).</summary>
@@ -56,6 +67,33 @@ namespace VoiceServer
         public readonly Dictionary<int, Dictionary<string, int>> UserSettings = new Dictionary<int, Dictionary<string, int>>();
         /// <summary>The share commands handed out by api/sharereturn, looked up by api/getbackcommand.</summary>
         public readonly List<ShareCommand> Shares = new List<ShareCommand>();
+        /// <summary>The bargains on orders (bill/createbargin) and their friends' cuts.</summary>
+        public readonly List<Bargain> Bargains = new List<Bargain>();
+        /// <summary>Users' dynamics (posts) and their comments, likes and gifts (FoundEndpoints.cs).</summary>
+        public readonly List<Dynamic> Dynamics = new List<Dynamic>();
+        public readonly List<DynamicComment> DynamicComments = new List<DynamicComment>();
+        public readonly List<DynamicPraise> DynamicPraises = new List<DynamicPraise>();
+        public readonly List<DynamicGift> DynamicGifts = new List<DynamicGift>();
+
+        /// <summary>Tournaments, reward videos, guilds and invitations (MatchEndpoints.cs): the users each user invited
+        /// and each inviter's rewards; the guilds, the invitations sent and who is in which guild; the ad provider the
+        /// operator set (video/config), the ad clicks, the prizes in the backpacks and the prizes won.</summary>
+        public readonly List<InvitedUser> Promotions = new List<InvitedUser>();
+        public readonly Dictionary<int, PromotionAccount> PromotionAccounts = new Dictionary<int, PromotionAccount>();
+        public readonly List<Society> Guilds = new List<Society>();
+        public readonly List<SocietyInvite> GuildInvites = new List<SocietyInvite>();
+        public readonly Dictionary<int, int> GuildMembers = new Dictionary<int, int>();
+        public int RewardAdType;
+        public readonly List<(int user_id, int type, string trans_id)> AdClicks = new List<(int user_id, int type, string trans_id)>();
+        public readonly List<Prize> Backpack = new List<Prize>();
+        public readonly List<PrizeRecord> RewardRecords = new List<PrizeRecord>();
+        /// <summary>The tournament tickets on sale and those bought (match/buyticket).</summary>
+        public readonly List<MatchProductPrice> MatchProducts = new List<MatchProductPrice>();
+        public readonly List<MatchTicket> MatchTickets = new List<MatchTicket>();
+        /// <summary>Each user's tournament promotion balance (推广余额), withdrawn by bill/creatematchwithdrawpromotion.</summary>
+        public readonly Dictionary<int, decimal> MatchPromotionBalances = new Dictionary<int, decimal>();
+        /// <summary>The users' tournament bills (match/getuserlogs): order_type -1 income, 1 spending, 2 withdrawal.</summary>
+        public readonly List<WalletBill> MatchLogs = new List<WalletBill>();
 
         /// <summary>The reply envelope of Models/Base.cs: timestamp, code, msg, data.</summary>
         public static object Reply(object data, int code = 1, string msg = "") =>
@@ -82,6 +120,11 @@ namespace VoiceServer
         /// <summary>The sign-in password (user/setnewpassword), never sent back.</summary>
         [System.Text.Json.Serialization.JsonIgnore]
         public string password { get; set; }
+        /// <summary>The dress-up frames in use (user/setheadframe ...): the image addresses, "" for none.</summary>
+        public string head_frame { get; set; } = "";
+        public string card_frame { get; set; } = "";
+        public string enter_frame { get; set; } = "";
+        public string pop_frame { get; set; } = "";
     }
 
     // LobbysDataItem (Models/Lobbys.cs).
@@ -116,6 +159,8 @@ namespace VoiceServer
         public string hb_unit { get; set; }
         public int is_hot { get; set; }
         public string hb_suggest_price { get; set; }
+        /// <summary>The price ranges an order of the game may ask for (HbSearchRange: range_name, min, max).</summary>
+        public List<PriceRange> hb_search_range { get; set; } = new List<PriceRange>();
     }
 
     // RecomDetail (Models/Recom.cs): a banner.

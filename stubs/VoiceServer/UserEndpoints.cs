@@ -1,4 +1,4 @@
-// user/...: the signed-in user's games, recommended users, search and the notice texts.
+// user/...: the signed-in user's games, recommended users, search, the leaderboards and the notice texts.
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -65,11 +65,32 @@ namespace VoiceServer
                     }
                 });
 
+            // The leaderboards (Rank) from the paid orders the store holds (bill/createbill): tp 1 the companions by
+            // what they were paid (魅力榜), 2 the users by what they spent (贡献榜), 3 the companions by the orders they
+            // took (接单榜); of one game (hbid) or all (0). getrank: this week from Monday; getranklast: the week before.
+            app.MapGet("/user/getrank", (int tp, int hbid, Store store) => Rank(tp, hbid, 0, store));
+            app.MapGet("/user/getranklast", (int tp, int hbid, Store store) => Rank(tp, hbid, 1, store));
+
             app.MapGet("/user/txt", (int type, Store store) =>
             {
                 lock (store.Gate)
                     return Results.Json(Store.Reply(store.Texts.TryGetValue(type, out var text) ? text : ""));
             });
+        }
+
+        static IResult Rank(int tp, int hbid, int weeksAgo, Store store)
+        {
+            var monday = System.DateTime.Today.AddDays(-(((int)System.DateTime.Today.DayOfWeek + 6) % 7) - 7 * weeksAgo);
+            long from = new System.DateTimeOffset(monday).ToUnixTimeSeconds(), to = new System.DateTimeOffset(monday.AddDays(7)).ToUnixTimeSeconds();
+            lock (store.Gate)
+            {
+                var rows = store.Bills.Where(b => long.TryParse(b.pay_time, out var paid) && paid >= from && paid < to && (hbid == 0 || b.product_id == hbid))
+                    .GroupBy(b => tp == 2 ? b.user_id : int.Parse(b.to_user_id))
+                    .Select(g => (user: store.Users.FirstOrDefault(u => u.user_id == g.Key), num: tp == 3 ? g.Count() : g.Sum(b => b.amount)))
+                    .Where(r => r.user != null).OrderByDescending(r => r.num)
+                    .Select(r => new { r.user.user_id, Nickname = r.user.nick_name, Image = r.user.avatar_url, Num = r.num }).ToList();
+                return Results.Json(Store.Reply(rows));
+            }
         }
 
         /// <summary>The user of the request's access token, if any.</summary>

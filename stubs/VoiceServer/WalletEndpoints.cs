@@ -14,6 +14,8 @@ namespace VoiceServer
         public static void Map(WebApplication app)
         {
             MapVip(app);
+            MapDressUp(app);
+            MapNaming(app);
             // UserDataData: the balances and counters of the signed-in user.
             app.MapGet("/user/getuserdata", (HttpRequest request, Store store) => Signed(request, store, me => Store.Reply(Data(me.user_id, store))));
 
@@ -154,6 +156,125 @@ namespace VoiceServer
                 Store.Reply(store.Vips.FirstOrDefault(v => v.user_id == me.user_id) ?? new Vip { user_id = me.user_id, next_level = 1 })));
         }
 
+        static void MapDressUp(WebApplication app)
+        {
+            // UserFrameType: the frames on offer, by group (every group present, empty when it has none).
+            app.MapGet("/user/getframes", (HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(new[] { "headgod", "headvip", "headchip", "cardgod", "cardvip", "cardchip", "popvip", "popgod", "entervip", "entergod" }
+                    .ToDictionary(g => g, g => store.Frames.Where(f => f.group == g).ToList()))));
+            // Base: the frame put in use, kept on the user (user/getuserinfo returns it).
+            app.MapGet("/user/setheadframe", (string frameurl, HttpRequest request, Store store) => Signed(request, store, me => SetFrame(frameurl, url => me.head_frame = url)));
+            app.MapGet("/user/setcardframe", (string frameurl, HttpRequest request, Store store) => Signed(request, store, me => SetFrame(frameurl, url => me.card_frame = url)));
+            app.MapGet("/user/setenterframe", (string frameurl, HttpRequest request, Store store) => Signed(request, store, me => SetFrame(frameurl, url => me.enter_frame = url)));
+            app.MapGet("/user/setpopframe", (string frameurl, HttpRequest request, Store store) => Signed(request, store, me => SetFrame(frameurl, url => me.pop_frame = url)));
+        }
+
+        static void MapNaming(WebApplication app)
+        {
+            // UserInfo of another user (the named user on the naming pages).
+            app.MapGet("/user/getuserinfo/userid/{userid:int}", (int userid, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var user = store.Users.FirstOrDefault(u => u.user_id == userid);
+                return user == null ? Store.Reply(null, 0, "用户不存在") : Store.Reply(user);
+            }));
+            // Product: the naming packages (5) or the markups (6) on offer.
+            app.MapGet("/naming/getsetting/product_type/{product_type:int}", (int product_type, Store store) =>
+            {
+                lock (store.Gate)
+                    return Results.Json(Store.Reply(store.NamingProducts.Where(p => p.product_type == product_type).OrderBy(p => p.product_owntype).ThenBy(p => p.product_cost).ToList()));
+            });
+            // Naming: the running naming of a user (0: the signed-in user), if any.
+            app.MapGet("/naming/benaming/user_id/{user_id:int}", (int user_id, HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(store.Namings.Where(n => n.naming_user_id == (user_id == 0 ? me.user_id : user_id) && n.naming_status == 0).Select(n => NamingItem(n, store)).ToList())));
+            // Naming: the running namings the user has bid on (of one named user when naming_user_id is given).
+            app.MapGet("/naming/naming/type/{type:int}/naming_user_id/{naming_user_id:int}/naming_status/{naming_status:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}",
+                (int type, int naming_user_id, int naming_status, int pageindex, int pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
+                    Store.Reply(Page(store.Namings.Where(n => n.naming_status == naming_status && (naming_user_id == 0 || n.naming_user_id == naming_user_id)
+                        && store.NamingBids.Any(b => b.naming_id == n.naming_id && b.user_id == me.user_id && b.paid)).Select(n => NamingItem(n, store)), pageindex, pagesize))));
+            // Naming with count: the ended namings the user held (mynaminghistory) or was named by (benaminghistory).
+            app.MapGet("/naming/mynaminghistory/type/{type:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (int type, int pageindex, int pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
+                History(store, n => n.lead_user_id == me.user_id, pageindex, pagesize)));
+            app.MapGet("/naming/benaminghistory/type/{type:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (int type, int pageindex, int pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
+                History(store, n => n.naming_user_id == me.user_id, pageindex, pagesize)));
+            // NamingList: a naming and its paid bids, highest first.
+            app.MapGet("/naming/naminglist/naming_id/{naming_id:int}/naming_status/{naming_status:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}",
+                (int naming_id, int naming_status, int pageindex, int pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
+                {
+                    var naming = store.Namings.FirstOrDefault(n => n.naming_id == naming_id);
+                    if (naming == null)
+                        return Store.Reply(null, 0, "冠名不存在");
+                    var bids = store.NamingBids.Where(b => b.naming_id == naming_id && b.paid).OrderByDescending(b => b.money);
+                    return Store.Reply(new { naming_info = NamingItem(naming, store), naming_list = Page(bids.Select(b => BidItem(b, naming)), pageindex, pagesize) });
+                }));
+            // Pay: a bid on a user's naming. It must beat the lead bid (else code -32). Paid from the
+            // balance (credit_type 1) it takes the lead at once; any other way makes an order that
+            // stays unpaid (data: this server's Alipay page, or the order id).
+            app.MapGet("/naming/namingbill/nick_name/{nick_name}/naming_user_id/{naming_user_id:int}/naming_nick_name/{naming_nick_name}/naming_type/{naming_type:int}/money/{money}/credit_type/{credit_type:int}/anonymous/{anonymous:int}",
+                (int naming_user_id, int naming_type, decimal money, int credit_type, int anonymous, HttpRequest request, Store store) => Signed(request, store, me =>
+                {
+                    var named = store.Users.FirstOrDefault(u => u.user_id == naming_user_id);
+                    if (named == null || money <= 0)
+                        return Store.Reply("", 0, "冠名信息错误");
+                    var naming = store.Namings.FirstOrDefault(n => n.naming_user_id == naming_user_id && n.naming_status == 0);
+                    if (naming != null && money <= naming.lead_money)
+                        return Store.Reply("", -32, "已有更高出价");
+                    if (credit_type == 1 && store.Balances.GetValueOrDefault(me.user_id) < money)
+                        return Store.Reply("", -302, "余额不足");
+                    if (naming == null)
+                    {
+                        naming = new NamingState { naming_id = store.Namings.Count + 1, naming_user_id = naming_user_id, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+                        store.Namings.Add(naming);
+                    }
+                    var bid = new NamingBid
+                    {
+                        naming_bill_no = "N" + DateTime.Now.ToString("yyyyMMddHHmmss") + store.NamingBids.Count.ToString("D4"), naming_id = naming.naming_id, user_id = me.user_id, user_nick_name = me.nick_name,
+                        naming_type = naming_type, money = money, credit_type = credit_type, anonymous = anonymous, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                    };
+                    store.NamingBids.Add(bid);
+                    if (credit_type != 1)
+                        return Store.Reply(credit_type == 3 ? $"{request.Scheme}://{request.Host}/bill/alipay/order_id/{bid.naming_bill_no}" : bid.naming_bill_no);
+                    store.Balances[me.user_id] -= money;
+                    store.WalletBills.Add(new WalletBill { user_id = me.user_id, order_id = bid.naming_bill_no, order_type = 2, credit_type = 1, amount = money, create_time = DateTime.Now, bill_desc = "冠名" + named.nick_name, plus_minus = "-" + money });
+                    bid.paid = true;
+                    (naming.lead_user_id, naming.lead_money, naming.naming_type, naming.anonymous) = (me.user_id, money, naming_type, anonymous);
+                    return Store.Reply(bid.naming_bill_no);
+                }));
+        }
+
+        static object History(Store store, Func<NamingState, bool> whose, int pageindex, int pagesize)
+        {
+            var ended = store.Namings.Where(n => n.naming_status == 1 && whose(n)).ToList();
+            return new { timestamp = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), code = 1, msg = "", count = ended.Count, data = Page(ended.Select(n => NamingItem(n, store)), pageindex, pagesize) };
+        }
+
+        // NamingDataItem of a naming: the named user and the lead bid.
+        static object NamingItem(NamingState n, Store store)
+        {
+            var named = store.Users.FirstOrDefault(u => u.user_id == n.naming_user_id);
+            var lead = store.Users.FirstOrDefault(u => u.user_id == n.lead_user_id);
+            return new
+            {
+                n.naming_id, naming_user_id = n.naming_user_id.ToString(), naming_nick_name = named?.nick_name, named?.avatar_url, birthdate = named?.birthdate ?? 0, sexuality = named?.sexuality ?? 0,
+                n.naming_type, naming_status = n.naming_status.ToString(), anonymous = n.anonymous.ToString(), money = n.lead_money.ToString(), n.create_time,
+                n.lead_user_id, lead_user_nick_name = lead?.nick_name, n.lead_money,
+                user_id = n.lead_user_id.ToString(), user_nick_name = lead?.nick_name,
+            };
+        }
+
+        static object BidItem(NamingBid b, NamingState n) => new
+        {
+            b.naming_id, user_id = b.user_id.ToString(), b.user_nick_name, naming_user_id = n.naming_user_id.ToString(),
+            b.naming_type, b.naming_bill_no, anonymous = b.anonymous.ToString(), money = b.money.ToString("F2"), b.create_time,
+        };
+
+        static object SetFrame(string frameurl, Action<string> keep)
+        {
+            if (string.IsNullOrEmpty(frameurl))
+                return Store.Reply(null, 0, "请选择装扮");
+            keep(frameurl);
+            return Store.Reply(null);
+        }
+
         static object Data(int user_id, Store store) => new
         {
             user_id,
@@ -165,6 +286,8 @@ namespace VoiceServer
             bill_count = store.WalletBills.Count(b => b.user_id == user_id),
             refund_count = store.Withdrawals.Count(w => w.user_id == user_id),
             deposit_total = store.Charges.Where(c => c.user_id == user_id && c.paid).Sum(c => c.amount),
+            // In yuan with two decimals (the promotion withdraw page reads the whole part before the '.').
+            match_promotion_balance = store.MatchPromotionBalances.GetValueOrDefault(user_id) + 0.00m,
         };
 
         static object AddAccount(User me, Store store, int pay_type, string card_no, string card_username, string card_bankname, string card_phone)
@@ -284,6 +407,64 @@ namespace VoiceServer
     {
         public string shortname { get; set; }
         public string bankname { get; set; }
+    }
+
+    // UserFrameData: a dress-up frame on offer; group is the list of UserFrameType that holds it.
+    public class DressUpFrame
+    {
+        [System.Text.Json.Serialization.JsonIgnore]
+        public string group { get; set; }
+        public int product_id { get; set; }
+        public string product_name { get; set; }
+        public int product_type { get; set; }
+        public string product_img { get; set; }
+        public string product_swf { get; set; }
+        public decimal product_cost { get; set; }
+        public int product_usetype { get; set; }
+        public int product_vip { get; set; }
+        public int product_owntype { get; set; }
+        public string product_desc { get; set; }
+        public string product_count { get; set; }
+    }
+
+    // ProductData: a naming package (product_type 5, product_owntype the naming type) or markup (6, product_cost a rate).
+    public class NamingProduct
+    {
+        public int product_id { get; set; }
+        public string product_name { get; set; }
+        public int product_type { get; set; }
+        public string product_img { get; set; }
+        public decimal product_cost { get; set; }
+        public int product_owntype { get; set; }
+        public string product_desc { get; set; }
+    }
+
+    // A named user's naming: status 0 running, 1 ended; the lead bid.
+    public class NamingState
+    {
+        public int naming_id { get; set; }
+        public int naming_user_id { get; set; }
+        public int naming_type { get; set; }
+        public int naming_status { get; set; }
+        public int create_time { get; set; }
+        public int lead_user_id { get; set; }
+        public decimal lead_money { get; set; }
+        public int anonymous { get; set; }
+    }
+
+    // A bid on a naming; paid once taken from the balance.
+    public class NamingBid
+    {
+        public string naming_bill_no { get; set; }
+        public int naming_id { get; set; }
+        public int user_id { get; set; }
+        public string user_nick_name { get; set; }
+        public int naming_type { get; set; }
+        public decimal money { get; set; }
+        public int credit_type { get; set; }
+        public int anonymous { get; set; }
+        public int create_time { get; set; }
+        public bool paid { get; set; }
     }
 
     // UserVipData: a user's VIP level and the spending that reaches the next.

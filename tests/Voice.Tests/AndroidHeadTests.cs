@@ -77,8 +77,7 @@ namespace Voice.Tests
                 return imm;
             });
 
-            phone.Type("lbSearchKeyWord", "小美");
-            phone.Enter("lbSearchKeyWord");
+            phone.Type("lbSearchKeyWord", "小美\\n");
 
             Assert.False(UiThread.Run(() => keyboard.IsSoftInputShown));
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Launcher;
@@ -51,6 +52,60 @@ namespace Voice.Tests
             Assert.Equal(new[] { "在吗", "第一行", "第二行", "😀" }, stored);
             lock (fixture.Store.Gate)
                 Assert.Equal(new[] { "第一行", "第二行", "😀" }, fixture.Store.ChatMessages.Where(m => m.user_id == me.user_id && m.to_user_id == other.user_id).Select(m => m.content.content));
+        }
+
+        [Fact]
+        public void SendsAPictureARecordingAndAGift()
+        {
+            var (phone, me, other) = InAChatWithAGiftOnSale(new Gift { product_id = 61, product_name = "棒棒糖", product_cost = 3 });
+
+            // A picture from the gallery (its stand-in hands back a blank one), uploaded and sent.
+            SignedIn.Pause();
+            phone.Tap("tabImageIcon.png");
+            WaitUntil(() => Sent(me).Count == 1);
+            // A recording: the record button held a little over a second.
+            SignedIn.Pause();
+            phone.Tap("tabVoiceIcon.png");
+            var record = UiThread.Run(() => (ImageButton)OnTop<ChatPage>().FindByName("btn_Record"));
+            Thread.Sleep(1100);
+            UiThread.Run(record.SendPressed);
+            Thread.Sleep(1200);
+            UiThread.Run(record.SendReleased);
+            WaitUntil(() => Sent(me).Count == 2);
+            // A gift, paid from the balance.
+            phone.Tap("tabGiftsIcon.png");
+            WaitFor(phone, "棒棒糖");
+            phone.Tap("棒棒糖");
+            phone.Tap("赠送");
+            WaitUntil(() => Sent(me).Count == 3);
+
+            var kinds = new[] { MessageService.BODY_TYPE_IMAGE_MESSAGE, MessageService.BODY_TYPE_AUDIO_MESSAGE, MessageService.BODY_TYPE_GIFT_MESSAGE };
+            Assert.Equal(kinds, Sent(me).Select(m => m.content.type));
+            Assert.All(Sent(me).Take(2), m => Assert.StartsWith(fixture.Url + "oss/", m.content.link));
+            lock (fixture.Store.Gate)
+                Assert.Equal((7m, 3m), (fixture.Store.Balances[me.user_id], fixture.Store.Balances[other.user_id]));
+            WaitUntil(() => UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Count) == 4);
+            var cells = UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Skip(1).Select(m => m.getTemplateSelector().CreateContent().GetType().Name).ToList());
+            Assert.Equal(new[] { "PrivateChatOutgoingImageViewCell", "PrivateChatOutgoingAudioViewCell", "PrivateChatOutgoingGiftViewCell" }, cells);
+            var stored = new SqlDB().GetPrivateChatMessageDescending(MessageService.GetMessageRoom(me.user_id, other.user_id), int.MaxValue, 0, -1).Select(m => m.Content.Type).Reverse().Skip(1);
+            Assert.Equal(kinds, stored);
+        }
+
+        [Fact]
+        public void AGiftTheBalanceCannotPayIsNotSent()
+        {
+            var (phone, me, _) = InAChatWithAGiftOnSale(new Gift { product_id = 62, product_name = "跑车", product_cost = 300 });
+
+            phone.Tap("tabGiftsIcon.png");
+            WaitFor(phone, "跑车");
+            phone.Tap("跑车");
+            phone.Tap("赠送");
+
+            Thread.Sleep(500);
+            Assert.Empty(Sent(me));
+            Assert.Single(UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.ToList()));
+            lock (fixture.Store.Gate)
+                Assert.Equal(10m, fixture.Store.Balances[me.user_id]);
         }
 
         [Fact]
@@ -123,6 +178,46 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void AnInteractionNoticeShowsInInteractPage()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var fan = AnotherUser("点赞者");
+            lock (fixture.Store.Gate)
+                fixture.Store.Notices.Add(new ChatMessage { user_id = fan.user_id, to_user_id = me.user_id, msg_type = MessageService.MESSAGE_TYPE_INTERACTION, create_time = Now(), content = new MessageContent { title = "点赞", content = "赞了你的动态" } });
+
+            phone.Tap("我的");
+            phone.Tap("消息");
+            WaitFor(phone, "互动消息");
+            SignedIn.Pause();
+            phone.Tap("互动消息");
+
+            WaitFor(phone, "page: InteractPage");
+            Assert.Contains("点赞者", WaitFor(phone, "赞了你的动态"));
+            lock (fixture.Store.Gate)
+                Assert.NotEmpty(fixture.Store.Notices.Single(n => n.to_user_id == me.user_id).FedBackBy);
+        }
+
+        [Fact]
+        public void AnOrderPushArrivesAsAMessageAndShowsInOrderPushPage()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var boss = AnotherUser("老板乙");
+            Deliver(boss, me, "钻石段位 双排两局", MessageService.MESSAGE_TYPE_ORDER_PUSH, "王者荣耀陪玩");
+            WaitFor(phone, "订单推送");
+            Assert.Equal("1", Badge());
+
+            SignedIn.Pause();
+            phone.Tap("订单推送");
+            WaitFor(phone, "page: OrderPushPage");
+            Assert.Contains("钻石段位 双排两局", WaitFor(phone, "王者荣耀陪玩"));
+            // Read: the tab's badge goes.
+            SignedIn.Pause();
+            phone.Back();
+            WaitFor(phone, "tabs:");
+            WaitUntil(() => string.IsNullOrEmpty(Badge()));
+        }
+
+        [Fact]
         public void TheFansListShowsWhoFollowsTheUser()
         {
             var (phone, me) = SignedInOnTheMessageTab();
@@ -139,6 +234,41 @@ namespace Voice.Tests
             Assert.Contains("+关注", phone.Show());
         }
 
+        [Fact]
+        public void VisitorsAndFootprintsComeFromOpenedProfiles()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var visitor = AnotherUser("访客丙");
+            lock (fixture.Store.Gate)
+                fixture.Store.Visits.Add(new Visit { user_id = visitor.user_id, to_user_id = me.user_id, create_time = DateTime.Now });
+
+            phone.Tap("我的");
+            SignedIn.Pause();
+            phone.Tap("最近来访");
+            WaitFor(phone, "page: VisitPage");
+            WaitFor(phone, "访客丙");
+            // Opening the visitor's profile leaves a footprint.
+            SignedIn.Pause();
+            phone.Tap("访客丙");
+            WaitFor(phone, "page: AboutMePage");
+            WaitUntil(() => { lock (fixture.Store.Gate) return fixture.Store.Visits.Any(v => v.user_id == me.user_id && v.to_user_id == visitor.user_id); });
+            SignedIn.Pause();
+            phone.Back();
+            SignedIn.Pause();
+            phone.Back();
+            WaitFor(phone, "tabs:");
+            SignedIn.Pause();
+            phone.Tap("浏览足迹");
+            WaitFor(phone, "page: FootprintPage");
+            WaitFor(phone, "访客丙");
+
+            // 清空 clears the footprints on the server; the visitor's own list keeps the visit.
+            phone.Tap("清空");
+            WaitUntil(() => !phone.Show().Contains("访客丙"));
+            lock (fixture.Store.Gate)
+                Assert.All(fixture.Store.Visits.Where(v => v.user_id == me.user_id), v => Assert.False(v.ShownToVisitor));
+        }
+
         // --- helpers ---
 
         (Phone, User) SignedInOnTheMessageTab()
@@ -147,6 +277,25 @@ namespace Voice.Tests
             phone.Tap("消息");
             WaitFor(phone, "page: InfoPage");
             return (phone, me);
+        }
+
+        // A user with 10 in the balance, in a chat that another user opened; the gift is on sale.
+        (Phone, User, User) InAChatWithAGiftOnSale(Gift gift)
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var other = AnotherUser("小李" + gift.product_id);
+            gift.product_type = 2;
+            gift.product_count = "[1]";
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Gifts.Add(gift);
+                fixture.Store.Balances[me.user_id] = 10;
+            }
+            Deliver(other, me, "来聊");
+            SignedIn.Pause();
+            phone.Tap("来聊");
+            WaitFor(phone, "page: ChatPage");
+            return (phone, me, other);
         }
 
         User AnotherUser(string name)
@@ -164,21 +313,34 @@ namespace Voice.Tests
         static int Now() => lastTime = Math.Max(lastTime + 1, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 
         // A chat line as the other user's app sends it: base64 JSON of the message, to the peer.
-        static void Deliver(User from, User to, string text)
+        static void Deliver(User from, User to, string text, int? msgType = null, string title = "")
         {
             var message = new MessageData
             {
                 User_id = from.user_id, User_name = from.nick_name, User_avatar_url = from.avatar_url,
                 To_user_id = to.user_id, To_user_name = to.nick_name, To_user_avatar_url = to.avatar_url,
-                Msg_type = MessageService.MESSAGE_TYPE_CHAT, Room = MessageService.GetMessageRoom(from.user_id, to.user_id),
+                Msg_type = msgType ?? MessageService.MESSAGE_TYPE_CHAT, Room = MessageService.GetMessageRoom(from.user_id, to.user_id),
                 Create_time = Now(),
-                Content = new MessageBody { Content = text, Title = "", Type = "", Link = "", Fragment = "", Extra = "" },
+                Content = new MessageBody { Content = text, Title = title, Type = "", Link = "", Fragment = "", Extra = "" },
             };
             var payload = Helper.EncodeBase64(JsonConvert.SerializeObject(message), "utf-8");
             UiThread.Run(() => ((AgoraServiceRTM)AgoraServiceRTM.Current).DeliverPeerMessage((uint)from.user_id, payload));
             UiThread.WaitIdle(TimeSpan.FromSeconds(5));
             Thread.Sleep(300);
             UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+        }
+
+        List<ChatMessage> Sent(User me)
+        {
+            lock (fixture.Store.Gate)
+                return fixture.Store.ChatMessages.Where(m => m.user_id == me.user_id).ToList();
+        }
+
+        static void WaitUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 50 && !done(); i++)
+                Thread.Sleep(100);
+            Assert.True(done());
         }
 
         static string Badge() => UiThread.Run(() =>

@@ -9,8 +9,9 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J6, J9, J20, J23: another user's profile and following, ordering a companion's skill and paying
-    // (balance, Alipay), the order center, editing one's own nickname and signature.
+    // J6, J9, J20-J23: another user's profile and following, ordering a companion's skill and paying
+    // (balance, Alipay), the order center, editing one's own nickname and signature, applying to
+    // become a companion and editing one's own skill.
     public class OrderTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture fixture;
@@ -20,7 +21,7 @@ namespace Voice.Tests
         [Fact]
         public void FollowsACompanionAndSeesItAfterReopeningTheProfile()
         {
-            var (phone, me) = SignedInUser();
+            var (phone, me) = SignedIn.NewUser(fixture);
             var god = Companion("阿狸", 10);
 
             OpenProfile(phone, me, god);
@@ -38,7 +39,7 @@ namespace Voice.Tests
         [Fact]
         public void OrdersASkillAndPaysWithTheBalance()
         {
-            var (phone, me) = SignedInUser();
+            var (phone, me) = SignedIn.NewUser(fixture);
             var god = Companion("小鹿", 10);
             lock (fixture.Store.Gate)
                 fixture.Store.Balances[me.user_id] = 100;
@@ -65,7 +66,7 @@ namespace Voice.Tests
         [Fact]
         public void OrderingWithTooLittleBalanceShowsTheMessage()
         {
-            var (phone, me) = SignedInUser();
+            var (phone, me) = SignedIn.NewUser(fixture);
             var god = Companion("小熊", 10);
             lock (fixture.Store.Gate)
                 fixture.Store.Balances[me.user_id] = 5;
@@ -89,7 +90,7 @@ namespace Voice.Tests
         [Fact]
         public void AlipayLeavesTheOrderUnpaid()
         {
-            var (phone, me) = SignedInUser();
+            var (phone, me) = SignedIn.NewUser(fixture);
             var god = Companion("小猫", 10);
             lock (fixture.Store.Gate)
                 fixture.Store.Balances[me.user_id] = 100;
@@ -114,7 +115,7 @@ namespace Voice.Tests
         [Fact]
         public void EditsOwnNicknameAndSignature()
         {
-            var (phone, me) = SignedInUser();
+            var (phone, me) = SignedIn.NewUser(fixture);
             phone.Tap("我的");
             TapLater(phone, me.nick_name);
             WaitFor(phone, "page: AboutMePage");
@@ -143,7 +144,7 @@ namespace Voice.Tests
         [Fact]
         public void ANicknameAnotherUserHasIsRefused()
         {
-            var (phone, me) = SignedInUser();
+            var (phone, me) = SignedIn.NewUser(fixture);
             Companion("重名", 10);
             phone.Tap("我的");
             TapLater(phone, me.nick_name);
@@ -157,6 +158,143 @@ namespace Voice.Tests
 
             Assert.Equal("toast message (Short): 昵称已存在， 请修改", Plugin.Toast.CrossToastPopUp.Shown.Last());
             Assert.Contains("page: EditNickNamePage", phone.Show());
+        }
+
+        [Fact]
+        public void AppliesToBecomeACompanionThroughToTheAudit()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            Companion("带飞", 10);
+            phone.Tap("我的");
+            TapLater(phone, "申请大神");
+            WaitFor(phone, "page: ApplyBigGodPage");
+            phone.Tap("ICheckBox");
+            phone.Tap("下一步");
+            WaitFor(phone, "王者荣耀");
+            phone.Tap("王者荣耀");
+
+            // 1. the screenshot: the phone's gallery picture, uploaded to the cloud storage.
+            WaitFor(phone, "page: BigGodScreenshotPage");
+            phone.Tap("FileImg.png");
+            WaitFor(phone, "dialog: 请选择 [相机] [相册]");
+            phone.Tap("相册");
+            WaitFor(phone, "SampleCropImage.jpg");
+            Assert.Contains("toast message (Short): 上传图片成功", Plugin.Toast.CrossToastPopUp.Shown);
+            SignedIn.Pause();
+            phone.Tap("下一步");
+
+            // 2. the voice: a first press asks for the microphone; then the user holds the button for five seconds.
+            WaitFor(phone, "page: BigGodVoicePage");
+            Hold(phone, "btn_Record", 0);
+            TapLater(phone, "重新录制");
+            Hold(phone, "btn_Record", 5.3);
+            WaitFor(phone, "重新录制");
+            TapLater(phone, "下一步");
+
+            // 3. the introduction.
+            WaitFor(phone, "page: BigGodDatumPage");
+            phone.Type("editInfo", "国服打野带你上分");
+            TapLater(phone, "提交");
+            WaitFor(phone, "大神申请审核中...");
+            TapLater(phone, "完成");
+            WaitFor(phone, "page: ApplyPlanPage");
+            TapLater(phone, "王者荣耀");
+            Assert.Contains("审核中", WaitFor(phone, "page: ApplyResultsPage"));
+
+            lock (fixture.Store.Gate)
+            {
+                var skill = fixture.Store.Skills.Single(s => s.user_id == me.user_id);
+                Assert.Equal((1, 0, "国服打野带你上分", 5), (skill.hobby_id, skill.isaudit, skill.hobby_desc, skill.hobby_voice_length));
+                // Uploaded under the address that found/getcdnsetting named (the app keeps the first it got).
+                Assert.Matches(@"^http://127\.0\.0\.1:\d+/oss/\d{6}/\d+\.jpg$", skill.hobby_img);
+                Assert.Matches(@"^http://127\.0\.0\.1:\d+/oss/\d{6}/\d+\.mp3$", skill.hobby_voice);
+            }
+        }
+
+        [Fact]
+        public void ASecondApplicationForTheSameGameOpensTheProgress()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            Companion("审核", 10);
+            lock (fixture.Store.Gate)
+                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", isaudit = 0 });
+            phone.Tap("我的");
+            TapLater(phone, "申请大神");
+            WaitFor(phone, "page: ApplyBigGodPage");
+            phone.Tap("ICheckBox");
+            phone.Tap("下一步");
+            WaitFor(phone, "王者荣耀");
+            phone.Tap("王者荣耀");
+
+            Assert.Contains("审核中", WaitFor(phone, "page: ApplyPlanPage"));
+            Assert.Contains("toast message (Short): 您已经申请过当前技能", Plugin.Toast.CrossToastPopUp.Shown);
+        }
+
+        [Fact]
+        public void EditsOwnSkillAndTheChangeIsStored()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            Companion("陪练", 10);
+            lock (fixture.Store.Gate)
+                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 8, hobby_unit = "局", hobby_desc = "新手", isaudit = 1 });
+            phone.Tap("我的");
+            TapLater(phone, "我的技能");
+            WaitFor(phone, "编辑技能资料");
+            TapLater(phone, "编辑技能资料");
+            WaitFor(phone, "page: EditSkillsPage");
+            WaitFor(phone, "新手");
+            phone.Type("lbDesc", "王者五十星");
+            TapLater(phone, "保存");
+
+            WaitFor(phone, "page: SkillsSpecificationsPage");
+            Assert.Equal("toast message (Short): 设置技能成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            lock (fixture.Store.Gate)
+                Assert.Equal("王者五十星", fixture.Store.Skills.Single(s => s.user_id == me.user_id).hobby_desc);
+        }
+
+        [Fact]
+        public void AFriendCutsAnOrderThroughTheBargainLinkAndGetsItsCoupon()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            var god = Companion("砍价", 10);
+            lock (fixture.Store.Gate)
+                fixture.Store.Bills.Add(new Bill { record_id = fixture.Store.Bills.Count + 1, user_id = me.user_id, order_id = "K" + me.user_id, product_name = "王者荣耀", amount = 50, to_user_id = god.user_id.ToString(), to_user_nick_name = god.nick_name, status = 1, status_name = "待接单" });
+            phone.Tap("我的");
+            TapLater(phone, "我的订单");
+            WaitFor(phone, "砍一砍");
+            TapLater(phone, "砍一砍");
+            WaitFor(phone, "page: BargainPage");
+            // The bargain page (a web page) asks to share.
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+            UiThread.Run(() => (Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Last().FindByName("hybridWebView") as Voice.Controls.HybridWebView).InvokeAction("share"));
+            WaitFor(phone, "微信好友");
+            // The share buttons ignore a tap within 1 s of the last.
+            Thread.Sleep(1000);
+            phone.Tap("微信好友");
+            WaitFor(phone, "复制并打开微信");
+            phone.Tap("复制并打开微信");
+            var link = Xamarin.Essentials.Clipboard.GetTextAsync().Result;
+            Assert.Contains("pai排", link);
+
+            // A friend, signed in, starts the app with the link on the clipboard and cuts the order.
+            Xamarin.Essentials.Clipboard.SetTextAsync("").Wait();
+            var (_, friend) = SignedIn.NewUser(fixture);
+            Xamarin.Essentials.Clipboard.SetTextAsync(link).Wait();
+            phone = Phone.StartVoice();
+            // The clipboard is read three seconds after the start.
+            Thread.Sleep(3000);
+            var popup = WaitFor(phone, "查看");
+            phone.Tap("查看");
+            WaitFor(phone, "page: BargainInfoPage");
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+
+            lock (fixture.Store.Gate)
+            {
+                var cut = fixture.Store.Bargains.Single(b => b.user_id == me.user_id).Cuts.Single();
+                Assert.Equal((friend.user_id, true), (cut.user_id, cut.coupon_taken));
+                Assert.Contains(cut.money.ToString("0.00"), popup);
+                Assert.Equal(cut.money, fixture.Store.Coupons.Single(c => c.user_id == friend.user_id).money);
+            }
         }
 
         // --- helpers ---
@@ -205,7 +343,15 @@ namespace Voice.Tests
             WaitFor(phone, "page: ConfirmAnOrderPage");
         }
 
-        (Phone, User) SignedInUser() => SignedIn.NewUser(fixture);
+        // The user keeps a finger on the button for the seconds, then lifts it.
+        static void Hold(Phone phone, string name, double seconds)
+        {
+            var button = UiThread.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Last().FindByName(name) as Xamarin.Forms.ImageButton);
+            UiThread.Run(() => ((Xamarin.Forms.IButtonController)button).SendPressed());
+            Thread.Sleep(TimeSpan.FromSeconds(seconds));
+            UiThread.Run(() => ((Xamarin.Forms.IButtonController)button).SendReleased());
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+        }
 
         static string WaitFor(Phone phone, string text)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Launcher;
 using Voice.Models;
@@ -11,7 +12,7 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J10-J15: the chat-room lobby (seats, chat, gifts), the premium order room, the
+    // J10-J15: the chat-room lobby (seats, chat, gifts), the premium order room, the system-recommended order, the
     // customer-service room and the floating button back to the active room.
     public class RoomTests : IClassFixture<ServerFixture>, IDisposable
     {
@@ -115,12 +116,131 @@ namespace Voice.Tests
             SignedIn.WaitFor(phone, "tabs: 首页 消息 [我的]");
         }
 
+        [Fact]
+        public void CreatesAPremiumOrderRoomWaitsInTheQueueAndChats()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture, "老板甲");
+            OpenFromTheHomeTab(phone, "Enjoy_Orders");
+
+            // The new room's boss waits for a customer-service host: the popup shows their place in that queue.
+            var screen = SignedIn.WaitFor(phone, "page: ActionPopPage").Replace("\r", "");
+            lock (fixture.Store.Gate)
+            {
+                var room = fixture.Store.OrderRooms.Values.Single(r => r.BossId == me.user_id);
+                Assert.Contains($"label: 排队人数：\n  label: {fixture.Store.BossQueue.IndexOf(room.room_id) + 1}", screen);
+            }
+            phone.Back();
+            Assert.Contains("label: 老板甲", SignedIn.WaitFor(phone, "page: BossOrdersPage"));
+
+            phone.Type("说点什么...", "老板好");
+            phone.Tap("发送");
+            Assert.Contains("row: 老板甲 | 老板好", phone.Show());
+            Until(() => fixture.Store.OrderRooms.Values.Single(r => r.BossId == me.user_id).Chat.Any(line => line.Contains("老板好")));
+        }
+
+        [Fact]
+        public void LeavingThePremiumQueueClosesTheRoom()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture, "老板丙");
+            OpenFromTheHomeTab(phone, "Enjoy_Orders");
+            SignedIn.WaitFor(phone, "page: ActionPopPage");
+
+            phone.Tap("离开列队");
+
+            SignedIn.WaitFor(phone, "tabs: [首页]");
+            Until(() => fixture.Store.OrderRooms.Values.Single(r => r.BossId == me.user_id) is var room && room.Closed && !fixture.Store.BossQueue.Contains(room.room_id));
+            Assert.Equal(0, UiThread.Run(() => Voice.Helpers.Settings.HasEnjoyRoom));
+        }
+
+        [Fact]
+        public void TheFloatingButtonReopensThePremiumRoomUntilItIsClosed()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture, "老板丁");
+            OpenFromTheHomeTab(phone, "Enjoy_Orders");
+            SignedIn.WaitFor(phone, "page: ActionPopPage");
+            phone.Back();
+            SignedIn.Pause();
+            phone.Tap("返回");
+            SignedIn.WaitFor(phone, "tabs: [首页]");
+
+            TapTheFloatingButton(phone);
+
+            Assert.Contains("label: 老板丁", SignedIn.WaitFor(phone, "page: BossOrdersPage"));
+            lock (fixture.Store.Gate)
+                Assert.Single(fixture.Store.OrderRooms.Values, r => r.BossId == me.user_id);
+
+            // Closed on the server meanwhile: the page says so, and the room is forgotten.
+            SignedIn.Pause();
+            phone.Tap("返回");
+            SignedIn.WaitFor(phone, "tabs: [首页]");
+            lock (fixture.Store.Gate)
+                fixture.Store.OrderRooms.Values.Single(r => r.BossId == me.user_id).Closed = true;
+            TapTheFloatingButton(phone);
+            SignedIn.WaitFor(phone, "您访问的房间已关闭");
+            Assert.Equal(0, UiThread.Run(() => Voice.Helpers.Settings.HasEnjoyRoom));
+        }
+
+        [Fact]
+        public void ASystemOrderSeatsTheCompanionsThatFitAndAnotherBatchOnRequest()
+        {
+            var fits = AnotherUser("陪玩小鹿");
+            var tooDear = AnotherUser("陪玩阿豪");
+            var next = Enumerable.Range(1, 8).Select(i => AnotherUser("陪玩候补" + i)).ToList();
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Games.Add(new Game { index = 1, hb_id = "41", hb_name = "和平精英", hb_type = "手游", hb_search_range = { new PriceRange { range_name = "10-20币", min = 10, max = 20 } } });
+                foreach (var (god, price) in new[] { (fits, 15) }.Concat(next.Select(g => (g, 12))).Append((tooDear, 50)))
+                    fixture.Store.Skills.Add(new Skill { user_id = god.user_id, hobby_id = 41, hobby_name = "和平精英", hobby_price = price, hobby_unit = "局", isaudit = 1, hobby_voice = "" });
+            }
+            var (phone, me) = SignedIn.NewUser(fixture, "老板乙");
+            OpenFromTheHomeTab(phone, "System_Order");
+            SignedIn.Pause();
+            phone.Tap("和平精英");
+            SignedIn.WaitFor(phone, "page: SendOrdersPage");
+            phone.Tap("10-20币");
+            SignedIn.Pause();
+            phone.Tap("派单");
+            SignedIn.WaitFor(phone, "派单成功");
+            phone.Tap("OK");
+
+            // The first eight in the price range, the one too dear left out.
+            var screen = SignedIn.WaitFor(phone, "陪玩小鹿");
+            Assert.Contains("老板乙的房间", screen);
+            Assert.Contains("陪玩候补7", screen);
+            Assert.DoesNotContain("陪玩候补8", screen);
+            Assert.DoesNotContain("陪玩阿豪", screen);
+
+            SignedIn.Pause();
+            phone.Tap("换一批");
+            screen = SignedIn.WaitFor(phone, "陪玩候补8");
+            Assert.DoesNotContain("陪玩小鹿", screen);
+        }
+
+        [Fact]
+        public void ASystemOrderThatNoCompanionFitsSaysSo()
+        {
+            lock (fixture.Store.Gate)
+                fixture.Store.Games.Add(new Game { index = 2, hb_id = "42", hb_name = "第五人格", hb_type = "手游", hb_search_range = { new PriceRange { range_name = "5-8币", min = 5, max = 8 } } });
+            var (phone, me) = SignedIn.NewUser(fixture, "老板戊");
+            OpenFromTheHomeTab(phone, "System_Order");
+            SignedIn.Pause();
+            phone.Tap("第五人格");
+            SignedIn.WaitFor(phone, "page: SendOrdersPage");
+            phone.Tap("5-8币");
+            SignedIn.Pause();
+            phone.Tap("派单");
+
+            SignedIn.WaitFor(phone, "没有找到相应大神，请重新选择");
+            lock (fixture.Store.Gate)
+                Assert.DoesNotContain(fixture.Store.OrderRooms.Values, r => r.BossId == me.user_id);
+        }
+
         // --- helpers ---
 
         // Each test leaves the app signed out and in no room, as the next test of any part expects.
         public void Dispose() => UiThread.Run(() =>
         {
-            Voice.Helpers.Settings.HasEnjoyRoom = Voice.Helpers.Settings.HasLobbyRoom = 0;
+            Voice.Helpers.Settings.HasEnjoyRoom = Voice.Helpers.Settings.HasLobbyRoom = Voice.Helpers.Settings.HasSystemRoom = 0;
             new SqlDB().Logout();
             Voice.Helpers.Settings.AccessToken = "";
         });
@@ -133,6 +253,33 @@ namespace Voice.Tests
                 fixture.Store.Users.Add(user);
                 return user;
             }
+        }
+
+        // The home tab's premium-order and system-order entries are built hidden in the first commit (HomePage.3's
+        // game tabs, whose hb_id -3 tab calls Enjoy_Orders; no view calls System_Order): open them as their handlers do.
+        static void OpenFromTheHomeTab(Phone phone, string handler)
+        {
+            SignedIn.Pause();
+            UiThread.Run(() =>
+            {
+                var home = ((TabbedPage)((NavigationPage)Application.Current.MainPage).CurrentPage).Children.OfType<Voice.Views.HomePage>().Single();
+                typeof(Voice.Views.HomePage).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(home, new object[] { null, EventArgs.Empty });
+            });
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+        }
+
+        // Waits (a few seconds at most) until the server's state holds.
+        void Until(Func<bool> holds)
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                lock (fixture.Store.Gate)
+                    if (holds())
+                        return;
+                Thread.Sleep(100);
+            }
+            lock (fixture.Store.Gate)
+                Assert.True(holds());
         }
 
         // Waits for the floating button that MainTabbedPage.ShowFloatButton put up, and taps it.

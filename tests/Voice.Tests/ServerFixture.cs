@@ -20,6 +20,8 @@ namespace Voice.Tests
             Environment.SetEnvironmentVariable("VOICE_DATA_DIR", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "voice-tests-" + Guid.NewGuid().ToString("N"))).FullName);
             // A fresh install is a fresh process on a phone: the database path the app keeps follows the new folder.
             Voice.Models.SqlDB.SetDbPath();
+            // ... and asks this server again where uploads go (Upload keeps found/getcdnsetting's answer for the process).
+            typeof(Voice.App).Assembly.GetType("Voice.Controls.Upload").GetField("CDNSettingDataInfo").SetValue(null, new Voice.Models.CDNSettingData());
         }
 
         public WebApplication Server { get; }

@@ -10,7 +10,8 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J38 password change, J39 settings (blacklist, logout), J41 adolescent mode.
+    // J36 share command, J37 help, J38 account security (password, phone number, cancelling), J39 settings
+    // (blacklist, message alerts, logout), J40 real-name ID, J41 adolescent mode.
     public class SettingsTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture fixture;
@@ -115,7 +116,7 @@ namespace Voice.Tests
             phone.Type("entry_code", code == "0000" ? "1111" : "0000");
             TapLater(phone, "确定");
             lock (fixture.Store.Gate)
-                Assert.Equal("secret1", me.password);
+                Assert.Null(me.password);
 
             phone.Type("entry_code", code);
             TapLater(phone, "确定");
@@ -166,6 +167,95 @@ namespace Voice.Tests
             WaitFor(phone, "page: TextSuggestPage");
         }
 
+        [Fact]
+        public void ThePhoneNumberChangesWithTheCodeSentToTheNewNumber()
+        {
+            var (phone, me) = SignedInOnMyTab();
+            var mobile = "137" + me.user_name.Substring(3);
+            TapLater(phone, "账号安全");
+            TapLater(phone, "手机号");
+            WaitFor(phone, "page: UpdateBindPhonePage");
+            phone.Type("lb_NewMobile", mobile);
+            TapLater(phone, "获取验证码");
+            Until(() => fixture.Store.SmsCodes.ContainsKey(mobile));
+
+            phone.Type("lb_Password", "newpass2");
+            phone.Type("lb_Code", SignedIn.CodeSentTo(fixture, mobile));
+            TapLater(phone, "确定");
+
+            Assert.NotNull(WaitForToast("更换手机号成功"));
+            lock (fixture.Store.Gate)
+                Assert.Equal((mobile, "newpass2"), (me.user_name, me.password));
+        }
+
+        [Fact]
+        public void CancellingTheAccountWithTheCodeSignsOutAndRemovesIt()
+        {
+            var (phone, me) = SignedInOnMyTab();
+            TapLater(phone, "账号安全");
+            TapLater(phone, "注销账户");
+            WaitFor(phone, "确定注销账号？");
+            TapLater(phone, "确定");
+            WaitFor(phone, "page: CancelAccountPage");
+            TapLater(phone, "获取验证码");
+            Until(() => fixture.Store.SmsCodes.ContainsKey(me.user_name));
+            phone.Type("entry_code", SignedIn.CodeSentTo(fixture, me.user_name));
+            TapLater(phone, "确定");
+
+            WaitFor(phone, "page: LoginBPage");
+            lock (fixture.Store.Gate)
+                Assert.DoesNotContain(me, fixture.Store.Users);
+        }
+
+        [Fact]
+        public void TheRealNameIdIsStoredAndShownWhenReopened()
+        {
+            var (phone, me) = SignedInOnMyTab();
+            TapLater(phone, "实名认证");
+            WaitFor(phone, "page: IDAuthSavePage");
+            TapLater(phone, "下一步");
+            Assert.NotNull(WaitForToast("请填写身份证信息"));
+
+            phone.Type("lbIdName0", "张三");
+            phone.Type("lbIdNo0", "110101199003077777");
+            foreach (var photo in new[] { "IDFront1.png", "IDReverse1.png" })
+            {
+                TapLater(phone, photo);
+                WaitFor(phone, "dialog: 请选择 [相机] [相册]");
+                phone.Tap("相册");
+            }
+            // Both photos picked (the picker's cropped image shows in place of each sample).
+            for (int i = 0; i < 50 && phone.Show().Split("SampleCropImage").Length < 3; i++)
+                Thread.Sleep(100);
+            TapLater(phone, "下一步");
+            WaitFor(phone, "page: AlertPopPage");
+            TapLater(phone, "确定");
+            WaitFor(phone, "page: MyPage");
+            TapLater(phone, "实名认证");
+
+            var screen = WaitFor(phone, "label: 张三");
+            Assert.Contains("110101199003077777", screen);
+            Assert.DoesNotContain("下一步", screen);
+            lock (fixture.Store.Gate)
+                Assert.Contains(fixture.Store.Identities, i => i.user_id == me.user_id && i.identityname == "张三" && i.identycard_front.Length > 0);
+        }
+
+        [Fact]
+        public void AMessageAlertSwitchIsStoredAndShownWhenReopened()
+        {
+            var (phone, me) = SignedInOnMyTab();
+            TapLater(phone, "设置");
+            TapLater(phone, "消息提醒设置");
+            WaitFor(phone, "switch [on]: swSound");
+            TapLater(phone, "swSound");
+            Until(() => fixture.Store.UserSettings.TryGetValue(me.user_id, out var set) && set.TryGetValue("msg_sound", out var sound) && sound == 0);
+
+            phone.Back();
+            TapLater(phone, "消息提醒设置");
+
+            Assert.Contains("switch [off]: swSound", WaitFor(phone, "swSound"));
+        }
+
         // --- helpers ---
 
         // The four one-digit boxes of the adolescent-mode pages, filled as the keyboard does ("_" + digit).
@@ -175,33 +265,10 @@ namespace Voice.Tests
                 phone.Type("code_" + (i + 1), "_" + digits[i]);
         }
 
-        static int userCount;
-
-        // Signs a new user in with a password on the 我的 tab.
+        // A new user signed in (SignedIn.NewUser), on the 我的 tab.
         (Phone, User) SignedInOnMyTab()
         {
-            var mobile = "1340000" + Interlocked.Increment(ref userCount).ToString("D4");
-            User me;
-            lock (fixture.Store.Gate)
-            {
-                me = new User { user_id = 80000 + fixture.Store.Users.Count + 1, user_name = mobile, nick_name = "设" + mobile.Substring(7), avatar_url = "me.png", password = "secret1" };
-                fixture.Store.Users.Add(me);
-            }
-            new SqlDB().Logout();
-            var phone = Phone.StartVoice();
-            if (phone.Show().Contains("page: PromptPopPage"))
-                phone.Tap("同意");
-            phone.Tap("消息");
-            if (phone.Show().Contains("page: LoginBPage"))
-            {
-                phone.Tap("密码登录");
-                phone.Type("loginPhone", mobile);
-                phone.Type("Password", "secret1");
-                phone.Tap("ckOk");
-                Thread.Sleep(800); // taps closer than 800 ms are ignored
-                phone.Tap("登录");
-            }
-            WaitFor(phone, "tabs:");
+            var (phone, me) = SignedIn.NewUser(fixture);
             phone.Tap("我的");
             return (phone, me);
         }
@@ -211,6 +278,19 @@ namespace Voice.Tests
         {
             Thread.Sleep(500);
             phone.Tap(text);
+        }
+
+        // Waits (a few seconds at most) until the server's state holds.
+        void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 50; i++)
+            {
+                lock (fixture.Store.Gate)
+                    if (done())
+                        return;
+                Thread.Sleep(100);
+            }
+            throw new Xunit.Sdk.XunitException("the server's state never changed");
         }
 
         static string WaitForToast(string text)

@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Launcher;
 using Voice.Models;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 using static Voice.Tests.SignedIn;
 
@@ -115,10 +118,57 @@ namespace Voice.Tests
 
             phone.Tap("SearchIcocn3.png");
             WaitFor(phone, "page: SearchPage");
-            phone.Type("lbSearchKeyWord", "小飞");
-            phone.Enter("lbSearchKeyWord");
+            phone.Type("lbSearchKeyWord", "小飞\\n");
 
             WaitFor(phone, "王者小飞侠");
+        }
+
+        [Fact]
+        public void J4_AGamesPageListsTheUsersWhoLikeThatGame()
+        {
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Users.Add(new VoiceServer.User { user_id = 20701, nick_name = "峡谷陪玩", hobby_like = "77" });
+                fixture.Store.Users.Add(new VoiceServer.User { user_id = 20702, nick_name = "别的陪玩", hobby_like = "78" });
+            }
+            var (phone, _) = NewUser(fixture);
+
+            // Its entries (SearchPage's 相关搜索, SelectGamesPage from the home tab's 更多) are built hidden: open it as they do.
+            UiThread.Run(() => Application.Current.MainPage.Navigation.PushAsync(new Voice.Views.GamesSortPage(new HobbyData { hb_id = "77", hb_name = "峡谷对决" })));
+
+            var screen = WaitFor(phone, "峡谷陪玩");
+            Assert.Contains("page: GamesSortPage", screen);
+            Assert.DoesNotContain("别的陪玩", screen);
+        }
+
+        [Fact]
+        public void J5_TheLeaderboardRanksTheCompanionsByTheirPaidOrdersThisWeekAndLastWeek()
+        {
+            var (phone, me) = NewUser(fixture);
+            var now = DateTimeOffset.Now;
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Users.Add(new VoiceServer.User { user_id = 20601, nick_name = "本周榜首" });
+                fixture.Store.Users.Add(new VoiceServer.User { user_id = 20602, nick_name = "上周榜首" });
+                foreach (var (to, amount, paid) in new[] { (20601, 50m, now), (20602, 30m, now), (20602, 40m, now.AddDays(-7)) })
+                    fixture.Store.Bills.Add(new VoiceServer.Bill { user_id = me.user_id, to_user_id = to.ToString(), amount = amount, pay_time = paid.ToUnixTimeSeconds().ToString() });
+                fixture.Store.Bills.Add(new VoiceServer.Bill { user_id = me.user_id, to_user_id = "20602", amount = 100, pay_time = "" });
+            }
+
+            // Its only entry, Toplist.png, is built hidden in HomePage's search bar: open it as its handler does.
+            UiThread.Run(() =>
+            {
+                var home = ((TabbedPage)((NavigationPage)Application.Current.MainPage).CurrentPage).Children.OfType<Voice.Views.HomePage>().Single();
+                typeof(Voice.Views.HomePage).GetMethod("TopN_Clicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(home, new object[] { null, EventArgs.Empty });
+            });
+
+            WaitFor(phone, "40.00");
+            var screen = WaitFor(phone, "label: 30");
+            // Last week's board, then this week's, best first; the unpaid order counts for nobody.
+            var at = 0;
+            foreach (var text in new[] { "上周榜单", "上周榜首", "40.00", "本周榜单", "本周榜首", "label: 50", "上周榜首", "label: 30" })
+                Assert.True((at = screen.IndexOf(text, at)) >= 0, $"\"{text}\" is not in its place:\n{screen}");
+            Assert.DoesNotContain("label: 130", screen);
         }
 
         [Fact]

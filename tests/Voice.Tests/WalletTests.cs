@@ -37,6 +37,13 @@ namespace Voice.Tests
             phone.Tap("账单");
             var bills = WaitFor(phone, "送礼物");
             Assert.Contains("充值100", bills);
+
+            // The wallet's 退款 opens the refund page.
+            phone.Back();
+            WaitFor(phone, "toolbar: 退款");
+            SignedIn.Pause();
+            phone.Tap("退款");
+            WaitFor(phone, "page: RefundPage");
         }
 
         [Fact]
@@ -141,6 +148,125 @@ namespace Voice.Tests
             Assert.Contains("page: MyVipPage", screen);
             Assert.Contains("label: VIP2", screen);
             Assert.Contains(me.nick_name, screen);
+        }
+
+        [Fact]
+        public void AChosenHeadFrameIsStoredAndShownInUseAfterReopening()
+        {
+            var (phone, me) = SignedInOnMyTab();
+            const string star = "https://res.dressup.example/img/star.png";
+            lock (fixture.Store.Gate)
+                fixture.Store.Frames.Add(new DressUpFrame { group = "headvip", product_id = 1, product_name = "星光", product_img = star, product_desc = "VIP0可用", product_vip = 0 });
+
+            phone.Tap("我的装扮");
+            WaitFor(phone, "page: MyDressUpPage");
+            phone.Tap("VIP");
+            WaitFor(phone, "星光");
+            phone.Tap("星光");
+            SignedIn.Pause();
+            phone.Tap("保存");
+            WaitFor(phone, "page: MyPage");
+            Assert.Equal("toast message (Short): 头像框设置成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            lock (fixture.Store.Gate)
+                Assert.Equal(star, me.head_frame);
+
+            // Opened again, the page shows the frame in use.
+            SignedIn.Pause();
+            phone.Tap("我的装扮");
+            WaitFor(phone, "page: MyDressUpPage");
+            Assert.Equal(star, UiThread.Run(() => ((UriImageSource)OnTop().FindByName<Image>("userBImg").Source).Uri.ToString()));
+        }
+
+        [Fact]
+        public void ANamingBidIsRecordedAndListedInTheRecords()
+        {
+            var (phone, me, named) = OnTheNamingBidPage(500);
+            phone.Tap("支付");
+            WaitFor(phone, "本次需扣除小鱼干");
+            phone.Tap("确认支付");
+            WaitFor(phone, "支付成功~");
+            phone.Back();
+            WaitFor(phone, "page: NamingRightPage");
+
+            NamingBid bid;
+            lock (fixture.Store.Gate)
+            {
+                bid = fixture.Store.NamingBids.Single(b => b.user_id == me.user_id);
+                Assert.Equal(400, fixture.Store.Balances[me.user_id]);
+                Assert.Equal((me.user_id, 100m), (fixture.Store.Namings.Single(n => n.naming_user_id == named.user_id).lead_user_id, bid.money));
+            }
+            Assert.True(bid.paid);
+            Assert.Contains("支付成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
+
+            // 我竞价的冠名 lists it; its row opens the bid records.
+            SignedIn.Pause();
+            phone.Tap("日冠：" + me.nick_name);
+            var records = WaitFor(phone, "page: NamingRecordPage");
+            records = WaitFor(phone, "100.00币");
+            Assert.Contains("label: " + me.nick_name, records);
+        }
+
+        [Fact]
+        public void ANamingBidBelowTheLeadOrAboveTheBalanceIsNotTaken()
+        {
+            // Another bid takes the lead while the page is open: the server refuses, the app says so.
+            var (phone, me, named) = OnTheNamingBidPage(500);
+            lock (fixture.Store.Gate)
+                fixture.Store.Namings.Add(new NamingState { naming_id = fixture.Store.Namings.Count + 1, naming_user_id = named.user_id, naming_type = 1, lead_user_id = named.user_id, lead_money = 120 });
+            phone.Tap("支付");
+            phone.Tap("确认支付");
+            Assert.True(SpinWait.SpinUntil(() => Plugin.Toast.CrossToastPopUp.Shown.LastOrDefault() == "toast message (Short): 已有更高出价，请重新出价", 5000));
+            phone.Back();
+
+            // Short of coins: the app asks how to pay; Alipay answers not paid and nothing is taken.
+            (phone, me, _) = OnTheNamingBidPage(50);
+            phone.Tap("支付");
+            phone.Tap("确认支付");
+            WaitFor(phone, "选择支付方式");
+            phone.Tap("支付宝支付");
+            WaitFor(phone, "page: NamingBidPage");
+            Assert.Contains("支付失败，请重新尝试", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            lock (fixture.Store.Gate)
+            {
+                Assert.Equal(50, fixture.Store.Balances[me.user_id]);
+                Assert.False(fixture.Store.NamingBids.Single(b => b.user_id == me.user_id).paid);
+            }
+        }
+
+        // Another user, a fan of the signed-in user, opened from the fans list: 冠名 → 日冠 (100 coins) → 下一步 → 日冠.
+        (Phone, User, User) OnTheNamingBidPage(decimal balance)
+        {
+            var (phone, me) = SignedInOnMyTab();
+            User named;
+            lock (fixture.Store.Gate)
+            {
+                named = new User { user_id = fixture.Store.Users.Max(u => u.user_id) + 1, user_name = "1370000" + fixture.Store.Users.Count.ToString("D4"), nick_name = "冠名" + fixture.Store.Users.Count, avatar_url = "named" + fixture.Store.Users.Count + ".png" };
+                fixture.Store.Users.Add(named);
+                fixture.Store.Follows.Add(new Follow { user_id = named.user_id, to_user_id = me.user_id, create_time = DateTime.Now });
+                fixture.Store.Balances[me.user_id] = balance;
+                if (!fixture.Store.NamingProducts.Any())
+                {
+                    fixture.Store.NamingProducts.Add(new NamingProduct { product_id = 1, product_type = 5, product_name = "日冠", product_owntype = 1, product_cost = 100 });
+                    fixture.Store.NamingProducts.Add(new NamingProduct { product_id = 2, product_type = 6, product_name = "不加价", product_cost = 0 });
+                    fixture.Store.NamingProducts.Add(new NamingProduct { product_id = 3, product_type = 6, product_name = "加价10%", product_cost = 0.1m });
+                }
+            }
+            phone.Tap("粉丝");
+            WaitFor(phone, named.avatar_url);
+            SignedIn.Pause();
+            phone.Tap(named.avatar_url);
+            WaitFor(phone, "page: AboutMePage");
+            phone.Tap("冠名");
+            WaitFor(phone, "page: NamingSelectPage");
+            WaitFor(phone, "日冠");
+            phone.Tap("日冠");
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            WaitFor(phone, "page: NamingBidPage");
+            WaitFor(phone, "日冠");
+            phone.Tap("日冠");
+            WaitFor(phone, "合计：100.00币");
+            return (phone, me, named);
         }
 
         // The server holds the user's income, checked ID and a bank card; the wallet's 提现 opens the withdraw page.

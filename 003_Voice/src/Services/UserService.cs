@@ -299,7 +299,7 @@ namespace Voice.Services
 		/// <param name="code">Code.</param>
 		public bool CheckCode(string code)
 		{
-			Regex regex = new Regex(@"^[0-9]\d{4}$");
+			Regex regex = new Regex(@"^[0-9]\d{3}$");
 			if (regex.IsMatch(code.Trim()))
 			{
 				return true;

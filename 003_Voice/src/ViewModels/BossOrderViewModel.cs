@@ -266,7 +266,7 @@ namespace Voice.ViewModels
                     dic.TryGetValue("user_id", out user_id);
                     dic.TryGetValue("is_kick", out is_kick);//0为离开，1为踢人
 
-                    return_value = await DataStore.LeaveRoomQueueAsync(Room.room_id, user_id, is_kick);
+                    return_value = await DataStore.LeaveRoomQueueAsync(Room.room_id, user_id, is_kick, true);
                     if (is_kick == 0 && user_id == UserData.user_id)
                         {
                         EndSessionCommand.Execute(false);
@@ -318,7 +318,7 @@ namespace Voice.ViewModels
                 else
                     {
                     Room.room_id = Room_ID;
-                    model = await DataStore.GetRoomQueueAsync(Room.room_id);
+                    model = await DataStore.GetRoomQueueAsync(Room.room_id, true);
                     if (model != null && ((RoomData)model).boss != null)
                         {
                         Room = (RoomData)model;
@@ -361,7 +361,7 @@ namespace Voice.ViewModels
                 else
                     {
                     Room.room_id = Room_ID;
-                    model = await DataStore.GetRoomQueueAsync(Room.room_id);
+                    model = await DataStore.GetRoomQueueAsync(Room.room_id, true);
                     }
                 if (model != null)
                     {
@@ -393,7 +393,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
                 {
-                RoomData model = await DataStore.GetRoomQueueAsync(Room.room_id);
+                RoomData model = await DataStore.GetRoomQueueAsync(Room.room_id, true);
                 if (model != null)
                     {
                     Room = model;
@@ -424,7 +424,7 @@ namespace Voice.ViewModels
             {
             try
                 {
-                RoomData model = await DataStore.InRoomQueueAsync(Room.room_id);
+                RoomData model = await DataStore.InRoomQueueAsync(Room.room_id, true);
                 if (model != null)
                     {
                     Room = model;
@@ -447,7 +447,7 @@ namespace Voice.ViewModels
                 {
                 if (Room.room_id > 0)
                     {
-                    RoomData model = await DataStore.SelectedAsync(Room.room_id, user_id);
+                    RoomData model = await DataStore.SelectedAsync(Room.room_id, user_id, true);
                     if (model != null && model.queue != null)
                         {
                         Room = model;
@@ -472,7 +472,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
                 {
-                RoomData model = await DataStore.GetInSeatAsync(Room.room_id);
+                RoomData model = await DataStore.GetInSeatAsync(Room.room_id, true);
                 if (model != null)
                     {
                     Room = model;
@@ -1617,7 +1617,7 @@ namespace Voice.ViewModels
 
             try
                 {
-                var return_value = await DataStore.SetAudioMuteAsync(Room.room_id, user_id, user_type, MuteType);
+                var return_value = await DataStore.SetAudioMuteAsync(Room.room_id, user_id, user_type, MuteType, true);
                 if (return_value != null)
                     {
                     if (MuteType == 1)

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Newtonsoft.Json;
-using Voice.Controls;
 using Voice.CustomCells;
 using Voice.Helpers;
 using Voice.Models;
@@ -21,20 +20,17 @@ namespace Voice.ViewModels
     /// conversation is kept in SQLite under the pair's room key; a message sent here goes to the
     /// peer through RTM and to the server (message/sendchat), and is stored and shown at once.
     /// </summary>
-    public class ChatPageViewModel : BaseViewModel
+    public class ChatPageViewModel : ChatBaseViewModel
     {
         private readonly ChatPage Page;
         private readonly MessageData RawMessage;
-        private readonly SqlDB sqlDB = new SqlDB();
         private readonly MessageService DataStore = new MessageService();
-        private long ClientTimeSubtractServerTime;
         private bool ViewSized;
         public int MyId;
         public int OtherId;
         public string Room;
         public int is_cs;
 
-        public UserInfoDB UserData { get; set; }
         private UserInfoData _ToUserData;
         public UserInfoData ToUserData { get { return _ToUserData; } set { SetProperty(ref _ToUserData, value); } }
         private RoomQueueData _ChatHobbyDetail;
@@ -44,12 +40,9 @@ namespace Voice.ViewModels
         /// </summary>
         private PayBillsItem _LastOrder;
         public PayBillsItem LastOrder { get { return _LastOrder; } set { SetProperty(ref _LastOrder, value); } }
-        private string _OutGoingText = string.Empty;
-        public string OutGoingText { get { return _OutGoingText; } set { SetProperty(ref _OutGoingText, value); } }
 
         public ObservableCollection<PrivateChatMessageViewModel> ChatListViewSource { get; private set; } = new ObservableCollection<PrivateChatMessageViewModel>();
         public ObservableCollection<CheckedProductData> Gifts { get; private set; } = new ObservableCollection<CheckedProductData>();
-        public Dictionary<int, UserNameAvatar> UserNameAvatarDictionary = new Dictionary<int, UserNameAvatar>();
         /// <summary>
         /// Set by the page: true when the chat is blocked, so nothing may be sent.
         /// </summary>
@@ -129,25 +122,6 @@ namespace Voice.ViewModels
             UserData = sqlDB.GetUserInfo() ?? new UserInfoDB { user_id = MyId };
         }
 
-        private UserNameAvatar GetUserNameAvatar(int UserId)
-        {
-            if (UserId == MyId && UserData != null)
-                return new UserNameAvatar { id = UserId, name = UserData.nick_name, avatar = UserData.avatar_url };
-            if (UserNameAvatarDictionary.ContainsKey(UserId))
-                return UserNameAvatarDictionary[UserId];
-            try
-            {
-                var NameAvatar = sqlDB.GetUserNameAvatar(UserId);
-                if (NameAvatar != null)
-                {
-                    UserNameAvatarDictionary[UserId] = NameAvatar;
-                    return NameAvatar;
-                }
-            }
-            catch (Exception E) { Console.WriteLine(E.Message); }
-            return new UserNameAvatar { id = UserId, avatar = "NoneAvatar.png" };
-        }
-
         private PrivateChatMessageViewModel DistinguishMessage(Message Message)
         {
             if (Message == null || Message.Content == null)
@@ -167,8 +141,6 @@ namespace Voice.ViewModels
                 }
             };
         }
-
-        private int ServerNow => (int)Helper.GetUnixTimeFromDateTime(DateTime.Now) - (int)(ClientTimeSubtractServerTime / 1000);
 
         #region Loading
         private async Task LoadChatHobbyDetailFromServer()
@@ -364,27 +336,16 @@ namespace Voice.ViewModels
         #region Sending
         private MessageData NewMessage(MessageBody Content)
         {
-            Content.Title = Content.Title ?? string.Empty;
-            Content.Content = Content.Content ?? string.Empty;
-            Content.Type = Content.Type ?? string.Empty;
-            Content.Link = Content.Link ?? string.Empty;
-            Content.Fragment = Content.Fragment ?? string.Empty;
-            Content.Extra = Content.Extra ?? string.Empty;
-            Content.TotalMilliseconds = Helper.GetUnixTimeFromDateTimeMilliseconds(DateTime.Now) - ClientTimeSubtractServerTime;
-            return new MessageData
+            return NewMessage(Content, new MessageData
             {
                 User_id = MyId,
-                User_name = UserData?.nick_name,
-                User_avatar_url = UserData?.avatar_url,
                 To_user_id = OtherId,
                 To_user_name = ToUserData?.nick_name,
                 To_user_avatar_url = ToUserData?.avatar_url,
-                Content = Content,
                 Msg_type = MessageService.MESSAGE_TYPE_CHAT,
                 Room = Room,
                 Status = 0,
-                Create_time = ServerNow,
-            };
+            });
         }
 
         private bool IsBlocked()
@@ -445,66 +406,16 @@ namespace Voice.ViewModels
             AddMessagesToClient(new[] { Message });
         }
 
-        /// <summary>
-        /// Images, videos and recordings are uploaded first and sent with their address in
-        /// Link; a custom emoji is sent with its own path. A recording carries its length in
-        /// seconds in Fragment.
-        /// </summary>
-        private async Task SendMedia(IEnumerable<MediaFile> Files)
+        private Task SendMedia(IEnumerable<MediaFile> Files)
         {
-            if (Files == null || MyId <= 0 || IsBlocked())
-                return;
-            foreach (var File in Files)
-            {
-                try
-                {
-                    var Content = new MessageBody();
-                    switch (File.Type)
-                    {
-                        case MediaFileType.CustomEmoji:
-                            Content.Type = MessageService.BODY_TYPE_CUSTOMEMOJI_MESSAGE;
-                            Content.Link = File.Path;
-                            break;
-                        case MediaFileType.Audio:
-                            Content.Type = MessageService.BODY_TYPE_AUDIO_MESSAGE;
-                            Content.Fragment = Helper.GetVoiceDuration(File.Path).ToString();
-                            Content.Link = await Upload.PutFile(File.Path);
-                            break;
-                        case MediaFileType.Video:
-                            Content.Type = MessageService.BODY_TYPE_VIDEO_MESSAGE;
-                            Content.Link = await Upload.PutFile(File.Path);
-                            break;
-                        default:
-                            Content.Type = MessageService.BODY_TYPE_IMAGE_MESSAGE;
-                            Content.Link = await Upload.PutFile(File.Path);
-                            break;
-                    }
-                    if (string.IsNullOrEmpty(Content.Link))
-                    {
-                        Device.BeginInvokeOnMainThread(() => Page?.ShowTip("upload"));
-                        continue;
-                    }
-                    await SendMessage(NewMessage(Content));
-                }
-                catch (Exception E) { Console.WriteLine(E.Message); }
-            }
+            if (MyId <= 0 || IsBlocked())
+                return Task.CompletedTask;
+            return SendMedia(Files, Content => SendMessage(NewMessage(Content)), () => Device.BeginInvokeOnMainThread(() => Page?.ShowTip("upload")));
         }
 
         private async Task SelectedImages(bool IsCamera = false)
         {
-            try
-            {
-                var Picker = DependencyService.Get<IChatImagePickerService>();
-                if (Picker == null)
-                    return;
-                // The picker hands back a file image source; its file is the one sent.
-                var Source = await Picker.PickImageAsync(IsCamera) as FileImageSource;
-                Picker.ReleaseEvent();
-                if (Source == null || string.IsNullOrEmpty(Source.File))
-                    return;
-                await SendMedia(new[] { new MediaFile { Path = Source.File, PreviewPath = Source.File, Type = MediaFileType.Image } });
-            }
-            catch (Exception E) { Console.WriteLine(E.Message); }
+            await SendMedia(await PickImage(IsCamera));
         }
         #endregion
 
@@ -546,7 +457,8 @@ namespace Voice.ViewModels
                 var Result = Match
                     ? await Service.SendMatchGifts(OtherId.ToString(), Product.product_id, 1, 0, true)
                     : await Service.SendGift(OtherId.ToString(), Product.product_id, 1, 0, 0, true);
-                if (Match ? Result != "1" : string.IsNullOrEmpty(Result))
+                // "1" when it was paid; "0" when the balance is too low.
+                if (Result != "1")
                 {
                     Device.BeginInvokeOnMainThread(() => Page?.ShowTip(Result ?? "gift"));
                     return;

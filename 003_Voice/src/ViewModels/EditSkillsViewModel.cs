@@ -122,7 +122,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                await DataStore.SaveEditSkillsAsync(hobby_id, hobby_desc, hobby_price, hobby_voice, hobby_voice_length, hobby_img, start_hour, stop_hour);
+                await DataStore.SaveEditSkillsAsync(hobby_id, hobby_desc, hobby_price, hobby_voice, hobby_voice_length, hobby_img, start_hour, stop_hour, true);
             }
             catch (Exception ex)
             {
@@ -142,7 +142,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var mData = await DataStore.GetUserHobbysEditAsync();
+                var mData = await DataStore.GetUserHobbysEditAsync(0, true);
 
                 foreach (var item in mData)
                 {

@@ -208,19 +208,7 @@ namespace Voice.ViewModels
 
         private UserNameAvatar GetUserNameAvatar(int UserId)
         {
-            if (UserNameAvatarDictionary.ContainsKey(UserId))
-                return UserNameAvatarDictionary[UserId];
-            try
-            {
-                var User = sqlDB.GetUserNameAvatar(UserId);
-                if (User != null)
-                {
-                    UserNameAvatarDictionary[UserId] = User;
-                    return User;
-                }
-            }
-            catch (Exception E) { Console.WriteLine(E.Message); }
-            return new UserNameAvatar { id = UserId, avatar = "NoneAvatar.png" };
+            return ChatBaseViewModel.GetUserNameAvatar(sqlDB, UserNameAvatarDictionary, UserId);
         }
 
         private LatestMessageViewModel DistinguishMessage(LatestMessageData Message)

@@ -432,6 +432,12 @@ namespace Voice.ViewModels
         }
         public int _Id { set; get; }
 
+        // The row of InteractPage: who did it, what it says and when.
+        public string MessageIcon => MessageData?.User_avatar_url;
+        public string Typename => MessageData?.User_name;
+        public string TagMenuType => MessageData?.Content?.Content;
+        public string Time => MessageData?.Alias_time;
+
         public InteractionMessageViewModel(int MyId) : base(MyId)
         {
             _Id = -1;

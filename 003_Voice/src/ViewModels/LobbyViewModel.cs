@@ -19,13 +19,11 @@ namespace Voice.ViewModels
     /// (cs), the bosses and gods on the seats; the room's chat goes through the RTM channel of
     /// the lobby and message/sendlobbychat. User_Type is 3 for the room's host or owner.
     /// </summary>
-    public class LobbyViewModel : BaseViewModel
+    public class LobbyViewModel : ChatBaseViewModel
     {
         protected readonly LobbyService DataStore = new LobbyService();
         protected readonly MessageService MessageStore = new MessageService();
-        public SqlDB sqlDB = new SqlDB();
         protected readonly Page Page;
-        protected long ClientTimeSubtractServerTime;
         /// <summary>
         /// 0 for a chat-room lobby; tournament group chats enter with their own type.
         /// </summary>
@@ -36,16 +34,12 @@ namespace Voice.ViewModels
 
         private LobbyData _Lobby;
         public LobbyData Lobby { get { return _Lobby; } set { SetProperty(ref _Lobby, value); } }
-        private UserInfoDB _UserData;
-        public UserInfoDB UserData { get { return _UserData; } set { SetProperty(ref _UserData, value); } }
         private Cs _CsInfo;
         public Cs CsInfo { get { return _CsInfo; } set { SetProperty(ref _CsInfo, value); } }
         private int _User_Type;
         public int User_Type { get { return _User_Type; } set { SetProperty(ref _User_Type, value); } }
         private bool _IsShowGiftBubbleLayoutShow;
         public bool IsShowGiftBubbleLayoutShow { get { return _IsShowGiftBubbleLayoutShow; } set { SetProperty(ref _IsShowGiftBubbleLayoutShow, value); } }
-        private string _OutGoingText = string.Empty;
-        public string OutGoingText { get { return _OutGoingText; } set { SetProperty(ref _OutGoingText, value); } }
 
         public ObservableCollection<TemplateSelectorViewModel> ChatMessages { get; private set; } = new ObservableCollection<TemplateSelectorViewModel>();
         /// <summary>
@@ -59,7 +53,6 @@ namespace Voice.ViewModels
         public int QueueList_Count { get { return _QueueList_Count; } set { SetProperty(ref _QueueList_Count, value); } }
         public int LobbyQueue_Count { get { return _LobbyQueue_Count; } set { SetProperty(ref _LobbyQueue_Count, value); } }
         public int LobbyBossQueue_Count { get { return _LobbyBossQueue_Count; } set { SetProperty(ref _LobbyBossQueue_Count, value); } }
-        public Dictionary<int, UserNameAvatar> UserNameAvatarDictionary = new Dictionary<int, UserNameAvatar>();
         /// <summary>
         /// Users the signed-in user has blocked: their lines are not shown.
         /// </summary>
@@ -514,22 +507,11 @@ namespace Voice.ViewModels
         #endregion
 
         #region Chat
-        protected UserNameAvatar GetUserNameAvatar(int UserId)
-        {
-            if (UserId == MyId && UserData != null)
-                return new UserNameAvatar { id = UserId, name = UserData.nick_name, avatar = UserData.avatar_url };
-            if (UserNameAvatarDictionary.ContainsKey(UserId))
-                return UserNameAvatarDictionary[UserId];
-            var NameAvatar = sqlDB.GetUserNameAvatar(UserId);
-            if (NameAvatar != null)
-            {
-                UserNameAvatarDictionary[UserId] = NameAvatar;
-                return NameAvatar;
-            }
-            return new UserNameAvatar { id = UserId, avatar = "NoneAvatar.png" };
-        }
-
-        protected virtual TemplateSelectorViewModel DistinguishMessage(Message message)
+        /// <summary>
+        /// The line with the sender's name and avatar where it carries none, in the cell model
+        /// of NewMessageViewModel.
+        /// </summary>
+        protected TemplateSelectorViewModel DistinguishMessage(Message message)
         {
             if (message?.Content == null)
                 return null;
@@ -539,7 +521,14 @@ namespace Voice.ViewModels
                 data.User_name = from.name;
             if (string.IsNullOrEmpty(data.User_avatar_url))
                 data.User_avatar_url = from.avatar;
-            return new LobbyChatMessageViewModel(MyId) { MessageData = data };
+            var model = NewMessageViewModel();
+            model.MessageData = data;
+            return model;
+        }
+
+        protected virtual AbstractMessageViewModel NewMessageViewModel()
+        {
+            return new LobbyChatMessageViewModel(MyId);
         }
 
         protected bool IsThisRoom(Message message)
@@ -613,23 +602,15 @@ namespace Voice.ViewModels
 
         protected MessageData NewMessage(MessageBody content)
         {
-            content.Title = content.Title ?? string.Empty;
-            content.Type = content.Type ?? string.Empty;
-            content.Content = content.Content ?? string.Empty;
-            content.TotalMilliseconds = Helper.GetUnixTimeFromDateTimeMilliseconds(DateTime.Now) - ClientTimeSubtractServerTime;
-            return new MessageData
+            return NewMessage(content, new MessageData
             {
                 User_id = MyId,
-                User_name = UserData?.nick_name,
-                User_avatar_url = UserData?.avatar_url,
                 To_user_id = 0,
-                Content = content,
                 Msg_type = MessageService.MESSAGE_TYPE_ORDER_CHAT,
                 Room = Lobby_ID.ToString(),
                 Vip = UserData?.vip_level ?? 0,
                 Sexuality = UserData?.sexuality ?? 0,
-                Create_time = (int)Helper.GetUnixTimeFromDateTime(DateTime.Now) - (int)(ClientTimeSubtractServerTime / 1000),
-            };
+            });
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Newtonsoft.Json;
-using Voice.Controls;
 using Voice.CustomCells;
 using Voice.Helpers;
 using Voice.Models;
@@ -86,17 +85,9 @@ namespace Voice.ViewModels
             });
         }
 
-        protected override TemplateSelectorViewModel DistinguishMessage(Message message)
+        protected override AbstractMessageViewModel NewMessageViewModel()
         {
-            if (message?.Content == null)
-                return null;
-            var data = new MessageData(message);
-            var from = GetUserNameAvatar(message.User_id);
-            if (string.IsNullOrEmpty(data.User_name))
-                data.User_name = from.name;
-            if (string.IsNullOrEmpty(data.User_avatar_url))
-                data.User_avatar_url = from.avatar;
-            return new MatchGroupChatMessageViewModel(MyId) { MessageData = data };
+            return new MatchGroupChatMessageViewModel(MyId);
         }
 
         /// <summary>
@@ -182,61 +173,16 @@ namespace Voice.ViewModels
             return false;
         }
 
-        /// <summary>
-        /// Pictures, videos and recordings are uploaded and sent with their address in Link (a
-        /// recording with its seconds in Fragment); an emoji or GIF is sent with its own path.
-        /// </summary>
-        private async Task SendMedia(IEnumerable<MediaFile> files)
+        private Task SendMedia(IEnumerable<MediaFile> files)
         {
-            if (files == null || MyId <= 0)
-                return;
-            foreach (var file in files)
-            {
-                try
-                {
-                    var content = new MessageBody();
-                    switch (file.Type)
-                    {
-                        case MediaFileType.CustomEmoji:
-                            content.Type = MessageService.BODY_TYPE_CUSTOMEMOJI_MESSAGE;
-                            content.Link = file.Path;
-                            break;
-                        case MediaFileType.Audio:
-                            content.Type = MessageService.BODY_TYPE_AUDIO_MESSAGE;
-                            content.Fragment = Helper.GetVoiceDuration(file.Path).ToString();
-                            content.Link = await Upload.PutFile(file.Path);
-                            break;
-                        case MediaFileType.Video:
-                            content.Type = MessageService.BODY_TYPE_VIDEO_MESSAGE;
-                            content.Link = await Upload.PutFile(file.Path);
-                            break;
-                        default:
-                            content.Type = MessageService.BODY_TYPE_IMAGE_MESSAGE;
-                            content.Link = await Upload.PutFile(file.Path);
-                            break;
-                    }
-                    if (string.IsNullOrEmpty(content.Link))
-                        continue;
-                    await SendMessage(NewMessage(content));
-                }
-                catch (Exception E) { Console.WriteLine(E.Message); }
-            }
+            if (MyId <= 0)
+                return Task.CompletedTask;
+            return SendMedia(files, content => SendMessage(NewMessage(content)));
         }
 
         private async Task SelectedImages()
         {
-            try
-            {
-                var picker = DependencyService.Get<IChatImagePickerService>();
-                if (picker == null)
-                    return;
-                var source = await picker.PickImageAsync(false) as FileImageSource;
-                picker.ReleaseEvent();
-                if (source == null || string.IsNullOrEmpty(source.File))
-                    return;
-                await SendMedia(new[] { new MediaFile { Path = source.File, PreviewPath = source.File, Type = MediaFileType.Image } });
-            }
-            catch (Exception E) { Console.WriteLine(E.Message); }
+            await SendMedia(await PickImage());
         }
     }
 

@@ -74,7 +74,7 @@ namespace Voice.ViewModels
             
             try
             {
-                var gifts = await DataStore.GetGifts();
+                var gifts = await DataStore.GetGifts(forceRefresh: true);
                 
                 // This loop runs before the null check below, so a null result throws here and the
                 // empty catch swallows it, leaving both lists unchanged.
@@ -137,7 +137,7 @@ namespace Voice.ViewModels
                     ,int.Parse(product_id)
                     , int.Parse(product_count)
                     , int.Parse(room_id)
-                    , Convert.ToInt64(dynamic_id));
+                    , Convert.ToInt64(dynamic_id), true);
                 
                 // The page instance only serves as the message sender type; subscribers listen on
                 // RewardPopPage and receive the parsed result as an int.
@@ -162,7 +162,7 @@ namespace Voice.ViewModels
             try
             {
                 var services = new UserService();
-                var userData = await services.GetUserMoneyDataAsync();
+                var userData = await services.GetUserMoneyDataAsync(true);
                 var intPage = new RewardPopPage();
                 MessagingCenter.Send<RewardPopPage, UserDataData>(intPage, "userdata", userData);
 

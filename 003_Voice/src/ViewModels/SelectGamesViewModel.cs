@@ -88,7 +88,7 @@ namespace Voice.ViewModels
 
             try
             {
-                var trend = await DataStore.GetHobbyAsync(200);
+                var trend = await DataStore.GetHobbyAsync(200, true);
                 if (trend != null)
                 {
                     // Groups games by hb_type; Games holds one group per type, ordered by the
@@ -123,7 +123,7 @@ namespace Voice.ViewModels
             try
             {
                 var userService = new UserService();
-                await userService.CheckAuditAsync(hb_id);
+                await userService.CheckAuditAsync(hb_id, true);
             }
             catch (Exception)
             {

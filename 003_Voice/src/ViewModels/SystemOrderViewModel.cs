@@ -285,7 +285,7 @@ namespace Voice.ViewModels
             try
             {
                 object room_data = new object();
-                room_data = await DataStore.GetSystemRoomQueueAsync();
+                room_data = await DataStore.GetSystemRoomQueueAsync(true);
                 if (room_data != null)
                 {
                     RefreshQueue((RoomData)room_data);
@@ -313,7 +313,7 @@ namespace Voice.ViewModels
                 if (Room.room_id > 0)
                 {
 
-                    RoomData room_data = await DataStore.SystemSelectedAsync(Room.room_id, user_id);
+                    RoomData room_data = await DataStore.SystemSelectedAsync(Room.room_id, user_id, true);
                     if (room_data != null)
                     {
                         RefreshQueue(room_data);
@@ -347,7 +347,7 @@ namespace Voice.ViewModels
                 string Refresh = "";
                 string Desc = "";
                 Dictionary<string, string> datasC = (Dictionary<string, string>)datas;
-                datasC.TryGetValue("Hpid", out Hpid);
+                datasC.TryGetValue("Hbid", out Hpid);
                 datasC.TryGetValue("Hdps", out Hdps);
                 datasC.TryGetValue("Sex", out Sex);
                 datasC.TryGetValue("SerarchRange_Max", out SerarchRange_Max);
@@ -357,7 +357,7 @@ namespace Voice.ViewModels
                 // Hpid, Hdps, Desc and Refresh may stay null if the key is missing. A missing or
                 // non-numeric range or sex value makes int.Parse throw, and the catch drops the
                 // order silently.
-                room_data = await DataStore.SendSystemOrderAsync(Room.room_id, Hpid, Hdps, int.Parse(SerarchRange_Min), int.Parse(SerarchRange_Max), int.Parse(Sex), Refresh, Desc);
+                room_data = await DataStore.SendSystemOrderAsync(Room.room_id, Hpid, Hdps, int.Parse(SerarchRange_Min), int.Parse(SerarchRange_Max), int.Parse(Sex), Refresh, Desc, true);
                 if (room_data != null)
                 {
                     RefreshQueue((RoomData)room_data);

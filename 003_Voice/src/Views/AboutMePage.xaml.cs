@@ -291,14 +291,12 @@ namespace Voice.Views
             // Opens a new profile page for that user, which logs its own visit when it appears.
             Navigation.PushAsync(new AboutMePage(user_id));
         }
-        /// <summary>
-        /// Builds the popup and gives it the post but does not display it.
-        /// </summary>
         private void RewardPop(object sender, EventArgs e)
         {
             var userDynamic = (UserDynamicData)((TappedEventArgs)e).Parameter;
             RewardPopPage rewardPopPage = new RewardPopPage();
             rewardPopPage.userDynamic = userDynamic;
+            Navigation.PushPopupAsync(rewardPopPage);
         }
         private void CommentPop(object sender, EventArgs e)
         {
@@ -307,7 +305,7 @@ namespace Voice.Views
 
             foundePopPage.dynamic_id = userDynamic.dynamic_id;
             foundePopPage.userDynamic = userDynamic;
-
+            Navigation.PushPopupAsync(foundePopPage);
         }
         private void PraisePop(object sender, EventArgs e)
         {

@@ -83,6 +83,7 @@ namespace Voice.Views
             chaHeight = 210;
 
             InitializeComponent();
+            BindableLayout.SetItemTemplate(list, CreateGiftItemTemplate());
             NavigationPage.SetHasNavigationBar(this, false);
             Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
             // With a null message the page pops itself and returns early, leaving ViewModel and

@@ -44,6 +44,7 @@ namespace Voice.Views
             {
                 toolbarItem.Text = "退款";
                 toolbarItem.Clicked += Refund_Clicked;
+                ToolbarItems.Add(toolbarItem);
               
                 layoutbalance.IsVisible = true; //显示余额
             }

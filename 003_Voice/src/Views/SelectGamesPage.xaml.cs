@@ -113,7 +113,7 @@ namespace Voice.Views
 
                 // The tap parameter is the tapped game bound via CommandParameter="{Binding .}".
                 HobbyData hb = (HobbyData)((TappedEventArgs)e).Parameter;
-                Navigation.PushAsync(new SendOrdersPage(Int32.Parse(hb.hb_id)));
+                Navigation.PushAsync(new SendOrdersPage(Int32.Parse(hb.hb_id), false));
                 // Removed after the push so going back from the order form skips this page.
                 Navigation.RemovePage(this);
             }

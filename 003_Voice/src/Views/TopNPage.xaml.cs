@@ -24,9 +24,14 @@ namespace Voice.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TopNPage : ContentPage
     {
+        TopNViewModel viewModel;
+
         public TopNPage()
         { 
             InitializeComponent();
+            BindingContext = viewModel = new TopNViewModel();
+            viewModel.GetLastRankCommand.Execute(null);
+            viewModel.GetRankCommand.Execute(null);
         }
         #region 返回事件
         private void TopBarBack(object sender, EventArgs e)

@@ -78,7 +78,7 @@ namespace Voice.Views
             // rests with the view model.
             if (HaveMoreList && items != null && e.ItemIndex == items.Count - 1)
             {
-                _viewModel.GetVisitCommand.Execute(null);
+                _viewModel.GetVisitorCommand.Execute(null);
             }
         }
 

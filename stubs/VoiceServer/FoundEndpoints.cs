@@ -1,0 +1,196 @@
+// found/..., bill/sendgift, user/getuserinfohobbyall: a user's dynamics (posts) on the profile
+// (AboutMePage), their comments, likes and gifts (FoundVideoPage, FoundePopPage, RewardPopPage),
+// and a companion's skill page (SkillsSpecificationsPage).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace VoiceServer
+{
+    static class FoundEndpoints
+    {
+        const int PageSize = 10;
+
+        public static void Map(WebApplication app)
+        {
+            // UserDynamic: the user's posts since the timeline (Unix time), newest first, a page at a time.
+            app.MapGet("/found/getsubfoundpage/timeline/{timeline:long}/user_id/{user_id:int}/pageindex/{pageindex:int}", (long timeline, int user_id, int pageindex, Store store) =>
+            {
+                lock (store.Gate)
+                    return Results.Json(Store.Reply(store.Dynamics.Where(d => d.user_id == user_id && d.create_time >= timeline)
+                        .OrderByDescending(d => d.create_time).Skip(pageindex * PageSize).Take(PageSize).Select(d => Shown(d, store)).ToList()));
+            });
+
+            // UserDynamicComment, UserDynamicPraise, UserDynamicGift: a post's comments, likes and gifts, oldest first.
+            app.MapGet("/found/getfoundcomment/dynamic_id/{dynamic_id:long}/pageindex/{pageindex:int}", (long dynamic_id, int pageindex, Store store) =>
+                OfPost(store, store.DynamicComments, c => c.dynamic_id == dynamic_id, pageindex));
+            app.MapGet("/found/getfoundpraise/dynamic_id/{dynamic_id:long}/pageindex/{pageindex:int}", (long dynamic_id, int pageindex, Store store) =>
+                OfPost(store, store.DynamicPraises, p => p.dynamic_id == dynamic_id, pageindex));
+            app.MapGet("/found/getfoundgift/dynamic_id/{dynamic_id:long}/pageindex/{pageindex:int}", (long dynamic_id, int pageindex, Store store) =>
+                OfPost(store, store.DynamicGifts, g => g.dynamic_id == dynamic_id, pageindex));
+
+            // DynamicComment: the comment just saved, by the signed-in user.
+            app.MapGet("/found/savedynamicomment", (long dynamic_id, string content, HttpRequest request, Store store) => OnPost(request, store, dynamic_id, me =>
+            {
+                var comment = new DynamicComment { comment_id = store.DynamicComments.Count + 1, dynamic_id = dynamic_id, user_id = me.user_id, nick_name = me.nick_name, avatar_url = me.avatar_url, content = content ?? "", create_time = Now() };
+                store.DynamicComments.Add(comment);
+                return Store.Reply(comment);
+            }));
+
+            // BaseInt: the signed-in user likes the post (1), or takes the like back (-1).
+            app.MapGet("/found/savedynamicpraise/dynamic_id/{dynamic_id:long}", (long dynamic_id, HttpRequest request, Store store) => OnPost(request, store, dynamic_id, me =>
+            {
+                var praise = store.DynamicPraises.FirstOrDefault(p => p.dynamic_id == dynamic_id && p.user_id == me.user_id);
+                if (praise != null)
+                {
+                    store.DynamicPraises.Remove(praise);
+                    return Store.Reply(-1);
+                }
+                store.DynamicPraises.Add(new DynamicPraise { dynamic_id = dynamic_id, user_id = me.user_id, nick_name = me.nick_name, avatar_url = me.avatar_url, create_time = Now() });
+                return Store.Reply(1);
+            }));
+
+            // BaseString: a gift to users (for a post: dynamic_id), product_cost times the count to each, from the
+            // sender's balance to theirs. data "1" when it was sent, "0" when the balance is too low.
+            app.MapGet("/bill/sendgift/to_users/{to_users}/product_id/{product_id:int}/product_count/{product_count:int}/room_id/{room_id:int}/dynamic_id/{dynamic_id:long}",
+                (string to_users, int product_id, int product_count, int room_id, long dynamic_id, HttpRequest request, Store store) =>
+                {
+                    lock (store.Gate)
+                    {
+                        var me = UserEndpoints.UserOf(request, store);
+                        if (me == null)
+                            return Results.Json(Store.Reply("", -1, "请重新登录"));
+                        var gift = store.Gifts.FirstOrDefault(g => g.product_id == product_id);
+                        var to = to_users.Split(',').Select(t => int.TryParse(t, out var id) ? id : 0).Where(id => id != me.user_id && store.Users.Any(u => u.user_id == id)).Distinct().ToList();
+                        if (gift == null || product_count <= 0 || to.Count == 0)
+                            return Results.Json(Store.Reply("", 0, "礼物不存在"));
+                        var cost = gift.product_cost * product_count * to.Count;
+                        var balance = store.Balances.GetValueOrDefault(me.user_id);
+                        if (balance < cost)
+                            return Results.Json(Store.Reply("0", 1, "余额不足"));
+                        store.Balances[me.user_id] = balance - cost;
+                        foreach (var id in to)
+                            store.Balances[id] = store.Balances.GetValueOrDefault(id) + gift.product_cost * product_count;
+                        if (dynamic_id > 0)
+                            store.DynamicGifts.Add(new DynamicGift { dynamic_id = dynamic_id, user_id = me.user_id, nick_name = me.nick_name, avatar_url = me.avatar_url, product_id = gift.product_id, product_name = gift.product_name, product_img = gift.product_img, product_count = product_count, create_time = Now() });
+                        return Results.Json(Store.Reply("1"));
+                    }
+                });
+
+            // UserHobbyAll: the user and the skills that passed the audit (the skill page).
+            app.MapGet("/user/getuserinfohobbyall", (int user_id, Store store) =>
+            {
+                lock (store.Gate)
+                {
+                    var user = store.Users.FirstOrDefault(u => u.user_id == user_id);
+                    if (user == null)
+                        return Results.Json(Store.Reply(null, 0, "用户不存在"));
+                    var hobbies = store.Skills.Where(s => s.user_id == user_id && s.isaudit == 1).Select((s, i) => new
+                    {
+                        rownum = i + 1, s.user_id, s.hobby_id, s.hobby_name, s.hobby_icon, s.hobby_desc, s.hobby_price, s.hobby_unit,
+                        s.hobby_voice, s.hobby_img, s.start_hour, s.stop_hour, s.isavailable, s.isaudit,
+                        bill_count = store.Bills.Count(b => b.to_user_id == user_id.ToString()),
+                        hobby_comment = new List<object>(),
+                    }).ToList();
+                    return Results.Json(Store.Reply(new
+                    {
+                        user.user_id, user.user_name, user.nick_name, user.avatar_url, user.head_frame, user.card_frame, user.isgod,
+                        voice_url = "", user.sexuality, user.birthdate, user.autograph, user.hobby_like,
+                        fans_count = store.Follows.Count(f => f.to_user_id == user_id),
+                        focus_count = store.Follows.Count(f => f.user_id == user_id),
+                        user_hobby = hobbies,
+                    }));
+                }
+            });
+        }
+
+        static long Now() => DateTimeOffset.Now.ToUnixTimeSeconds();
+
+        /// <summary>A post as UserDynamicData: its author's name and picture now, and its counts.</summary>
+        static object Shown(Dynamic d, Store store)
+        {
+            var user = store.Users.FirstOrDefault(u => u.user_id == d.user_id);
+            return new
+            {
+                d.dynamic_id, d.user_id, user?.nick_name, user?.avatar_url, sexuality = user?.sexuality ?? 0, birthdate = user?.birthdate ?? 0,
+                d.img_url, d.video_url, d.dynamic_txt, d.create_time, d.dynamic_type, d.hb_id, d.hb_name, d.hb_unit,
+                comment_count = store.DynamicComments.Count(c => c.dynamic_id == d.dynamic_id),
+                praise_count = store.DynamicPraises.Count(p => p.dynamic_id == d.dynamic_id),
+                gift_count = store.DynamicGifts.Count(g => g.dynamic_id == d.dynamic_id),
+            };
+        }
+
+        static IResult OfPost<T>(Store store, List<T> list, Func<T, bool> ofPost, int pageindex)
+        {
+            lock (store.Gate)
+                return Results.Json(Store.Reply(list.Where(ofPost).Skip(pageindex * PageSize).Take(PageSize).ToList()));
+        }
+
+        /// <summary>Runs the action for the signed-in user on a post the store holds.</summary>
+        static IResult OnPost(HttpRequest request, Store store, long dynamic_id, Func<User, object> action)
+        {
+            lock (store.Gate)
+            {
+                var me = UserEndpoints.UserOf(request, store);
+                if (me == null)
+                    return Results.Json(Store.Reply(null, -1, "请重新登录"));
+                if (!store.Dynamics.Any(d => d.dynamic_id == dynamic_id))
+                    return Results.Json(Store.Reply(null, 0, "动态不存在"));
+                return Results.Json(action(me));
+            }
+        }
+    }
+
+    // UserDynamicData (Models/Found.cs): what a post keeps; the author's name and the counts are read when shown.
+    public class Dynamic
+    {
+        public long dynamic_id { get; set; }
+        public int user_id { get; set; }
+        public string dynamic_txt { get; set; }
+        /// <summary>JSON arrays of addresses ("[]" for none).</summary>
+        public string img_url { get; set; } = "[]";
+        public string video_url { get; set; } = "[]";
+        /// <summary>0 photos, 1 video.</summary>
+        public int dynamic_type { get; set; }
+        public long create_time { get; set; }
+        public int hb_id { get; set; }
+        public string hb_name { get; set; }
+        public string hb_unit { get; set; }
+    }
+
+    // UserDynamicCommentData, UserDynamicPraiseData, UserDynamicGiftData (Models/Found.cs).
+    public class DynamicComment
+    {
+        public long comment_id { get; set; }
+        public long dynamic_id { get; set; }
+        public int user_id { get; set; }
+        public string nick_name { get; set; }
+        public string avatar_url { get; set; }
+        public string content { get; set; }
+        public long create_time { get; set; }
+    }
+
+    public class DynamicPraise
+    {
+        public long dynamic_id { get; set; }
+        public int user_id { get; set; }
+        public string nick_name { get; set; }
+        public string avatar_url { get; set; }
+        public long create_time { get; set; }
+    }
+
+    public class DynamicGift
+    {
+        public long dynamic_id { get; set; }
+        public int user_id { get; set; }
+        public string nick_name { get; set; }
+        public string avatar_url { get; set; }
+        public int product_id { get; set; }
+        public string product_name { get; set; }
+        public string product_img { get; set; }
+        public int product_count { get; set; }
+        public long create_time { get; set; }
+    }
+}
