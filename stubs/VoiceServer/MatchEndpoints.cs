@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using static VoiceServer.UserEndpoints;
 
 namespace VoiceServer
 {
@@ -255,16 +256,6 @@ namespace VoiceServer
                 reward.reward_num -= used;
                 return Store.Reply("已使用" + reward.reward_name);
             }));
-        }
-
-        // Answers for the signed-in user only, under the Store's lock.
-        static IResult Signed(HttpRequest request, Store store, Func<User, object> answer)
-        {
-            lock (store.Gate)
-            {
-                var me = UserEndpoints.UserOf(request, store);
-                return Results.Json(me == null ? Store.Reply(null, -1, "请重新登录") : answer(me));
-            }
         }
     }
 

@@ -1,5 +1,6 @@
 // bill/..., setting/gethobby: the games that can be ordered, direct orders of a companion's skill
-// (ConfirmAnOrderPage → PayPage) paid from the balance, the order center's lists, and bargaining
+// (ConfirmAnOrderPage → PayPage) paid from the balance, the order center's lists and the orders' moves
+// (the companion accepts, refuses, finishes; the boss cancels, completes), the games' service options, and bargaining
 // (砍一砍: BargainPage opens it, friends cut through the shared link, each gets a coupon).
 // Alipay/WeChat orders stay unpaid: their pay SDK stand-ins never answer paid.
 using System;
@@ -7,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using static VoiceServer.UserEndpoints;
 
 namespace VoiceServer
 {
@@ -18,6 +20,16 @@ namespace VoiceServer
             {
                 lock (store.Gate)
                     return Results.Json(Store.Reply(store.Games.OrderBy(g => g.index).Take(limit).ToList()));
+            });
+
+            // HobbyDetail: the game's service options, by heading (hp_name), each with its values.
+            app.MapGet("/setting/gethobbydetail/hb_id/{hb_id:int}", (int hb_id, Store store) =>
+            {
+                lock (store.Gate)
+                    return Results.Json(Store.Reply(store.ServiceOptions.Where(o => o.hb_id == hb_id).GroupBy(o => o.hp_id).Select(g => new
+                    {
+                        hp_id = g.Key, g.First().hp_name, g.First().selection_type, hpd = g.Select(o => new { o.hpd_id, o.hpd_value }).ToList(),
+                    }).ToList()));
             });
 
             // bill/createbill/room_id/R/gods_users/U1,U2/cs_user_id/C/product_id/P/product_count/N/
@@ -71,7 +83,7 @@ namespace VoiceServer
                             start_time = args.GetValueOrDefault("start_time"),
                             pay_time = paid ? DateTimeOffset.Now.ToUnixTimeSeconds().ToString() : "",
                             status = paid ? 1 : 0,
-                            status_name = paid ? "待接单" : "未付款",
+                            status_name = paid ? "PayWaitConfirm" : "PayNoPay",
                         });
                     }
                     return Results.Json(Store.Reply(batch));
@@ -83,11 +95,27 @@ namespace VoiceServer
                 Bills(request, store, pageindex, pagesize, (me, b) => b.user_id == me));
             app.MapGet("/bill/mygodbills/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (int pageindex, int pagesize, HttpRequest request, Store store) =>
                 Bills(request, store, pageindex, pagesize, (me, b) => b.to_user_id == me.ToString()));
+            // bill/update: the companion (god) accepts, refuses or finishes a paid order, the boss cancels or
+            // completes it (Moves: from which states). result echoes the operation; refusing or cancelling
+            // a paid order gives the balance back, completing pays the companion's income.
+            app.MapGet("/bill/update/type/{type}/operation/{operation}/order_id/{order_id}", (string type, string operation, string order_id, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var bill = store.Bills.FirstOrDefault(b => b.order_id == order_id && (type == "god" ? b.to_user_id == me.user_id.ToString() : b.user_id == me.user_id));
+                if (bill == null || !Moves.TryGetValue((type, operation), out var move) || !move.from.Contains(bill.status_name))
+                    return Store.Reply(null, 0, "订单状态已变更");
+                if (operation == "PayCancle" && bill.status_name != "PayNoPay" && bill.credit_type == "1")
+                    store.Balances[bill.user_id] = store.Balances.GetValueOrDefault(bill.user_id) + bill.amount_real;
+                if (operation == "PayComplete")
+                    store.Incomes[int.Parse(bill.to_user_id)] = store.Incomes.GetValueOrDefault(int.Parse(bill.to_user_id)) + bill.amount_real;
+                (bill.status, bill.status_name) = (move.status, operation);
+                return Store.Reply(new { order_id, result = operation, me.user_id });
+            }));
+
             // Bargain: the user's bargain on a paid order, made once (is_new 1 the first time).
             // optimum_index is the helper whose cut is the biggest, drawn when it is made.
             app.MapGet("/bill/createbargin/order_id/{order_id}", (string order_id, HttpRequest request, Store store) => Signed(request, store, me =>
             {
-                var bill = store.Bills.FirstOrDefault(b => b.order_id == order_id && b.user_id == me.user_id && b.status >= 1);
+                var bill = store.Bills.FirstOrDefault(b => b.order_id == order_id && b.user_id == me.user_id && b.status >= 1 && b.status <= 3);
                 if (bill == null)
                     return Store.Reply(null, 0, "订单不存在");
                 var bargain = store.Bargains.FirstOrDefault(b => b.order_id == order_id);
@@ -136,14 +164,15 @@ namespace VoiceServer
             }));
         }
 
-        static IResult Signed(HttpRequest request, Store store, Func<User, object> reply)
+
+        static readonly Dictionary<(string type, string operation), (string[] from, int status)> Moves = new Dictionary<(string, string), (string[], int)>
         {
-            lock (store.Gate)
-            {
-                var me = UserEndpoints.UserOf(request, store);
-                return Results.Json(me == null ? Store.Reply(null, -1, "请重新登录") : reply(me));
-            }
-        }
+            [("god", "PayConfirm")] = (new[] { "PayWaitConfirm" }, 2),
+            [("god", "PayCancle")] = (new[] { "PayWaitConfirm" }, 4),
+            [("god", "PayServiceDone")] = (new[] { "PayConfirm", "PayOngoing" }, 2),
+            [("boss", "PayCancle")] = (new[] { "PayNoPay", "PayWaitConfirm" }, 4),
+            [("boss", "PayComplete")] = (new[] { "PayWaitConfirm", "PayConfirm", "PayOngoing", "PayServiceDone" }, 3),
+        };
 
         static IResult Bills(HttpRequest request, Store store, int pageindex, int pagesize, Func<int, Bill, bool> mine)
         {
@@ -194,6 +223,17 @@ namespace VoiceServer
         public int hobby_voice_length { get; set; }
         public DateTime create_time { get; set; } = DateTime.Now;
         public string audit_reason { get; set; } = "";
+    }
+
+    // HobbyDetailData/HobbyDetailDataItem (Models/HobbyDetail.cs): one value (hpd) under one heading (hp) of a game's service options.
+    public class ServiceOption
+    {
+        public int hb_id { get; set; }
+        public string hp_id { get; set; }
+        public string hp_name { get; set; }
+        public int selection_type { get; set; }
+        public string hpd_id { get; set; }
+        public string hpd_value { get; set; }
     }
 
     // PayBillsItem (Models/PayBillsItem.cs): one companion's part of an order.

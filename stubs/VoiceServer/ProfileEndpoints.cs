@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using static VoiceServer.UserEndpoints;
 
 namespace VoiceServer
 {
@@ -138,15 +139,35 @@ namespace VoiceServer
                 (skill.hobby_img, skill.start_hour, skill.stop_hour) = (hobby_img, start_hour, stop_hour);
                 return Store.Reply(1);
             }));
-        }
 
-        static IResult Signed(HttpRequest request, Store store, Func<User, object> reply)
-        {
-            lock (store.Gate)
+            // UserHobbyValue: the service options the user chose (for one skill, or all).
+            app.MapGet("/user/getuserhobbydetail/{**rest}", (string rest, HttpRequest request, Store store) => Signed(request, store, me =>
             {
-                var me = UserEndpoints.UserOf(request, store);
-                return Results.Json(me == null ? Store.Reply(null, -1, "请重新登录") : reply(me));
-            }
+                int.TryParse((rest ?? "").Replace("hobby_id/", ""), out var hobby_id);
+                return Store.Reply(store.SkillOptions.Where(o => o.user_id == me.user_id && (hobby_id == 0 || o.hobby_id == hobby_id))
+                    .Select(o => new { o.user_id, o.hobby_id, o.hobby_detail_id }).ToList());
+            }));
+
+            // Base: the user's choice of the skill's service options (ids of setting/gethobbydetail) replaces the last.
+            app.MapGet("/user/updateuserhobbydetail", (int hobby_id, string hobby_detail_ids, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var ids = (hobby_detail_ids ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+                if (!store.Skills.Any(s => s.user_id == me.user_id && s.hobby_id == hobby_id && s.isaudit == 1) || ids.Any(id => !store.ServiceOptions.Any(o => o.hb_id == hobby_id && o.hpd_id == id.ToString())))
+                    return Store.Reply(null, 0, "没有该选项");
+                store.SkillOptions.RemoveAll(o => o.user_id == me.user_id && o.hobby_id == hobby_id);
+                store.SkillOptions.AddRange(ids.Select(id => (me.user_id, hobby_id, id)));
+                return Store.Reply(null);
+            }));
+
+            // Base: the skill's voice (uploaded to the cloud storage) and its length in seconds.
+            app.MapGet("/user/godvoicepathupload", (int hobby_id, string voice_path, int voice_length, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var skill = store.Skills.FirstOrDefault(s => s.user_id == me.user_id && s.hobby_id == hobby_id && s.isaudit == 1);
+                if (skill == null)
+                    return Store.Reply(null, 0, "没有该技能");
+                (skill.hobby_voice, skill.hobby_voice_length) = (voice_path, voice_length);
+                return Store.Reply(null);
+            }));
         }
     }
 }

@@ -154,13 +154,13 @@ namespace VoiceServer
             app.MapGet("/room/getroomqueue/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
                 InOrderRoom(room_id, request, store, (me, room) => RoomReply(room, store)));
 
-            // The boss waits for a customer-service host: the data is the room's place in that line (1: next).
+            // The boss waits for a customer-service host: the data is the room's place in that line (1: next; 0: the room has its host).
             app.MapGet("/room/bossinqueue/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
                 InOrderRoom(room_id, request, store, (me, room) =>
                 {
                     if (me.user_id != room.BossId)
                         return Results.Json(Store.Reply(0, 0, "您不是房主"));
-                    if (!store.BossQueue.Contains(room_id))
+                    if (room.CsId == 0 && !store.BossQueue.Contains(room_id))
                         store.BossQueue.Add(room_id);
                     return Results.Json(Store.Reply(store.BossQueue.IndexOf(room_id) + 1));
                 }));
@@ -171,6 +171,36 @@ namespace VoiceServer
                 {
                     store.BossQueue.Remove(room_id);
                     return Results.Json(Store.Reply(null));
+                }));
+
+            // Customer-service staff (User.iscs 1) wait in line for a premium room; isfirst 1 (back after an order the
+            // boss left before it was taken) puts them at the head. inroomcs: the staff member takes a waiting room as its host.
+            app.MapGet("/room/incsqueue/isfirst/{isfirst:int}", (int isfirst, HttpRequest request, Store store) =>
+                Signed(request, store, me =>
+                {
+                    if (me.iscs != 1)
+                        return Results.Json(Store.Reply(null, 0, "您不是客服人员"));
+                    store.CsQueue.Remove(me.user_id);
+                    store.CsQueue.Insert(isfirst == 1 ? 0 : store.CsQueue.Count, me.user_id);
+                    return Results.Json(Store.Reply(null));
+                }));
+            app.MapGet("/room/outcsqueue/type/{type:int}", (int type, HttpRequest request, Store store) =>
+                Signed(request, store, me =>
+                {
+                    store.CsQueue.Remove(me.user_id);
+                    return Results.Json(Store.Reply(null));
+                }));
+            app.MapGet("/room/inroomcs/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) =>
+                {
+                    if (me.iscs != 1 || room.System)
+                        return Results.Json(Store.Reply(null, 0, "您不是客服人员"));
+                    if (room.CsId != 0 && room.CsId != me.user_id)
+                        return Results.Json(Store.Reply(null, 0, "该房间已有客服"));
+                    room.CsId = me.user_id;
+                    store.BossQueue.Remove(room_id);
+                    store.CsQueue.Remove(me.user_id);
+                    return RoomReply(room, store);
                 }));
 
             // A companion joins the room's queue (waiting: no seat); the boss or host picks one (selected, 1-2)
@@ -516,5 +546,7 @@ namespace VoiceServer
         public decimal product_cost { get; set; }
         /// <summary>The counts offered, a JSON array ("[1,10]").</summary>
         public string product_count { get; set; }
+        /// <summary>The gift's animation (GiftShowPage plays it).</summary>
+        public string product_swf { get; set; }
     }
 }

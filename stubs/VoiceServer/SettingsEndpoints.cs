@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using static VoiceServer.UserEndpoints;
 
 namespace VoiceServer
 {
@@ -161,15 +162,6 @@ namespace VoiceServer
                 return false;
             store.SmsCodes.Remove(mobile);
             return true;
-        }
-
-        static IResult Signed(HttpRequest request, Store store, Func<User, object> reply)
-        {
-            lock (store.Gate)
-            {
-                var me = UserEndpoints.UserOf(request, store);
-                return Results.Json(me == null ? Store.Reply(null, -1, "请重新登录") : reply(me));
-            }
         }
     }
 

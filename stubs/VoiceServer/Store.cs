@@ -35,6 +35,8 @@ namespace VoiceServer
         /// the premium rooms whose boss waits for a customer-service host, first come first (RoomEndpoints.cs).</summary>
         public readonly Dictionary<int, OrderRoom> OrderRooms = new Dictionary<int, OrderRoom>();
         public readonly List<int> BossQueue = new List<int>();
+        /// <summary>The customer-service staff (User.iscs 1) waiting to take a premium room, first in line first (RoomEndpoints.cs).</summary>
+        public readonly List<int> CsQueue = new List<int>();
 
         /// <summary>Companions' skills (user/getuserabout) and the orders placed with them (bill/createbill).</summary>
         public readonly List<Skill> Skills = new List<Skill>();
@@ -94,6 +96,10 @@ namespace VoiceServer
         public readonly Dictionary<int, decimal> MatchPromotionBalances = new Dictionary<int, decimal>();
         /// <summary>The users' tournament bills (match/getuserlogs): order_type -1 income, 1 spending, 2 withdrawal.</summary>
         public readonly List<WalletBill> MatchLogs = new List<WalletBill>();
+        /// <summary>The service options of each game that companions choose from (the operator's catalogue,
+        /// setting/gethobbydetail) and each companion's choices (user/updateuserhobbydetail).</summary>
+        public readonly List<ServiceOption> ServiceOptions = new List<ServiceOption>();
+        public readonly List<(int user_id, int hobby_id, int hobby_detail_id)> SkillOptions = new List<(int user_id, int hobby_id, int hobby_detail_id)>();
 
         /// <summary>The reply envelope of Models/Base.cs: timestamp, code, msg, data.</summary>
         public static object Reply(object data, int code = 1, string msg = "") =>
@@ -117,6 +123,8 @@ namespace VoiceServer
         public int birthdate { get; set; }
         /// <summary>1 for a companion (大神), whose profile opens from the home list.</summary>
         public int isgod { get; set; }
+        /// <summary>1 for customer-service staff, who take the premium rooms (客服接单).</summary>
+        public int iscs { get; set; }
         /// <summary>The sign-in password (user/setnewpassword), never sent back.</summary>
         [System.Text.Json.Serialization.JsonIgnore]
         public string password { get; set; }

@@ -1,4 +1,5 @@
 // user/...: the signed-in user's games, recommended users, search, the leaderboards and the notice texts.
+using System;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -94,6 +95,16 @@ namespace VoiceServer
         }
 
         /// <summary>The user of the request's access token, if any.</summary>
+        // Answers for the signed-in user only, under the Store's lock.
+        public static IResult Signed(HttpRequest request, Store store, Func<User, object> answer)
+        {
+            lock (store.Gate)
+            {
+                var me = UserOf(request, store);
+                return Results.Json(me == null ? Store.Reply(null, -1, "请重新登录") : answer(me));
+            }
+        }
+
         public static User UserOf(HttpRequest request, Store store)
         {
             var token = request.Headers.Authorization.FirstOrDefault()?.Split(' ').Last() ?? "";

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using static VoiceServer.UserEndpoints;
 
 namespace VoiceServer
 {
@@ -304,16 +305,6 @@ namespace VoiceServer
 
         static List<T> Page<T>(IEnumerable<T> items, int? pageindex, int? pagesize) =>
             items.Skip(pageindex.GetValueOrDefault() * pagesize.GetValueOrDefault(100)).Take(pagesize.GetValueOrDefault(100)).ToList();
-
-        // Answers for the signed-in user only, under the Store's lock.
-        static IResult Signed(HttpRequest request, Store store, Func<User, object> answer)
-        {
-            lock (store.Gate)
-            {
-                var me = UserEndpoints.UserOf(request, store);
-                return Results.Json(me == null ? Store.Reply(null, -1, "请重新登录") : answer(me));
-            }
-        }
     }
 
     // UserBillData: a line of the user's bill (order_type 1 top-up, 2 spending).

@@ -22,15 +22,7 @@ namespace Voice.Tests
 
         public AndroidHeadTests(ServerFixture fixture) => this.fixture = fixture;
 
-        static Phone StartVoice()
-        {
-            new Voice.Models.SqlDB().Logout();
-            Voice.Helpers.Settings.AccessToken = "";
-            var phone = Phone.StartVoice();
-            if (phone.Show().Contains("page: PromptPopPage"))
-                phone.Tap("同意");
-            return phone;
-        }
+        static Phone StartVoice() => SignedIn.SignedOut();
 
         static Window ActivityWindow() => CrossCurrentActivity.Current.Activity.Window;
 

@@ -36,7 +36,7 @@ namespace Voice.Tests
 
             SignedIn.Pause();
             phone.Tap("在吗");
-            Assert.Contains("page: ChatPage", WaitFor(phone, "在吗"));
+            Assert.Contains("page: ChatPage", SignedIn.WaitFor(phone, "在吗"));
             phone.Type("ChatEntry", "第一行");
             phone.Tap("发送");
             phone.Type("ChatEntry", "第二行");
@@ -45,7 +45,7 @@ namespace Voice.Tests
             phone.Tap("😀");
             phone.Tap("发送");
 
-            WaitFor(phone, "😀");
+            SignedIn.WaitFor(phone, "😀");
             var cells = UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Select(m => m.getTemplateSelector().CreateContent().GetType().Name + ":" + m.MessageData.Content.Content).ToList());
             Assert.Equal(new[] { "PrivateChatImcomingViewCell:在吗", "PrivateChatOutgoingViewCell:第一行", "PrivateChatOutgoingViewCell:第二行", "PrivateChatOutgoingViewCell:😀" }, cells);
             var stored = new SqlDB().GetPrivateChatMessageDescending(MessageService.GetMessageRoom(me.user_id, other.user_id), int.MaxValue, 0, -1).Select(m => m.Content.Content).Reverse();
@@ -57,7 +57,7 @@ namespace Voice.Tests
         [Fact]
         public void SendsAPictureARecordingAndAGift()
         {
-            var (phone, me, other) = InAChatWithAGiftOnSale(new Gift { product_id = 61, product_name = "棒棒糖", product_cost = 3 });
+            var (phone, me, other) = InAChatWithAGiftOnSale(new Gift { product_id = 61, product_name = "棒棒糖", product_cost = 3, product_swf = "gift/lollipop.json" });
 
             // A picture from the gallery (its stand-in hands back a blank one), uploaded and sent.
             SignedIn.Pause();
@@ -74,7 +74,7 @@ namespace Voice.Tests
             WaitUntil(() => Sent(me).Count == 2);
             // A gift, paid from the balance.
             phone.Tap("tabGiftsIcon.png");
-            WaitFor(phone, "棒棒糖");
+            SignedIn.WaitFor(phone, "棒棒糖");
             phone.Tap("棒棒糖");
             phone.Tap("赠送");
             WaitUntil(() => Sent(me).Count == 3);
@@ -89,6 +89,48 @@ namespace Voice.Tests
             Assert.Equal(new[] { "PrivateChatOutgoingImageViewCell", "PrivateChatOutgoingAudioViewCell", "PrivateChatOutgoingGiftViewCell" }, cells);
             var stored = new SqlDB().GetPrivateChatMessageDescending(MessageService.GetMessageRoom(me.user_id, other.user_id), int.MaxValue, 0, -1).Select(m => m.Content.Type).Reverse().Skip(1);
             Assert.Equal(kinds, stored);
+
+            // Tapping the picture opens it whole; tapping the gift plays it.
+            var picture = Sent(me)[0].content.link;
+            phone.Tap(picture + "?x-oss-process=image/resize,h_450,w_450,m_fill");
+            SignedIn.WaitFor(phone, "page: BrowseChatImagePage");
+            Assert.Equal(picture, ShownPicture());
+            phone.Back();
+            SignedIn.WaitFor(phone, "page: ChatPage");
+            phone.Tap("送给对方一个[棒棒糖]");
+            Assert.Equal("gift/lollipop.json", PlayedGift(phone));
+        }
+
+        [Fact]
+        public void ReceivedGiftsPlayAndReceivedPicturesAndVideosOpen()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var other = AnotherUser("小影");
+            // A gift that came while the chat was closed plays when it opens.
+            Deliver(other, me, "", title: "玫瑰", type: MessageService.BODY_TYPE_GIFT_MESSAGE, link: "rose.png", extra: "gift/rose.json");
+            SignedIn.Pause();
+            phone.Tap("小影");
+            Assert.Equal("gift/rose.json", PlayedGift(phone));
+            phone.Back();
+            // One that comes while it is open plays at once.
+            Deliver(other, me, "", title: "跑车", type: MessageService.BODY_TYPE_GIFT_MESSAGE, link: "car.png", extra: "gift/car.json");
+            Assert.Equal("gift/car.json", PlayedGift(phone));
+            phone.Back();
+
+            // A picture and a video from the other user: each opens its viewer.
+            var picture = fixture.Url + "oss/chat/photo.jpg";
+            var video = fixture.Url + "oss/chat/clip.mp4";
+            Deliver(other, me, "", type: MessageService.BODY_TYPE_IMAGE_MESSAGE, link: picture);
+            Deliver(other, me, "", type: MessageService.BODY_TYPE_VIDEO_MESSAGE, link: video);
+            phone.Tap(picture + "?x-oss-process=image/resize,h_450,w_450,m_fill");
+            SignedIn.WaitFor(phone, "page: BrowseChatImagePage");
+            Assert.Equal(picture, ShownPicture());
+            phone.Back();
+            SignedIn.WaitFor(phone, "page: ChatPage");
+            phone.Tap(video + "?x-oss-process=video/snapshot,t_1,f_jpg,w_150,m_fast,ar_auto");
+            SignedIn.WaitFor(phone, "page: InfoVideoPage");
+            var player = UiThread.Run(() => (FormsVideoLibrary.VideoPlayer)OnTop<InfoVideoPage>().FindByName("videoPlayer"));
+            Assert.Equal(video, UiThread.Run(() => ((FormsVideoLibrary.UriVideoSource)player.Source).Uri));
         }
 
         [Fact]
@@ -97,7 +139,7 @@ namespace Voice.Tests
             var (phone, me, _) = InAChatWithAGiftOnSale(new Gift { product_id = 62, product_name = "跑车", product_cost = 300 });
 
             phone.Tap("tabGiftsIcon.png");
-            WaitFor(phone, "跑车");
+            SignedIn.WaitFor(phone, "跑车");
             phone.Tap("跑车");
             phone.Tap("赠送");
 
@@ -130,10 +172,10 @@ namespace Voice.Tests
             // Opening a chat reads its lines: the badge keeps the other partner's only.
             SignedIn.Pause();
             phone.Tap("晚上好");
-            Assert.Contains("page: ChatPage", WaitFor(phone, "晚上好"));
+            Assert.Contains("page: ChatPage", SignedIn.WaitFor(phone, "晚上好"));
             SignedIn.Pause();
             phone.Back();
-            WaitFor(phone, "tabs:");
+            SignedIn.WaitFor(phone, "tabs:");
             Assert.Equal("1", Badge());
         }
 
@@ -145,7 +187,7 @@ namespace Voice.Tests
             Deliver(other, me, "你好");
             SignedIn.Pause();
             phone.Tap("你好");
-            Assert.Contains("page: ChatPage", WaitFor(phone, "你好"));
+            Assert.Contains("page: ChatPage", SignedIn.WaitFor(phone, "你好"));
 
             phone.Tap("发送");
             phone.Type("ChatEntry", "   ");
@@ -164,14 +206,8 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
                 fixture.Store.Notices.Add(new ChatMessage { user_id = 0, to_user_id = me.user_id, msg_type = 1, create_time = Now(), content = new MessageContent { title = "维护通知", content = "今晚十点维护" } });
 
-            phone.Tap("我的");
-            phone.Tap("消息");
-            WaitFor(phone, "系统消息");
-            SignedIn.Pause();
-            phone.Tap("系统消息");
-
-            WaitFor(phone, "page: SystemMsgsPage");
-            Assert.Contains("今晚十点维护", WaitFor(phone, "维护通知"));
+            OpenFromTheMessageTab(phone, "系统消息", "page: SystemMsgsPage");
+            Assert.Contains("今晚十点维护", SignedIn.WaitFor(phone, "维护通知"));
             // Fed back: the server hands it out no more to this user.
             lock (fixture.Store.Gate)
                 Assert.NotEmpty(fixture.Store.Notices.Single().FedBackBy);
@@ -185,14 +221,8 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
                 fixture.Store.Notices.Add(new ChatMessage { user_id = fan.user_id, to_user_id = me.user_id, msg_type = MessageService.MESSAGE_TYPE_INTERACTION, create_time = Now(), content = new MessageContent { title = "点赞", content = "赞了你的动态" } });
 
-            phone.Tap("我的");
-            phone.Tap("消息");
-            WaitFor(phone, "互动消息");
-            SignedIn.Pause();
-            phone.Tap("互动消息");
-
-            WaitFor(phone, "page: InteractPage");
-            Assert.Contains("点赞者", WaitFor(phone, "赞了你的动态"));
+            OpenFromTheMessageTab(phone, "互动消息", "page: InteractPage");
+            Assert.Contains("点赞者", SignedIn.WaitFor(phone, "赞了你的动态"));
             lock (fixture.Store.Gate)
                 Assert.NotEmpty(fixture.Store.Notices.Single(n => n.to_user_id == me.user_id).FedBackBy);
         }
@@ -203,17 +233,17 @@ namespace Voice.Tests
             var (phone, me) = SignedInOnTheMessageTab();
             var boss = AnotherUser("老板乙");
             Deliver(boss, me, "钻石段位 双排两局", MessageService.MESSAGE_TYPE_ORDER_PUSH, "王者荣耀陪玩");
-            WaitFor(phone, "订单推送");
+            SignedIn.WaitFor(phone, "订单推送");
             Assert.Equal("1", Badge());
 
             SignedIn.Pause();
             phone.Tap("订单推送");
-            WaitFor(phone, "page: OrderPushPage");
-            Assert.Contains("钻石段位 双排两局", WaitFor(phone, "王者荣耀陪玩"));
+            SignedIn.WaitFor(phone, "page: OrderPushPage");
+            Assert.Contains("钻石段位 双排两局", SignedIn.WaitFor(phone, "王者荣耀陪玩"));
             // Read: the tab's badge goes.
             SignedIn.Pause();
             phone.Back();
-            WaitFor(phone, "tabs:");
+            SignedIn.WaitFor(phone, "tabs:");
             WaitUntil(() => string.IsNullOrEmpty(Badge()));
         }
 
@@ -227,10 +257,10 @@ namespace Voice.Tests
 
             SignedIn.Pause();
             phone.Tap("InterestIcon2.png");
-            WaitFor(phone, "page: FansPage");
+            SignedIn.WaitFor(phone, "page: FansPage");
             phone.Tap("我的粉丝");
 
-            Assert.Contains("粉丝甲", WaitFor(phone, "粉丝甲"));
+            Assert.Contains("粉丝甲", SignedIn.WaitFor(phone, "粉丝甲"));
             Assert.Contains("+关注", phone.Show());
         }
 
@@ -245,22 +275,22 @@ namespace Voice.Tests
             phone.Tap("我的");
             SignedIn.Pause();
             phone.Tap("最近来访");
-            WaitFor(phone, "page: VisitPage");
-            WaitFor(phone, "访客丙");
+            SignedIn.WaitFor(phone, "page: VisitPage");
+            SignedIn.WaitFor(phone, "访客丙");
             // Opening the visitor's profile leaves a footprint.
             SignedIn.Pause();
             phone.Tap("访客丙");
-            WaitFor(phone, "page: AboutMePage");
+            SignedIn.WaitFor(phone, "page: AboutMePage");
             WaitUntil(() => { lock (fixture.Store.Gate) return fixture.Store.Visits.Any(v => v.user_id == me.user_id && v.to_user_id == visitor.user_id); });
             SignedIn.Pause();
             phone.Back();
             SignedIn.Pause();
             phone.Back();
-            WaitFor(phone, "tabs:");
+            SignedIn.WaitFor(phone, "tabs:");
             SignedIn.Pause();
             phone.Tap("浏览足迹");
-            WaitFor(phone, "page: FootprintPage");
-            WaitFor(phone, "访客丙");
+            SignedIn.WaitFor(phone, "page: FootprintPage");
+            SignedIn.WaitFor(phone, "访客丙");
 
             // 清空 clears the footprints on the server; the visitor's own list keeps the visit.
             phone.Tap("清空");
@@ -275,8 +305,19 @@ namespace Voice.Tests
         {
             var (phone, me) = SignedIn.NewUser(fixture);
             phone.Tap("消息");
-            WaitFor(phone, "page: InfoPage");
+            SignedIn.WaitFor(phone, "page: InfoPage");
             return (phone, me);
+        }
+
+        // The 消息 tab shown anew (it reads the server's notices as it appears), then its row opened.
+        static void OpenFromTheMessageTab(Phone phone, string row, string page)
+        {
+            phone.Tap("我的");
+            phone.Tap("消息");
+            SignedIn.WaitFor(phone, row);
+            SignedIn.Pause();
+            phone.Tap(row);
+            SignedIn.WaitFor(phone, page);
         }
 
         // A user with 10 in the balance, in a chat that another user opened; the gift is on sale.
@@ -294,7 +335,7 @@ namespace Voice.Tests
             Deliver(other, me, "来聊");
             SignedIn.Pause();
             phone.Tap("来聊");
-            WaitFor(phone, "page: ChatPage");
+            SignedIn.WaitFor(phone, "page: ChatPage");
             return (phone, me, other);
         }
 
@@ -313,7 +354,7 @@ namespace Voice.Tests
         static int Now() => lastTime = Math.Max(lastTime + 1, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 
         // A chat line as the other user's app sends it: base64 JSON of the message, to the peer.
-        static void Deliver(User from, User to, string text, int? msgType = null, string title = "")
+        static void Deliver(User from, User to, string text, int? msgType = null, string title = "", string type = "", string link = "", string extra = "")
         {
             var message = new MessageData
             {
@@ -321,7 +362,7 @@ namespace Voice.Tests
                 To_user_id = to.user_id, To_user_name = to.nick_name, To_user_avatar_url = to.avatar_url,
                 Msg_type = msgType ?? MessageService.MESSAGE_TYPE_CHAT, Room = MessageService.GetMessageRoom(from.user_id, to.user_id),
                 Create_time = Now(),
-                Content = new MessageBody { Content = text, Title = title, Type = "", Link = "", Fragment = "", Extra = "" },
+                Content = new MessageBody { Content = text, Title = title, Type = type, Link = link, Fragment = "", Extra = extra },
             };
             var payload = Helper.EncodeBase64(JsonConvert.SerializeObject(message), "utf-8");
             UiThread.Run(() => ((AgoraServiceRTM)AgoraServiceRTM.Current).DeliverPeerMessage((uint)from.user_id, payload));
@@ -349,21 +390,20 @@ namespace Voice.Tests
             return Plugin.Badge.Abstractions.TabBadge.GetBadgeText(tabs.Children[1]);
         });
 
-        static T OnTop<T>() where T : Page => (T)((NavigationPage)Application.Current.MainPage).CurrentPage;
-
-        // Waits (a few seconds at most) until the screen shows the text; returns the screen.
-        static string WaitFor(Phone phone, string text)
+        // The picture BrowseChatImagePage shows (on top of the modal stack).
+        static string ShownPicture() => UiThread.Run(() =>
         {
-            var shown = "";
-            for (int i = 0; i < 50; i++)
-            {
-                shown = phone.Show();
-                if (shown.Contains(text))
-                    return shown;
-                Thread.Sleep(100);
-                UiThread.WaitIdle(TimeSpan.FromSeconds(2));
-            }
-            throw new Xunit.Sdk.XunitException($"\"{text}\" never showed:\n{shown}");
+            var page = (BrowseChatImagePage)Application.Current.NavigationProxy.ModalStack.Last();
+            return ((UriImageSource)((AbsoluteLayout)page.Content).Children.OfType<FFImageLoading.Forms.CachedImage>().Single().Source).Uri.ToString();
+        });
+
+        // The animation of the gift that GiftShowPage plays (a popup).
+        static string PlayedGift(Phone phone)
+        {
+            SignedIn.WaitFor(phone, "page: GiftShowPage");
+            return UiThread.Run(() => ((Lottie.Forms.AnimationView)Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Last().FindByName("animationView")).Animation);
         }
+
+        static T OnTop<T>() where T : Page => (T)((NavigationPage)Application.Current.MainPage).CurrentPage;
     }
 }

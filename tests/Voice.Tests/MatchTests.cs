@@ -21,7 +21,7 @@ namespace Voice.Tests
         [Fact]
         public void InvitingNewUsersClaimsTheirRewardAndExchangesItIntoTheWallet()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
                 fixture.Store.Promotions.Add(new InvitedUser { user_id = me.user_id, to_user_id = 901, to_user_name = "新朋友", join_reward = 25 });
 
@@ -41,7 +41,7 @@ namespace Voice.Tests
         [Fact]
         public void AnInvitedUsersFirstOrderGivesTheSecondRewardAndEndsTheRow()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
                 fixture.Store.Promotions.Add(new InvitedUser { user_id = me.user_id, to_user_id = 902, to_user_name = "老朋友", pay_num = 1, first_pay = 30, is_get_promotion = 1, pay_reward = 8 });
 
@@ -55,7 +55,7 @@ namespace Voice.Tests
         [Fact]
         public void AnExchangeNeedsMoreThanTwentyYuanAndHappensOnceADay()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
                 fixture.Store.PromotionAccounts[me.user_id] = new PromotionAccount { money = 20 };
             phone.Tap("邀请好友");
@@ -131,7 +131,7 @@ namespace Voice.Tests
         [Fact]
         public void TheRewardVideoPageFindsNoAdAndOpensTheBackpackAndTheRecordsTheServerHolds()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
             {
                 fixture.Store.Backpack.Add(new Prize { user_id = me.user_id, reward_id = 31, reward_type = 0, reward_name = "玫瑰花", reward_num = 2 });
@@ -154,7 +154,7 @@ namespace Voice.Tests
         [Fact]
         public void FragmentsAreCombinedOnlyOnceThereAreEnough()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             Prize fragments;
             lock (fixture.Store.Gate)
                 fixture.Store.Backpack.Add(fragments = new Prize { user_id = me.user_id, reward_id = 41, reward_type = 5, reward_name = "耳机碎片", reward_num = 2, fragment_total = 5 });
@@ -180,7 +180,7 @@ namespace Voice.Tests
         [Fact]
         public void WhenTheOperatorsAdProviderFailsTheOtherOneIsAsked()
         {
-            var (phone, _) = SignedInOnMyTab();
+            var (phone, _) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
                 fixture.Store.RewardAdType = 2;
             try
@@ -283,7 +283,7 @@ namespace Voice.Tests
         [Fact]
         public void TheTournamentBillsTheServerHoldsAreListedByKind()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
             {
                 fixture.Store.MatchLogs.Add(new WalletBill { user_id = me.user_id, order_id = "ML1", order_type = -1, amount = 50, create_time = DateTime.Now.AddHours(-2), bill_desc = "比赛奖金", plus_minus = "+50" });
@@ -393,7 +393,7 @@ namespace Voice.Tests
         [Fact]
         public void TournamentWinningsAskForTheIdFirstAndAWrongNumberIsRefused()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             phone.Tap("我的钱包");
             WaitFor(phone, "page: MyWalletPage");
             SignedIn.Pause();
@@ -458,15 +458,6 @@ namespace Voice.Tests
         }
 
         static Page OnTop() => ((NavigationPage)Application.Current.MainPage).CurrentPage;
-
-        // A new user signed in through the app's pages, on the 我的 tab.
-        (Phone, User) SignedInOnMyTab()
-        {
-            var (phone, me) = SignedIn.NewUser(fixture);
-            phone.Tap("我的");
-            SignedIn.Pause();
-            return (phone, me);
-        }
 
         static string WaitFor(Phone phone, string text) => SignedIn.WaitFor(phone, text);
 

@@ -253,12 +253,98 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void ChoosesTheSkillsServiceOptionsAndRecordsItsVoice()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            Companion("选项", 10);
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 8, hobby_unit = "局", hobby_desc = "新手", isaudit = 1 });
+                ServiceOptions();
+            }
+            phone.Tap("我的");
+            TapLater(phone, "我的技能");
+            WaitFor(phone, "编辑技能资料");
+            TapLater(phone, "编辑技能资料");
+            WaitFor(phone, "新手");
+            TapLater(phone, "完善大神信息");
+            WaitFor(phone, "星耀");
+            phone.Tap("星耀");
+            phone.Tap("打野");
+            TapLater(phone, "保存");
+            WaitFor(phone, "page: EditSkillsPage");
+            Assert.Equal("toast message (Short): 设置成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            lock (fixture.Store.Gate)
+                Assert.Equal(new[] { 12, 21 }, fixture.Store.SkillOptions.Where(o => o.user_id == me.user_id).Select(o => o.hobby_detail_id));
+            // Opened again, the page shows the stored choice.
+            TapLater(phone, "完善大神信息");
+            WaitFor(phone, "星耀");
+            Thread.Sleep(300);
+            UiThread.WaitIdle(TimeSpan.FromSeconds(2));
+            var chosen = UiThread.Run(() => ((Xamarin.Forms.StackLayout)Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Last().FindByName("layoutHB")).Children
+                .OfType<Plugin.InputKit.Shared.Controls.SelectionView>().SelectMany(v => v.SelectedItems.Cast<HobbyDetailDataItem>()).Select(i => i.hpd_value).ToList());
+            Assert.Equal(new[] { "星耀", "打野" }, chosen);
+            phone.Back();
+
+            // The skill's voice: recorded anew (6 s), uploaded, stored with its length.
+            TapLater(phone, "声音设置");
+            WaitFor(phone, "page: EditSkillsVoicePage");
+            TapLater(phone, "重新录制");
+            WaitFor(phone, "按住说话5~15秒");
+            Hold(phone, "btn_Record", 6);
+            TapLater(phone, "保存");
+            WaitFor(phone, "page: EditSkillsPage");
+            Assert.Equal("toast message (Short): 设置用户声音成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            lock (fixture.Store.Gate)
+            {
+                var skill = fixture.Store.Skills.Single(s => s.user_id == me.user_id);
+                Assert.Equal(6, skill.hobby_voice_length);
+                Assert.Matches(@"^http://127\.0\.0\.1:\d+/oss/.+\.mp3$", skill.hobby_voice);
+            }
+        }
+
+        [Fact]
+        public void NoOptionChosenOrATooShortVoiceIsNotSaved()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            Companion("选项", 10);
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 8, hobby_unit = "局", isaudit = 1 });
+                ServiceOptions();
+            }
+            phone.Tap("我的");
+            TapLater(phone, "我的技能");
+            WaitFor(phone, "编辑技能资料");
+            TapLater(phone, "编辑技能资料");
+            WaitFor(phone, "page: EditSkillsPage");
+            TapLater(phone, "完善大神信息");
+            WaitFor(phone, "王者");
+            TapLater(phone, "保存");
+            Assert.Equal("toast message (Short): 请您选择您感兴趣的", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            phone.Back();
+
+            TapLater(phone, "声音设置");
+            TapLater(phone, "重新录制");
+            WaitFor(phone, "按住说话5~15秒");
+            Hold(phone, "btn_Record", 2);
+            TapLater(phone, "保存");
+
+            Assert.Equal("toast message (Short): 上传语音太短，请上传超过5秒语音", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            lock (fixture.Store.Gate)
+            {
+                Assert.DoesNotContain(fixture.Store.SkillOptions, o => o.user_id == me.user_id);
+                Assert.Null(fixture.Store.Skills.Single(s => s.user_id == me.user_id).hobby_voice);
+            }
+        }
+
+        [Fact]
         public void AFriendCutsAnOrderThroughTheBargainLinkAndGetsItsCoupon()
         {
             var (phone, me) = SignedIn.NewUser(fixture);
             var god = Companion("砍价", 10);
             lock (fixture.Store.Gate)
-                fixture.Store.Bills.Add(new Bill { record_id = fixture.Store.Bills.Count + 1, user_id = me.user_id, order_id = "K" + me.user_id, product_name = "王者荣耀", amount = 50, to_user_id = god.user_id.ToString(), to_user_nick_name = god.nick_name, status = 1, status_name = "待接单" });
+                fixture.Store.Bills.Add(new Bill { record_id = fixture.Store.Bills.Count + 1, user_id = me.user_id, order_id = "K" + me.user_id, product_name = "王者荣耀", amount = 50, to_user_id = god.user_id.ToString(), to_user_nick_name = god.nick_name, status = 1, status_name = "PayWaitConfirm" });
             phone.Tap("我的");
             TapLater(phone, "我的订单");
             WaitFor(phone, "砍一砍");
@@ -297,7 +383,120 @@ namespace Voice.Tests
             }
         }
 
+        [Fact]
+        public void TheCompanionAcceptsAndFinishesAnOrderAndTheBossCompletesIt()
+        {
+            var (_, god) = SignedIn.NewUser(fixture, "接单大神");
+            Companion("陪玩", 10);
+            lock (fixture.Store.Gate)
+            {
+                god.avatar_url = "接单大神.png";
+                fixture.Store.Skills.Add(new Skill { user_id = god.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 10, hobby_unit = "局", isaudit = 1 });
+            }
+            var (phone, boss) = SignedIn.NewUser(fixture);
+            lock (fixture.Store.Gate)
+                fixture.Store.Balances[boss.user_id] = 100;
+            OrderSkill(phone, boss, god);
+            phone.Tap("提交");
+            WaitFor(phone, "page: PayPage");
+            Thread.Sleep(2000);
+            phone.Tap("小鱼干支付");
+            WaitFor(phone, "page: OrderCenterPage");
+
+            // The companion sees the order received, accepts it and finishes the service.
+            phone = SignInAgain(god);
+            phone.Tap("我的");
+            TapLater(phone, "接单详情");
+            WaitFor(phone, "page: ServiceOrdersReceivingPage");
+            Assert.Contains("待接单", WaitFor(phone, "待接单"));
+            TapLater(phone, "待接单");
+            WaitFor(phone, "page: ServiceOrdersDetailsPage");
+            phone.Back();
+            phone.Back();
+            TapLater(phone, "我的订单");
+            WaitFor(phone, "page: OrderCenterPage");
+            TapLater(phone, "我的接单");
+            TapLater(phone, "立即接单");
+            WaitFor(phone, "待服务");
+            TapAndAnswer(phone, "服务完成", "确定");
+            WaitFor(phone, "10 | 服务完成");
+
+            // The boss sees the service done and completes the order: the companion is paid.
+            phone = SignInAgain(boss);
+            phone.Tap("我的");
+            TapLater(phone, "我的订单");
+            WaitFor(phone, "服务完成");
+            TapAndAnswer(phone, "立即完成", "确定");
+            WaitFor(phone, "已完成");
+            lock (fixture.Store.Gate)
+            {
+                Assert.Equal(("PayComplete", 90m), (fixture.Store.Bills.Single(b => b.user_id == boss.user_id).status_name, fixture.Store.Balances[boss.user_id]));
+                Assert.Equal(10, fixture.Store.Incomes[god.user_id]);
+            }
+        }
+
+        [Fact]
+        public void TheCompanionRefusesAnOrderAndCannotAcceptOneTheBossCancelled()
+        {
+            var (phone, god) = SignedIn.NewUser(fixture);
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Balances[1] = 0;
+                foreach (var id in new[] { "R1", "R2" })
+                    fixture.Store.Bills.Add(new Bill { record_id = fixture.Store.Bills.Count + 1, user_id = 1, order_id = id + god.user_id, credit_type = "1", product_name = id, amount = 30, amount_real = 30, to_user_id = god.user_id.ToString(), to_user_nick_name = god.nick_name, status = 1, status_name = "PayWaitConfirm" });
+            }
+            phone.Tap("我的");
+            TapLater(phone, "我的订单");
+            TapLater(phone, "我的接单");
+            WaitFor(phone, "R1 |");
+
+            // The newest order (R2, the first row) is refused: the boss's balance comes back.
+            TapAndAnswer(phone, "拒绝接单", "确定");
+            WaitFor(phone, "R2 | " + god.nick_name + " | 30 | 已取消");
+            // The boss cancels R1 meanwhile: accepting it is refused, the app says its state changed.
+            lock (fixture.Store.Gate)
+            {
+                var r1 = fixture.Store.Bills.Single(b => b.order_id == "R1" + god.user_id);
+                (r1.status, r1.status_name) = (4, "PayCancle");
+            }
+            TapLater(phone, "立即接单");
+
+            Assert.Contains("R1 | " + god.nick_name + " | 30 | 待接单", WaitFor(phone, "R1 |"));
+            Assert.Equal("toast message (Short): 订单R1" + god.user_id + "状态已被变更", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            lock (fixture.Store.Gate)
+                Assert.Equal(30, fixture.Store.Balances[1]);
+        }
+
         // --- helpers ---
+
+        // A tap whose handler asks in an alert and waits for the answer: the tap returns once the alert is answered.
+        static void TapAndAnswer(Phone phone, string text, string answer)
+        {
+            Thread.Sleep(450);
+            var tap = System.Threading.Tasks.Task.Run(() => phone.Tap(text));
+            WaitFor(phone, "[" + answer + "]");
+            phone.Tap(answer);
+            tap.Wait();
+        }
+
+        // Signs an existing user in again through the sign-in pages (the profile is complete: no InformationPage).
+        Phone SignInAgain(User user)
+        {
+            new SqlDB().Logout();
+            Voice.Helpers.Settings.AccessToken = "";
+            var phone = Phone.StartVoice();
+            phone.Tap("消息");
+            WaitFor(phone, "page: LoginBPage");
+            phone.Tap("ckOk");
+            phone.Type("loginPhone2", user.user_name);
+            phone.Tap("获取验证码");
+            WaitFor(phone, "page: VerifyPagett");
+            SignedIn.EnterCode(phone, SignedIn.CodeSentTo(fixture, user.user_name));
+            SignedIn.Pause();
+            phone.Tap("确定");
+            WaitFor(phone, "tabs: [首页]");
+            return phone;
+        }
 
         // A companion with one approved skill (game 1) at the price, on the home tab's list.
         User Companion(string name, int price)
@@ -311,6 +510,14 @@ namespace Voice.Tests
                 fixture.Store.Skills.Add(new Skill { user_id = god.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = price, hobby_unit = "局", isaudit = 1 });
                 return god;
             }
+        }
+
+        // The operator's service options of game 1: two headings of two values each.
+        void ServiceOptions()
+        {
+            if (!fixture.Store.ServiceOptions.Any())
+                foreach (var (hp, name, id, value) in new[] { ("1", "段位", "11", "王者"), ("1", "段位", "12", "星耀"), ("2", "位置", "21", "打野"), ("2", "位置", "22", "中单") })
+                    fixture.Store.ServiceOptions.Add(new ServiceOption { hb_id = 1, hp_id = hp, hp_name = name, hpd_id = id, hpd_value = value });
         }
 
         // The companion follows the user: its profile opens from the user's fans list.
@@ -362,7 +569,7 @@ namespace Voice.Tests
                 if (shown.Contains(text))
                     return shown;
                 Thread.Sleep(100);
-                UiThread.WaitIdle(TimeSpan.FromSeconds(2));
+                UiThread.WaitIdle(TimeSpan.FromMilliseconds(200));
             }
             throw new Xunit.Sdk.XunitException($"\"{text}\" never showed:\n{shown}");
         }

@@ -162,12 +162,21 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("返回");
             SignedIn.WaitFor(phone, "tabs: [首页]");
+            // Meanwhile a companion joined the room's queue (room/inroomqueue), waiting for a seat.
+            var waiting = AnotherUser("陪玩排队中");
+            lock (fixture.Store.Gate)
+                fixture.Store.OrderRooms.Values.Single(r => r.BossId == me.user_id).Queue.Add(new OrderSeat { user_id = waiting.user_id });
 
             TapTheFloatingButton(phone);
 
             Assert.Contains("label: 老板丁", SignedIn.WaitFor(phone, "page: BossOrdersPage"));
             lock (fixture.Store.Gate)
                 Assert.Single(fixture.Store.OrderRooms.Values, r => r.BossId == me.user_id);
+            // 排队 lists who waits, by place and name.
+            SignedIn.Pause();
+            phone.Tap("排队");
+            Assert.Contains("label: 1\n  label: 陪玩排队中", SignedIn.WaitFor(phone, "page: QueuePopPage").Replace("\r", ""));
+            phone.Back();
 
             // Closed on the server meanwhile: the page says so, and the room is forgotten.
             SignedIn.Pause();
@@ -178,6 +187,85 @@ namespace Voice.Tests
             TapTheFloatingButton(phone);
             SignedIn.WaitFor(phone, "您访问的房间已关闭");
             Assert.Equal(0, UiThread.Run(() => Voice.Helpers.Settings.HasEnjoyRoom));
+        }
+
+        [Fact]
+        public void CustomerServiceWaitsForAnOrderAndTakesTheRoom()
+        {
+            var boss = AnotherUser("老板庚");
+            int roomId;
+            lock (fixture.Store.Gate)
+            {
+                roomId = 5001 + fixture.Store.OrderRooms.Count;
+                fixture.Store.OrderRooms[roomId] = new OrderRoom { room_id = roomId, BossId = boss.user_id };
+                fixture.Store.BossQueue.Add(roomId);
+            }
+            var (phone, me) = SignedIn.NewUser(fixture, "客服小雅");
+            // The server makes the user staff; the app reads it with the user's info (我的装扮 reloads it).
+            lock (fixture.Store.Gate)
+                me.iscs = 1;
+            phone.Tap("我的");
+            SignedIn.Pause();
+            phone.Tap("我的装扮");
+            SignedIn.WaitFor(phone, "page: MyDressUpPage");
+            SignedIn.Pause();
+            phone.Back();
+
+            SignedIn.Pause();
+            phone.Tap("客服接单");
+            SignedIn.WaitFor(phone, "您已成功进入队列");
+            phone.Tap("OK");
+            lock (fixture.Store.Gate)
+                Assert.Contains(me.user_id, fixture.Store.CsQueue);
+
+            // The server's order notice (a hidden message naming the waiting room) offers the room: 接单 takes it.
+            var notice = new MessageData
+            {
+                User_id = 1000, To_user_id = me.user_id, Msg_type = Voice.Services.MessageService.MESSAGE_TYPE_HIDDEN, Room = "0", Create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                Content = new MessageBody { Type = "BODY_TYPE_ORDER_NOTIFICATION", Content = "", Title = "", Link = "", Fragment = "", Extra = roomId.ToString() },
+            };
+            UiThread.Run(() => ((Xamarin.Agora.Full.Forms.AgoraServiceRTM)Xamarin.Agora.Full.Forms.AgoraServiceRTM.Current)
+                .DeliverPeerMessage(1000, Voice.Helpers.Helper.EncodeBase64(Newtonsoft.Json.JsonConvert.SerializeObject(notice), "utf-8")));
+            SignedIn.WaitFor(phone, "page: ActionPopPage");
+            SignedIn.Pause();
+            phone.Tap("接单");
+
+            var screen = SignedIn.WaitFor(phone, "page: BossOrdersPage");
+            Assert.Contains("label: 老板庚", screen);
+            Assert.Contains("label: 客服小雅", screen);
+            lock (fixture.Store.Gate)
+            {
+                Assert.Equal(me.user_id, fixture.Store.OrderRooms[roomId].CsId);
+                Assert.DoesNotContain(roomId, fixture.Store.BossQueue);
+                Assert.DoesNotContain(me.user_id, fixture.Store.CsQueue);
+            }
+        }
+
+        [Fact]
+        public void TheBossPicksACompanionFromTheirCard()
+        {
+            var host = AnotherUser("客服阿宁");
+            var companion = AnotherUser("陪玩小七");
+            var (phone, me) = SignedIn.NewUser(fixture, "老板辛");
+            // The boss's open premium room, its host and a companion on seat 1: room/createroom gives it back.
+            OrderRoom room;
+            lock (fixture.Store.Gate)
+            {
+                room = new OrderRoom { room_id = 5001 + fixture.Store.OrderRooms.Count, BossId = me.user_id, CsId = host.user_id };
+                room.Queue.Add(new OrderSeat { user_id = companion.user_id, position = 1 });
+                fixture.Store.OrderRooms[room.room_id] = room;
+            }
+            OpenFromTheHomeTab(phone, "Enjoy_Orders");
+            SignedIn.WaitFor(phone, "page: ActionPopPage");
+            phone.Back();
+            SignedIn.WaitFor(phone, "陪玩小七");
+
+            SignedIn.Pause();
+            phone.Tap("陪玩小七");
+            SignedIn.WaitFor(phone, "page: CardPopPage");
+            phone.Tap("指定他排麦");
+
+            Until(() => room.Queue.Single().selected_position == 1);
         }
 
         [Fact]
@@ -193,13 +281,7 @@ namespace Voice.Tests
                     fixture.Store.Skills.Add(new Skill { user_id = god.user_id, hobby_id = 41, hobby_name = "和平精英", hobby_price = price, hobby_unit = "局", isaudit = 1, hobby_voice = "" });
             }
             var (phone, me) = SignedIn.NewUser(fixture, "老板乙");
-            OpenFromTheHomeTab(phone, "System_Order");
-            SignedIn.Pause();
-            phone.Tap("和平精英");
-            SignedIn.WaitFor(phone, "page: SendOrdersPage");
-            phone.Tap("10-20币");
-            SignedIn.Pause();
-            phone.Tap("派单");
+            SendASystemOrder(phone, "和平精英", "10-20币");
             SignedIn.WaitFor(phone, "派单成功");
             phone.Tap("OK");
 
@@ -222,13 +304,7 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
                 fixture.Store.Games.Add(new Game { index = 2, hb_id = "42", hb_name = "第五人格", hb_type = "手游", hb_search_range = { new PriceRange { range_name = "5-8币", min = 5, max = 8 } } });
             var (phone, me) = SignedIn.NewUser(fixture, "老板戊");
-            OpenFromTheHomeTab(phone, "System_Order");
-            SignedIn.Pause();
-            phone.Tap("第五人格");
-            SignedIn.WaitFor(phone, "page: SendOrdersPage");
-            phone.Tap("5-8币");
-            SignedIn.Pause();
-            phone.Tap("派单");
+            SendASystemOrder(phone, "第五人格", "5-8币");
 
             SignedIn.WaitFor(phone, "没有找到相应大神，请重新选择");
             lock (fixture.Store.Gate)
@@ -240,7 +316,7 @@ namespace Voice.Tests
         // Each test leaves the app signed out and in no room, as the next test of any part expects.
         public void Dispose() => UiThread.Run(() =>
         {
-            Voice.Helpers.Settings.HasEnjoyRoom = Voice.Helpers.Settings.HasLobbyRoom = Voice.Helpers.Settings.HasSystemRoom = 0;
+            Voice.Helpers.Settings.HasEnjoyRoom = Voice.Helpers.Settings.HasLobbyRoom = Voice.Helpers.Settings.HasSystemRoom = Voice.Helpers.Settings.HasCSRoom = 0;
             new SqlDB().Logout();
             Voice.Helpers.Settings.AccessToken = "";
         });
@@ -266,6 +342,18 @@ namespace Voice.Tests
                 typeof(Voice.Views.HomePage).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(home, new object[] { null, EventArgs.Empty });
             });
             UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+        }
+
+        // HomePage.System_Order, the game, its price range, 派单 (SendOrdersPage).
+        static void SendASystemOrder(Phone phone, string game, string range)
+        {
+            OpenFromTheHomeTab(phone, "System_Order");
+            SignedIn.Pause();
+            phone.Tap(game);
+            SignedIn.WaitFor(phone, "page: SendOrdersPage");
+            phone.Tap(range);
+            SignedIn.Pause();
+            phone.Tap("派单");
         }
 
         // Waits (a few seconds at most) until the server's state holds.

@@ -21,7 +21,7 @@ namespace Voice.Tests
         [Fact]
         public void LogoutReturnsToTheSignInPageAndClearsTheSavedLogin()
         {
-            var (phone, _) = SignedInOnMyTab();
+            var (phone, _) = SignedIn.OnMyTab(fixture);
             TapLater(phone, "设置");
             WaitFor(phone, "page: SettingPage");
 
@@ -41,7 +41,7 @@ namespace Voice.Tests
                 other = new User { user_id = 70000 + fixture.Store.Users.Count + 1, user_name = "1350000" + fixture.Store.Users.Count.ToString("D4"), nick_name = "黑" + fixture.Store.Users.Count, avatar_url = "black" + fixture.Store.Users.Count + ".png" };
                 fixture.Store.Users.Add(other);
             }
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
                 fixture.Store.Follows.Add(new Follow { user_id = other.user_id, to_user_id = me.user_id, create_time = DateTime.Now });
             TapLater(phone, "粉丝");
@@ -75,7 +75,7 @@ namespace Voice.Tests
         [Fact]
         public void AdolescentModeTurnsOnWithAPasswordAndOffOnlyWithTheSameOne()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             TapLater(phone, "青少年模式");
             WaitFor(phone, "青少年模式未开启");
             TapLater(phone, "开启青少年模式");
@@ -104,7 +104,7 @@ namespace Voice.Tests
         [Fact]
         public void ThePasswordChangesWithTheSmsCodeOnly()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             TapLater(phone, "修改密码");
             WaitFor(phone, "page: PasswordChangePage");
             phone.Type("entry_pwd", "newpass1");
@@ -154,7 +154,7 @@ namespace Voice.Tests
         [Fact]
         public void HelpOpensTheAgreementAndTheFeedbackPage()
         {
-            var (phone, _) = SignedInOnMyTab();
+            var (phone, _) = SignedIn.OnMyTab(fixture);
             TapLater(phone, "帮助");
             WaitFor(phone, "page: HelpPage");
             TapLater(phone, "用户协议");
@@ -170,7 +170,7 @@ namespace Voice.Tests
         [Fact]
         public void ThePhoneNumberChangesWithTheCodeSentToTheNewNumber()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             var mobile = "137" + me.user_name.Substring(3);
             TapLater(phone, "账号安全");
             TapLater(phone, "手机号");
@@ -191,7 +191,7 @@ namespace Voice.Tests
         [Fact]
         public void CancellingTheAccountWithTheCodeSignsOutAndRemovesIt()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             TapLater(phone, "账号安全");
             TapLater(phone, "注销账户");
             WaitFor(phone, "确定注销账号？");
@@ -210,7 +210,7 @@ namespace Voice.Tests
         [Fact]
         public void TheRealNameIdIsStoredAndShownWhenReopened()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             TapLater(phone, "实名认证");
             WaitFor(phone, "page: IDAuthSavePage");
             TapLater(phone, "下一步");
@@ -243,7 +243,7 @@ namespace Voice.Tests
         [Fact]
         public void AMessageAlertSwitchIsStoredAndShownWhenReopened()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             TapLater(phone, "设置");
             TapLater(phone, "消息提醒设置");
             WaitFor(phone, "switch [on]: swSound");
@@ -263,14 +263,6 @@ namespace Voice.Tests
         {
             for (int i = 0; i < 4; i++)
                 phone.Type("code_" + (i + 1), "_" + digits[i]);
-        }
-
-        // A new user signed in (SignedIn.NewUser), on the 我的 tab.
-        (Phone, User) SignedInOnMyTab()
-        {
-            var (phone, me) = SignedIn.NewUser(fixture);
-            phone.Tap("我的");
-            return (phone, me);
         }
 
         // Taps as a user does, not within the 400-500 ms in which the app ignores a second tap.
@@ -293,6 +285,8 @@ namespace Voice.Tests
             throw new Xunit.Sdk.XunitException("the server's state never changed");
         }
 
+        static string WaitFor(Phone phone, string text) => SignedIn.WaitFor(phone, text);
+
         static string WaitForToast(string text)
         {
             for (int i = 0; i < 50 && !Plugin.Toast.CrossToastPopUp.Shown.Any(t => t.Contains(text)); i++)
@@ -300,19 +294,5 @@ namespace Voice.Tests
             return Plugin.Toast.CrossToastPopUp.Shown.LastOrDefault(t => t.Contains(text));
         }
 
-        // Waits (a few seconds at most) until the screen shows the text; returns the screen.
-        static string WaitFor(Phone phone, string text)
-        {
-            var shown = "";
-            for (int i = 0; i < 50; i++)
-            {
-                shown = phone.Show();
-                if (shown.Contains(text))
-                    return shown;
-                Thread.Sleep(100);
-                UiThread.WaitIdle(TimeSpan.FromSeconds(2));
-            }
-            throw new Xunit.Sdk.XunitException($"\"{text}\" never showed:\n{shown}");
-        }
     }
 }

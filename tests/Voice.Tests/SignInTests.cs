@@ -23,10 +23,7 @@ namespace Voice.Tests
         // Signed out, on the sign-in page with the number typed in.
         Phone OnTheSignInPage(string mobile)
         {
-            new SqlDB().Logout();
-            var phone = Phone.StartVoice();
-            if (phone.Show().Contains("page: PromptPopPage"))
-                phone.Tap("同意");
+            var phone = SignedIn.SignedOut();
             phone.Tap("消息");
             WaitFor(phone, "page: LoginBPage");
             phone.Tap("ckOk");

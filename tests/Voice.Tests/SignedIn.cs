@@ -4,6 +4,7 @@ using System.Threading;
 using Launcher;
 using Voice.Models;
 using VoiceServer;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace Voice.Tests
@@ -21,12 +22,7 @@ namespace Voice.Tests
             var mobile = "136" + (Environment.ProcessId % 10000).ToString("D4") + Interlocked.Increment(ref count).ToString("D4");
             nickname ??= "新人" + mobile.Substring(7);
 
-            // A login kept by an earlier test of this process is dropped first, as on a fresh install.
-            new SqlDB().Logout();
-            Voice.Helpers.Settings.AccessToken = "";
-            var phone = Phone.StartVoice();
-            if (phone.Show().Contains("page: PromptPopPage"))
-                phone.Tap("同意");
+            var phone = SignedOut();
             phone.Tap("消息");
             WaitFor(phone, "page: LoginBPage");
 
@@ -48,6 +44,26 @@ namespace Voice.Tests
                 return (phone, server.Store.Users.Single(u => u.user_name == mobile));
         }
 
+        /// <summary>Starts Voice signed out, on the main tabs, the privacy consent agreed to.</summary>
+        public static Phone SignedOut()
+        {
+            // A login kept by an earlier test of this process is dropped first, as on a fresh install.
+            new SqlDB().Logout();
+            Voice.Helpers.Settings.AccessToken = "";
+            var phone = Phone.StartVoice();
+            // The privacy consent (PromptPopPage) shows until it is agreed to, at times a moment after the tabs.
+            for (int i = 0; i < 50; i++)
+            {
+                var screen = phone.Show();
+                if (screen.Contains("page: PromptPopPage"))
+                    phone.Tap("同意");
+                else if (screen.Contains("tabs:") && Voice.Helpers.Settings.IsDisplayedAgree)
+                    break;
+                Thread.Sleep(100);
+            }
+            return phone;
+        }
+
         /// <summary>The SMS code that user/sendmsg made for the number (printed on the server's console).</summary>
         public static string CodeSentTo(ServerFixture server, string mobile)
         {
@@ -63,6 +79,15 @@ namespace Voice.Tests
                 phone.Type("code_" + (i + 1), "_" + code[i]);
         }
 
+        /// <summary>A new user signed in (NewUser), on the 我的 tab.</summary>
+        public static (Phone Phone, User Me) OnMyTab(ServerFixture server)
+        {
+            var signedIn = NewUser(server);
+            signedIn.Phone.Tap("我的");
+            Pause();
+            return signedIn;
+        }
+
         /// <summary>A user's pause between two taps: the app drops a tap that follows another within 0.8 s (Helper.IsFastClick).</summary>
         public static void Pause() => Thread.Sleep(800);
 
@@ -73,6 +98,7 @@ namespace Voice.Tests
             for (int i = 0; i < 50 && !screen.Contains(text); i++)
             {
                 Thread.Sleep(100);
+                UiThread.WaitIdle(TimeSpan.FromSeconds(2));
                 screen = phone.Show();
             }
             Assert.True(screen.Contains(text), $"\"{text}\" is not on the screen:\n{screen}");

@@ -7,17 +7,7 @@ namespace Voice.Tests
     // Voice started as Android starts it (MainActivity), against the server stand-in.
     public class VoiceStartTests : IClassFixture<ServerFixture>
     {
-        static Phone StartVoice()
-        {
-            // A login kept by an earlier test of this process (the app restores it) is dropped first.
-            new Voice.Models.SqlDB().Logout();
-            Voice.Helpers.Settings.AccessToken = "";
-            var phone = Phone.StartVoice();
-            // The privacy consent shows until it is agreed to once.
-            if (phone.Show().Contains("page: PromptPopPage"))
-                phone.Tap("同意");
-            return phone;
-        }
+        static Phone StartVoice() => SignedIn.SignedOut();
 
         [Fact]
         public void OpensOnTheMainTabsAndRefusesTheMessageTabWhileSignedOut()

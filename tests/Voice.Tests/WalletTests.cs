@@ -23,7 +23,7 @@ namespace Voice.Tests
         [Fact]
         public void TheWalletShowsTheBalanceAndTheBillsTheServerHolds()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
             {
                 fixture.Store.Balances[me.user_id] = 88.5m;
@@ -49,7 +49,7 @@ namespace Voice.Tests
         [Fact]
         public void ATopUpEndsNotPaidAndLeavesTheBalance()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
                 fixture.Store.Balances[me.user_id] = 5;
             phone.Tap("我的钱包");
@@ -139,7 +139,7 @@ namespace Voice.Tests
         [Fact]
         public void MyVipPageShowsTheUsersVipData()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
                 fixture.Store.Vips.Add(new Vip { user_id = me.user_id, vip_level = 2, cur_level = 2, cur_level_need = 500, next_level = 3, next_level_need = 1000, consume_total = 700 });
 
@@ -153,7 +153,7 @@ namespace Voice.Tests
         [Fact]
         public void AChosenHeadFrameIsStoredAndShownInUseAfterReopening()
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             const string star = "https://res.dressup.example/img/star.png";
             lock (fixture.Store.Gate)
                 fixture.Store.Frames.Add(new DressUpFrame { group = "headvip", product_id = 1, product_name = "星光", product_img = star, product_desc = "VIP0可用", product_vip = 0 });
@@ -236,7 +236,7 @@ namespace Voice.Tests
         // Another user, a fan of the signed-in user, opened from the fans list: 冠名 → 日冠 (100 coins) → 下一步 → 日冠.
         (Phone, User, User) OnTheNamingBidPage(decimal balance)
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             User named;
             lock (fixture.Store.Gate)
             {
@@ -272,7 +272,7 @@ namespace Voice.Tests
         // The server holds the user's income, checked ID and a bank card; the wallet's 提现 opens the withdraw page.
         (Phone, User) WithIncomeOnTheWithdrawPage(decimal income)
         {
-            var (phone, me) = SignedInOnMyTab();
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             lock (fixture.Store.Gate)
             {
                 fixture.Store.Incomes[me.user_id] = income;
@@ -289,15 +289,6 @@ namespace Voice.Tests
         }
 
         static Page OnTop() => ((NavigationPage)Application.Current.MainPage).CurrentPage;
-
-        // A new user signed in through the app's pages, on the 我的 tab.
-        (Phone, User) SignedInOnMyTab()
-        {
-            var (phone, me) = SignedIn.NewUser(fixture);
-            phone.Tap("我的");
-            SignedIn.Pause();
-            return (phone, me);
-        }
 
         static string WaitFor(Phone phone, string text) => SignedIn.WaitFor(phone, text);
     }

@@ -78,7 +78,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-              await  new UserService().UpdateUserHobbyDetailAsync( Hobby_ID, hobby_detail_ids);
+              await  new UserService().UpdateUserHobbyDetailAsync( Hobby_ID, hobby_detail_ids, true);
             }
             catch (Exception ex)
             {
@@ -101,7 +101,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var userhobdetail = await new UserService().GetUserHobbyDetailValueAsync(int.Parse(hb_id.ToString()));
+                var userhobdetail = await new UserService().GetUserHobbyDetailValueAsync(int.Parse(hb_id.ToString()), true);
                 if (userhobdetail != null)
                 {
                     foreach (var HD in userhobdetail)
@@ -135,7 +135,7 @@ namespace Voice.ViewModels
             try
             {
 
-                var hobby = await new BaseService().GetHobbyAsync();
+                var hobby = await new BaseService().GetHobbyAsync(200, true);
                 if (hobby != null)
                 {
                     foreach (var HD in hobby)
@@ -177,7 +177,7 @@ namespace Voice.ViewModels
             try
             {
 
-                var hobby = await new BaseService().GetHobbyDetailAsyn(int.Parse(hb_id.ToString()));
+                var hobby = await new BaseService().GetHobbyDetailAsyn(int.Parse(hb_id.ToString()), true);
                 if (hobby != null)
                 {
                     // Cleared only after a non-null result, so on a failed request the previous

@@ -67,7 +67,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                coderes = await DataStore.SaveEditVoicePathUploadAsync(hobby_id, voicepath, voicelength);
+                coderes = await DataStore.SaveEditVoicePathUploadAsync(hobby_id, voicepath, voicelength, true);
             }
             catch (Exception ex)
             {

@@ -202,7 +202,7 @@ namespace Voice.Views
         {
             EditSkillsVoicePage page=new EditSkillsVoicePage(this);
             page.hobby_id=hobby_id;
-            page.VoiceInfo=VoiceInfo;
+            page.VoiceInfo=VoiceInfo ?? Tuple.Create(_viewModel.MyHobby.hobby_voice, Helper.GetVoiceDuration(_viewModel.MyHobby.hobby_voice));
             // The voice page reports its new clip through this callback, keeping VoiceInfo current
             // for the next time it is opened.
             page.ActionChangeVoiceInfo =new Action<Tuple<string, int>>(ActionChangeVoiceInfo);
