@@ -315,10 +315,7 @@ namespace Voice.Tests
                 fixture.Store.Rooms.Add(room);
                 fixture.Store.Lobbies[room.lobby_id] = new LobbyState { Room = room };
             }
-            OnTheTournamentsPage(phone);
-            PageSends($"matchgroupchat|groupid={room.lobby_id}|gameid=1");
-            WaitFor(phone, "page: MatchChatPage");
-            WaitForServer(() => fixture.Store.Lobbies[room.lobby_id].Members.Contains(me.user_id));
+            EnterGroupChat(phone, me, room);
 
             // The page takes one line a second (Helper.IsFastClick(1000)).
             Thread.Sleep(1100);
@@ -343,10 +340,7 @@ namespace Voice.Tests
                 fixture.Store.Lobbies[room.lobby_id] = new LobbyState { Room = room, notice = "周六晚八点决赛" };
                 fixture.Store.Lobbies[room.lobby_id].Members.Add(member.user_id);
             }
-            OnTheTournamentsPage(phone);
-            PageSends($"matchgroupchat|groupid={room.lobby_id}|gameid=1");
-            WaitFor(phone, "page: MatchChatPage");
-            WaitForServer(() => fixture.Store.Lobbies[room.lobby_id].Members.Contains(me.user_id));
+            EnterGroupChat(phone, me, room);
 
             SignedIn.Pause();
             phone.Tap("更多");
@@ -369,10 +363,7 @@ namespace Voice.Tests
                 fixture.Store.Rooms.Add(room);
                 fixture.Store.Lobbies[room.lobby_id] = new LobbyState { Room = room };
             }
-            OnTheTournamentsPage(phone);
-            PageSends($"matchgroupchat|groupid={room.lobby_id}|gameid=1");
-            WaitFor(phone, "page: MatchChatPage");
-            WaitForServer(() => fixture.Store.Lobbies[room.lobby_id].Members.Contains(me.user_id));
+            EnterGroupChat(phone, me, room);
             phone.Back();
             WaitFor(phone, "page: MatchPage");
             SignedIn.Pause();
@@ -417,6 +408,15 @@ namespace Voice.Tests
 
         // Nothing on the phone's screens hands on HomePage's GoMatch_Tapped (the home page's match entries are hidden and
         // MainTabbedPage holds no MatchPage tab for the JUMPTOPAGE message): the test runs that handler on the home tab.
+        // Enters the group chat through the tournament site's matchgroupchat command.
+        void EnterGroupChat(Phone phone, User me, Room room)
+        {
+            OnTheTournamentsPage(phone);
+            PageSends($"matchgroupchat|groupid={room.lobby_id}|gameid=1");
+            WaitFor(phone, "page: MatchChatPage");
+            WaitForServer(() => fixture.Store.Lobbies[room.lobby_id].Members.Contains(me.user_id));
+        }
+
         static void OnTheTournamentsPage(Phone phone)
         {
             UiThread.Run(() =>

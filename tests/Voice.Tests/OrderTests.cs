@@ -47,10 +47,7 @@ namespace Voice.Tests
             OrderSkill(phone, me, god);
             phone.Tap("+");
             Assert.Contains("20", WaitFor(phone, "合计:"));
-            phone.Tap("提交");
-            WaitFor(phone, "page: PayPage");
-            // The pay buttons ignore a tap within 2 s of the last.
-            Thread.Sleep(2000);
+            SubmitToThePayPage(phone);
             phone.Tap("小鱼干支付");
 
             var shown = WaitFor(phone, "page: OrderCenterPage");
@@ -72,10 +69,7 @@ namespace Voice.Tests
                 fixture.Store.Balances[me.user_id] = 5;
 
             OrderSkill(phone, me, god);
-            phone.Tap("提交");
-            WaitFor(phone, "page: PayPage");
-            // The pay buttons ignore a tap within 2 s of the last.
-            Thread.Sleep(2000);
+            SubmitToThePayPage(phone);
             phone.Tap("小鱼干支付");
 
             WaitFor(phone, "page: TopUpPage");
@@ -96,9 +90,7 @@ namespace Voice.Tests
                 fixture.Store.Balances[me.user_id] = 100;
 
             OrderSkill(phone, me, god);
-            phone.Tap("提交");
-            WaitFor(phone, "page: PayPage");
-            Thread.Sleep(2000);
+            SubmitToThePayPage(phone);
             phone.Tap("支付宝支付");
             Thread.Sleep(300);
             UiThread.WaitIdle(TimeSpan.FromSeconds(5));
@@ -397,9 +389,7 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
                 fixture.Store.Balances[boss.user_id] = 100;
             OrderSkill(phone, boss, god);
-            phone.Tap("提交");
-            WaitFor(phone, "page: PayPage");
-            Thread.Sleep(2000);
+            SubmitToThePayPage(phone);
             phone.Tap("小鱼干支付");
             WaitFor(phone, "page: OrderCenterPage");
 
@@ -539,6 +529,14 @@ namespace Voice.Tests
         {
             Thread.Sleep(450);
             phone.Tap(text);
+        }
+
+        // Submits the order; the pay buttons then ignore a tap within 2 s of the last.
+        static void SubmitToThePayPage(Phone phone)
+        {
+            phone.Tap("提交");
+            WaitFor(phone, "page: PayPage");
+            Thread.Sleep(2000);
         }
 
         void OrderSkill(Phone phone, User me, User god)
