@@ -22,6 +22,7 @@ namespace VoiceServer
             var port = int.Parse(Regex.Match(url, @":(\d+)(/|$)").Groups[1].Value);
             builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
             builder.Services.AddSingleton<Store>();
+            builder.Services.AddSingleton<RtmRelay>();
 
             var app = builder.Build();
             // The app's base address ends in "/" and its services add another: "//user/txt".
@@ -43,6 +44,7 @@ namespace VoiceServer
             WalletEndpoints.Map(app);
             FoundEndpoints.Map(app);
             MatchEndpoints.Map(app);
+            RtmRelay.Map(app);
             return app;
         }
     }

@@ -132,6 +132,7 @@ namespace VoiceServer
                         store.Balances[me.user_id] = balance - cost;
                         foreach (var id in to)
                             store.Balances[id] = store.Balances.GetValueOrDefault(id) + gift.product_cost * product_count;
+                        RtmRelay.Of(request).ShowGift(store, lobby_id, me, to, gift, product_count);
                         return Results.Json(Store.Reply(""));
                     }));
 
@@ -162,6 +163,7 @@ namespace VoiceServer
                         return Results.Json(Store.Reply(0, 0, "您不是房主"));
                     if (room.CsId == 0 && !store.BossQueue.Contains(room_id))
                         store.BossQueue.Add(room_id);
+                    RtmRelay.Of(request).OfferWaitingRoom(store);
                     return Results.Json(Store.Reply(store.BossQueue.IndexOf(room_id) + 1));
                 }));
             app.MapGet("/room/getbossqueuenumber/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
@@ -182,6 +184,7 @@ namespace VoiceServer
                         return Results.Json(Store.Reply(null, 0, "您不是客服人员"));
                     store.CsQueue.Remove(me.user_id);
                     store.CsQueue.Insert(isfirst == 1 ? 0 : store.CsQueue.Count, me.user_id);
+                    RtmRelay.Of(request).OfferWaitingRoom(store);
                     return Results.Json(Store.Reply(null));
                 }));
             app.MapGet("/room/outcsqueue/type/{type:int}", (int type, HttpRequest request, Store store) =>
@@ -267,6 +270,7 @@ namespace VoiceServer
                     room.hb_id = hb_id;
                     room.Queue.Clear();
                     room.Queue.AddRange(found.Select((k, i) => new OrderSeat { user_id = k.user_id, position = i + 1, Skill = k }));
+                    if (args.GetValueOrDefault("refresh") != "true") RtmRelay.Of(request).PushSystemOrder(store, room, args.GetValueOrDefault("desc"));
                     return RoomReply(room, store);
                 }));
             app.MapGet("/room/getsystemroomqueue", (HttpRequest request, Store store) =>

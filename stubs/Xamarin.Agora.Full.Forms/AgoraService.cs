@@ -1,12 +1,19 @@
 // Stand-in for the outside package Xamarin.Agora.Full.Forms (Agora voice SDK and Agora RTM
 // messaging): only what Voice uses. No audio is sent or heard and no Agora server is reached.
-// The voice service keeps what it was asked (channel, mute, speaker, role) and raises
-// JoinChannelSuccess when a channel is joined. The RTM service keeps every message sent (Sent),
-// answers each send with success (error code 0), raises JoinChannelSuccess on joining a channel
-// and OnConnectionStateChanged (connected, login success) on StartSession; a test delivers an
-// incoming message with DeliverChannelMessage or DeliverPeerMessage.
+// The voice service raises JoinChannelSuccess when a channel is joined. The RTM service carries
+// messages between phones through the server stand-in's relay (stubs/VoiceServer/RtmRelay.cs) at
+// the app's own backend address (App.ApiBackendUrl): StartSession signs in as the user and raises
+// OnConnectionStateChanged (connected, login success); a peer message reaches the phones signed in
+// as that user (onMessageReceivedFromPeer), a channel message every other phone that joined the
+// channel (onMessageReceived); each send is answered with success (error code 0). A test may also
+// deliver an incoming peer message itself with DeliverPeerMessage.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Xamarin.Agora.Full.Forms
 {
@@ -56,54 +63,48 @@ namespace Xamarin.Agora.Full.Forms
         public event Action<List<string>, int> onAudioVolumeIndication;
         public event Action<List<string>, int> onMyAudioVolumeIndication;
 
-        public bool InSession { get; private set; }
-        public uint Uid { get; private set; }
         /// <summary>The channel joined, null when in none.</summary>
-        public string Channel { get; private set; }
-        public int ClientRole { get; private set; }
-        public bool AudioMuted { get; private set; }
-        public bool RemoteAudioMuted { get; private set; }
-        public bool SpeakerEnabled { get; private set; }
+        string channel;
 
         public void StartSession(string token, string channel, uint uid, string appId, VideoAgoraProfile profile, bool enableVideo, bool enableAudio, int clientRole)
         {
-            InSession = true;
-            Uid = uid;
-            ClientRole = clientRole;
         }
 
-        public void EndSession()
-        {
-            LeaveChannel();
-            InSession = false;
-        }
+        public void EndSession() => LeaveChannel();
 
         public void JoinChannel(string token, string channelName, uint uid)
         {
-            Uid = uid;
-            Channel = channelName;
+            channel = channelName;
             Console.WriteLine("[voice] joined channel " + channelName + " as " + uid);
             JoinChannelSuccess?.Invoke(uid);
         }
 
         public void LeaveChannel()
         {
-            if (Channel != null)
-                Console.WriteLine("[voice] left channel " + Channel);
-            Channel = null;
+            if (channel != null)
+                Console.WriteLine("[voice] left channel " + channel);
+            channel = null;
         }
 
-        public void setClientRole(int role) => ClientRole = role;
+        public void setClientRole(int role)
+        {
+        }
 
         public void enableAudioVolumeIndication(int interval, int smooth, bool reportVad)
         {
         }
 
-        public void SetAudioMute(bool muted) => AudioMuted = muted;
+        public void SetAudioMute(bool muted)
+        {
+        }
 
-        public void MuteAllRemoteAudioStreams(bool muted) => RemoteAudioMuted = muted;
+        public void MuteAllRemoteAudioStreams(bool muted)
+        {
+        }
 
-        public void SetSpeakerEnabled(bool enabled) => SpeakerEnabled = enabled;
+        public void SetSpeakerEnabled(bool enabled)
+        {
+        }
 
         public void ToggleCamera()
         {
@@ -127,15 +128,6 @@ namespace Xamarin.Agora.Full.Forms
         uint sendMessageToPeer(uint peerId, string message, int option = 0);
     }
 
-    /// <summary>A message the app sent: to a channel (Peer null) or to one user.</summary>
-    public class RtmMessage
-    {
-        public uint MessageId { get; set; }
-        public string Channel { get; set; }
-        public uint? Peer { get; set; }
-        public string Text { get; set; }
-    }
-
     public class AgoraServiceRTM : IAgoraRTMService
     {
         /// <summary>Agora RTM's connection state "connected" and change reason "login success".</summary>
@@ -150,68 +142,130 @@ namespace Xamarin.Agora.Full.Forms
         public event Action<uint, int> onSendMessageResult;
         public event Action<uint, int> onSendChannelMessageResult;
 
-        uint lastMessageId;
+        int lastMessageId;
+        uint uid;
+        /// <summary>The channel joined (kept across a new session), null when in none.</summary>
+        string channel;
+        ClientWebSocket relay;
+        Task sending = Task.CompletedTask;
 
-        public bool LoggedIn { get; private set; }
-        public uint Uid { get; private set; }
-        /// <summary>The channel joined, null when in none.</summary>
-        public string Channel { get; private set; }
-        public List<RtmMessage> Sent { get; } = new List<RtmMessage>();
-
+        /// <summary>Signs in to the server stand-in's relay as the user; without it, nothing is carried.</summary>
         public void StartSession(string token, uint uid, string appId, RTMAgoraProfile profile)
         {
-            Uid = uid;
-            LoggedIn = true;
+            relay?.Abort();
+            relay = null;
+            this.uid = uid;
+            var socket = new ClientWebSocket();
+            try
+            {
+                socket.ConnectAsync(RelayAddress(uid), CancellationToken.None).Wait();
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[rtm] no relay: " + e.GetBaseException().Message);
+                return;
+            }
+            relay = socket;
+            if (channel != null)
+                Send("J " + channel);
+            Task.Run(() => Receive(socket));
             OnConnectionStateChanged?.Invoke(Connected, LoginSuccess);
         }
 
         public void EndSession()
         {
             LeaveChannel();
-            LoggedIn = false;
+            relay?.Abort();
+            relay = null;
         }
 
         public void JoinChannel(string channelName)
         {
-            Channel = channelName;
-            JoinChannelSuccess?.Invoke(Uid);
+            channel = channelName;
+            Send("J " + channelName);
+            JoinChannelSuccess?.Invoke(uid);
         }
 
-        public void LeaveChannel() => Channel = null;
+        public void LeaveChannel()
+        {
+            channel = null;
+            Send("L");
+        }
 
         public uint sendMessage(string message)
         {
-            var sent = Record(Channel, null, message);
-            onSendChannelMessageResult?.Invoke(sent.MessageId, 0);
+            Send("C " + message);
+            onSendChannelMessageResult?.Invoke((uint)Interlocked.Increment(ref lastMessageId), 0);
             return 0;
         }
 
         public uint sendMessageToPeer(uint peerId, string message, int option = 0)
         {
-            var sent = Record(null, peerId, message);
-            onSendMessageResult?.Invoke(sent.MessageId, 0);
+            Send("P " + peerId + " " + message);
+            onSendMessageResult?.Invoke((uint)Interlocked.Increment(ref lastMessageId), 0);
             return 0;
         }
-
-        RtmMessage Record(string channel, uint? peer, string text)
-        {
-            var sent = new RtmMessage { Channel = channel, Peer = peer, Text = text };
-            lock (Sent)
-            {
-                sent.MessageId = ++lastMessageId;
-                Sent.Add(sent);
-            }
-            return sent;
-        }
-
-        /// <summary>A message from another user in the joined channel arrives.</summary>
-        public void DeliverChannelMessage(uint fromUid, string message) =>
-            onMessageReceived?.Invoke(fromUid, message, ServerTime());
 
         /// <summary>A message from another user to this one arrives.</summary>
         public void DeliverPeerMessage(uint fromUid, string message) =>
             onMessageReceivedFromPeer?.Invoke(fromUid, message, ServerTime());
 
         static uint ServerTime() => (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        // The relay is rtm/{user id} on the app's backend (App.ApiBackendUrl, read from the app where it keeps it).
+        static Uri RelayAddress(uint uid)
+        {
+            var backend = (string)Type.GetType("Voice.App, Voice")?.GetField("ApiBackendUrl")?.GetValue(null);
+            var address = new UriBuilder(new Uri(new Uri(backend), "rtm/" + uid));
+            address.Scheme = address.Scheme == "https" ? "wss" : "ws";
+            return address.Uri;
+        }
+
+        // Frames go out one after another, in the order they were sent.
+        void Send(string frame)
+        {
+            var socket = relay;
+            if (socket == null)
+                return;
+            var bytes = new ArraySegment<byte>(Encoding.UTF8.GetBytes(frame));
+            lock (this)
+                sending = sending.ContinueWith(_ => socket.SendAsync(bytes, WebSocketMessageType.Text, true, CancellationToken.None)).Unwrap();
+        }
+
+        // "P from text" from a user to this one, "C from text" in the channel joined; until the session ends.
+        async Task Receive(ClientWebSocket socket)
+        {
+            var buffer = new byte[64 * 1024];
+            var frame = new MemoryStream();
+            try
+            {
+                while (true)
+                {
+                    var part = await socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                    if (part.MessageType == WebSocketMessageType.Close)
+                        return;
+                    frame.Write(buffer, 0, part.Count);
+                    if (!part.EndOfMessage)
+                        continue;
+                    var parts = Encoding.UTF8.GetString(frame.ToArray()).Split(new[] { ' ' }, 3);
+                    frame.SetLength(0);
+                    try
+                    {
+                        if (parts[0] == "P")
+                            DeliverPeerMessage(uint.Parse(parts[1]), parts[2]);
+                        else
+                            onMessageReceived?.Invoke(uint.Parse(parts[1]), parts[2], ServerTime());
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("[rtm] " + e);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // The session ended or the server went away.
+            }
+        }
     }
 }
