@@ -40,7 +40,7 @@ namespace VoiceServer
         public static void Map(WebApplication app)
         {
             app.UseWebSockets();
-            app.Map("/rtm/{uid:int}", async (int uid, HttpContext context, RtmRelay relay, IHostApplicationLifetime lifetime) =>
+            app.Map("/rtm/{uid:int}", async (int uid, HttpContext context, RtmRelay relay, Store store, IHostApplicationLifetime lifetime) =>
             {
                 if (!context.WebSockets.IsWebSocketRequest)
                 {
@@ -48,15 +48,18 @@ namespace VoiceServer
                     return;
                 }
                 using var socket = await context.WebSockets.AcceptWebSocketAsync();
-                await relay.Serve(new Phone { Uid = uid, Socket = socket }, lifetime.ApplicationStopping);
+                await relay.Serve(new Phone { Uid = uid, Socket = socket }, store, lifetime.ApplicationStopping);
             });
         }
 
-        // The phone's frames, until it goes away or the server stops.
-        async Task Serve(Phone phone, CancellationToken stopping)
+        // The phone's frames, until it goes away or the server stops. Staff first in line who come online are offered the waiting room.
+        async Task Serve(Phone phone, Store store, CancellationToken stopping)
         {
             lock (phones)
                 phones.Add(phone);
+            lock (store.Gate)
+                if (store.CsQueue.FirstOrDefault() == phone.Uid)
+                    OfferWaitingRoom(store);
             var buffer = new byte[64 * 1024];
             var frame = new MemoryStream();
             try
@@ -111,26 +114,27 @@ namespace VoiceServer
 
         static int Now() => (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
-        /// <summary>The first staff member in line (CsQueue) is offered the premium room that waits longest (BossQueue):
+        /// <summary>The first staff member in line (CsQueue) is offered the open premium room that waits longest (BossQueue):
         /// a hidden order notice naming the room, which BossOrdersNullPage shows as the new-order popup (接单).</summary>
         public void OfferWaitingRoom(Store store)
         {
-            if (store.BossQueue.Count > 0 && store.CsQueue.Count > 0)
+            var waiting = store.BossQueue.FirstOrDefault(id => store.OrderRooms.TryGetValue(id, out var room) && !room.Closed);
+            if (waiting > 0 && store.CsQueue.Count > 0)
                 ToPeer(store.CsQueue[0], Backend, Payload(new ChatMessage
                 {
                     user_id = Backend, to_user_id = store.CsQueue[0], msg_type = 0, room = "0", create_time = Now(),
-                    content = new MessageContent { type = "BODY_TYPE_ORDER_NOTIFICATION", extra = store.BossQueue[0].ToString() },
+                    content = new MessageContent { type = "BODY_TYPE_ORDER_NOTIFICATION", extra = waiting.ToString() },
                 }));
         }
 
         /// <summary>A system order is pushed to the companions with an approved skill of its game (the boss aside): an order
-        /// push (订单推送) naming the room, whose 我要抢单 grabs it.</summary>
+        /// push (订单推送) naming the room, whose 我要抢单 grabs it; after display_time (10 minutes) the app shows it 已过期.</summary>
         public void PushSystemOrder(Store store, OrderRoom room, string desc)
         {
             foreach (var skill in store.Skills.Where(k => k.hobby_id == room.hb_id && k.isaudit == 1 && k.user_id != room.BossId).GroupBy(k => k.user_id).Select(g => g.First()))
-                ToPeer(skill.user_id, Backend, Payload(new ChatMessage
+                ToPeer(skill.user_id, Backend, Payload(new
                 {
-                    user_id = room.BossId, to_user_id = skill.user_id, msg_type = 3, room = "0", create_time = Now(),
+                    user_id = room.BossId, to_user_id = skill.user_id, msg_type = 3, room = "0", create_time = Now(), display_time = 600,
                     content = new MessageContent { type = "BODY_TYPE_ACCOMPANY_SYSTEM_ORDER", title = skill.hobby_name ?? "", content = desc ?? "", link = skill.hobby_icon ?? "", extra = room.room_id.ToString() },
                 }));
         }

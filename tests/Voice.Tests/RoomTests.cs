@@ -218,14 +218,7 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
                 Assert.Contains(me.user_id, fixture.Store.CsQueue);
 
-            // The server's order notice (a hidden message naming the waiting room) offers the room: 接单 takes it.
-            var notice = new MessageData
-            {
-                User_id = 1000, To_user_id = me.user_id, Msg_type = Voice.Services.MessageService.MESSAGE_TYPE_HIDDEN, Room = "0", Create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
-                Content = new MessageBody { Type = "BODY_TYPE_ORDER_NOTIFICATION", Content = "", Title = "", Link = "", Fragment = "", Extra = roomId.ToString() },
-            };
-            UiThread.Run(() => ((Xamarin.Agora.Full.Forms.AgoraServiceRTM)Xamarin.Agora.Full.Forms.AgoraServiceRTM.Current)
-                .DeliverPeerMessage(1000, Voice.Helpers.Helper.EncodeBase64(Newtonsoft.Json.JsonConvert.SerializeObject(notice), "utf-8")));
+            // The server offers the waiting room to the first staff member in line (a hidden order notice through the RTM relay): 接单 takes it.
             SignedIn.WaitFor(phone, "page: ActionPopPage");
             SignedIn.Pause();
             phone.Tap("接单");
