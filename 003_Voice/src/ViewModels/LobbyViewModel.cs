@@ -515,7 +515,8 @@ namespace Voice.ViewModels
         {
             if (message?.Content == null)
                 return null;
-            var data = new MessageData(message);
+            // A line received through the channel carries the sender's name and avatar: keep them.
+            var data = message as MessageData ?? new MessageData(message);
             var from = GetUserNameAvatar(message.User_id);
             if (string.IsNullOrEmpty(data.User_name))
                 data.User_name = from.name;
