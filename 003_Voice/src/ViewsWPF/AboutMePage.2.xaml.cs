@@ -295,5 +295,151 @@ namespace Voice.ViewsWPF
         {
             sexselect.IsVisible = true;
         }
+
+        /// <summary>
+        /// Each access returns a new DataTemplate, and each card it creates gets its own tap
+        /// recognizer and bindings.
+        /// </summary>
+        public DataTemplate HobbyTemplate => new DataTemplate(CreateHobbyItem);
+
+        /// <summary>
+        /// Builds one hobby card, 210 by 140: a 90-high picture above a 50-high row holding the
+        /// icon, name, price, unit and order count.
+        /// </summary>
+        View CreateHobbyItem()
+        {
+            var frame = new Frame
+            {
+                Padding = new Thickness(0),
+                IsClippedToBounds = true,
+                Margin = new Thickness(0, 0, 20, 16),
+                HasShadow = false,
+                WidthRequest = 210,
+                BackgroundColor = Color.White,
+                HeightRequest = 140,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                CornerRadius = 8
+            };
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += hobbyOrder_Tapped;
+            // The tapped item itself becomes the command parameter, so hobbyOrder_Tapped can read
+            // which hobby was tapped from the recognizer.
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            frame.GestureRecognizers.Add(tap);
+
+            var card = new StackLayout
+            {
+                Spacing = 0,
+                WidthRequest = 210,
+                HeightRequest = 140
+            };
+
+            var hobbyImage = new Image
+            {
+                Aspect = Aspect.AspectFill,
+                WidthRequest = 210,
+                HeightRequest = 90
+            };
+            hobbyImage.SetBinding(Image.SourceProperty, new Binding("hobby_img"));
+            card.Children.Add(hobbyImage);
+
+            var bottom = new StackLayout
+            {
+                Spacing = 0,
+                Orientation = StackOrientation.Horizontal,
+                HeightRequest = 50
+            };
+
+            var hobbyIcon = new Image
+            {
+                Aspect = Aspect.AspectFit,
+                HeightRequest = 36,
+                WidthRequest = 36,
+                Margin = new Thickness(4, 7),
+                VerticalOptions = LayoutOptions.Center
+            };
+            hobbyIcon.SetBinding(Image.SourceProperty, new Binding("hobby_icon"));
+            bottom.Children.Add(hobbyIcon);
+
+            var details = new StackLayout
+            {
+                Spacing = 0,
+                Margin = new Thickness(0, 7)
+            };
+
+            var priceRow = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                Spacing = 0,
+                WidthRequest = 150
+            };
+
+            var nameLabel = new Label
+            {
+                FontSize = 14,
+                TextColor = Color.FromRgb(20, 20, 24),
+                FontAttributes = FontAttributes.Bold
+            };
+            nameLabel.SetBinding(Label.TextProperty, new Binding("hobby_name"));
+            priceRow.Children.Add(nameLabel);
+
+            var priceLabel = new Label
+            {
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                FontSize = 14,
+                TextColor = Color.FromRgb(255, 106, 87),
+                FontAttributes = FontAttributes.Bold
+            };
+            priceLabel.SetBinding(Label.TextProperty, new Binding("hobby_price"));
+            priceRow.Children.Add(priceLabel);
+
+            var unitLabel = new Label
+            {
+                FontSize = 14,
+                TextColor = Color.FromRgb(255, 106, 87),
+                FontAttributes = FontAttributes.Bold
+            };
+            // The currency character is put before the unit, so a unit of "小时" shows as "币小时"
+            // right after the price.
+            unitLabel.SetBinding(Label.TextProperty, new Binding("hobby_unit", stringFormat: "币{0}"));
+            priceRow.Children.Add(unitLabel);
+
+            details.Children.Add(priceRow);
+
+            var countRow = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                Spacing = 0,
+                WidthRequest = 150
+            };
+
+            // This label is left empty and unbound; it fills the left side of the row so the count
+            // sits at the right end.
+            var infoLabel = new Label
+            {
+                Text = "",
+                FontSize = 12,
+                TextColor = Color.FromRgb(151, 151, 159)
+            };
+            countRow.Children.Add(infoLabel);
+
+            var countLabel = new Label
+            {
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                FontSize = 12,
+                TextColor = Color.FromRgb(151, 151, 159)
+            };
+            // The count is wrapped in text, so a bill_count of 5 shows as "接单5次".
+            countLabel.SetBinding(Label.TextProperty, new Binding("bill_count", stringFormat: "接单{0}次"));
+            countRow.Children.Add(countLabel);
+
+            details.Children.Add(countRow);
+            bottom.Children.Add(details);
+            card.Children.Add(bottom);
+
+            frame.Content = card;
+            return frame;
+        }
     }
 }

@@ -5,8 +5,6 @@ using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugins.Toast;
-using Voice.CustomRenders;
-using Voice.Request;
 using Xam.Plugin.TabView;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -23,21 +21,8 @@ namespace Voice.ViewsWPF
     /// <summary>
     /// 木得需求的老板单
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BossOrdersNullPage : ContentPage
     {
-       
-        /// <summary>
-        /// Does not call base.OnAppearing, so any appearing logic in ContentPage is skipped here.
-        /// </summary>
-        protected override void OnAppearing()
-        {
-           
-            // A fresh view model is built on every appearance, so data reloads each time the page
-            // shows and earlier state is dropped.
-            BindingContext = new NeedDatasViewModel();
-        }
-
         private DataTemplate CreateContentLabelTemplate()
         {
             // The factory runs once per item, so each item gets its own Label rather than sharing

@@ -1,33 +1,19 @@
 using ImageCircle.Forms.Plugin.Abstractions;
 using System.Windows.Input;
-using Voice.Business;
 using Voice.Controls;
-using Voice.Entity;
-using Voice.Helper;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 
-using Voice.Class;
 using Voice.Interface;
-using Voice.Manager;
-using Voice.ViewModel;
 using Voice.Controls.Touch;
 using Voice.ViewsWPF.Parts;
 using FFImageLoading.Forms;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatPage : ContentPage
     {
-        private DataTemplate CreateEmojiTemplate()
-        {
-            // Each call to the factory builds a new item, so every row gets its own touch effect
-            // and tap recognizer and shares no view state.
-            return new DataTemplate(CreateEmojiItem);
-        }
-
         private View CreateEmojiItem()
         {
             var item = new StackLayout

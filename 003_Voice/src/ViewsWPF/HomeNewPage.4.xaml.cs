@@ -38,7 +38,7 @@ Transformations =
 								{ new Frame {HasShadow = false,IsClippedToBounds = true,Padding = new Thickness(6, 0),Margin = new Thickness(4, 0, 0, 0),VerticalOptions = LayoutOptions.Center,CornerRadius = 7,BackgroundColor = Color.FromRgb(247, 26, 114),HeightRequest = 14, 
 									Content = new Label{Text = "神秘人",Margin = new Thickness(12, 0, 0, 0),FontSize = 10,TextColor = Color.White,VerticalOptions = LayoutOptions.Center,VerticalTextAlignment = TextAlignment.Center}},
 									Constraint.Constant(0), Constraint.Constant(3) },
-								new Image { BackgroundColor = Color.Transparent,Source = "Assets/Naming_Week02.png", HeightRequest = 20, WidthRequest = 20, Aspect = Aspect.AspectFit},
+								{ new Image { BackgroundColor = Color.Transparent,Source = "Assets/Naming_Week02.png", HeightRequest = 20, WidthRequest = 20, Aspect = Aspect.AspectFit}, (Constraint)null },
 							},
 							
 						},

@@ -1,65 +1,22 @@
 using System;
 using System.Xml.Serialization;
 using System.Net.Http;
-using System.Web.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Microsoft.AspNetCore.SignalR.Client;
 using FFImageLoading.Forms;
-using Voice.Extends;
-using Voice.Entity;
 using Voice.CustomCellsWPF;
-using Voice.NavPages;
-using Voice.ControlModels;
-using Voice.States;
-using Voice.ZLIB;
 using Rg.Plugins.Popup.Extensions;
 using Newtonsoft.Json;
 
 namespace Voice.ViewsWPF
 {
-	[QueryProperty ("User_id", "user_id")]
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class HomePage : ContentPage
 	{
-		public HomePage ()
-		{
-			InitializeComponent ();
-			root.BindingContext = new ControlModels.HomePageModel();
-			root.ItemSelected += Root_ItemSelected;
-			message_home_title.Text = System.Web.HttpUtility.UrlDecode(Voice_UserModel.user_name);
-		}
-
-        /// <summary>
-        /// 处理当前页面的传值
-        /// </summary>
-        string user_id;
-        public string User_id
-        {
-            set
-            {
-                if (value != null)
-                {
-                    user_id = Uri.UnescapeDataString(value);
-                }
-            }
-        }
-
-
         //添加item里面的点击菜单
         private void Root_ItemSelected (object sender, SelectedItemChangedEventArgs e)
 		{
 			((ListView)sender).SelectedItem = null;
-		}
-
-		/// <summary>
-		/// 当前页面弹出的css菜单
-		/// </summary>
-		/// <param name="sender">Sender.</param>
-		/// <param name="e">Event Arguments.</param>
-		async void Message_Click(object sender, EventArgs e) 
-		{
-			await Navigation.PushAsync (new NewMessagePage());
 		}
 
 		/// <summary>

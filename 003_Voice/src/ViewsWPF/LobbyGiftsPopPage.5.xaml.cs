@@ -20,11 +20,6 @@ namespace Voice.ViewsWPF {
         /// </summary>
         private static readonly Color TileColor = Color.FromRgb (25, 26, 29);
 
-        private DataTemplate CreateGiftItemTemplate ()
-        {
-            return new DataTemplate (() => CreateItemFrame ("product_img", TouchEffect_TouchAction));
-        }
-
         private DataTemplate CreateLotteryItemTemplate ()
         {
             // Lottery items hold the image one level down, under ProductData, so their path

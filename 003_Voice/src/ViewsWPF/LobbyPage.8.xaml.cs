@@ -234,6 +234,99 @@ namespace Voice.ViewsWPF
 
             return image;
         }
+
+        private DataTemplate CreateEmojiTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var layout = new StackLayout
+                {
+                    Spacing = 0,
+                    VerticalOptions = LayoutOptions.Center
+                };
+
+                var tap = new TapGestureRecognizer();
+                tap.Tapped += Emoji_Tapped;
+                // "." binds the item itself, not one of its properties.
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+                layout.GestureRecognizers.Add(tap);
+
+                var emoji = new Controls.EmojiView
+                {
+                    WidthRequest = 36,
+                    HeightRequest = 36
+                };
+                // The label text binds to the item itself, so each entry is shown as an emoji
+                // glyph.
+                emoji.SetBinding(Label.TextProperty, ".");
+                layout.Children.Add(emoji);
+
+                return layout;
+            });
+        }
+
+        private DataTemplate CreateCustomEmojiTemplate()
+        {
+            return new DataTemplate(BuildCustomEmojiItem);
+        }
+
+        private DataTemplate CreateCircleEmojiTemplate()
+        {
+            // The circle grid and the custom list share one item layout.
+            return new DataTemplate(BuildCustomEmojiItem);
+        }
+
+        private object BuildCustomEmojiItem()
+        {
+            var layout = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = Color.Transparent,
+                WidthRequest = 72,
+                VerticalOptions = LayoutOptions.Center,
+                Padding = new Thickness(0, 0, 0, 6)
+            };
+
+            // Capture keeps the touch events on this layout even after the finger moves off it, so
+            // Released still arrives.
+            var touch = new Controls.Touch.TouchEffect { Capture = true };
+            touch.TouchAction += TouchEffect_TouchAction;
+            layout.Effects.Add(touch);
+
+            var icon = new CachedImage
+            {
+                WidthRequest = 60,
+                HeightRequest = 60,
+                BackgroundColor = Color.Gold,
+                Aspect = Aspect.AspectFit,
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            // Items must expose "icon", "path" and "name" for this layout to fill.
+            icon.SetBinding(CachedImage.SourceProperty, "icon");
+
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += Emoji_Custom_Tapped;
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, "path");
+            icon.GestureRecognizers.Add(tap);
+            layout.Children.Add(icon);
+
+            var name = new Label
+            {
+                HeightRequest = 14,
+                FontSize = 12,
+                TextColor = Color.FromHex("#E7EAF0"),
+                WidthRequest = 70,
+                VerticalTextAlignment = TextAlignment.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.EndAndExpand
+            };
+            name.SetBinding(Label.TextProperty, "name");
+            layout.Children.Add(name);
+
+            return layout;
+        }
     }
 
 }

@@ -2,21 +2,14 @@ using System.Net.Http;
 using FFImageLoading.Forms;
 using Voice.Models;
 using Voice.ViewModels;
-using Voice.ViewModels.UserCenter;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyVipPage : ContentPage
     {
-        public MyVipPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Each read of this property builds a new DataTemplate; CreateVipItemView runs once per
         /// card it inflates, so every card gets its own views and tap recognizer.

@@ -3,7 +3,6 @@ using FFImageLoading.Forms;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
-using Voice.Tools;
 
 namespace Voice.ViewsWPF
 {
@@ -13,7 +12,7 @@ namespace Voice.ViewsWPF
         /// Builds the card template for one tier; each realised item gets its own frame, gesture
         /// and labels, so nothing here is shared between cards.
         /// </summary>
-        private DataTemplate CreateVipItemTemplate()
+        private DataTemplate CreateApproachIconListTemplate()
         {
             return new DataTemplate(() =>
             {

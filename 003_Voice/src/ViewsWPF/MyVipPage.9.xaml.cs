@@ -8,20 +8,13 @@ using FFImageLoading.Forms;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("ViewsWPF\\MyVipPage.xaml")]
     public partial class MyVipPage : ContentPage
     {
-	public MyVipPage ()
-	{
-		InitializeComponent ();
-	}
-
         /// <summary>
         /// Builds the card layout for one tier in code, binding UImage, Title, Explain and Vip from
         /// the item.
         /// </summary>
-        private DataTemplate CreateVipItemTemplate()
+        private DataTemplate CreateApproachIconList2Template()
         {
             // The factory runs once per item, so each card gets its own frame, labels and gesture
             // recognizer; nothing is shared between cards.

@@ -295,7 +295,7 @@ namespace Voice.ViewsWPF
                 new Setter { Property = Image.SourceProperty, Value = ImageSource.FromFile("Assets/Naming_Year02.png") }));
             // Added without constraints, the icon also lands at the origin. Being added last, it
             // draws above the tag frame.
-            namingTypeLayout.Children.Add(namingTypeImage);
+            namingTypeLayout.Children.Add(namingTypeImage, (Constraint)null);
             nameLayout.Children.Add(namingTypeLayout);
             infoLayout.Children.Add(nameLayout);
 

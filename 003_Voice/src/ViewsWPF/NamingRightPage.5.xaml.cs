@@ -1,23 +1,15 @@
 using System;
 using FFImageLoading.Forms;
 using Voice.Models;
-using Voice.Services.Navigation;
 using Voice.ViewModels;
 using Voice.Views;
-using Voice.Views.Customs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NamingRightPage : ContentPage
 	{
-        public NamingRightPage ()
-		{
-			InitializeComponent ();
-		}
-
         private sealed partial class NamingItemTemplate
         {
             /// <summary>

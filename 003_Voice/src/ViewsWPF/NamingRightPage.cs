@@ -4,14 +4,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NamingRightPage : ContentPage
     {
-        public NamingRightPage()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// 竞价记录列表的条目模板
         /// </summary>

@@ -1,8 +1,6 @@
 using System;
 using FFImageLoading.Forms;
-using Voice.Api;
 using Voice.Controls;
-using Voice.Cropper.Forms;
 using Voice.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -11,18 +9,12 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrderCenterAcceptPage : ContentPage
     {
         private static readonly Color DarkTextColor = Color.FromHex("#141418");
         private static readonly Color GrayTextColor = Color.FromHex("#97979F");
         private static readonly Color BorderGrayColor = Color.FromHex("#E7EAF0");
         private static readonly Color AccentBlueColor = Color.FromHex("#2C9EFF");
-
-        public OrderCenterAcceptPage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds one new cell per call with its own views, triggers and name scope. Every binding

@@ -333,7 +333,7 @@ namespace Voice.ViewsWPF
             };
             // Registers the review box in this cell's scope; lookups by "comments" must start from
             // a view inside this cell to reach this row's box.
-            nameScope.RegisterName("comments", commentsFrame);
+            ((INameScope)nameScope).RegisterName("comments", commentsFrame);
 
             var commentsBody = new StackLayout { Spacing = 0 };
             // The 568 width plus 24 margins on each side gives the 616 box width.

@@ -1,20 +1,13 @@
 using Plugins.Toast;
 using Voice.Models;
-using Voice.Tools;
 using Voice.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SkillsSpecificationsPage : ContentPage
     {
-        public SkillsSpecificationsPage()
-        {
-            InitializeComponent();
-		}
-
         /// <summary>
         /// Builds the layout for one review entry. Bindings resolve against each item's
         /// BindingContext, so items need user_id, create_time and content properties.

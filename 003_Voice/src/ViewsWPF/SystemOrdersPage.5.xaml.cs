@@ -5,14 +5,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SystemOrdersPage : ContentPage
     {
-        public SystemOrdersPage ()
-		{
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the per-entry template: a 110-wide column holding a hidden user-id label, an
         /// 80-high avatar stack and the nickname row. Each call of the factory makes a fresh set of
