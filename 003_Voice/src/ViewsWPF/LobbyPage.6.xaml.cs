@@ -19,9 +19,5 @@ namespace Voice.ViewsWPF
                 topLayout.Margin = new Thickness(0, 40, 0, App.DeviceBottomOffset);
             }
         }
-
-        private void Setting_BindingContextChanged(object sender, EventArgs e)
-        {
-        }
     }
 }

@@ -409,5 +409,9 @@ namespace Voice.ViewsWPF
 
        
        
+
+        private void Setting_BindingContextChanged(object sender, EventArgs e)
+        {
+        }
     }
 }

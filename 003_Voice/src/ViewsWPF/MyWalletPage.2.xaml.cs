@@ -1,17 +1,11 @@
 using System;
 using Acr.UserDialogs;
 using ImageCircle.Forms.Plugin.Abstractions;
-using Voice.DataHepler;
-using Voice.Model;
-using Voice.ModelHepler;
-using Voice.Paramters;
-using Voice.Service.Rong;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.ViewsWPF
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyWalletPage : ContentPage
     {
         AbsoluteLayout money;
@@ -32,20 +26,6 @@ namespace Voice.ViewsWPF
         Frame quanDetail;
         ContentView quan_content;
         AbsoluteLayout quanView;
-
-        public MyWalletPage()
-        {
-            InitializeComponent();
-            Title = "我的钱包";
-            Shell.SetTabBarIsVisible(this, false);
-
-            // DependencyService.Get resolves the platform's IHudService implementation. That
-            // implementation is registered per platform, not in this file.
-            DependencyService.Get<IHudService>().Init();
-
-            NavigationPage.SetBackButtonTitle(this, "返回");
-
-        }
 
         /// <summary>
         /// Builds the whole visual tree in code. It must run before any handler fires, because the
@@ -699,34 +679,6 @@ namespace Voice.ViewsWPF
             };
         }
 
-        /// <summary>
-        /// Data for the bindings (wallet.balance, wallet.balance_income, CouponCount) comes only
-        /// from BindingContext. That context is not set here.
-        /// </summary>
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-        }
-
-        /// <summary>
-        /// Shell navigation calls are not awaited. The handler returns before the target page is
-        /// shown.
-        /// </summary>
-        void BillAll_Tapped(Object sender, EventArgs e)
-        {
-            Shell.Current.GoToAsync("Current/BillAllView");
-        }
-
-        private async void Earnings_Tapped(System.Object sender, System.EventArgs e)
-        {
-            Shell.Current.GoToAsync("Current/EarningsView");
-        }
-
-        void btnWithdraw_Clicked(System.Object sender, System.EventArgs e)
-        {
-            Shell.Current.GoToAsync("Current/WithdrawView");
-        }
-
 
         /// <summary>
         /// The On and Off handlers only toggle IsVisible. Showing a panel does not hide the others,
@@ -737,29 +689,9 @@ namespace Voice.ViewsWPF
             withdrawDetail.IsVisible = true;
         }
 
-        void WithdrawOff_Tapped(System.Object sender, System.EventArgs e)
-        {
-            withdrawDetail.IsVisible = false;
-        }
-
         void EarningsOn_Tapped(System.Object sender, System.EventArgs e)
         {
             earningsDetail.IsVisible = true;
-        }
-
-        void EarningsOff_Tapped(System.Object sender, System.EventArgs e)
-        {
-            earningsDetail.IsVisible = false;
-        }
-
-        void BtnCharge_Clicked(System.Object sender, System.EventArgs e)
-        {
-            Shell.Current.GoToAsync("Current/TopUpView");
-        }
-
-        void Money_Tapped(System.Object sender, System.EventArgs e)
-        {
-            moneyDetail.IsVisible = true;
         }
 
         void MoneyOff_Tapped(System.Object sender, System.EventArgs e)
@@ -772,70 +704,14 @@ namespace Voice.ViewsWPF
             refundDetail.IsVisible = true;
         }
 
-        void RefundOff_Tapped(System.Object sender, System.EventArgs e)
-        {
-           refundDetail.IsVisible = false;
-        }
-
-        /// <summary>
-        /// Same effect as refundView_Tapped. The refund link in the balance header is wired to this
-        /// one.
-        /// </summary>
-        void Refund_Tapped(System.Object sender, System.EventArgs e)
-        {
-            refundDetail.IsVisible = true;
-        }
-
-        /// <summary>
-        /// Hides the refund panel, like RefundOff_Tapped. It is attached to the collapse bar of the
-        /// earnings list panel.
-        /// </summary>
-        void DetailOff_Tapped(System.Object sender, System.EventArgs e)
-        {
-            refundDetail.IsVisible = false;
-        }
-
-        /// <summary>
-        /// Attached to the coupon panel's own collapse bar, so tapping it sets the panel visible
-        /// rather than hiding it.
-        /// </summary>
-        void Quan_Tapped(System.Object sender, System.EventArgs e)
-        {
-            quanDetail.IsVisible = true;
-        }
-
         void DetailQuanOff_Tapped(System.Object sender, System.EventArgs e)
         {
             quanDetail.IsVisible = false;
         }
 
-        void quanlist_Tapped(System.Object sender, System.EventArgs e)
-        {
-            Shell.Current.GoToAsync("Current/MyVoucher");
-        }
-
         void MyCoin_Tapped(System.Object sender, System.EventArgs e)
         {
             Shell.Current.GoToAsync("Current/S6PayHistory");
-        }
-
-        void BtnClose(Object sender, EventArgs e)
-        {
-            // ".." pops one level off the Shell navigation stack. The true argument animates the
-            // transition.
-            Shell.Current.GoToAsync("..",true);
-        }
-
-        /// <summary>
-        /// Attached to the first icon in the side panel.
-        /// </summary>
-        void BtnMin(Object sender, EventArgs e)
-        {
-            Shell.Current.GoToAsync("Current/MessagePush");
-        }
-        void Coupon_Tapped(System.Object sender, System.EventArgs e)
-        {
-            Shell.Current.GoToAsync("Current/CouponView");
         }
     }
 
