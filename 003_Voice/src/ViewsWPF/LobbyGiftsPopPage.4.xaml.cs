@@ -7,6 +7,8 @@ namespace Voice.ViewsWPF
 	{
 		private sealed partial class alf
 		{
+			internal LobbyGiftsPopPage root;
+
 			internal object LoadDataTemplate()
 			{
 				// Every seat starts at 0.4 opacity; nothing in this template raises it.

@@ -8,6 +8,8 @@ namespace Voice.ViewsWPF
     {
         private sealed partial class VipCardTemplate
         {
+            internal MyVipPage root;
+
             /// <summary>
             /// Builds one card for a tier item; every binding path here resolves against that item.
             /// </summary>
