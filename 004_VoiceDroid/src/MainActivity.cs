@@ -29,6 +29,9 @@ namespace Voice.Droid
             // under uCrop's own request code.
             if (requestCode == 9001)
                 ImagePickerService.Current?.GetImageUri(data, resultCode);
+            // 9000 is the chat picker's camera and gallery request (ImagePickerServiceActivity).
+            if (requestCode == 9000)
+                ImagePickerServiceActivity.SetResult(data, resultCode);
             ImagePickerService.HandleCropRt(requestCode, data);
         }
     }

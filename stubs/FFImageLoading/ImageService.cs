@@ -1,22 +1,5 @@
-// Stand-in for the core of the outside package FFImageLoading (ImageService, its cache and the
-// transformation contract): only what Voice uses. Nothing is downloaded or cached off the phone,
-// so invalidating the cache has nothing to drop.
-using System.Threading.Tasks;
-
-namespace FFImageLoading
-{
-    public interface IImageService
-    {
-        Task InvalidateCacheAsync(FFImageLoading.Cache.CacheType cacheType);
-    }
-
-    public class ImageService : IImageService
-    {
-        public static IImageService Instance { get; } = new ImageService();
-
-        public Task InvalidateCacheAsync(FFImageLoading.Cache.CacheType cacheType) => Task.CompletedTask;
-    }
-}
+// Stand-in for the core of the outside package FFImageLoading (its cache types and the
+// transformation contract): only what Voice uses.
 
 namespace FFImageLoading.Cache
 {

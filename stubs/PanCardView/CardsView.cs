@@ -4,7 +4,6 @@
 // Swipes, animations and the slide show's timer belong to the phone's touch screen: off the phone
 // the card changes when SelectedIndex or SelectedItem is set.
 using System.Collections;
-using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using PanCardView.EventArgs;
 using Xamarin.Forms;
@@ -17,11 +16,6 @@ namespace PanCardView
 
     public class CardsView : AbsoluteLayout
     {
-        /// <summary>A collection that a card view's paging code fills.</summary>
-        public class AsyncObservableCollection<T> : ObservableCollection<T>
-        {
-        }
-
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(
             nameof(ItemsSource), typeof(IList), typeof(CardsView),
             propertyChanged: (b, o, n) => ((CardsView)b).OnItemsSourceChanged(o as IList, n as IList));

@@ -1,5 +1,5 @@
-// Stand-in for the controls of the outside package PanCardView (IndicatorsControl,
-// SwipeContentView): only what Voice uses.
+// Stand-in for the controls of the outside package PanCardView (IndicatorsControl): only what
+// Voice uses.
 using Xamarin.Forms;
 
 namespace PanCardView.Controls
@@ -16,10 +16,5 @@ namespace PanCardView.Controls
             get => (int)GetValue(ToFadeDurationProperty);
             set => SetValue(ToFadeDurationProperty, value);
         }
-    }
-
-    /// <summary>A card's content that can be swiped.</summary>
-    public class SwipeContentView : ContentView
-    {
     }
 }

@@ -1,11 +1,13 @@
-// Stand-in for the outside package Plugin.Permissions: only what Voice uses. It answers as an
-// Android phone whose user has not been asked yet: a permission not granted checks as Denied (as
-// Android reports it) until it is requested; a request is answered by the user with UserAnswer
-// (Granted unless a test sets otherwise), and the answer is kept, so later checks return it.
-// OpenAppSettings prints a line.
-using System;
+// Stand-in for the outside package Plugin.Permissions: only what Voice uses. As on Android, it
+// asks the phone's own permission store (the Android stand-in's ContextCompat/ActivityCompat): a
+// permission is Granted once each Android permission behind it is, else Denied; a request is put
+// to the phone's user, who grants it. OpenAppSettings prints a line.
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using AndroidX.Core.App;
+using AndroidX.Core.Content;
+using Plugin.CurrentActivity;
 using Plugin.Permissions.Abstractions;
 
 namespace Plugin.Permissions.Abstractions
@@ -40,45 +42,44 @@ namespace Plugin.Permissions
 
     public static class CrossPermissions
     {
-        public static IPermissions Current => Device;
-
-        /// <summary>The phone stand-in's permissions; tests may set its UserAnswer.</summary>
-        public static DevicePermissions Device { get; } = new DevicePermissions();
+        public static IPermissions Current { get; } = new DevicePermissions();
     }
 
-    public class DevicePermissions : IPermissions
+    class DevicePermissions : IPermissions
     {
-        readonly Dictionary<Permission, PermissionStatus> answers = new Dictionary<Permission, PermissionStatus>();
+        const string ReadStorage = Android.Manifest.Permission.ReadExternalStorage;
 
-        /// <summary>What the user answers when a permission is requested.</summary>
-        public PermissionStatus UserAnswer { get; set; } = PermissionStatus.Granted;
-
-        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
+        /// <summary>The Android permissions behind each permission the app asks for.</summary>
+        static readonly Dictionary<Permission, string[]> manifestNames = new Dictionary<Permission, string[]>
         {
-            lock (answers)
-                return Task.FromResult(answers.TryGetValue(permission, out var status) ? status : PermissionStatus.Denied);
-        }
+            [Permission.Calendar] = new[] { "android.permission.READ_CALENDAR", "android.permission.WRITE_CALENDAR" },
+            [Permission.Camera] = new[] { Android.Manifest.Permission.Camera },
+            [Permission.Location] = new[] { "android.permission.ACCESS_FINE_LOCATION" },
+            [Permission.LocationWhenInUse] = new[] { "android.permission.ACCESS_FINE_LOCATION" },
+            [Permission.Microphone] = new[] { "android.permission.RECORD_AUDIO" },
+            [Permission.Phone] = new[] { "android.permission.READ_PHONE_STATE" },
+            [Permission.Photos] = new[] { ReadStorage },
+            [Permission.Storage] = new[] { ReadStorage, Android.Manifest.Permission.WriteExternalStorage },
+        };
+
+        static string[] ManifestNames(Permission permission) =>
+            manifestNames.TryGetValue(permission, out var names) ? names : new string[0];
+
+        static PermissionStatus Status(Permission permission) =>
+            ManifestNames(permission).All(name => ContextCompat.CheckSelfPermission(CrossCurrentActivity.Current.AppContext, name) == Android.Content.PM.Permission.Granted)
+                ? PermissionStatus.Granted : PermissionStatus.Denied;
+
+        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) => Task.FromResult(Status(permission));
 
         public Task<PermissionStatus> CheckPermissionStatusAsync<T>() where T : BasePermission, new() =>
             CheckPermissionStatusAsync(new T().Permission);
 
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
         {
-            var result = new Dictionary<Permission, PermissionStatus>();
-            lock (answers)
-            {
-                foreach (var permission in permissions)
-                {
-                    if (!answers.TryGetValue(permission, out var status) || status != PermissionStatus.Granted)
-                    {
-                        status = UserAnswer;
-                        answers[permission] = status;
-                        Console.WriteLine("[permission] " + permission + ": " + status);
-                    }
-                    result[permission] = status;
-                }
-            }
-            return Task.FromResult(result);
+            var asked = permissions.Where(p => Status(p) != PermissionStatus.Granted).SelectMany(ManifestNames).Distinct().ToArray();
+            if (asked.Length > 0)
+                ActivityCompat.RequestPermissions(CrossCurrentActivity.Current.Activity, asked, 0);
+            return Task.FromResult(permissions.Distinct().ToDictionary(p => p, Status));
         }
 
         public async Task<PermissionStatus> RequestPermissionAsync<T>() where T : BasePermission, new()
@@ -90,7 +91,7 @@ namespace Plugin.Permissions
 
         public bool OpenAppSettings()
         {
-            Console.WriteLine("[settings] the app's settings page is opened");
+            System.Console.WriteLine("[settings] the app's settings page is opened");
             return true;
         }
     }

@@ -29,9 +29,6 @@ namespace Rg.Plugins.Popup.Services
     public static class PopupNavigation
     {
         public static IPopupNavigation Instance { get; set; } = new PopupStackNavigation();
-
-        /// <summary>The older static form of Instance.PopAsync.</summary>
-        public static Task PopAsync(bool animate = true) => Instance.PopAsync(animate);
     }
 
     class PopupStackNavigation : IPopupNavigation

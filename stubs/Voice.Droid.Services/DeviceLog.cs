@@ -30,15 +30,5 @@ namespace Voice.Droid.Services
                 return dir;
             }
         }
-
-        /// <summary>The small blank picture that the pickers hand back, copied into the data folder.</summary>
-        public static string BlankImagePath()
-        {
-            var path = Path.Combine(DataDir, "picked.png");
-            using (var res = typeof(DeviceLog).Assembly.GetManifestResourceStream("Voice.Droid.Services.blank.png"))
-            using (var file = File.Create(path))
-                res.CopyTo(file);
-            return path;
-        }
     }
 }

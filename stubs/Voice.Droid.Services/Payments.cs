@@ -37,7 +37,12 @@ namespace Voice.Droid.Services
             Device.BeginInvokeOnMainThread(() => payResult?.Invoke(false));
         }
 
-        public void WXLaunchMini(int miniprogramType, string appid, string ghid, string path) => DeviceLog.Record("wechat mini program " + path);
+        /// <summary>The mini program that would pay: nothing pays, the payment comes back not paid.</summary>
+        public void WXLaunchMini(int miniprogramType, string appid, string ghid, string path)
+        {
+            DeviceLog.Record("wechat mini program " + path);
+            Device.BeginInvokeOnMainThread(() => payResult?.Invoke(false));
+        }
     }
 
     public class InAppPurchase : IIAP

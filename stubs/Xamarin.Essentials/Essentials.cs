@@ -1,8 +1,7 @@
 // Stand-in for the outside package Xamarin.Essentials, whose off-device build throws for the
 // members Voice uses: the phone stand-in's device. It reports an Android phone on the Internet,
-// takes its screen from Xamarin.Forms' Device.Info, keeps the clipboard in memory (a test may set
-// it), and opens no browser: Browser.OpenAsync prints the address and keeps it in Browser.Opened.
-// Vibration does nothing.
+// keeps the clipboard in memory (a test may set it), and opens no browser: Browser.OpenAsync
+// prints the address and keeps it in Browser.Opened. Vibration does nothing.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -17,7 +16,6 @@ namespace Xamarin.Essentials
 
         public static DevicePlatform Android { get; } = new DevicePlatform("Android");
         public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
-        public static DevicePlatform UWP { get; } = new DevicePlatform("UWP");
         public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
 
         public bool Equals(DevicePlatform other) => name == other.name;
@@ -94,28 +92,5 @@ namespace Xamarin.Essentials
             Console.WriteLine("[browser] " + uri);
             return Task.FromResult(true);
         }
-    }
-
-    public readonly struct DisplayInfo
-    {
-        public DisplayInfo(double width, double height, double density)
-        {
-            Width = width;
-            Height = height;
-            Density = density;
-        }
-
-        /// <summary>Pixels.</summary>
-        public double Width { get; }
-        /// <summary>Pixels.</summary>
-        public double Height { get; }
-        /// <summary>Pixels per device-independent unit.</summary>
-        public double Density { get; }
-    }
-
-    public static class DeviceDisplay
-    {
-        public static DisplayInfo MainDisplayInfo =>
-            new DisplayInfo(Device.Info.PixelScreenSize.Width, Device.Info.PixelScreenSize.Height, Device.Info.ScalingFactor);
     }
 }

@@ -203,7 +203,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                var _user = await DataStore.GetUserBillEarnpageAsync(0, PageIndex_allBill, pageSize);
+                var _user = await DataStore.GetUserBillEarnpageAsync(0, PageIndex_allBill, pageSize, true);
                 if (_user.Count > 0)
                 {
                     foreach (var user in _user)
@@ -245,7 +245,7 @@ namespace Voice.ViewModels
             {
                 if (type == 1)
                 {
-                    var _user = await DataStore.GetUserBillEarnpageAsync(type, PageIndex_topupBill, pageSize);
+                    var _user = await DataStore.GetUserBillEarnpageAsync(type, PageIndex_topupBill, pageSize, true);
                     if (_user.Count > 0)
                     {
                         foreach (var user in _user)
@@ -265,7 +265,7 @@ namespace Voice.ViewModels
                 }
                 else
                 {
-                    var _user = await DataStore.GetUserBillEarnpageAsync(type, PageIndex_payBill, pageSize);
+                    var _user = await DataStore.GetUserBillEarnpageAsync(type, PageIndex_payBill, pageSize, true);
                     if (_user.Count > 0)
                     {
                         foreach (var user in _user)

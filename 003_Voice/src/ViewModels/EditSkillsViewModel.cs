@@ -175,7 +175,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                await DataStore.ChangeSkillSwitchAsync(switchon, hobby_id);
+                await DataStore.ChangeSkillSwitchAsync(switchon, hobby_id, true);
             }
             catch (Exception ex)
             {

@@ -116,8 +116,9 @@ namespace Voice.Views
             else
                 btnSex.Text = "♂" + Helpers.Helper.GetAgeByBirthdate(Helpers.Helper.GetDateTimeFromUnixTime(userDynamic.birthdate)).ToString();
             btnVip.Text = "V" + userDynamic.vip_level;
-            // The Uri constructor throws when avatar_url is null or not an absolute URI.
-            imgbtnHeader.Source = ImageSource.FromUri(new Uri(userDynamic.avatar_url));
+            // An author without an avatar (it is optional at sign-in) shows none; the Uri
+            // constructor throws when avatar_url is not an absolute URI.
+            imgbtnHeader.Source = string.IsNullOrEmpty(userDynamic.avatar_url) ? null : ImageSource.FromUri(new Uri(userDynamic.avatar_url));
             lbHobbyname.Text = userDynamic.hb_name;
             lbHobbyprice.Text = userDynamic.hb_unit;
             lbDynamicTxt.Text = userDynamic.dynamic_txt;

@@ -261,7 +261,7 @@ namespace Voice.Views
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 HeightRequest = 30
             };
-            AddTapHandler(recommendHeader, ChatRoom_Tapped);
+            AddTapHandler(recommendHeader, ChatRoom_Tapped, "热门");
             var recommendTitle = new StackLayout
             {
                 Spacing = 0,

@@ -33,10 +33,5 @@ namespace Voice.Views
 
         // 语音播放对象
         static Plugin.AudioRecorder.AudioPlayer player = new Plugin.AudioRecorder.AudioPlayer();
-
-        public MatchChatPage()
-        {
-            InitializeComponent();
-        }
     }
 }

@@ -45,10 +45,9 @@ namespace Voice.Views
         public string gameID { get; set; }
         public string groupID { get; set; }
 
-        public MatchChatPage(string _gameID,string _groupID)
+        public MatchChatPage(string _gameID,string _groupID) : this()
         {
             NavigationPage.SetHasNavigationBar(this, false);
-            InitializeComponent();
             chaHeight = 156;
             gameID = _gameID;
             groupID = _groupID;

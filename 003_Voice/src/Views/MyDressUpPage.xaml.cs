@@ -43,6 +43,7 @@ namespace Voice.Views
         public MyDressUpPage()
         {
             InitializeComponent();
+            curImgUrlgod = curImgUrlvip = curImgUrlchip = curImgUrlcardvip = curImgUrlcardchip = curImgUrlchatpopvip = curImgUrlchatpopgod = curImgUrlapproachvip = curImgUrlapproachgod = "";
             // On Android the light status-bar theme is set at construction and again in
             // OnAppearing, so it also applies when returning to this page.
             if (Device.RuntimePlatform == Device.Android)
