@@ -74,8 +74,12 @@ namespace Voice.Tests
             Assert.False(UiThread.Run(() => keyboard.IsSoftInputShown));
         }
 
-        [Fact]
-        public void TheGalleryPictureBecomesTheNewUsersAvatar()
+        // The camera's picture too, on its first pick after the start: the app's permission requests
+        // and the picker's own check read the phone's one permission store.
+        [Theory]
+        [InlineData("相册")]
+        [InlineData("相机")]
+        public void ThePickedPictureBecomesTheNewUsersAvatar(string source)
         {
             var phone = StartVoice();
             var mobile = "139" + (Environment.ProcessId % 10000).ToString("D4") + new Random().Next(10000).ToString("D4");
@@ -92,7 +96,7 @@ namespace Voice.Tests
 
             phone.Tap("httpImgIcon.png");
             SignedIn.WaitFor(phone, "dialog: 请选择 [相机] [相册]");
-            phone.Tap("相册");
+            phone.Tap(source);
 
             string picked = null;
             for (int i = 0; i < 50 && picked == null; i++)

@@ -37,6 +37,7 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("在吗");
             Assert.Contains("page: ChatPage", SignedIn.WaitFor(phone, "在吗"));
+            Assert.Equal("小红", UiThread.Run(() => OnTop<ChatPage>().FindByName<Label>("TopBarTitle").Text));
             phone.Type("ChatEntry", "第一行");
             phone.Tap("发送");
             phone.Type("ChatEntry", "第二行");
@@ -59,10 +60,11 @@ namespace Voice.Tests
         {
             var (phone, me, other) = InAChatWithAGiftOnSale(new Gift { product_id = 61, product_name = "棒棒糖", product_cost = 3, product_swf = "gift/lollipop.json" });
 
-            // A picture from the gallery (its stand-in hands back a blank one), uploaded and sent.
+            // A picture from the phone's gallery (a JPEG), through the Android head's chat picker, uploaded and sent.
             SignedIn.Pause();
             phone.Tap("tabImageIcon.png");
             WaitUntil(() => Sent(me).Count == 1);
+            Assert.EndsWith(".jpg", Sent(me)[0].content.link);
             // A recording: the record button held a little over a second.
             SignedIn.Pause();
             phone.Tap("tabVoiceIcon.png");

@@ -63,6 +63,36 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void APostByAnAuthorWithoutAnAvatarOpens()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            var author = Author("阿雾", "第一条动态");
+            OpenProfile(phone, me, author);
+            // An avatar is optional at sign-in.
+            lock (fixture.Store.Gate)
+                author.avatar_url = null;
+            phone.Tap("动态");
+            WaitFor(phone, "第一条动态");
+            TapLater(phone, "第一条动态");
+
+            Assert.Contains("label: 阿雾", WaitFor(phone, "page: FoundVideoPage"));
+        }
+
+        [Fact]
+        public void APhotoOfAPostOnTheProfileOpensThePhotoBrowser()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            var author = Author("阿云", "海边的照片");
+            var photo = fixture.Url + "oss/sea.jpg";
+            lock (fixture.Store.Gate)
+                fixture.Store.Dynamics.Single(d => d.user_id == author.user_id).img_url = "[\"" + photo + "\"]";
+            OpenDynamics(phone, me, author);
+            TapLater(phone, photo);
+
+            WaitFor(phone, "page: BrowsePhotosPage");
+        }
+
+        [Fact]
         public void RewardsADynamicWithAGiftFromTheBalance()
         {
             var (phone, me) = SignedIn.NewUser(fixture);

@@ -317,6 +317,12 @@ namespace Voice.Tests
             }
             EnterGroupChat(phone, me, room);
 
+            // 表情 shows the emoji; a tap puts one in the line.
+            phone.Tap("表情");
+            WaitFor(phone, "😀");
+            phone.Tap("😀");
+            WaitFor(phone, "entry: ChatEntry [说点什么] 😀");
+
             // The page takes one line a second (Helper.IsFastClick(1000)).
             Thread.Sleep(1100);
             phone.Type("ChatEntry", "今晚八点开黑");

@@ -331,14 +331,20 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void AnUnpaidOrderOpensThePayPageFromTheOrderCenter()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            OnMyOrders(phone, me, Companion("待付", 10), 0, "PayNoPay");
+            WaitFor(phone, "立即支付");
+            TapLater(phone, "立即支付");
+            WaitFor(phone, "page: PayPage");
+        }
+
+        [Fact]
         public void AFriendCutsAnOrderThroughTheBargainLinkAndGetsItsCoupon()
         {
             var (phone, me) = SignedIn.NewUser(fixture);
-            var god = Companion("砍价", 10);
-            lock (fixture.Store.Gate)
-                fixture.Store.Bills.Add(new Bill { record_id = fixture.Store.Bills.Count + 1, user_id = me.user_id, order_id = "K" + me.user_id, product_name = "王者荣耀", amount = 50, to_user_id = god.user_id.ToString(), to_user_nick_name = god.nick_name, status = 1, status_name = "PayWaitConfirm" });
-            phone.Tap("我的");
-            TapLater(phone, "我的订单");
+            OnMyOrders(phone, me, Companion("砍价", 10), 1, "PayWaitConfirm");
             WaitFor(phone, "砍一砍");
             TapLater(phone, "砍一砍");
             WaitFor(phone, "page: BargainPage");
@@ -486,6 +492,15 @@ namespace Voice.Tests
             phone.Tap("确定");
             WaitFor(phone, "tabs: [首页]");
             return phone;
+        }
+
+        // An order of 50 that the user placed with the companion, in that state: 我的 → 我的订单 lists it.
+        void OnMyOrders(Phone phone, User me, User god, int status, string status_name)
+        {
+            lock (fixture.Store.Gate)
+                fixture.Store.Bills.Add(new Bill { record_id = fixture.Store.Bills.Count + 1, user_id = me.user_id, order_id = "K" + me.user_id, product_name = "王者荣耀", amount = 50, to_user_id = god.user_id.ToString(), to_user_nick_name = god.nick_name, status = status, status_name = status_name });
+            phone.Tap("我的");
+            TapLater(phone, "我的订单");
         }
 
         // A companion with one approved skill (game 1) at the price, on the home tab's list.

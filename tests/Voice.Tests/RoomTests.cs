@@ -81,6 +81,24 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void TheRecommendedHeaderOpensTheRoomListWhereATapOpensTheRoom()
+        {
+            var room = ARoom("午夜茶馆", AnotherUser("主持阿木"));
+            var (phone, me) = SignedIn.NewUser(fixture, "小周");
+
+            // 推荐 lists the hot rooms (LobbyRoomsPage); a room there opens (the desktop's LobbyPage, a
+            // window on the desktop, pushed on the phone) and enters the room.
+            phone.Tap("推荐");
+            Assert.Contains("午夜茶馆", SignedIn.WaitFor(phone, "page: LobbyRoomsPage"));
+            SignedIn.Pause();
+            phone.Tap("午夜茶馆");
+            SignedIn.WaitFor(phone, "page: LobbyPage");
+            for (int i = 0; i < 50 && !InTheRoom(room, me); i++)
+                Thread.Sleep(100);
+            Assert.True(InTheRoom(room, me));
+        }
+
+        [Fact]
         public void TheFloatingButtonGoesBackToTheActiveRoom()
         {
             ARoom("晚安频道", AnotherUser("主持阿花"));
@@ -381,6 +399,12 @@ namespace Voice.Tests
         }
 
         // A hot chat room run by the host.
+        bool InTheRoom(Room room, User user)
+        {
+            lock (fixture.Store.Gate)
+                return fixture.Store.Lobbies[room.lobby_id].Members.Contains(user.user_id);
+        }
+
         Room ARoom(string name, User host)
         {
             lock (fixture.Store.Gate)

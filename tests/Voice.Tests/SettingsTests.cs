@@ -228,7 +228,7 @@ namespace Voice.Tests
             for (int i = 0; i < 50 && phone.Show().Split("SampleCropImage").Length < 3; i++)
                 Thread.Sleep(100);
             TapLater(phone, "下一步");
-            WaitFor(phone, "page: AlertPopPage");
+            Assert.Contains("身份认证成功", WaitFor(phone, "page: AlertPopPage"));
             TapLater(phone, "确定");
             WaitFor(phone, "page: MyPage");
             TapLater(phone, "实名认证");

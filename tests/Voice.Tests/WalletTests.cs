@@ -59,10 +59,15 @@ namespace Voice.Tests
             WaitFor(phone, "page: TopUpPage");
 
             // The phone's page offers WeChat only (its Alipay row is hidden): the order is made
-            // and the WeChat mini program that would pay it is launched; nothing pays it.
+            // and the WeChat mini program that would pay it is launched; nothing pays it, and the
+            // page says so.
             phone.Tap("30.00");
             SignedIn.Pause();
             phone.Tap("支付");
+            for (int i = 0; i < 50 && phone.Show().Contains("支付中"); i++)
+                Thread.Sleep(100);
+            Assert.DoesNotContain("支付中", phone.Show());
+            Assert.Equal("toast error (Short): 支付失败，请重新尝试", Plugin.Toast.CrossToastPopUp.Shown.Last());
 
             Charge order;
             lock (fixture.Store.Gate)
@@ -162,6 +167,9 @@ namespace Voice.Tests
             WaitFor(phone, "page: MyDressUpPage");
             phone.Tap("VIP");
             WaitFor(phone, "星光");
+            // 保存 with nothing chosen.
+            phone.Tap("保存");
+            Assert.Equal("toast message (Short): 您尚未选择头像框", Plugin.Toast.CrossToastPopUp.Shown.Last());
             phone.Tap("星光");
             SignedIn.Pause();
             phone.Tap("保存");
