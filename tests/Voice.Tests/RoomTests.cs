@@ -194,7 +194,9 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("排队");
             Assert.Contains("label: 1\n  label: 陪玩排队中", SignedIn.WaitFor(phone, "page: QueuePopPage").Replace("\r", ""));
-            phone.Back();
+            // Its close icon (a window's close on the desktop) goes back to the room.
+            phone.Tap("Assets/Lobby_off.png");
+            SignedIn.WaitFor(phone, "page: BossOrdersPage");
 
             // Closed on the server meanwhile: the page says so, and the room is forgotten.
             SignedIn.Pause();
