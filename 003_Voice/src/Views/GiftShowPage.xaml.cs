@@ -19,7 +19,6 @@ using Refractored.XamForms.PullToRefresh;
 using Plugin.Calendars.Abstractions;
 using Plugins.Toast;
 using FFImageLoading;
-using FFImageLoading.Cache;
 using FFImageLoading.Work;
 using FFImageLoading.Transformations;
 

@@ -1,10 +1,5 @@
-// Stand-in for the core of the outside package FFImageLoading (its cache types and the
-// transformation contract): only what Voice uses.
-
-namespace FFImageLoading.Cache
-{
-    public enum CacheType { Memory, Disk, All }
-}
+// Stand-in for the core of the outside package FFImageLoading (the transformation contract and
+// what a load learns of an image): only what Voice uses.
 
 namespace FFImageLoading.Work
 {
