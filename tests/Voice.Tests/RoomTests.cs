@@ -81,6 +81,24 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void TheRecommendedHeaderOpensTheRoomListWhereATapOpensTheRoom()
+        {
+            var room = ARoom("午夜茶馆", AnotherUser("主持阿木"));
+            var (phone, me) = SignedIn.NewUser(fixture, "小周");
+
+            // 推荐 lists the hot rooms (LobbyRoomsPage); a room there opens (the desktop's LobbyPage, a
+            // window on the desktop, pushed on the phone) and enters the room.
+            phone.Tap("推荐");
+            Assert.Contains("午夜茶馆", SignedIn.WaitFor(phone, "page: LobbyRoomsPage"));
+            SignedIn.Pause();
+            phone.Tap("午夜茶馆");
+            SignedIn.WaitFor(phone, "page: LobbyPage");
+            for (int i = 0; i < 50 && !InTheRoom(room, me); i++)
+                Thread.Sleep(100);
+            Assert.True(InTheRoom(room, me));
+        }
+
+        [Fact]
         public void TheFloatingButtonGoesBackToTheActiveRoom()
         {
             ARoom("晚安频道", AnotherUser("主持阿花"));
@@ -176,7 +194,9 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("排队");
             Assert.Contains("label: 1\n  label: 陪玩排队中", SignedIn.WaitFor(phone, "page: QueuePopPage").Replace("\r", ""));
-            phone.Back();
+            // Its close icon (a window's close on the desktop) goes back to the room.
+            phone.Tap("Assets/Lobby_off.png");
+            SignedIn.WaitFor(phone, "page: BossOrdersPage");
 
             // Closed on the server meanwhile: the page says so, and the room is forgotten.
             SignedIn.Pause();
@@ -374,6 +394,12 @@ namespace Voice.Tests
         }
 
         // A hot chat room run by the host.
+        bool InTheRoom(Room room, User user)
+        {
+            lock (fixture.Store.Gate)
+                return fixture.Store.Lobbies[room.lobby_id].Members.Contains(user.user_id);
+        }
+
         Room ARoom(string name, User host)
         {
             lock (fixture.Store.Gate)
