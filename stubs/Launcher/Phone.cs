@@ -92,13 +92,23 @@ namespace Launcher
             target.Tap();
         });
 
-        /// <summary>Fills in the entry or editor with that x:Name or placeholder, or sets the date picker with that x:Name.
+        /// <summary>Fills in the entry or editor with that x:Name or placeholder, or sets the date picker or chooses the picker item with that x:Name.
         /// A text that ends with the two characters \n then presses the keyboard's return key: an entry's Completed
         /// (search, send, done), a new line in an editor.</summary>
         public void Type(string name, string text) => Act(() =>
         {
             var page = TopPage(out _);
             var names = Names(page);
+            // A picker takes the item its list shows as TEXT.
+            var choice = All(Items(page)).Select(i => i.Element).OfType<Picker>().FirstOrDefault(p => names.TryGetValue(p, out var n) && n == name);
+            if (choice != null)
+            {
+                int index = choice.Items.IndexOf(text);
+                if (index < 0)
+                    throw new InvalidOperationException($"the picker has no item \"{text}\"");
+                choice.SelectedIndex = index;
+                return;
+            }
             // A date picker takes the date its dialog would give (yyyy-MM-dd).
             var picker = All(Items(page)).Select(i => i.Element).OfType<DatePicker>().FirstOrDefault(p => names.TryGetValue(p, out var n) && n == name);
             if (picker != null)
@@ -252,6 +262,10 @@ namespace Launcher
                 case DatePicker datePicker:
                     names.TryGetValue(datePicker, out var pickerName);
                     items.Add(new Item { Kind = "date", Text = (pickerName == null ? "" : pickerName + " ") + datePicker.Date.ToString("yyyy-MM-dd"), Element = datePicker });
+                    return;
+                case Picker choice:
+                    names.TryGetValue(choice, out var choiceName);
+                    items.Add(new Item { Kind = "picker", Text = (choiceName == null ? "" : choiceName + " ") + $"[{choice.Title}] {(choice.SelectedIndex < 0 ? "" : choice.Items[choice.SelectedIndex])} ({string.Join(" / ", choice.Items)})", Element = choice });
                     return;
                 case ListView list:
                     Rows(list, names, items);

@@ -146,7 +146,8 @@ namespace Voice.Tests
             WaitFor(phone, "button: 提现");
             TapLater(phone, "提现");
             WaitFor(phone, "label: 300");
-            UiThread.Run(() => ((Xamarin.Forms.Picker)((Xamarin.Forms.NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage.FindByName("pickerAccount")).SelectedIndex = 0);
+            WaitFor(phone, "工商银行（2222)");
+            phone.Type("pickerAccount", "工商银行（2222)");
             SignedIn.Pause();
             phone.Tap("全部提现");
             phone.Tap("获取验证码");

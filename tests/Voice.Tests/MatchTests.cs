@@ -259,7 +259,9 @@ namespace Voice.Tests
             WaitFor(phone, "page: MatchPromotionWithdrawDepositPage");
             WaitFor(phone, "label: 80.00");
 
-            UiThread.Run(() => OnTop().FindByName<Picker>("pickerAccount").SelectedIndex = 0);
+            // The account is chosen once the page has loaded it into its picker.
+            WaitFor(phone, "建设银行（4444)");
+            phone.Type("pickerAccount", "建设银行（4444)");
             SignedIn.Pause();
             phone.Tap("全部提现");
             phone.Tap("获取验证码");

@@ -81,7 +81,8 @@ namespace Voice.Tests
         {
             var (phone, me) = WithIncomeOnTheWithdrawPage(300);
 
-            UiThread.Run(() => OnTop().FindByName<Picker>("pickerAccount").SelectedIndex = 0);
+            WaitFor(phone, "工商银行（2222)");
+            phone.Type("pickerAccount", "工商银行（2222)");
             SignedIn.Pause();
             phone.Tap("全部提现");
             phone.Tap("获取验证码");
@@ -118,7 +119,8 @@ namespace Voice.Tests
         {
             var (phone, me) = WithIncomeOnTheWithdrawPage(150);
 
-            UiThread.Run(() => OnTop().FindByName<Picker>("pickerAccount").SelectedIndex = 0);
+            WaitFor(phone, "工商银行（2222)");
+            phone.Type("pickerAccount", "工商银行（2222)");
             // The amount typed in, then the finger moves on (the entry loses focus).
             phone.Type("lbAmount", "200");
             UiThread.Run(() =>
