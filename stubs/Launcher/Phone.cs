@@ -1,11 +1,12 @@
 // The phone stand-in's screen and finger, shared by the launcher and the tests: starts an activity
-// through its lifecycle, prints the page on top and taps, fills in or goes back as a user would.
+// through its lifecycle, prints the page on top and taps, holds, fills in or goes back as a user would.
 // Everything runs on the UI thread of the Android stand-in and waits for it to fall idle.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using Activity = Android.App.Activity;
 using AlertDialog = Android.App.AlertDialog;
 using Instrumentation = Android.App.Instrumentation;
@@ -51,13 +52,26 @@ namespace Launcher
             var page = TopPage(out var tabs);
             text.AppendLine($"page: {page.GetType().Name}" + (string.IsNullOrEmpty(page.Title) ? "" : $" \"{page.Title}\""));
             if (tabs != null)
-                text.AppendLine("tabs: " + string.Join(" ", tabs.Children.Select(t => t == tabs.CurrentPage ? $"[{t.Title}]" : t.Title)));
+                text.AppendLine("tabs: " + string.Join(" ", tabs.Children.Select(t => t == tabs.CurrentPage ? $"[{TabTitle(t)}]" : TabTitle(t))));
             foreach (var item in Items(page))
                 text.AppendLine("  " + item);
+            if (FloatingButton() != null)
+                text.AppendLine("floating button");
             return text.ToString();
         });
 
-        /// <summary>Taps the dialog button, tab, button, gesture or list row that shows the text.</summary>
+        // A tab's title with its badge (the unread count), as the tab bar draws it.
+        static string TabTitle(Page tab)
+        {
+            var badge = Plugin.Badge.Abstractions.TabBadge.GetBadgeText(tab);
+            return string.IsNullOrEmpty(badge) ? tab.Title : $"{tab.Title}({badge})";
+        }
+
+        // The floating button that the Android head puts on the activity's window (J15), while it shows.
+        static Android.Views.View FloatingButton() => Com.Norletia.Floatingview.FloatingView.Get()?.View;
+
+        /// <summary>Taps the dialog button, tab, floating button, button, gesture or list row that shows the text,
+        /// else the one with that x:Name (an image that shows no text).</summary>
         public void Tap(string text) => Act(() =>
         {
             var dialog = Dialogs.Open.LastOrDefault();
@@ -77,6 +91,11 @@ namespace Launcher
                 native.PerformItemClick(item);
                 return;
             }
+            if (text == "floating button" && FloatingButton() != null)
+            {
+                FloatingButton().PerformClick();
+                return;
+            }
             var page = TopPage(out var tabs);
             var tab = tabs?.Children.FirstOrDefault(t => t.Title == text);
             if (tab != null)
@@ -84,13 +103,31 @@ namespace Launcher
                 tabs.CurrentPage = tab;
                 return;
             }
-            var shown = All(Items(page)).Where(i => i.Text?.Trim() == text.Trim()).ToList();
+            var shown = Shown(page, text);
             if (shown.Count == 0)
                 throw new InvalidOperationException($"nothing on the page shows \"{text}\"");
             var target = shown.FirstOrDefault(i => i.Tap != null)
                 ?? throw new InvalidOperationException($"\"{text}\" does not take a tap (disabled or plain text)");
             target.Tap();
         });
+
+        /// <summary>Presses the button showing the text (or with that x:Name), holds it for the seconds given and lets go:
+        /// a voice recording.</summary>
+        public void Hold(string text, double seconds)
+        {
+            View button = null;
+            Act(() =>
+            {
+                button = Shown(TopPage(out _), text).Select(i => i.Element).FirstOrDefault(e => e is Button || e is ImageButton) as View
+                    ?? throw new InvalidOperationException($"no button on the page shows \"{text}\"");
+                if (button is Button plain) plain.SendPressed(); else ((ImageButton)button).SendPressed();
+            });
+            Thread.Sleep(TimeSpan.FromSeconds(seconds));
+            Act(() =>
+            {
+                if (button is Button plain) plain.SendReleased(); else ((ImageButton)button).SendReleased();
+            });
+        }
 
         /// <summary>Fills in the entry or editor with that x:Name or placeholder, or sets the date picker or chooses the picker item with that x:Name.
         /// A text that ends with the two characters \n then presses the keyboard's return key: an entry's Completed
@@ -217,6 +254,25 @@ namespace Launcher
             return items;
         }
 
+        // The items that show the text, else the one with that x:Name, or the named view's own tap.
+        static List<Item> Shown(Page page, string text)
+        {
+            var items = All(Items(page)).ToList();
+            var shown = items.Where(i => i.Text?.Trim() == text.Trim()).ToList();
+            if (shown.Count > 0)
+                return shown;
+            var named = Names(page).Where(n => n.Value == text.Trim()).Select(n => n.Key).FirstOrDefault();
+            shown = items.Where(i => named != null && i.Element == named).ToList();
+            if (shown.Count == 0 && named is View view && view.IsVisible && Gestures(view) != null)
+                shown.Add(new Item { Kind = "view", Text = text, Element = view, Tap = Gestures(view) });
+            return shown;
+        }
+
+        // A view's taps (its tap gesture recognizers), or null.
+        static Action Gestures(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
+            ? () => { foreach (var g in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) g.SendTapped(view); }
+            : (Action)null;
+
         // The items and, before each, what it holds (the texts and links of a row, the links of a text).
         static IEnumerable<Item> All(IEnumerable<Item> items) => items.SelectMany(i => All(i.Children).Append(i));
 
@@ -224,8 +280,8 @@ namespace Launcher
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 return;
-            if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
-                tap = () => { foreach (var g in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) g.SendTapped(view); };
+            if (element is View view && Gestures(view) != null)
+                tap = Gestures(view);
             switch (element)
             {
                 case Label label:

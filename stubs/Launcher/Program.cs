@@ -1,5 +1,6 @@
 // The phone stand-in's console: `dotnet run --project stubs/Launcher [voice|toast-sample]`, then
-// typed commands: show, tap TEXT, type NAME TEXT (a TEXT ending in \n then presses return), back, quit.
+// typed commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (a TEXT ending in \n then presses return),
+// back, quit.
 using System;
 
 namespace Launcher
@@ -28,7 +29,7 @@ namespace Launcher
                 Console.Error.WriteLine("start failed: " + e.Message);
                 return 1;
             }
-            Console.WriteLine("started " + mode + "; commands: show, tap TEXT, type NAME TEXT (TEXT\\n: then the return key), back, quit");
+            Console.WriteLine("started " + mode + "; commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), back, quit");
 
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -46,6 +47,13 @@ namespace Launcher
                         case "tap" when words.Length > 1:
                             phone.Tap(line.Trim().Substring(4).Trim());
                             break;
+                        case "hold" when words.Length > 2:
+                            var held = line.Trim().Substring(4).Trim();
+                            var cut = held.LastIndexOf(' ');
+                            if (!double.TryParse(held.Substring(cut + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var seconds))
+                                throw new FormatException("hold TEXT SECONDS: the seconds are a number, e.g. hold recordIcon.png 1.2");
+                            phone.Hold(held.Substring(0, cut).Trim(), seconds);
+                            break;
                         case "type" when words.Length > 1:
                             phone.Type(words[1], words.Length > 2 ? words[2] : "");
                             break;
@@ -56,7 +64,7 @@ namespace Launcher
                         case "quit":
                             return 0;
                         default:
-                            Console.WriteLine("commands: show, tap TEXT, type NAME TEXT (TEXT\\n: then the return key), back, quit");
+                            Console.WriteLine("commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), back, quit");
                             break;
                     }
                 }
