@@ -55,7 +55,10 @@ namespace VoiceServer
                     if (follow != null)
                         store.Follows.Remove(follow);
                     else
+                    {
                         store.Follows.Add(new Follow { user_id = me.user_id, to_user_id = to_user_id, create_time = DateTime.Now });
+                        Interaction(store, me, to_user_id, "关注了你");
+                    }
                     return Results.Json(Store.Reply(follow == null ? 1 : 2));
                 }
             });
@@ -111,7 +114,19 @@ namespace VoiceServer
             }
         }
 
-        static List<object> NamesOf(Store store, IEnumerable<ChatMessage> messages)
+        /// <summary>The interaction notice (互动消息) the backend leaves the user whom another followed, or whose post
+        /// another commented, liked or tipped; none for the user's own doing.</summary>
+        public static void Interaction(Store store, User from, int to_user_id, string text)
+        {
+            if (from.user_id != to_user_id && store.Users.Any(u => u.user_id == to_user_id))
+                store.Notices.Add(new ChatMessage
+                {
+                    user_id = from.user_id, to_user_id = to_user_id, msg_type = 2, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                    content = new MessageContent { title = from.nick_name ?? "", content = text, link = from.avatar_url ?? "" },
+                });
+        }
+
+        public static List<object> NamesOf(Store store, IEnumerable<ChatMessage> messages)
         {
             var ids = messages.SelectMany(m => new[] { m.user_id, m.to_user_id }).Distinct();
             return store.Users.Where(u => ids.Contains(u.user_id)).Select(u => (object)new { id = u.user_id, name = u.nick_name ?? "", avatar = u.avatar_url ?? "" }).ToList();
@@ -127,6 +142,7 @@ namespace VoiceServer
             other.avatar_url,
             other.sexuality,
             other.birthdate,
+            other.age,
             fans_count = store.Follows.Count(f => f.to_user_id == other.user_id),
             isfocused = store.Follows.Any(f => f.user_id == myId && f.to_user_id == other.user_id) ? 1 : 0,
         };

@@ -36,6 +36,7 @@ namespace VoiceServer
             {
                 var comment = new DynamicComment { comment_id = store.DynamicComments.Count + 1, dynamic_id = dynamic_id, user_id = me.user_id, nick_name = me.nick_name, avatar_url = me.avatar_url, content = content ?? "", create_time = Now() };
                 store.DynamicComments.Add(comment);
+                ChatEndpoints.Interaction(store, me, AuthorOf(dynamic_id, store), "评论了你的动态：" + comment.content);
                 return Store.Reply(comment);
             }));
 
@@ -49,6 +50,7 @@ namespace VoiceServer
                     return Store.Reply(-1);
                 }
                 store.DynamicPraises.Add(new DynamicPraise { dynamic_id = dynamic_id, user_id = me.user_id, nick_name = me.nick_name, avatar_url = me.avatar_url, create_time = Now() });
+                ChatEndpoints.Interaction(store, me, AuthorOf(dynamic_id, store), "赞了你的动态");
                 return Store.Reply(1);
             }));
 
@@ -73,11 +75,22 @@ namespace VoiceServer
                         store.Balances[me.user_id] = balance - cost;
                         foreach (var id in to)
                             store.Balances[id] = store.Balances.GetValueOrDefault(id) + gift.product_cost * product_count;
+                        WalletEndpoints.GiftBills(store, me, to, gift, product_count);
                         if (dynamic_id > 0)
+                        {
                             store.DynamicGifts.Add(new DynamicGift { dynamic_id = dynamic_id, user_id = me.user_id, nick_name = me.nick_name, avatar_url = me.avatar_url, product_id = gift.product_id, product_name = gift.product_name, product_img = gift.product_img, product_count = product_count, create_time = Now() });
+                            ChatEndpoints.Interaction(store, me, AuthorOf(dynamic_id, store), $"打赏了你的动态：{gift.product_name}×{product_count}");
+                        }
                         return Results.Json(Store.Reply("1"));
                     }
                 });
+
+            // The map place search (App.MapApiUrl points here; MapPlace): the operator's places whose name, address or
+            // kind holds one of the words ("$" between them); with a location ("lat,lng") those within radius metres,
+            // nearest first; page_num from 0. The suggestion form names its list "result", the search "results".
+            app.MapGet("/place/v2/suggestion", (string query, int? page_num, int? page_size, Store store) => Places(query, "", 0, page_num, page_size, store, "result"));
+            app.MapGet("/place/v2/search", (string query, string location, int? radius, int? page_num, int? page_size, Store store) =>
+                Places(query, location, radius ?? 1000, page_num, page_size, store, "results"));
 
             // UserHobbyAll: the user and the skills that passed the audit (the skill page).
             app.MapGet("/user/getuserinfohobbyall", (int user_id, Store store) =>
@@ -92,12 +105,14 @@ namespace VoiceServer
                         rownum = i + 1, s.user_id, s.hobby_id, s.hobby_name, s.hobby_icon, s.hobby_desc, s.hobby_price, s.hobby_unit,
                         s.hobby_voice, s.hobby_img, s.start_hour, s.stop_hour, s.isavailable, s.isaudit,
                         bill_count = store.Bills.Count(b => b.to_user_id == user_id.ToString()),
-                        hobby_comment = new List<object>(),
+                        hobby_comment = store.Reviews.Where(r => r.to_user_id == user_id && r.hobby_id == s.hobby_id).OrderByDescending(r => r.create_time).ToList(),
                     }).ToList();
                     return Results.Json(Store.Reply(new
                     {
                         user.user_id, user.user_name, user.nick_name, user.avatar_url, user.head_frame, user.card_frame, user.isgod,
-                        voice_url = "", user.sexuality, user.birthdate, user.autograph, user.hobby_like,
+                        // The user's voice introduction, else the voice of their first skill that has one.
+                        voice_url = user.voice_url != "" ? user.voice_url : hobbies.Select(h => h.hobby_voice).FirstOrDefault(v => !string.IsNullOrEmpty(v)) ?? "",
+                        user.sexuality, user.birthdate, user.age, user.autograph, user.hobby_like,
                         fans_count = store.Follows.Count(f => f.to_user_id == user_id),
                         focus_count = store.Follows.Count(f => f.user_id == user_id),
                         user_hobby = hobbies,
@@ -107,6 +122,32 @@ namespace VoiceServer
         }
 
         static long Now() => DateTimeOffset.Now.ToUnixTimeSeconds();
+
+        static IResult Places(string query, string location, int radius, int? page_num, int? page_size, Store store, string listName)
+        {
+            var words = (query ?? "").Split('$', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+            var at = (location ?? "").Split(',').Select(v => double.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d) ? d : double.NaN).ToArray();
+            bool near = at.Length == 2 && !at.Any(double.IsNaN);
+            lock (store.Gate)
+            {
+                var found = store.Places.Where(p => words.Any(w => (p.name + p.address + p.tag).Contains(w)))
+                    .Select(p => (place: p, metres: near ? Metres(at[0], at[1], p.location.lat, p.location.lng) : 0))
+                    .Where(f => !near || f.metres <= radius).OrderBy(f => f.metres).Select(f => f.place).ToList();
+                var size = page_size ?? 10;
+                var page = found.Skip(page_num.GetValueOrDefault() * size).Take(size).Select(p => new { p.uid, p.name, p.location, p.address, p.province, p.city }).ToList();
+                return Results.Json(new Dictionary<string, object> { ["status"] = 0, ["message"] = "ok", ["total"] = found.Count, [listName] = page });
+            }
+        }
+
+        // The great-circle distance between two points, in metres.
+        static double Metres(double lat1, double lng1, double lat2, double lng2)
+        {
+            double rad(double d) => d * Math.PI / 180;
+            var a = Math.Pow(Math.Sin(rad(lat2 - lat1) / 2), 2) + Math.Cos(rad(lat1)) * Math.Cos(rad(lat2)) * Math.Pow(Math.Sin(rad(lng2 - lng1) / 2), 2);
+            return 6371000 * 2 * Math.Asin(Math.Sqrt(a));
+        }
+
+        static int AuthorOf(long dynamic_id, Store store) => store.Dynamics.FirstOrDefault(d => d.dynamic_id == dynamic_id)?.user_id ?? 0;
 
         /// <summary>A post as UserDynamicData: its author's name and picture now, and its counts.</summary>
         static object Shown(Dynamic d, Store store)
@@ -141,6 +182,24 @@ namespace VoiceServer
                 return Results.Json(action(me));
             }
         }
+    }
+
+    // ResultsItem (Models/MapPlace.cs): a place the operator's map knows; tag is its kind (美食, 酒店 ...), not sent.
+    public class Place
+    {
+        public string uid { get; set; }
+        public string name { get; set; }
+        public Location location { get; set; } = new Location();
+        public string address { get; set; }
+        public string province { get; set; }
+        public string city { get; set; }
+        public string tag { get; set; }
+    }
+
+    public class Location
+    {
+        public double lat { get; set; }
+        public double lng { get; set; }
     }
 
     // UserDynamicData (Models/Found.cs): what a post keeps; the author's name and the counts are read when shown.

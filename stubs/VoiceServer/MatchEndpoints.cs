@@ -29,8 +29,7 @@ namespace VoiceServer
                     var me = UserEndpoints.UserOf(request, store);
                     if (me == null || !store.Lobbies.TryGetValue(lobby_id, out var lobby))
                         return Results.Json(Store.Reply(null, 0, "房间不存在"));
-                    lobby.Chat.Add(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(body)));
-                    return Results.Json(Store.Reply(new { users = new object[0], messages = new object[0] }));
+                    return Results.Json(RoomEndpoints.Said(lobby, me, body, store));
                 }
             });
         }

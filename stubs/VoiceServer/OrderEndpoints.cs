@@ -45,6 +45,10 @@ namespace VoiceServer
                     int.TryParse(args.GetValueOrDefault("product_id"), out var product_id);
                     int.TryParse(args.GetValueOrDefault("product_count"), out var count);
                     int.TryParse(args.GetValueOrDefault("credit_type"), out var credit_type);
+                    // An order placed before and not paid yet (order_id: its id or its batch's) is paid now.
+                    var order_id = args.GetValueOrDefault("order_id") ?? "";
+                    if (order_id != "")
+                        return Results.Json(PayLater(me, order_id, credit_type, store));
                     var gods = (args.GetValueOrDefault("gods_users") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
                     var skills = gods.Select(g => store.Skills.FirstOrDefault(s => s.user_id.ToString() == g && s.hobby_id == product_id && s.isaudit == 1)).ToList();
                     if (gods.Length == 0 || count <= 0 || skills.Any(s => s == null))
@@ -85,6 +89,8 @@ namespace VoiceServer
                             status = paid ? 1 : 0,
                             status_name = paid ? "PayWaitConfirm" : "PayNoPay",
                         });
+                        if (paid)
+                            OrderPush(store.Bills.Last(), store);
                     }
                     return Results.Json(Store.Reply(batch));
                 }
@@ -94,7 +100,11 @@ namespace VoiceServer
             app.MapGet("/bill/mybossbills/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (int pageindex, int pagesize, HttpRequest request, Store store) =>
                 Bills(request, store, pageindex, pagesize, (me, b) => b.user_id == me));
             app.MapGet("/bill/mygodbills/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (int pageindex, int pagesize, HttpRequest request, Store store) =>
-                Bills(request, store, pageindex, pagesize, (me, b) => b.to_user_id == me.ToString()));
+                Bills(request, store, pageindex, pagesize, (me, b) => b.to_user_id == me.ToString(), true));
+            // PayBills: the orders between the user and another, in both directions, the last placed last (the chat's last order).
+            app.MapGet("/bill/getlastbill", (int to_user_id, HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(store.Bills.Where(b => (b.user_id == me.user_id && b.to_user_id == to_user_id.ToString()) || (b.user_id == to_user_id && b.to_user_id == me.user_id.ToString()))
+                    .OrderBy(b => b.record_id).ToList())));
             // bill/update: the companion (god) accepts, refuses or finishes a paid order, the boss cancels or
             // completes it (Moves: from which states). result echoes the operation; refusing or cancelling
             // a paid order gives the balance back, completing pays the companion's income.
@@ -106,10 +116,34 @@ namespace VoiceServer
                 if (operation == "PayCancle" && bill.status_name != "PayNoPay" && bill.credit_type == "1")
                     store.Balances[bill.user_id] = store.Balances.GetValueOrDefault(bill.user_id) + bill.amount_real;
                 if (operation == "PayComplete")
+                {
                     store.Incomes[int.Parse(bill.to_user_id)] = store.Incomes.GetValueOrDefault(int.Parse(bill.to_user_id)) + bill.amount_real;
+                    store.Earnings.Add(new WalletBill { user_id = int.Parse(bill.to_user_id), order_id = bill.order_id, order_type = 1, credit_type = 1, amount = bill.amount_real, create_time = DateTime.Now,
+                        product_name = bill.product_name, product_count = int.Parse(bill.product_count), bill_desc = "订单收入：" + bill.product_name, plus_minus = "+" + bill.amount_real });
+                }
                 (bill.status, bill.status_name) = (move.status, operation);
                 return Store.Reply(new { order_id, result = operation, me.user_id });
             }));
+
+            // Base: the boss rates a completed order (score 1-5) once; the review shows on the companion's skill page
+            // (user/getuserinfohobbyall's hobby_comment, user/gethobbycomment).
+            app.MapGet("/user/comment", (string order_id, string content, int score, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var bill = store.Bills.FirstOrDefault(b => b.order_id == order_id && b.user_id == me.user_id && b.status_name == "PayComplete");
+                if (bill == null || score < 1 || score > 5 || store.Reviews.Any(r => r.order_id == order_id))
+                    return Store.Reply(null, 0, bill == null ? "订单未完成" : "已评价");
+                store.Reviews.Add(new Review
+                {
+                    id = store.Reviews.Count + 1, user_id = me.user_id, hobby_id = bill.product_id, to_user_id = int.Parse(bill.to_user_id), order_id = order_id,
+                    create_time = DateTime.Now, content = content ?? "", rate = score, user_avatar = me.avatar_url ?? "",
+                });
+                return Store.Reply(null);
+            }));
+            app.MapGet("/user/gethobbycomment", (int user_id, int hobby_id, Store store) =>
+            {
+                lock (store.Gate)
+                    return Results.Json(Store.Reply(store.Reviews.Where(r => r.to_user_id == user_id && r.hobby_id == hobby_id).OrderByDescending(r => r.create_time).ToList()));
+            });
 
             // Bargain: the user's bargain on a paid order, made once (is_new 1 the first time).
             // optimum_index is the helper whose cut is the biggest, drawn when it is made.
@@ -174,7 +208,8 @@ namespace VoiceServer
             [("boss", "PayComplete")] = (new[] { "PayWaitConfirm", "PayConfirm", "PayOngoing", "PayServiceDone" }, 3),
         };
 
-        static IResult Bills(HttpRequest request, Store store, int pageindex, int pagesize, Func<int, Bill, bool> mine)
+        // The companion's lists (god) show the other side of each order in to_user_*: the boss.
+        static IResult Bills(HttpRequest request, Store store, int pageindex, int pagesize, Func<int, Bill, bool> mine, bool god = false)
         {
             lock (store.Gate)
             {
@@ -182,9 +217,41 @@ namespace VoiceServer
                 if (me == null)
                     return Results.Json(Store.Reply(null, -1, "请重新登录"));
                 var bills = store.Bills.Where(b => mine(me.user_id, b)).OrderByDescending(b => b.record_id).ToList();
-                return Results.Json(Store.ListReply(bills.Skip(pageindex * pagesize).Take(pagesize).ToList(), bills.Count));
+                var page = bills.Skip(pageindex * pagesize).Take(pagesize).Select(b => god ? b.WithBossAsOtherSide() : b).ToList();
+                return Results.Json(Store.ListReply(page, bills.Count));
             }
         }
+
+        // Pays the user's unpaid order (or batch) from the balance now; other ways of paying leave it unpaid.
+        static object PayLater(User me, string order_id, int credit_type, Store store)
+        {
+            var bills = store.Bills.Where(b => b.user_id == me.user_id && (b.order_id == order_id || b.batch_order_id == order_id) && b.status_name == "PayNoPay").ToList();
+            if (bills.Count == 0)
+                return Store.Reply(null, 0, "订单状态已变更");
+            var total = bills.Sum(b => b.amount_real);
+            if (credit_type != 1)
+                return Store.Reply(bills[0].batch_order_id);
+            if (store.Balances.GetValueOrDefault(me.user_id) < total)
+                return Store.Reply(null, -2, "余额不足");
+            store.Balances[me.user_id] = store.Balances.GetValueOrDefault(me.user_id) - total;
+            foreach (var bill in bills)
+            {
+                (bill.credit_type, bill.pay_time, bill.status, bill.status_name) = ("1", DateTimeOffset.Now.ToUnixTimeSeconds().ToString(), 1, "PayWaitConfirm");
+                OrderPush(bill, store);
+            }
+            return Store.Reply(bills[0].batch_order_id);
+        }
+
+        // The order push (订单推送) the backend leaves the companion of a paid direct order.
+        static void OrderPush(Bill bill, Store store) => store.Notices.Add(new ChatMessage
+        {
+            user_id = bill.user_id, to_user_id = int.Parse(bill.to_user_id), msg_type = 3, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+            content = new MessageContent
+            {
+                title = bill.product_name ?? "", link = bill.product_icon ?? "", extra = bill.user_id.ToString(),
+                content = $"{bill.nick_name} 向你下单：{bill.product_count}{bill.product_unit}，{bill.amount_real}币，请到接单详情接单",
+            },
+        });
 
         // The path's name/value pairs; an empty value (order_id//) was collapsed by the server, so a
         // name followed by another name has none.
@@ -262,6 +329,28 @@ namespace VoiceServer
         public string pay_time { get; set; }
         public int status { get; set; }
         public string status_name { get; set; }
+
+        /// <summary>A copy whose to_user_* name the boss: the order as its companion's lists show it.</summary>
+        public Bill WithBossAsOtherSide()
+        {
+            var copy = (Bill)MemberwiseClone();
+            (copy.to_user_id, copy.to_user_nick_name, copy.to_user_avatar_url) = (user_id.ToString(), nick_name, avatar_url);
+            return copy;
+        }
+    }
+
+    // UserCommentData (Models/User.cs): the boss's review of a completed order, for the companion's skill.
+    public class Review
+    {
+        public int id { get; set; }
+        public int user_id { get; set; }
+        public int hobby_id { get; set; }
+        public int to_user_id { get; set; }
+        public string order_id { get; set; }
+        public DateTime create_time { get; set; }
+        public string content { get; set; }
+        public int rate { get; set; }
+        public string user_avatar { get; set; }
     }
 
     // BargainData (Models/Bargain.cs) and the friends' cuts.

@@ -4,6 +4,7 @@
 // companion's own skills (EditSkillsPage).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -159,6 +160,8 @@ namespace VoiceServer
                 return Store.Reply(null);
             }));
 
+            MapOwnProfile(app);
+
             // Base: the skill's voice (uploaded to the cloud storage) and its length in seconds.
             app.MapGet("/user/godvoicepathupload", (int hobby_id, string voice_path, int voice_length, HttpRequest request, Store store) => Signed(request, store, me =>
             {
@@ -169,5 +172,123 @@ namespace VoiceServer
                 return Store.Reply(null);
             }));
         }
+
+        // The signed-in user's own profile (EditInfoPage, EditInfoItemPage, EditVoicePage): avatar, photo wall, birth date,
+        // sex, voice; another user's photo wall (AboutMePage); reports (ChatReportPage); a chat partner's skill and blocks (ChatPage).
+        static void MapOwnProfile(WebApplication app)
+        {
+            // BaseInt 1: the avatar is the uploaded picture (no review here).
+            app.MapGet("/user/useravatarsaveint", (string img, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                if (string.IsNullOrEmpty(img))
+                    return Store.Reply(0, 0, "请选择头像");
+                me.avatar_url = img;
+                return Store.Reply(1);
+            }));
+
+            // UserImage: a user's photo wall, newest first, up to count; usershowimagesave adds an uploaded picture to the own wall.
+            app.MapGet("/user/getuserimage/user_id/{user_id:int}/count/{count:int}", (int user_id, int count, Store store) =>
+            {
+                lock (store.Gate)
+                    return Results.Json(Store.Reply(PhotosOf(user_id, count, store)));
+            });
+            app.MapGet("/user/getshowimage", (int count, HttpRequest request, Store store) => Signed(request, store, me => Store.Reply(PhotosOf(me.user_id, count, store))));
+            app.MapGet("/user/usershowimagesave", (string img, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                if (string.IsNullOrEmpty(img))
+                    return Store.Reply(null, 0, "请选择图片");
+                store.Photos.Add(new Photo { id = store.Photos.Count + 1, user_id = me.user_id, img_url = img });
+                return Store.Reply(null);
+            }));
+
+            // The birth date as the app sends it (MM/dd/yyyy HH:mm:ss, invariant culture) and the sex (0 women, 1 men).
+            app.MapGet("/user/setuserbirthdate", (string birthdate, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                if (!DateTime.TryParse(birthdate, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var day) || day > DateTime.UtcNow)
+                    return Store.Reply(null, 0, "生日格式错误");
+                me.birthdate = (int)new DateTimeOffset(day.Date, TimeSpan.Zero).ToUnixTimeSeconds();
+                return Store.Reply(null);
+            }));
+            app.MapGet("/user/setusersex", (int sex, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                if (sex != 0 && sex != 1)
+                    return Store.Reply(null, 0, "性别错误");
+                me.sexuality = sex;
+                return Store.Reply(null);
+            }));
+            // The voice introduction (uploaded to the cloud storage) and its length in seconds.
+            app.MapGet("/user/uservoiceupload", (string voiceurl, int voicelength, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                if (string.IsNullOrEmpty(voiceurl))
+                    return Store.Reply(null, 0, "请录制语音");
+                (me.voice_url, me.voice_url_length) = (voiceurl, voicelength);
+                return Store.Reply(null);
+            }));
+
+            // Base: a report of a user or a room, with the screenshot's address and the reason, kept for the operator.
+            app.MapGet("/user/insertreport", (int report_type, int report_room_id, int report_user_id, string report_img, string reason_type, string reason_desc, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                if (report_user_id > 0 ? !store.Users.Any(u => u.user_id == report_user_id) : report_room_id <= 0)
+                    return Store.Reply(null, 0, "举报对象不存在");
+                store.Reports.Add(new Report
+                {
+                    user_id = me.user_id, report_type = report_type, report_room_id = report_room_id, report_user_id = report_user_id,
+                    report_img = report_img ?? "", reason_type = reason_type ?? "", reason_desc = reason_desc ?? "", create_time = DateTime.Now,
+                });
+                return Store.Reply(null);
+            }));
+
+            // RoomData: the chat partner as a companion, with their first approved skill (no queue when they have none).
+            app.MapGet("/user/chathobbydetail", (int to_user_id, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var other = store.Users.FirstOrDefault(u => u.user_id == to_user_id);
+                var skill = store.Skills.FirstOrDefault(s => s.user_id == to_user_id && s.isaudit == 1 && s.isavailable == 1);
+                var queue = other == null || skill == null ? new List<object>() : new List<object>
+                {
+                    new
+                    {
+                        index = 0, position = 0, voice_uid = other.user_id, other.user_id, other.nick_name, other.avatar_url, other.sexuality, other.birthdate,
+                        other.head_frame, other.card_frame, skill.hobby_id, skill.hobby_name, hobby_price = skill.hobby_price.ToString(), skill.hobby_unit,
+                        skill.hobby_icon, skill.hobby_img, skill.hobby_voice,
+                    },
+                };
+                return Store.Reply(new { room_id = 0, queue });
+            }));
+
+            // BaseInt 1 when either of the two blocked the other (the chat then sends nothing).
+            app.MapGet("/user/isblacklisteach", (int to_user_id, HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(store.Blocks.Any(b => (b.user_id == me.user_id && b.to_user_id == to_user_id) || (b.user_id == to_user_id && b.to_user_id == me.user_id)) ? 1 : 0)));
+
+            // UserHobbyData: the user's own skill (or application) of the game.
+            app.MapGet("/user/getuserhobbymain", (int hb_id, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var skill = store.Skills.LastOrDefault(s => s.user_id == me.user_id && s.hobby_id == hb_id);
+                return skill == null ? Store.Reply(null, 0, "没有该技能") : Store.Reply(skill);
+            }));
+        }
+
+        static List<Photo> PhotosOf(int user_id, int count, Store store) =>
+            store.Photos.Where(p => p.user_id == user_id).OrderByDescending(p => p.id).Take(count > 0 ? count : int.MaxValue).ToList();
+    }
+
+    // UserImageData (Models/UserReplies.cs): a picture of a user's photo wall.
+    public class Photo
+    {
+        public int id { get; set; }
+        public int user_id { get; set; }
+        public string img_url { get; set; }
+    }
+
+    /// <summary>A user's report (report_type 1 a user, 2 a room) for the operator to read.</summary>
+    public class Report
+    {
+        public int user_id { get; set; }
+        public int report_type { get; set; }
+        public int report_room_id { get; set; }
+        public int report_user_id { get; set; }
+        public string report_img { get; set; }
+        public string reason_type { get; set; }
+        public string reason_desc { get; set; }
+        public DateTime create_time { get; set; }
     }
 }

@@ -12,16 +12,18 @@ namespace VoiceServer
 {
     public static class Server
     {
-        public static void Main(string[] args) => Build(args).Run();
+        // The operator's data: operator.json beside the server unless --operator names another file.
+        public static void Main(string[] args) => Build(args.Any(a => a.StartsWith("--operator")) ? args
+            : args.Concat(new[] { "--operator", System.IO.Path.Combine(AppContext.BaseDirectory, "operator.json") }).ToArray()).Run();
 
-        /// <summary>The server, ready to run; the tests start it in-process (--urls http://127.0.0.1:0).</summary>
+        /// <summary>The server, ready to run; the tests start it in-process (--urls http://127.0.0.1:0), without the operator's data.</summary>
         public static WebApplication Build(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
             var url = builder.Configuration["urls"]?.Split(';').First() ?? Environment.GetEnvironmentVariable("VOICE_API_URL") ?? "http://127.0.0.1:5080/";
             var port = int.Parse(Regex.Match(url, @":(\d+)(/|$)").Groups[1].Value);
             builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
-            builder.Services.AddSingleton<Store>();
+            builder.Services.AddSingleton(Operator.Load(builder.Configuration["operator"]));
 
             var app = builder.Build();
             // The app's base address ends in "/" and its services add another: "//user/txt".

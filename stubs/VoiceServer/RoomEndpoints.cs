@@ -36,11 +36,11 @@ namespace VoiceServer
                         lobby.Members.Add(me.user_id);
                         lobby.Since[me.user_id] = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                     }
-                    return Results.Json(Store.Reply(LobbyData(lobby, store)));
+                    return Results.Json(Store.Reply(LobbyData(lobby, me, store)));
                 }));
 
             app.MapGet("/lobby/getlobby/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
-                InRoom(lobby_id, request, store, (me, lobby) => Results.Json(Store.Reply(LobbyData(lobby, store)))));
+                InRoom(lobby_id, request, store, (me, lobby) => Results.Json(Store.Reply(LobbyData(lobby, me, store)))));
 
             app.MapGet("/lobby/getlobbyqueuelist/lobby_id/{lobby_id:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (int lobby_id, int pageindex, int pagesize, HttpRequest request, Store store) =>
                 InRoom(lobby_id, request, store, (me, lobby) =>
@@ -92,8 +92,7 @@ namespace VoiceServer
                     var me = UserEndpoints.UserOf(request, store);
                     if (me == null || room.ValueKind != JsonValueKind.String || !int.TryParse(room.GetString(), out var lobby_id) || !store.Lobbies.TryGetValue(lobby_id, out var lobby) || !lobby.Members.Contains(me.user_id))
                         return Results.Json(Store.Reply(null, 0, "您不在房间里"));
-                    lobby.Chat.Add(Convert.ToBase64String(Encoding.UTF8.GetBytes(body)));
-                    return Results.Json(Store.Reply(new { users = new object[0], messages = new object[0] }));
+                    return Results.Json(Said(lobby, me, body, store));
                 }
             });
             app.MapGet("/message/getmessagehistory/user/{user}/channel/{channel:int}/pageindex/{pageindex:int}/pagesize/{pagesize:int}", (string user, int channel, int pageindex, int pagesize, Store store) =>
@@ -105,6 +104,8 @@ namespace VoiceServer
                 }
             });
 
+            MapHostControls(app);
+
             // The gifts of a type (ProductData).
             app.MapGet("/room/getgifts/product_type/{product_type:int}/ver/{ver}", (int product_type, string ver, Store store) =>
             {
@@ -113,14 +114,14 @@ namespace VoiceServer
             });
 
             // A gift to users in the room: each costs product_cost times the count, from the
-            // sender's balance. -13: none of them is in the room; 0: the balance is too low.
+            // sender's balance. -10: no such gift (or no count); -13: none of them is in the room; 0: the balance is too low.
             app.MapGet("/bill/sendgiftbylobby/to_users/{to_users}/product_id/{product_id:int}/product_count/{product_count:int}/lobby_id/{lobby_id:int}/send_type/{send_type:int}/send_user_type/{send_user_type:int}/ver/{ver}",
                 (string to_users, int product_id, int product_count, int lobby_id, int send_type, int send_user_type, string ver, HttpRequest request, Store store) =>
                     InRoom(lobby_id, request, store, (me, lobby) =>
                     {
                         var gift = store.Gifts.FirstOrDefault(g => g.product_id == product_id);
                         if (gift == null || product_count <= 0)
-                            return Results.Json(Store.Reply("", 0, "礼物不存在"));
+                            return Results.Json(Store.Reply("", -10, "礼物不存在"));
                         var seated = lobby.BossSeats.Concat(lobby.GodSeats).Append(lobby.HostId).Where(id => id > 0).ToList();
                         var to = to_users.Split(',').Select(t => int.TryParse(t, out var id) ? id : 0).Where(id => id != me.user_id && seated.Contains(id)).Distinct().ToList();
                         if (to.Count == 0)
@@ -132,6 +133,7 @@ namespace VoiceServer
                         store.Balances[me.user_id] = balance - cost;
                         foreach (var id in to)
                             store.Balances[id] = store.Balances.GetValueOrDefault(id) + gift.product_cost * product_count;
+                        WalletEndpoints.GiftBills(store, me, to, gift, product_count);
                         return Results.Json(Store.Reply(""));
                     }));
 
@@ -245,7 +247,9 @@ namespace VoiceServer
 
             // A system-recommended order: up to 8 companions with an approved skill of the game, in the price
             // range and of the sex asked for (1 men, 0 women, 2 either), seated in the user's system room;
-            // refresh "true" seats another batch. No companion fits: no room (data null).
+            // refresh "true" seats another batch. No companion fits: no room (data null). The room's id is its
+            // boss's user id (a companion who takes the order chats with the boss under it), and each companion
+            // seated gets the order as an order push (订单推送).
             app.MapGet("/room/systemorder/{**rest}", (string rest, HttpRequest request, Store store) =>
                 Signed(request, store, me =>
                 {
@@ -263,11 +267,35 @@ namespace VoiceServer
                     if (found.Count == 0)
                         return Results.Json(Store.Reply(null));
                     if (room == null)
-                        store.OrderRooms[NextRoomId(store)] = room = new OrderRoom { room_id = NextRoomId(store), BossId = me.user_id, System = true };
+                        store.OrderRooms[me.user_id] = room = new OrderRoom { room_id = me.user_id, BossId = me.user_id, System = true };
                     room.hb_id = hb_id;
                     room.Queue.Clear();
                     room.Queue.AddRange(found.Select((k, i) => new OrderSeat { user_id = k.user_id, position = i + 1, Skill = k }));
+                    var options = (args.GetValueOrDefault("hpd_ids") ?? "").Split(',');
+                    var fragment = JsonSerializer.Serialize(store.ServiceOptions.Where(o => o.hb_id == hb_id && options.Contains(o.hpd_id)).Select(o => new { o.hpd_id, o.hpd_value }));
+                    var game = store.Games.FirstOrDefault(g => g.hb_id == hb_id.ToString());
+                    foreach (var seat in room.Queue)
+                        store.Notices.Add(new ChatMessage
+                        {
+                            user_id = me.user_id, to_user_id = seat.user_id, msg_type = 3, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                            content = new MessageContent
+                            {
+                                type = "BODY_TYPE_ACCOMPANY_SYSTEM_ORDER", title = game?.hb_name ?? "", link = game?.hb_icon ?? "", fragment = fragment, extra = room.room_id.ToString(),
+                                content = $"{me.nick_name}：{(string.IsNullOrWhiteSpace(args.GetValueOrDefault("desc")) ? "系统推荐订单" : args.GetValueOrDefault("desc"))}（{min}-{max}币/{seat.Skill.hobby_unit}）",
+                            },
+                        });
                     return RoomReply(room, store);
+                }));
+            // 抢单 of a system order's push: the companion seated for it (or, with an approved skill of its game, on a
+            // free seat) is in the room; code 0 when the room is gone or full.
+            app.MapGet("/room/insystemroomqueue/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
+                InOrderRoom(room_id, request, store, (me, room) =>
+                {
+                    var skill = store.Skills.FirstOrDefault(k => k.user_id == me.user_id && k.hobby_id == room.hb_id && k.isaudit == 1);
+                    var free = Enumerable.Range(1, 8).FirstOrDefault(p => room.Queue.All(q => q.position != p));
+                    if (room.System && room.Queue.All(q => q.user_id != me.user_id) && skill != null && free > 0)
+                        room.Queue.Add(new OrderSeat { user_id = me.user_id, position = free, Skill = skill });
+                    return room.System && room.Queue.Any(q => q.user_id == me.user_id) ? RoomReply(room, store) : Results.Json(Store.Reply(null, 0, "没有抢到"));
                 }));
             app.MapGet("/room/getsystemroomqueue", (HttpRequest request, Store store) =>
                 Signed(request, store, me =>
@@ -279,6 +307,93 @@ namespace VoiceServer
                 InOrderRoom(room_id, request, store, (me, room) => Select(room, me, user_id, store)));
             app.MapGet("/room/leavesystemroom/room_id/{room_id:int}/user_id/{user_id:int}", (int room_id, int user_id, HttpRequest request, Store store) =>
                 InOrderRoom(room_id, request, store, (me, room) => Leave(room, user_id > 0 ? user_id : me.user_id, store)));
+        }
+
+        // What the room's host and owners do (LobbyPage's 控麦, 锁屏禁言, notice, silencing, clearing and recalling lines, the host
+        // seat): each answers code 0 for another user. A silenced user's or, while the chat is locked, a guest's line is refused.
+        static void MapHostControls(WebApplication app)
+        {
+            // The host seat: an owner takes it while it is free (LobbyData back).
+            app.MapGet("/lobby/inlobbycs/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) =>
+                {
+                    if (!OwnersOf(lobby).Contains(me.user_id))
+                        return Results.Json(Store.Reply(null, 0, "您不是房主"));
+                    if (lobby.HostId != 0 && lobby.HostId != me.user_id)
+                        return Results.Json(Store.Reply(null, 0, "主持位已有人"));
+                    Out(lobby, me.user_id, false);
+                    lobby.HostId = me.user_id;
+                    return Results.Json(Store.Reply(LobbyData(lobby, me, store)));
+                }));
+            app.MapGet("/lobby/setchatenable/lobby_id/{lobby_id:int}/chat_enable/{chat_enable:int}", (int lobby_id, int chat_enable, HttpRequest request, Store store) =>
+                Hosting(lobby_id, request, store, (me, lobby) => lobby.chat_enable = chat_enable == 0 ? 0 : 1));
+            app.MapGet("/lobby/noticeadd", (int lobby_id, string notice, HttpRequest request, Store store) =>
+                Hosting(lobby_id, request, store, (me, lobby) => lobby.notice = notice ?? ""));
+            // Silences a member for time hours (0 lets them speak again).
+            app.MapGet("/lobby/setuserchatdisable/lobby_id/{lobby_id:int}/to_user_id/{to_user_id:int}/time/{time:int}", (int lobby_id, int to_user_id, int time, HttpRequest request, Store store) =>
+                Hosting(lobby_id, request, store, (me, lobby) =>
+                {
+                    if (time > 0)
+                        lobby.Silenced[to_user_id] = DateTime.Now.AddHours(time);
+                    else
+                        lobby.Silenced.Remove(to_user_id);
+                }));
+            app.MapGet("/lobby/clearchat/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
+                Hosting(lobby_id, request, store, (me, lobby) => lobby.Chat.Clear()));
+            // Recalls the line sent at totalmilliseconds (its Content.TotalMilliseconds).
+            app.MapGet("/lobby/chatrevoke/lobby_id/{lobby_id:int}/totalmilliseconds/{totalmilliseconds:long}", (int lobby_id, long totalmilliseconds, HttpRequest request, Store store) =>
+                Hosting(lobby_id, request, store, (me, lobby) => lobby.Chat.RemoveAll(line => SentAt(line) == totalmilliseconds)));
+            // mute 1 mutes a seated user for the room (the seat's audiomute_globa), 0 lets them speak.
+            app.MapGet("/lobby/setaudiomute/lobby_id/{lobby_id:int}/user_id/{user_id:int}/user_type/{user_type:int}/mute/{mute:int}", (int lobby_id, int user_id, int user_type, int mute, HttpRequest request, Store store) =>
+                Hosting(lobby_id, request, store, (me, lobby) =>
+                {
+                    if (mute == 1)
+                        lobby.Muted.Add(user_id);
+                    else
+                        lobby.Muted.Remove(user_id);
+                }));
+        }
+
+        static IResult Hosting(int lobby_id, HttpRequest request, Store store, Action<User, LobbyState> action) =>
+            InRoom(lobby_id, request, store, (me, lobby) =>
+            {
+                if (me.user_id != lobby.HostId && !OwnersOf(lobby).Contains(me.user_id))
+                    return Results.Json(Store.Reply(null, 0, "您不是房主"));
+                action(me, lobby);
+                return Results.Json(Store.Reply(null));
+            });
+
+        /// <summary>The room's owners, from its "id,id" form.</summary>
+        static List<int> OwnersOf(LobbyState lobby) =>
+            (lobby.Owners ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(o => int.TryParse(o, out var id) ? id : 0).ToList();
+
+        static bool Silenced(LobbyState lobby, int user_id) => lobby.Silenced.TryGetValue(user_id, out var until) && until > DateTime.Now;
+
+        /// <summary>A line of the room (the app's Message JSON) kept in its chat: refused while the chat is locked (but for its
+        /// host and owners) or the sender is silenced; MessagesData names the sender and gives the line back.</summary>
+        public static object Said(LobbyState lobby, User me, string body, Store store)
+        {
+            if (lobby.chat_enable == 0 && me.user_id != lobby.HostId && !OwnersOf(lobby).Contains(me.user_id))
+                return Store.Reply(null, 0, "公屏已关闭");
+            if (Silenced(lobby, me.user_id))
+                return Store.Reply(null, 0, "您已被禁言");
+            lobby.Chat.Add(Convert.ToBase64String(Encoding.UTF8.GetBytes(body)));
+            using var json = JsonDocument.Parse(body);
+            return Store.Reply(new { users = new[] { new { id = me.user_id, name = me.nick_name ?? "", avatar = me.avatar_url ?? "" } }, messages = new[] { json.RootElement.Clone() } });
+        }
+
+        // The Content.TotalMilliseconds of a kept line (base64 of the Message JSON), 0 when it has none.
+        static long SentAt(string line)
+        {
+            try
+            {
+                using var json = JsonDocument.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(line)));
+                var content = json.RootElement.EnumerateObject().FirstOrDefault(p => p.Name.Equals("Content", StringComparison.OrdinalIgnoreCase)).Value;
+                return content.ValueKind == JsonValueKind.Object && content.EnumerateObject().FirstOrDefault(p => p.Name.Equals("TotalMilliseconds", StringComparison.OrdinalIgnoreCase)).Value is var ms
+                    && ms.ValueKind == JsonValueKind.Number ? ms.GetInt64() : 0;
+            }
+            catch (FormatException) { return 0; }
+            catch (JsonException) { return 0; }
         }
 
         static IResult Signed(HttpRequest request, Store store, Func<User, IResult> action)
@@ -394,7 +509,7 @@ namespace VoiceServer
                 if (room == null)
                     return Results.Json(Store.Reply(null, 0, "房间不存在"));
                 if (!store.Lobbies.TryGetValue(lobby_id, out var lobby))
-                    store.Lobbies[lobby_id] = lobby = new LobbyState { Room = room };
+                    store.Lobbies[lobby_id] = lobby = new LobbyState { Room = room, Owners = string.Join(",", room.owners) };
                 return action(me, lobby);
             }
         }
@@ -436,30 +551,37 @@ namespace VoiceServer
             return Results.Json(Store.Reply(null));
         }
 
-        // LobbyData (Models/Lobby.cs): the boss seats, then the god seats (user_id 0: free).
-        static object LobbyData(LobbyState lobby, Store store)
+        // LobbyData (Models/Lobby.cs): the boss seats, then the god seats (user_id 0: free); the host seat (user_id 0: free);
+        // the owners as the page reads them ("id," each); whether the asking user may speak.
+        static object LobbyData(LobbyState lobby, User me, Store store)
         {
             var host = store.Users.FirstOrDefault(u => u.user_id == lobby.HostId);
+            var silenced = Silenced(lobby, me.user_id);
             return new
             {
                 lobby_id = lobby.Room.lobby_id,
                 lobby.chat_enable,
                 lobby.Room.guild_id,
                 lobby.Room.lobby_name,
-                lobby_owner = lobby.Owners,
+                lobby_owner = string.Concat(OwnersOf(lobby).Select(id => id + ",")),
                 lobby_bg_image = lobby.Room.lobby_bg_image,
-                boss = lobby.BossSeats.Select((id, i) => SeatData(id, i, store)).ToList(),
-                queue = lobby.GodSeats.Select((id, i) => SeatData(id, lobby.BossSeats.Length + i, store)).ToList(),
-                cs = host == null ? null : new { host.user_id, host.nick_name, host.avatar_url, host.sexuality },
+                boss = lobby.BossSeats.Select((id, i) => SeatData(id, i, lobby, store)).ToList(),
+                queue = lobby.GodSeats.Select((id, i) => SeatData(id, lobby.BossSeats.Length + i, lobby, store)).ToList(),
+                cs = host == null ? new { user_id = 0, nick_name = (string)null, avatar_url = (string)null, sexuality = 0 } : new { host.user_id, host.nick_name, host.avatar_url, host.sexuality },
                 lobby.notice,
-                user_chat_enable = 1,
+                user_chat_enable = silenced ? 0 : 1,
+                user_chat_enable_desc = silenced ? $"您已被禁言至{lobby.Silenced[me.user_id]:HH:mm}" : "",
             };
         }
 
-        static object SeatData(int user_id, int index, Store store)
+        static object SeatData(int user_id, int index, LobbyState lobby, Store store)
         {
             var user = store.Users.FirstOrDefault(u => u.user_id == user_id);
-            return new { index, position = index, voice_uid = user_id, user_id, user?.nick_name, avatar_url = user?.avatar_url ?? "nullIcon.png", sexuality = user?.sexuality ?? 0, birthdate = user?.birthdate ?? 0 };
+            return new
+            {
+                index, position = index, voice_uid = user_id, user_id, user?.nick_name, avatar_url = user?.avatar_url ?? "nullIcon.png", sexuality = user?.sexuality ?? 0,
+                birthdate = user?.birthdate ?? 0, audiomute_globa = lobby.Muted.Contains(user_id) ? 1 : 0,
+            };
         }
 
         // LobbyQueueList (Models/Lobby.cs).
@@ -520,7 +642,7 @@ namespace VoiceServer
     public class LobbyState
     {
         public Room Room { get; set; }
-        /// <summary>The host on the host seat (cs) and the owners ("1,2"): both run the room.</summary>
+        /// <summary>The host on the host seat (cs) and the owners ("1,2"; the room's owners at first): both run the room.</summary>
         public int HostId { get; set; }
         public string Owners { get; set; } = "";
         public int chat_enable { get; set; } = 1;
@@ -534,6 +656,9 @@ namespace VoiceServer
         public Dictionary<int, int> Since { get; } = new Dictionary<int, int>();
         /// <summary>The chat lines, oldest first, base64 of the Message JSON.</summary>
         public List<string> Chat { get; } = new List<string>();
+        /// <summary>The members the host silenced, until when; the seated users muted for the room.</summary>
+        public Dictionary<int, DateTime> Silenced { get; } = new Dictionary<int, DateTime>();
+        public HashSet<int> Muted { get; } = new HashSet<int>();
     }
 
     // ProductData (Models/Pay.cs): a gift of the catalogue.

@@ -85,7 +85,7 @@ namespace VoiceServer
             }));
 
             // Cancelling the account, with the code last sent to its number: the account and its
-            // sign-ins are gone (the number may sign up again as a new user).
+            // sign-ins are gone (the number may sign up again, as a new user with a new id).
             app.MapGet("/user/cancelaccount", (string code, HttpRequest request, Store store) => Signed(request, store, me =>
             {
                 if (!UseCode(me.user_name, code, store))
@@ -106,6 +106,11 @@ namespace VoiceServer
                 store.Identities.Add(new Identity { user_id = me.user_id, isbindcard = 1, identity_status = 1, identityname = idname, identitycard = idno, identycard_front = front ?? "", identycard_back = back ?? "" });
                 return Store.Reply(1);
             }));
+
+            // BaseInt 1: the code is the one last sent to the user's number (user/sendmsg type 5: the refund's and
+            // the withdraw account's phone check), used once; 0 for another.
+            app.MapGet("/user/checkpaycode", (string code, HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(UseCode(me.user_name, code, store) ? 1 : 0)));
 
             // Where uploads go (Upload.PutFile, CDNSettingData): the cloud-storage stand-in keeps the
             // files in the app's data folder; their addresses are named under this server.

@@ -108,7 +108,9 @@ namespace VoiceServer
                 var user = store.Users.FirstOrDefault(u => u.user_name == mobile);
                 if (user == null)
                 {
-                    user = new User { user_id = store.Users.Select(u => u.user_id).DefaultIfEmpty(10000).Max() + 1, user_name = mobile, nick_name = "" };
+                    // The next id never given: a cancelled account's id is not given again.
+                    store.LastUserId = store.Users.Select(u => u.user_id).Append(store.LastUserId).Max() + 1;
+                    user = new User { user_id = store.LastUserId, user_name = mobile, nick_name = "" };
                     store.Users.Add(user);
                 }
                 return Results.Json(Store.Reply(SignIn(user, store)));

@@ -2,6 +2,7 @@
 // catalogue and notices the operator sets. It starts empty; what one call stores, a later call returns.
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 namespace VoiceServer
 {
@@ -101,6 +102,17 @@ namespace VoiceServer
         public readonly List<ServiceOption> ServiceOptions = new List<ServiceOption>();
         public readonly List<(int user_id, int hobby_id, int hobby_detail_id)> SkillOptions = new List<(int user_id, int hobby_id, int hobby_detail_id)>();
 
+        /// <summary>The last user id given: a sign-up takes the next, so an id is given once (a cancelled account's too).</summary>
+        public int LastUserId = 10000;
+        /// <summary>The VIP levels the operator set (the spending each needs), the places the map search finds,
+        /// the users' reports, photo walls, the reviews of rated orders and the income lines of the earnings page.</summary>
+        public readonly List<VipLevel> VipLevels = new List<VipLevel>();
+        public readonly List<Place> Places = new List<Place>();
+        public readonly List<Report> Reports = new List<Report>();
+        public readonly List<Photo> Photos = new List<Photo>();
+        public readonly List<Review> Reviews = new List<Review>();
+        public readonly List<WalletBill> Earnings = new List<WalletBill>();
+
         /// <summary>The reply envelope of Models/Base.cs: timestamp, code, msg, data.</summary>
         public static object Reply(object data, int code = 1, string msg = "") =>
             new { timestamp = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), code, msg, data };
@@ -133,6 +145,20 @@ namespace VoiceServer
         public string card_frame { get; set; } = "";
         public string enter_frame { get; set; } = "";
         public string pop_frame { get; set; } = "";
+        /// <summary>The voice introduction (user/uservoiceupload) and its length in seconds.</summary>
+        public string voice_url { get; set; } = "";
+        public int voice_url_length { get; set; }
+        /// <summary>Whole years since the birth date (0 when none is known).</summary>
+        public int age => Age(birthdate);
+
+        public static int Age(int birthdate)
+        {
+            if (birthdate == 0)
+                return 0;
+            var born = DateTimeOffset.FromUnixTimeSeconds(birthdate).UtcDateTime.Date;
+            var today = DateTime.UtcNow.Date;
+            return today.Year - born.Year - (today < born.AddYears(today.Year - born.Year) ? 1 : 0);
+        }
     }
 
     // LobbysDataItem (Models/Lobbys.cs).
@@ -153,6 +179,12 @@ namespace VoiceServer
         public string cs_nick_name { get; set; }
         public int room_type { get; set; }
         public List<string> avatars { get; set; } = new List<string>();
+        /// <summary>The room's owners (the operator names them): they run it as its host does.</summary>
+        [JsonIgnore]
+        public List<int> owners { get; set; } = new List<int>();
+        /// <summary>Read from the operator's file, never sent (the app's LobbysDataItem has no owners).</summary>
+        [JsonInclude, JsonPropertyName("owners"), JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
+        List<int> OwnersRead { get => null; set => owners = value; }
     }
 
     // HobbyData (Models/Hobby.cs): a game of the catalogue.

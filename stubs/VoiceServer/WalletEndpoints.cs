@@ -24,6 +24,10 @@ namespace VoiceServer
             app.MapGet("/user/getuserbill", (int? type, int? pageindex, int? pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
                 Store.Reply(Page(store.WalletBills.Where(b => b.user_id == me.user_id && (type.GetValueOrDefault() == 0 || b.order_type == type)).OrderByDescending(b => b.create_time), pageindex, pagesize))));
 
+            // UserBill: the user's income lines (EarningsPage), newest first; type 0 all, 1 orders completed, 2 gifts received.
+            app.MapGet("/user/getuserbillearn", (int? type, int? pageindex, int? pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(Page(store.Earnings.Where(b => b.user_id == me.user_id && (type.GetValueOrDefault() == 0 || b.order_type == type)).OrderByDescending(b => b.create_time), pageindex, pagesize))));
+
             // UserMoney: the user's withdrawals, newest first.
             app.MapGet("/user/getuserwithdraw", (int? pageindex, int? pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
                 Store.Reply(Page(store.Withdrawals.Where(w => w.user_id == me.user_id).OrderByDescending(w => w.create_time)
@@ -96,7 +100,19 @@ namespace VoiceServer
             app.MapGet("/bill/getbank", (Store store) =>
             {
                 lock (store.Gate)
-                    return Results.Json(store.Banks);
+                    return Results.Json(store.Banks.Select(b => new { b.shortname, b.bankname }).ToList());
+            });
+            // The bank-card lookup (App.BankCardInfoUrl points here; BankInfo): the bank whose card numbers begin with
+            // the card's prefix (the operator's banks' bins); validated "false" when no bank has it.
+            app.MapGet("/", (string cardNo, Store store) =>
+            {
+                lock (store.Gate)
+                {
+                    var bank = store.Banks.FirstOrDefault(b => b.bins.Any(bin => (cardNo ?? "").StartsWith(bin)));
+                    return Results.Json(bank == null
+                        ? new { bank = "", cardType = "", key = cardNo ?? "", messages = new[] { "CARD_BIN_NOT_MATCH" }, stat = "ok", validated = "false" }
+                        : new { bank = bank.shortname, cardType = "DC", key = cardNo, messages = new string[0], stat = "ok", validated = "true" });
+                }
             });
             app.MapGet("/user/getuseraccount", (HttpRequest request, Store store) => Signed(request, store, me => Store.Reply(store.Accounts.Where(a => a.user_id == me.user_id).ToList())));
             app.MapGet("/user/updateuseraccount/pay_type/{pay_type:int}/card_no/{card_no}/card_username/{card_username}/card_bankname/{card_bankname}",
@@ -119,6 +135,8 @@ namespace VoiceServer
             // last sent to the user's phone: the wallet's (bill/createrefundbill) and the one the
             // phone's wallet opens (bill/creatematchwithdrawbattlebill, trade_type 9; 6 changes it into coins).
             app.MapGet("/bill/createrefundbill", (int trade_type, decimal amount, int charge_fee, decimal amount_get, string pay_type, string card_no, string card_username, string code, HttpRequest request, Store store) =>
+                Signed(request, store, me => Withdraw(me, store, trade_type, amount, charge_fee, amount_get, pay_type, card_no, card_username, code)));
+            app.MapGet("/bill/creatematchwithdrawbill", (int trade_type, decimal amount, int charge_fee, decimal amount_get, string pay_type, string card_no, string card_username, string code, HttpRequest request, Store store) =>
                 Signed(request, store, me => Withdraw(me, store, trade_type, amount, charge_fee, amount_get, pay_type, card_no, card_username, code)));
             app.MapGet("/bill/creatematchwithdrawbattlebill", (int trade_type, decimal amount, int charge_fee, decimal amount_get, string pay_type, string card_no, string card_username, string code, HttpRequest request, Store store) =>
                 Signed(request, store, me => Withdraw(me, store, trade_type, amount, charge_fee, amount_get, pay_type, card_no, card_username, code)));
@@ -151,10 +169,8 @@ namespace VoiceServer
         static void MapVip(WebApplication app)
         {
             // BaseInt: the VIP level; UserVip: the whole VIP state (a user never given one has level 0).
-            app.MapGet("/user/getuservip", (HttpRequest request, Store store) => Signed(request, store, me =>
-                Store.Reply(store.Vips.FirstOrDefault(v => v.user_id == me.user_id)?.vip_level ?? 0)));
-            app.MapGet("/user/getuservipdata", (HttpRequest request, Store store) => Signed(request, store, me =>
-                Store.Reply(store.Vips.FirstOrDefault(v => v.user_id == me.user_id) ?? new Vip { user_id = me.user_id, next_level = 1 })));
+            app.MapGet("/user/getuservip", (HttpRequest request, Store store) => Signed(request, store, me => Store.Reply(VipOf(me.user_id, store).vip_level)));
+            app.MapGet("/user/getuservipdata", (HttpRequest request, Store store) => Signed(request, store, me => Store.Reply(VipOf(me.user_id, store))));
         }
 
         static void MapDressUp(WebApplication app)
@@ -268,6 +284,37 @@ namespace VoiceServer
             b.naming_type, b.naming_bill_no, anonymous = b.anonymous.ToString(), money = b.money.ToString("F2"), b.create_time,
         };
 
+        /// <summary>The user's VIP state: the one set for them, else worked out from what they spent (paid orders, gifts,
+        /// namings) against the operator's levels (the amount each needs).</summary>
+        public static Vip VipOf(int user_id, Store store)
+        {
+            var set = store.Vips.FirstOrDefault(v => v.user_id == user_id);
+            if (set != null)
+                return set;
+            var spent = store.Bills.Where(b => b.user_id == user_id && b.status_name != "PayNoPay" && b.status_name != "PayCancle").Sum(b => b.amount_real)
+                + store.WalletBills.Where(b => b.user_id == user_id && b.order_type == 2).Sum(b => b.amount);
+            var levels = store.VipLevels.OrderBy(l => l.need).ToList();
+            var cur = levels.LastOrDefault(l => l.need <= spent) ?? new VipLevel();
+            var next = levels.FirstOrDefault(l => l.need > spent) ?? cur;
+            return new Vip
+            {
+                user_id = user_id, vip_level = cur.level, cur_level = cur.level, cur_level_need = cur.need, next_level = next.level, next_level_need = next.need, consume_total = spent,
+                progress_bar = next.need > cur.need ? Math.Round((spent - cur.need) / (next.need - cur.need), 2) : 1,
+            };
+        }
+
+        /// <summary>A gift's bills: the sender's spending line and each receiver's income line (EarningsPage 礼物收入).</summary>
+        public static void GiftBills(Store store, User from, IEnumerable<int> to, Gift gift, int count)
+        {
+            var each = gift.product_cost * count;
+            var now = DateTime.Now;
+            foreach (var id in to)
+            {
+                store.WalletBills.Add(new WalletBill { user_id = from.user_id, order_type = 2, credit_type = 1, amount = each, create_time = now, product_name = gift.product_name, product_count = count, bill_desc = "赠送礼物：" + gift.product_name, plus_minus = "-" + each });
+                store.Earnings.Add(new WalletBill { user_id = id, order_type = 2, credit_type = 1, amount = each, create_time = now, product_name = gift.product_name, product_count = count, bill_desc = "礼物收入：" + gift.product_name, plus_minus = "+" + each });
+            }
+        }
+
         static object SetFrame(string frameurl, Action<string> keep)
         {
             if (string.IsNullOrEmpty(frameurl))
@@ -283,7 +330,7 @@ namespace VoiceServer
             focus_count = store.Follows.Count(f => f.user_id == user_id),
             balance = store.Balances.GetValueOrDefault(user_id),
             balance_income = store.Incomes.GetValueOrDefault(user_id),
-            vip_level = store.Vips.FirstOrDefault(v => v.user_id == user_id)?.vip_level ?? 0,
+            vip_level = VipOf(user_id, store).vip_level,
             bill_count = store.WalletBills.Count(b => b.user_id == user_id),
             refund_count = store.Withdrawals.Count(w => w.user_id == user_id),
             deposit_total = store.Charges.Where(c => c.user_id == user_id && c.paid).Sum(c => c.amount),
@@ -398,6 +445,8 @@ namespace VoiceServer
     {
         public string shortname { get; set; }
         public string bankname { get; set; }
+        /// <summary>How its card numbers begin (the card lookup), not listed.</summary>
+        public List<string> bins { get; set; } = new List<string>();
     }
 
     // UserFrameData: a dress-up frame on offer; group is the list of UserFrameType that holds it.
@@ -405,6 +454,10 @@ namespace VoiceServer
     {
         [System.Text.Json.Serialization.JsonIgnore]
         public string group { get; set; }
+        /// <summary>Read from the operator's file, never sent.</summary>
+        [System.Text.Json.Serialization.JsonInclude, System.Text.Json.Serialization.JsonPropertyName("group"),
+         System.Text.Json.Serialization.JsonIgnore(Condition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull)]
+        string GroupRead { get => null; set => group = value; }
         public int product_id { get; set; }
         public string product_name { get; set; }
         public int product_type { get; set; }
@@ -458,6 +511,13 @@ namespace VoiceServer
         public bool paid { get; set; }
     }
 
+    // A VIP level of the operator's and the spending that reaches it.
+    public class VipLevel
+    {
+        public int level { get; set; }
+        public decimal need { get; set; }
+    }
+
     // UserVipData: a user's VIP level and the spending that reaches the next.
     public class Vip
     {
@@ -468,5 +528,6 @@ namespace VoiceServer
         public int next_level { get; set; }
         public decimal next_level_need { get; set; }
         public decimal consume_total { get; set; }
+        public decimal progress_bar { get; set; }
     }
 }
