@@ -25,6 +25,8 @@ namespace VoiceServer
             // A chat line (or gift line) the signed-in user sends: kept for its receiver.
             app.MapPost("/message/sendchat", (HttpRequest request, Store store) => Send(request, store));
             app.MapPost("/message/sendchatgift", (HttpRequest request, Store store) => Send(request, store));
+            // A hidden command (an order's state, for its other party; the app sends it over RTM itself): acknowledged with its sender.
+            app.MapPost("/message/sendcommand", (HttpRequest request, Store store) => Send(request, store, false));
 
             // The lines sent to the user that the app has not fed back yet (other_id 0: from anyone).
             app.MapGet("/message/chatlatest/other_id/{other_id:int}", (int other_id, HttpRequest request, Store store) =>
@@ -70,7 +72,7 @@ namespace VoiceServer
             app.MapGet("/user/deluservisitor", (HttpRequest request, Store store) => DeleteVisits(request, store, false));
         }
 
-        static async Task<IResult> Send(HttpRequest request, Store store)
+        static async Task<IResult> Send(HttpRequest request, Store store, bool keep = true)
         {
             var message = JsonSerializer.Deserialize<ChatMessage>(await new StreamReader(request.Body).ReadToEndAsync(), Read);
             lock (store.Gate)
@@ -80,7 +82,8 @@ namespace VoiceServer
                     return Results.Json(Store.Reply(null, -1, "请重新登录"));
                 message.user_id = me.user_id;
                 message.status = 0;
-                store.ChatMessages.Add(message);
+                if (keep)
+                    store.ChatMessages.Add(message);
                 return Results.Json(Store.Reply(new { users = NamesOf(store, new[] { message }), messages = new[] { message } }));
             }
         }
@@ -205,6 +208,8 @@ namespace VoiceServer
         public int msg_type { get; set; }
         public int status { get; set; }
         public string room { get; set; }
+        /// <summary>How long an order push may be taken, in seconds from create_time (the app shows 已过期 after).</summary>
+        public int display_time { get; set; }
         public MessageContent content { get; set; } = new MessageContent();
         /// <summary>The users whose app has fed the message back (a notice to everyone has many).</summary>
         [JsonIgnore]

@@ -245,7 +245,7 @@ namespace VoiceServer
         // The order push (订单推送) the backend leaves the companion of a paid direct order.
         static void OrderPush(Bill bill, Store store) => store.Notices.Add(new ChatMessage
         {
-            user_id = bill.user_id, to_user_id = int.Parse(bill.to_user_id), msg_type = 3, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+            user_id = bill.user_id, to_user_id = int.Parse(bill.to_user_id), msg_type = 3, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), display_time = 600,
             content = new MessageContent
             {
                 title = bill.product_name ?? "", link = bill.product_icon ?? "", extra = bill.user_id.ToString(),

@@ -238,6 +238,15 @@ namespace VoiceServer
                 return Store.Reply(null);
             }));
 
+            // BaseInt 1: a suggestion (TextSuggestPage) with its picture's address, kept for the operator.
+            app.MapGet("/user/advice", (string content, string imgurl, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                if (string.IsNullOrWhiteSpace(content))
+                    return Store.Reply(0, 0, "请填写意见");
+                store.Suggestions.Add(new Report { user_id = me.user_id, reason_desc = content.Trim(), report_img = imgurl?.Trim() ?? "", create_time = DateTime.Now });
+                return Store.Reply(1);
+            }));
+
             // RoomData: the chat partner as a companion, with their first approved skill (no queue when they have none).
             app.MapGet("/user/chathobbydetail", (int to_user_id, HttpRequest request, Store store) => Signed(request, store, me =>
             {

@@ -137,6 +137,24 @@ namespace VoiceServer
                         return Results.Json(Store.Reply(""));
                     }));
 
+            // A tournament gift in a private chat (ChatPage's 战 panel): paid from the sender's spoils (战利品, the income) to the
+            // receiver's. code 1 sent, 0 when the spoils are too low or there is no such gift.
+            app.MapGet("/bill/sendmatchbalance/to_users/{to_users}/product_id/{product_id:int}/product_count/{product_count:int}/room_id/{room_id:int}/send_type/{send_type:int}/create_time/{create_time:int}/totalmilliseconds/{totalmilliseconds:long}",
+                (string to_users, int product_id, int product_count, HttpRequest request, Store store) => Signed(request, store, me =>
+                {
+                    var gift = store.Gifts.FirstOrDefault(g => g.product_id == product_id);
+                    var to = to_users.Split(',').Select(t => int.TryParse(t, out var id) ? id : 0).Where(id => id != me.user_id && store.Users.Any(u => u.user_id == id)).Distinct().ToList();
+                    if (gift == null || product_count <= 0 || to.Count == 0)
+                        return Results.Json(Store.Reply("", 0, "礼物不存在"));
+                    var cost = gift.product_cost * product_count * to.Count;
+                    if (store.Incomes.GetValueOrDefault(me.user_id) < cost)
+                        return Results.Json(Store.Reply("", 0, "战利品不足"));
+                    store.Incomes[me.user_id] -= cost;
+                    foreach (var id in to)
+                        store.Incomes[id] = store.Incomes.GetValueOrDefault(id) + gift.product_cost * product_count;
+                    return Results.Json(Store.Reply("1"));
+                }));
+
             MapOrderRooms(app);
         }
 
@@ -271,21 +289,36 @@ namespace VoiceServer
                     room.hb_id = hb_id;
                     room.Queue.Clear();
                     room.Queue.AddRange(found.Select((k, i) => new OrderSeat { user_id = k.user_id, position = i + 1, Skill = k }));
-                    var options = (args.GetValueOrDefault("hpd_ids") ?? "").Split(',');
-                    var fragment = JsonSerializer.Serialize(store.ServiceOptions.Where(o => o.hb_id == hb_id && options.Contains(o.hpd_id)).Select(o => new { o.hpd_id, o.hpd_value }));
-                    var game = store.Games.FirstOrDefault(g => g.hb_id == hb_id.ToString());
                     foreach (var seat in room.Queue)
-                        store.Notices.Add(new ChatMessage
-                        {
-                            user_id = me.user_id, to_user_id = seat.user_id, msg_type = 3, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
-                            content = new MessageContent
-                            {
-                                type = "BODY_TYPE_ACCOMPANY_SYSTEM_ORDER", title = game?.hb_name ?? "", link = game?.hb_icon ?? "", fragment = fragment, extra = room.room_id.ToString(),
-                                content = $"{me.nick_name}：{(string.IsNullOrWhiteSpace(args.GetValueOrDefault("desc")) ? "系统推荐订单" : args.GetValueOrDefault("desc"))}（{min}-{max}币/{seat.Skill.hobby_unit}）",
-                            },
-                        });
+                        OrderPush(store, me, seat.Skill, "BODY_TYPE_ACCOMPANY_SYSTEM_ORDER", room, args);
                     return RoomReply(room, store);
                 }));
+            // The premium room's host (or boss) dispatches its order (派单): each companion with an approved skill of the game,
+            // in the price range and of the sex asked for, not in the room yet, gets it as an order push; 抢单 then joins the
+            // room's queue (room/inroomqueue). None fits: code 0.
+            app.MapGet("/room/sendorder/{**rest}", (string rest, HttpRequest request, Store store) =>
+                Signed(request, store, me =>
+                {
+                    var args = Args(rest, "room_id", "hb_id", "hpd_ids", "price_min", "price_max", "sex", "friends", "desc");
+                    int.TryParse(args.GetValueOrDefault("room_id"), out var room_id);
+                    int.TryParse(args.GetValueOrDefault("hb_id"), out var hb_id);
+                    int.TryParse(args.GetValueOrDefault("price_min"), out var min);
+                    int.TryParse(args.GetValueOrDefault("price_max"), out var max);
+                    var sex = int.TryParse(args.GetValueOrDefault("sex"), out var s) ? s : 2;
+                    if (!store.OrderRooms.TryGetValue(room_id, out var room) || room.Closed || room.System || (me.user_id != room.CsId && me.user_id != room.BossId))
+                        return Results.Json(Store.Reply(null, 0, "您不是房主"));
+                    var found = store.Skills.Where(k => k.hobby_id == hb_id && k.isaudit == 1 && k.isavailable == 1 && k.user_id != room.BossId && k.user_id != room.CsId
+                            && room.Queue.All(q => q.user_id != k.user_id) && k.hobby_price >= min && (max <= 0 || k.hobby_price <= max)
+                            && store.Users.Any(u => u.user_id == k.user_id && (sex == 2 || u.sexuality == sex)))
+                        .GroupBy(k => k.user_id).Select(g => g.First()).ToList();
+                    if (found.Count == 0)
+                        return Results.Json(Store.Reply(null, 0, "没有找到相应大神，请重新选择"));
+                    room.hb_id = hb_id;
+                    foreach (var skill in found)
+                        OrderPush(store, store.Users.First(u => u.user_id == room.BossId), skill, "BODY_TYPE_ACCOMPANY", room, args);
+                    return RoomReply(room, store);
+                }));
+
             // 抢单 of a system order's push: the companion seated for it (or, with an approved skill of its game, on a
             // free seat) is in the room; code 0 when the room is gone or full.
             app.MapGet("/room/insystemroomqueue/room_id/{room_id:int}", (int room_id, HttpRequest request, Store store) =>
@@ -394,6 +427,25 @@ namespace VoiceServer
             }
             catch (FormatException) { return 0; }
             catch (JsonException) { return 0; }
+        }
+
+        /// <summary>The order push (订单推送) the backend leaves a companion for a dispatched order: the game, the boss's words
+        /// and price range, the options asked for (fragment) and, in extra, the room that 抢单 enters; it may be taken for 10 minutes.</summary>
+        static void OrderPush(Store store, User boss, Skill skill, string type, OrderRoom room, Dictionary<string, string> args)
+        {
+            var options = (args.GetValueOrDefault("hpd_ids") ?? "").Split(',');
+            var game = store.Games.FirstOrDefault(g => g.hb_id == room.hb_id.ToString());
+            var desc = string.IsNullOrWhiteSpace(args.GetValueOrDefault("desc")) ? (room.System ? "系统推荐订单" : "尊享订单") : args.GetValueOrDefault("desc");
+            store.Notices.Add(new ChatMessage
+            {
+                user_id = boss.user_id, to_user_id = skill.user_id, msg_type = 3, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), display_time = 600,
+                content = new MessageContent
+                {
+                    type = type, title = game?.hb_name ?? skill.hobby_name ?? "", link = game?.hb_icon ?? "", extra = room.room_id.ToString(),
+                    fragment = JsonSerializer.Serialize(store.ServiceOptions.Where(o => o.hb_id == room.hb_id && options.Contains(o.hpd_id)).Select(o => new { o.hpd_id, o.hpd_value })),
+                    content = $"{boss.nick_name}：{desc}（{args.GetValueOrDefault("price_min")}-{args.GetValueOrDefault("price_max")}币/{skill.hobby_unit}）",
+                },
+            });
         }
 
         static IResult Signed(HttpRequest request, Store store, Func<User, IResult> action)

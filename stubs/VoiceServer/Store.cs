@@ -105,10 +105,11 @@ namespace VoiceServer
         /// <summary>The last user id given: a sign-up takes the next, so an id is given once (a cancelled account's too).</summary>
         public int LastUserId = 10000;
         /// <summary>The VIP levels the operator set (the spending each needs), the places the map search finds,
-        /// the users' reports, photo walls, the reviews of rated orders and the income lines of the earnings page.</summary>
+        /// the users' reports and suggestions, photo walls, the reviews of rated orders and the income lines of the earnings page.</summary>
         public readonly List<VipLevel> VipLevels = new List<VipLevel>();
         public readonly List<Place> Places = new List<Place>();
         public readonly List<Report> Reports = new List<Report>();
+        public readonly List<Report> Suggestions = new List<Report>();
         public readonly List<Photo> Photos = new List<Photo>();
         public readonly List<Review> Reviews = new List<Review>();
         public readonly List<WalletBill> Earnings = new List<WalletBill>();

@@ -65,6 +65,9 @@ namespace VoiceServer
             }));
             // The Alipay page the phone's browser would open: nothing here takes a payment.
             app.MapGet("/bill/alipay/order_id/{order_id}", (string order_id) => Results.Text("支付宝不可用: 订单 " + order_id + " 未支付"));
+            // BaseInt: 0 while the user may still take the activity's offer (102: the first top-up, until one is paid), else 1.
+            app.MapGet("/user/checkactivity", (int actid, HttpRequest request, Store store) => Signed(request, store, me =>
+                Store.Reply(actid == 102 && store.Charges.Any(c => c.user_id == me.user_id && c.paid) ? 1 : 0)));
             // BaseInt: 1 once the order is paid.
             app.MapGet("/bill/query/order_id/{order_id}", (string order_id, HttpRequest request, Store store) => Signed(request, store, me =>
                 Store.Reply(store.Charges.Any(c => c.order_id == order_id && c.user_id == me.user_id && c.paid) ? 1 : 0)));

@@ -33,7 +33,11 @@ namespace Voice.Tests
 
             Assert.Contains(me.nick_name, WaitFor(phone, "写得真好"));
             lock (fixture.Store.Gate)
+            {
                 Assert.Equal(me.user_id, fixture.Store.DynamicComments.Single(c => c.content == "写得真好").user_id);
+                // The author's 互动消息.
+                Assert.Contains(fixture.Store.Notices, n => n.msg_type == 2 && n.user_id == me.user_id && n.to_user_id == author.user_id && n.content.content.Contains("写得真好"));
+            }
         }
 
         [Fact]

@@ -33,7 +33,22 @@ namespace Voice.Tests
 
             Assert.Contains("已关注", WaitFor(phone, "已关注"));
             lock (fixture.Store.Gate)
+            {
                 Assert.Contains(fixture.Store.Follows, f => f.user_id == me.user_id && f.to_user_id == god.user_id);
+                // The followed companion's 互动消息.
+                Assert.Contains(fixture.Store.Notices, n => n.msg_type == 2 && n.user_id == me.user_id && n.to_user_id == god.user_id && n.content.content == "关注了你");
+            }
+
+            // A report of the companion (更多 → 举报): 提交 waits for a reason.
+            phone.Tap("更多");
+            phone.Tap("举报");
+            WaitFor(phone, "page: ChatReportPage");
+            phone.Tap("诈骗");
+            phone.Type("editInfo", "要求私下转账");
+            TapLater(phone, "提交");
+            WaitFor(phone, "感谢您的举报");
+            lock (fixture.Store.Gate)
+                Assert.Contains(fixture.Store.Reports, r => r.user_id == me.user_id && r.report_user_id == god.user_id && r.reason_desc == "要求私下转账");
         }
 
         [Fact]
@@ -57,6 +72,8 @@ namespace Voice.Tests
                 Assert.Equal(80, fixture.Store.Balances[me.user_id]);
                 var bill = fixture.Store.Bills.Single(b => b.user_id == me.user_id);
                 Assert.Equal((god.user_id.ToString(), "2", 20m, 1), (bill.to_user_id, bill.product_count, bill.amount, bill.status));
+                // The companion's 订单推送.
+                Assert.Contains(fixture.Store.Notices, n => n.msg_type == 3 && n.user_id == me.user_id && n.to_user_id == god.user_id);
             }
         }
 
@@ -124,13 +141,26 @@ namespace Voice.Tests
             phone.Type("editInfo", "一起上分");
             TapLater(phone, "保存");
             WaitFor(phone, "page: EditInfoPage");
+            // The birthday (年龄/星座) and a picture on the photo wall.
+            phone.Tap("年龄/星座");
+            WaitFor(phone, "page: EditInfoItemPage");
+            phone.Type("dp", "1990-02-14");
+            TapLater(phone, "保存");
+            WaitFor(phone, "page: EditInfoPage");
+            phone.Tap("照片墙：上传照片");
+            WaitFor(phone, "相册");
+            phone.Tap("相册");
+            bool Uploaded() { lock (fixture.Store.Gate) return fixture.Store.Photos.Any(p => p.user_id == me.user_id); }
+            for (int i = 0; i < 50 && !Uploaded(); i++)
+                Thread.Sleep(100);
+            Assert.True(Uploaded());
             phone.Back();
             Assert.Contains("一起上分", WaitFor(phone, "page: AboutMePage"));
             phone.Back();
 
             Assert.Contains("新昵称", WaitFor(phone, "tabs:"));
             lock (fixture.Store.Gate)
-                Assert.Equal(("新昵称", "一起上分"), (me.nick_name, me.autograph));
+                Assert.Equal(("新昵称", "一起上分", new DateTime(1990, 2, 14)), (me.nick_name, me.autograph, DateTimeOffset.FromUnixTimeSeconds(me.birthdate).UtcDateTime));
         }
 
         [Fact]
@@ -433,16 +463,16 @@ namespace Voice.Tests
             {
                 fixture.Store.Balances[1] = 0;
                 foreach (var id in new[] { "R1", "R2" })
-                    fixture.Store.Bills.Add(new Bill { record_id = fixture.Store.Bills.Count + 1, user_id = 1, order_id = id + god.user_id, credit_type = "1", product_name = id, amount = 30, amount_real = 30, to_user_id = god.user_id.ToString(), to_user_nick_name = god.nick_name, status = 1, status_name = "PayWaitConfirm" });
+                    fixture.Store.Bills.Add(new Bill { record_id = fixture.Store.Bills.Count + 1, user_id = 1, order_id = id + god.user_id, credit_type = "1", product_name = id, amount = 30, amount_real = 30, nick_name = "老板R", to_user_id = god.user_id.ToString(), to_user_nick_name = god.nick_name, status = 1, status_name = "PayWaitConfirm" });
             }
             phone.Tap("我的");
             TapLater(phone, "我的订单");
             TapLater(phone, "我的接单");
             WaitFor(phone, "R1 |");
 
-            // The newest order (R2, the first row) is refused: the boss's balance comes back.
+            // The newest order (R2, the first row; the companion's list names the boss) is refused: the boss's balance comes back.
             TapAndAnswer(phone, "拒绝接单", "确定");
-            WaitFor(phone, "R2 | " + god.nick_name + " | 30 | 已取消");
+            WaitFor(phone, "R2 | 老板R | 30 | 已取消");
             // The boss cancels R1 meanwhile: accepting it is refused, the app says its state changed.
             lock (fixture.Store.Gate)
             {
@@ -451,7 +481,7 @@ namespace Voice.Tests
             }
             TapLater(phone, "立即接单");
 
-            Assert.Contains("R1 | " + god.nick_name + " | 30 | 待接单", WaitFor(phone, "R1 |"));
+            Assert.Contains("R1 | 老板R | 30 | 待接单", WaitFor(phone, "R1 |"));
             Assert.Equal("toast message (Short): 订单R1" + god.user_id + "状态已被变更", Plugin.Toast.CrossToastPopUp.Shown.Last());
             lock (fixture.Store.Gate)
                 Assert.Equal(30, fixture.Store.Balances[1]);

@@ -71,6 +71,15 @@ namespace Voice.Tests
             }
             phone.Back();
 
+            // The owner locks the room's chat (锁屏禁言): the server keeps it.
+            SignedIn.Pause();
+            phone.Tap("锁屏禁言");
+            SignedIn.WaitFor(phone, "禁言中");
+            int ChatEnable() { lock (fixture.Store.Gate) return fixture.Store.Lobbies[room.lobby_id].chat_enable; }
+            for (int i = 0; i < 50 && ChatEnable() != 0; i++)
+                Thread.Sleep(100);
+            Assert.Equal(0, ChatEnable());
+
             phone.Tap("退出");
             SignedIn.WaitFor(phone, "tabs: [首页]");
             lock (fixture.Store.Gate)
@@ -291,6 +300,10 @@ namespace Voice.Tests
             Assert.Contains("陪玩候补7", screen);
             Assert.DoesNotContain("陪玩候补8", screen);
             Assert.DoesNotContain("陪玩阿豪", screen);
+
+            // Each companion seated got the order as an order push naming the room.
+            lock (fixture.Store.Gate)
+                Assert.Contains(fixture.Store.Notices, n => n.msg_type == 3 && n.to_user_id == fits.user_id && n.content.type == "BODY_TYPE_ACCOMPANY_SYSTEM_ORDER" && n.content.extra == me.user_id.ToString());
 
             SignedIn.Pause();
             phone.Tap("换一批");
