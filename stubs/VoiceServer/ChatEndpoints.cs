@@ -25,6 +25,8 @@ namespace VoiceServer
             // A chat line (or gift line) the signed-in user sends: kept for its receiver.
             app.MapPost("/message/sendchat", (HttpRequest request, Store store) => Send(request, store));
             app.MapPost("/message/sendchatgift", (HttpRequest request, Store store) => Send(request, store));
+            // A hidden command (an order's state, for its other party; the app sends it over RTM itself): acknowledged with its sender.
+            app.MapPost("/message/sendcommand", (HttpRequest request, Store store) => Send(request, store, false));
 
             // The lines sent to the user that the app has not fed back yet (other_id 0: from anyone).
             app.MapGet("/message/chatlatest/other_id/{other_id:int}", (int other_id, HttpRequest request, Store store) =>
@@ -55,7 +57,10 @@ namespace VoiceServer
                     if (follow != null)
                         store.Follows.Remove(follow);
                     else
+                    {
                         store.Follows.Add(new Follow { user_id = me.user_id, to_user_id = to_user_id, create_time = DateTime.Now });
+                        Interaction(store, me, to_user_id, "关注了你");
+                    }
                     return Results.Json(Store.Reply(follow == null ? 1 : 2));
                 }
             });
@@ -67,7 +72,7 @@ namespace VoiceServer
             app.MapGet("/user/deluservisitor", (HttpRequest request, Store store) => DeleteVisits(request, store, false));
         }
 
-        static async Task<IResult> Send(HttpRequest request, Store store)
+        static async Task<IResult> Send(HttpRequest request, Store store, bool keep = true)
         {
             var message = JsonSerializer.Deserialize<ChatMessage>(await new StreamReader(request.Body).ReadToEndAsync(), Read);
             lock (store.Gate)
@@ -77,7 +82,8 @@ namespace VoiceServer
                     return Results.Json(Store.Reply(null, -1, "请重新登录"));
                 message.user_id = me.user_id;
                 message.status = 0;
-                store.ChatMessages.Add(message);
+                if (keep)
+                    store.ChatMessages.Add(message);
                 return Results.Json(Store.Reply(new { users = NamesOf(store, new[] { message }), messages = new[] { message } }));
             }
         }
@@ -111,7 +117,19 @@ namespace VoiceServer
             }
         }
 
-        static List<object> NamesOf(Store store, IEnumerable<ChatMessage> messages)
+        /// <summary>The interaction notice (互动消息) the backend leaves the user whom another followed, or whose post
+        /// another commented, liked or tipped; none for the user's own doing.</summary>
+        public static void Interaction(Store store, User from, int to_user_id, string text)
+        {
+            if (from.user_id != to_user_id && store.Users.Any(u => u.user_id == to_user_id))
+                store.Notices.Add(new ChatMessage
+                {
+                    user_id = from.user_id, to_user_id = to_user_id, msg_type = 2, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                    content = new MessageContent { title = from.nick_name ?? "", content = text, link = from.avatar_url ?? "" },
+                });
+        }
+
+        public static List<object> NamesOf(Store store, IEnumerable<ChatMessage> messages)
         {
             var ids = messages.SelectMany(m => new[] { m.user_id, m.to_user_id }).Distinct();
             return store.Users.Where(u => ids.Contains(u.user_id)).Select(u => (object)new { id = u.user_id, name = u.nick_name ?? "", avatar = u.avatar_url ?? "" }).ToList();
@@ -127,6 +145,7 @@ namespace VoiceServer
             other.avatar_url,
             other.sexuality,
             other.birthdate,
+            other.age,
             fans_count = store.Follows.Count(f => f.to_user_id == other.user_id),
             isfocused = store.Follows.Any(f => f.user_id == myId && f.to_user_id == other.user_id) ? 1 : 0,
         };
@@ -189,6 +208,8 @@ namespace VoiceServer
         public int msg_type { get; set; }
         public int status { get; set; }
         public string room { get; set; }
+        /// <summary>How long an order push may be taken, in seconds from create_time (the app shows 已过期 after).</summary>
+        public int display_time { get; set; }
         public MessageContent content { get; set; } = new MessageContent();
         /// <summary>The users whose app has fed the message back (a notice to everyone has many).</summary>
         [JsonIgnore]

@@ -4,7 +4,7 @@
 // "C from text" and "P from text". A channel message reaches every other phone in that channel, a peer
 // message every phone signed in as that user; one for a phone not connected is dropped. Where the backend
 // sends a message itself (from user 0), in the form the app reads: a waiting premium room is offered to the
-// first staff member in line, a system order is pushed to the companions of its game, a gift sent in a chat
+// first staff member in line, an order push (a system order, a premium room's dispatch) reaches its companions, a gift sent in a chat
 // room goes to the room.
 using System;
 using System.Collections.Generic;
@@ -127,17 +127,9 @@ namespace VoiceServer
                 }));
         }
 
-        /// <summary>A system order is pushed to the companions with an approved skill of its game (the boss aside): an order
-        /// push (订单推送) naming the room, whose 我要抢单 grabs it; after display_time (10 minutes) the app shows it 已过期.</summary>
-        public void PushSystemOrder(Store store, OrderRoom room, string desc)
-        {
-            foreach (var skill in store.Skills.Where(k => k.hobby_id == room.hb_id && k.isaudit == 1 && k.user_id != room.BossId).GroupBy(k => k.user_id).Select(g => g.First()))
-                ToPeer(skill.user_id, Backend, Payload(new
-                {
-                    user_id = room.BossId, to_user_id = skill.user_id, msg_type = 3, room = "0", create_time = Now(), display_time = 600,
-                    content = new MessageContent { type = "BODY_TYPE_ACCOMPANY_SYSTEM_ORDER", title = skill.hobby_name ?? "", content = desc ?? "", link = skill.hobby_icon ?? "", extra = room.room_id.ToString() },
-                }));
-        }
+        /// <summary>An order push (订单推送) the server stored as a notice reaches its companion now too, in the same form
+        /// (the app keeps one copy); its 我要抢单 grabs the order until display_time has passed.</summary>
+        public void Push(ChatMessage push) => ToPeer(push.to_user_id, Backend, Payload(push));
 
         /// <summary>A gift sent in a chat room goes to everyone in the room, one line per receiver ("A 送给 B", the gift and
         /// count), and the room plays its animation.</summary>
