@@ -141,6 +141,14 @@ namespace VoiceServer
                 return Store.Reply(1);
             }));
 
+            // 接单状态: the skill (no hobby_id: every skill) takes orders (isavailable 1) or not (0); code 1 when one was changed.
+            app.MapGet("/user/edituserskillswitch", (int? hobby_id, int isavailable, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                var skills = store.Skills.Where(s => s.user_id == me.user_id && s.isaudit == 1 && (hobby_id == null || s.hobby_id == hobby_id)).ToList();
+                skills.ForEach(s => s.isavailable = isavailable);
+                return skills.Count > 0 ? Store.Reply(1) : Store.Reply(0, 0, "没有该技能");
+            }));
+
             // UserHobbyValue: the service options the user chose (for one skill, or all).
             app.MapGet("/user/getuserhobbydetail/{**rest}", (string rest, HttpRequest request, Store store) => Signed(request, store, me =>
             {

@@ -265,6 +265,12 @@ namespace Voice.Tests
             TapLater(phone, "编辑技能资料");
             WaitFor(phone, "page: EditSkillsPage");
             WaitFor(phone, "新手");
+            // 接单状态 off: the skill takes no orders (the page toasts its one answer for a change the server took).
+            phone.Tap("swIsavailable");
+            for (int i = 0; i < 50 && !Plugin.Toast.CrossToastPopUp.Shown.Contains("toast message (Short): 设置开关打开"); i++)
+                Thread.Sleep(100);
+            lock (fixture.Store.Gate)
+                Assert.Equal(0, fixture.Store.Skills.Single(s => s.user_id == me.user_id).isavailable);
             phone.Type("lbDesc", "王者五十星");
             TapLater(phone, "保存");
 
