@@ -244,8 +244,11 @@ namespace VoiceServer
             }));
 
             // BaseString: uses a prize (fragments are combined once there are fragment_total of them); the text tells what happened.
+            // With to_reward_id, the dress-up page exchanges fragments for that frame (J31).
             app.MapGet("/video/use/reward_id/{reward_id:int}/to_reward_id/{to_reward_id:int}", (int reward_id, int to_reward_id, HttpRequest request, Store store) => Signed(request, store, me =>
             {
+                if (to_reward_id != 0)
+                    return Exchange(store, me, reward_id, to_reward_id);
                 var reward = store.Backpack.FirstOrDefault(r => r.user_id == me.user_id && r.reward_id == reward_id && r.reward_num > 0);
                 if (reward == null)
                     return Store.Reply("奖品不存在", 0);
@@ -255,6 +258,28 @@ namespace VoiceServer
                 reward.reward_num -= used;
                 return Store.Reply("已使用" + reward.reward_name);
             }));
+        }
+
+        // A headchip (cardchip) frame costs product_desc fragments of the head (card) kind: fragments are
+        // prizes of reward_type 1 with product_usetype 6 (7). The frame goes into the backpack as a prize of
+        // reward_type 6 (7) whose reward_id is the frame's product_id. A refusal's text is empty: the page
+        // takes any longer text for done.
+        static object Exchange(Store store, User me, int reward_id, int to_reward_id)
+        {
+            var frame = store.Frames.FirstOrDefault(f => f.product_id == to_reward_id && (f.group == "headchip" || f.group == "cardchip"));
+            var kind = frame?.group == "headchip" ? 6 : 7;
+            var fragments = store.Backpack.FirstOrDefault(r => r.user_id == me.user_id && r.reward_id == reward_id && r.reward_type == 1 && r.product_usetype == kind);
+            if (frame == null || fragments == null)
+                return Store.Reply("", 0, "奖品不存在");
+            var cost = int.Parse(frame.product_desc);
+            if (fragments.reward_num < cost)
+                return Store.Reply("", 0, "碎片不足");
+            fragments.reward_num -= cost;
+            var owned = store.Backpack.FirstOrDefault(r => r.user_id == me.user_id && r.reward_id == frame.product_id && r.reward_type == kind);
+            if (owned == null)
+                store.Backpack.Add(owned = new Prize { user_id = me.user_id, reward_id = frame.product_id, reward_type = kind, reward_name = frame.product_name, reward_img = frame.product_img });
+            owned.reward_num++;
+            return Store.Reply("已兑换" + frame.product_name);
         }
     }
 

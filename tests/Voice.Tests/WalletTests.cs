@@ -162,8 +162,17 @@ namespace Voice.Tests
         {
             var (phone, me) = SignedIn.OnMyTab(fixture);
             const string star = "https://res.dressup.example/img/star.png";
+            Prize headFragments, cardFragments;
             lock (fixture.Store.Gate)
+            {
                 fixture.Store.Frames.Add(new DressUpFrame { group = "headvip", product_id = 1, product_name = "星光", product_img = star, product_desc = "VIP0可用", product_vip = 0 });
+                // Frames bought with fragments (product_desc: how many), and the fragments the user holds.
+                fixture.Store.Frames.Add(new DressUpFrame { group = "headchip", product_id = 2, product_name = "蝶翼", product_img = "https://res.dressup.example/img/wing.png", product_desc = "3" });
+                fixture.Store.Frames.Add(new DressUpFrame { group = "headchip", product_id = 3, product_name = "龙纹", product_img = "https://res.dressup.example/img/dragon.png", product_desc = "30" });
+                fixture.Store.Frames.Add(new DressUpFrame { group = "cardchip", product_id = 4, product_name = "星河名片", product_img = "https://res.dressup.example/img/galaxy.png", product_desc = "2" });
+                fixture.Store.Backpack.Add(headFragments = new Prize { user_id = me.user_id, reward_id = 51, reward_type = 1, product_usetype = 6, reward_num = 5, reward_name = "头像框碎片" });
+                fixture.Store.Backpack.Add(cardFragments = new Prize { user_id = me.user_id, reward_id = 52, reward_type = 1, product_usetype = 7, reward_num = 2, reward_name = "名片框碎片" });
+            }
 
             phone.Tap("我的装扮");
             WaitFor(phone, "page: MyDressUpPage");
@@ -185,6 +194,34 @@ namespace Voice.Tests
             phone.Tap("我的装扮");
             WaitFor(phone, "page: MyDressUpPage");
             Assert.Equal(star, UiThread.Run(() => ((UriImageSource)OnTop().FindByName<Image>("userBImg").Source).Uri.ToString()));
+
+            // 碎片: a frame that costs more than the fragments held stays locked; one within them is
+            // exchanged (兑换, then 确定), the fragments spent and the frame put in the backpack.
+            phone.Tap("龙纹");
+            WaitFor(phone, "button: 尚未解锁");
+            // The fragments held come with the backpack; until it has arrived, a tile reads 尚未解锁.
+            for (int i = 0; i < 20 && !phone.Show().Contains("button: 兑换"); i++, SignedIn.Pause())
+                phone.Tap("蝶翼");
+            phone.Tap("兑换");
+            WaitFor(phone, "确定(消耗3碎片)");
+            SignedIn.Pause();
+            phone.Tap("确定(消耗3碎片)");
+            WaitFor(phone, "button: 保存");
+            Assert.Equal("toast message (Short): 兑换成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            phone.Tap("名片框");
+            phone.Tap("星河名片");
+            WaitFor(phone, "button: 兑换");
+            phone.Tap("兑换");
+            WaitFor(phone, "确定(消耗2碎片)");
+            SignedIn.Pause();
+            phone.Tap("确定(消耗2碎片)");
+            WaitFor(phone, "button: 保存");
+            lock (fixture.Store.Gate)
+            {
+                Assert.Equal((2, 0), (headFragments.reward_num, cardFragments.reward_num));
+                Assert.Contains(fixture.Store.Backpack, r => r.user_id == me.user_id && r.reward_type == 6 && r.reward_id == 2 && r.reward_num == 1);
+                Assert.Contains(fixture.Store.Backpack, r => r.user_id == me.user_id && r.reward_type == 7 && r.reward_id == 4 && r.reward_num == 1);
+            }
         }
 
         [Fact]

@@ -259,8 +259,8 @@ namespace Voice.Views
                 btnCardChip.BackgroundColor = Color.FromHex("#2C9EFF");
                 // The same detach-then-attach pattern keeps a single handler on btnCardChip.
                 btnCardChip.Clicked -= new EventHandler(BtnCardChipShow_Clicked);
-                btnCardChip.Clicked -= new EventHandler(BtnCardVip_Clicked);
-                btnCardChip.Clicked += new EventHandler(BtnCardVip_Clicked);
+                btnCardChip.Clicked -= new EventHandler(BtnCardChip_Clicked);
+                btnCardChip.Clicked += new EventHandler(BtnCardChip_Clicked);
             }
             else
             {
@@ -272,7 +272,7 @@ namespace Voice.Views
                     btnCardChip.IsEnabled = true;
                     btnCardChip.Text = "兑换";
                     btnCardChip.BackgroundColor = Color.FromHex("#2C9EFF");
-                    btnCardChip.Clicked -= new EventHandler(BtnCardVip_Clicked);
+                    btnCardChip.Clicked -= new EventHandler(BtnCardChip_Clicked);
                     btnCardChip.Clicked -= new EventHandler(BtnCardChipShow_Clicked);
                     btnCardChip.Clicked += new EventHandler(BtnCardChipShow_Clicked);
                     btnCardChipOK.Text = "确定" + "(" + "消耗" + item.Explain + "碎片" + ")";
@@ -280,7 +280,7 @@ namespace Voice.Views
                 else
                 {
                     btnCardChip.IsEnabled = false;
-                    btnCardChip.Clicked -= new EventHandler(BtnCardVip_Clicked);
+                    btnCardChip.Clicked -= new EventHandler(BtnCardChip_Clicked);
                     btnCardChip.Clicked -= new EventHandler(BtnCardChipShow_Clicked);
                     btnCardChip.Text = "尚未解锁";
                     btnCardChip.BackgroundColor = Color.FromHex("#cfd3dc");
