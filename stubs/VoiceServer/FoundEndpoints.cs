@@ -65,7 +65,7 @@ namespace VoiceServer
                         if (me == null)
                             return Results.Json(Store.Reply("", -1, "请重新登录"));
                         var gift = store.Gifts.FirstOrDefault(g => g.product_id == product_id);
-                        var to = to_users.Split(',').Select(t => int.TryParse(t, out var id) ? id : 0).Where(id => id != me.user_id && store.Users.Any(u => u.user_id == id)).Distinct().ToList();
+                        var to = Store.Receivers(to_users, me, id => store.Users.Any(u => u.user_id == id));
                         if (gift == null || product_count <= 0 || to.Count == 0)
                             return Results.Json(Store.Reply("", 0, "礼物不存在"));
                         var cost = gift.product_cost * product_count * to.Count;

@@ -123,7 +123,7 @@ namespace VoiceServer
                         if (gift == null || product_count <= 0)
                             return Results.Json(Store.Reply("", -10, "礼物不存在"));
                         var seated = lobby.BossSeats.Concat(lobby.GodSeats).Append(lobby.HostId).Where(id => id > 0).ToList();
-                        var to = to_users.Split(',').Select(t => int.TryParse(t, out var id) ? id : 0).Where(id => id != me.user_id && seated.Contains(id)).Distinct().ToList();
+                        var to = Store.Receivers(to_users, me, seated.Contains);
                         if (to.Count == 0)
                             return Results.Json(Store.Reply("", -13, "大厅里面没有人可以收到您的礼物"));
                         var cost = gift.product_cost * product_count * to.Count;
@@ -144,7 +144,7 @@ namespace VoiceServer
                 (string to_users, int product_id, int product_count, HttpRequest request, Store store) => Signed(request, store, me =>
                 {
                     var gift = store.Gifts.FirstOrDefault(g => g.product_id == product_id);
-                    var to = to_users.Split(',').Select(t => int.TryParse(t, out var id) ? id : 0).Where(id => id != me.user_id && store.Users.Any(u => u.user_id == id)).Distinct().ToList();
+                    var to = Store.Receivers(to_users, me, id => store.Users.Any(u => u.user_id == id));
                     if (gift == null || product_count <= 0 || to.Count == 0)
                         return Results.Json(Store.Reply("", 0, "礼物不存在"));
                     var cost = gift.product_cost * product_count * to.Count;
@@ -276,15 +276,9 @@ namespace VoiceServer
                 {
                     var args = Args(rest, "hb_id", "hpd_ids", "price_min", "price_max", "sex", "desc", "refresh");
                     int.TryParse(args.GetValueOrDefault("hb_id"), out var hb_id);
-                    int.TryParse(args.GetValueOrDefault("price_min"), out var min);
-                    int.TryParse(args.GetValueOrDefault("price_max"), out var max);
-                    var sex = int.TryParse(args.GetValueOrDefault("sex"), out var s) ? s : 2;
                     var room = store.OrderRooms.Values.FirstOrDefault(r => !r.Closed && r.System && r.BossId == me.user_id);
                     var shown = args.GetValueOrDefault("refresh") == "true" && room != null ? room.Queue.Select(q => q.user_id).ToList() : new List<int>();
-                    var found = store.Skills.Where(k => k.hobby_id == hb_id && k.isaudit == 1 && k.isavailable == 1 && k.user_id != me.user_id && !shown.Contains(k.user_id)
-                            && k.hobby_price >= min && (max <= 0 || k.hobby_price <= max)
-                            && store.Users.Any(u => u.user_id == k.user_id && (sex == 2 || u.sexuality == sex)))
-                        .GroupBy(k => k.user_id).Select(g => g.First()).Take(8).ToList();
+                    var found = Fitting(store, args, id => id == me.user_id || shown.Contains(id)).Take(8).ToList();
                     if (found.Count == 0)
                         return Results.Json(Store.Reply(null));
                     if (room == null)
@@ -305,15 +299,9 @@ namespace VoiceServer
                     var args = Args(rest, "room_id", "hb_id", "hpd_ids", "price_min", "price_max", "sex", "friends", "desc");
                     int.TryParse(args.GetValueOrDefault("room_id"), out var room_id);
                     int.TryParse(args.GetValueOrDefault("hb_id"), out var hb_id);
-                    int.TryParse(args.GetValueOrDefault("price_min"), out var min);
-                    int.TryParse(args.GetValueOrDefault("price_max"), out var max);
-                    var sex = int.TryParse(args.GetValueOrDefault("sex"), out var s) ? s : 2;
                     if (!store.OrderRooms.TryGetValue(room_id, out var room) || room.Closed || room.System || (me.user_id != room.CsId && me.user_id != room.BossId))
                         return Results.Json(Store.Reply(null, 0, "您不是房主"));
-                    var found = store.Skills.Where(k => k.hobby_id == hb_id && k.isaudit == 1 && k.isavailable == 1 && k.user_id != room.BossId && k.user_id != room.CsId
-                            && room.Queue.All(q => q.user_id != k.user_id) && k.hobby_price >= min && (max <= 0 || k.hobby_price <= max)
-                            && store.Users.Any(u => u.user_id == k.user_id && (sex == 2 || u.sexuality == sex)))
-                        .GroupBy(k => k.user_id).Select(g => g.First()).ToList();
+                    var found = Fitting(store, args, id => id == room.BossId || id == room.CsId || room.Queue.Any(q => q.user_id == id)).ToList();
                     if (found.Count == 0)
                         return Results.Json(Store.Reply(null, 0, "没有找到相应大神，请重新选择"));
                     room.hb_id = hb_id;
@@ -393,7 +381,7 @@ namespace VoiceServer
         static IResult Hosting(int lobby_id, HttpRequest request, Store store, Action<User, LobbyState> action) =>
             InRoom(lobby_id, request, store, (me, lobby) =>
             {
-                if (me.user_id != lobby.HostId && !OwnersOf(lobby).Contains(me.user_id))
+                if (!RunsRoom(lobby, me.user_id))
                     return Results.Json(Store.Reply(null, 0, "您不是房主"));
                 action(me, lobby);
                 return Results.Json(Store.Reply(null));
@@ -403,13 +391,16 @@ namespace VoiceServer
         static List<int> OwnersOf(LobbyState lobby) =>
             (lobby.Owners ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(o => int.TryParse(o, out var id) ? id : 0).ToList();
 
+        /// <summary>The host on the host seat and the owners run the room.</summary>
+        static bool RunsRoom(LobbyState lobby, int user_id) => user_id == lobby.HostId || OwnersOf(lobby).Contains(user_id);
+
         static bool Silenced(LobbyState lobby, int user_id) => lobby.Silenced.TryGetValue(user_id, out var until) && until > DateTime.Now;
 
         /// <summary>A line of the room (the app's Message JSON) kept in its chat: refused while the chat is locked (but for its
         /// host and owners) or the sender is silenced; MessagesData names the sender and gives the line back.</summary>
         public static object Said(LobbyState lobby, User me, string body, Store store)
         {
-            if (lobby.chat_enable == 0 && me.user_id != lobby.HostId && !OwnersOf(lobby).Contains(me.user_id))
+            if (lobby.chat_enable == 0 && !RunsRoom(lobby, me.user_id))
                 return Store.Reply(null, 0, "公屏已关闭");
             if (Silenced(lobby, me.user_id))
                 return Store.Reply(null, 0, "您已被禁言");
@@ -430,6 +421,20 @@ namespace VoiceServer
             }
             catch (FormatException) { return 0; }
             catch (JsonException) { return 0; }
+        }
+
+        /// <summary>The companions an order asks for, one skill each: an approved skill of its game (hb_id) that takes orders, priced
+        /// from price_min to price_max (0: no top), of the sex asked for (sex 1 men, 0 women, 2 either); the users left out aside.</summary>
+        static IEnumerable<Skill> Fitting(Store store, Dictionary<string, string> args, Func<int, bool> leftOut)
+        {
+            int.TryParse(args.GetValueOrDefault("hb_id"), out var hb_id);
+            int.TryParse(args.GetValueOrDefault("price_min"), out var min);
+            int.TryParse(args.GetValueOrDefault("price_max"), out var max);
+            var sex = int.TryParse(args.GetValueOrDefault("sex"), out var s) ? s : 2;
+            return store.Skills.Where(k => k.hobby_id == hb_id && k.isaudit == 1 && k.isavailable == 1 && !leftOut(k.user_id)
+                    && k.hobby_price >= min && (max <= 0 || k.hobby_price <= max)
+                    && store.Users.Any(u => u.user_id == k.user_id && (sex == 2 || u.sexuality == sex)))
+                .GroupBy(k => k.user_id).Select(g => g.First());
         }
 
         /// <summary>The order push (订单推送) the backend leaves a companion for a dispatched order: the game, the boss's words

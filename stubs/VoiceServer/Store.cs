@@ -2,6 +2,7 @@
 // catalogue and notices the operator sets. It starts empty; what one call stores, a later call returns.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Serialization;
 
 namespace VoiceServer
@@ -113,6 +114,10 @@ namespace VoiceServer
         public readonly List<Photo> Photos = new List<Photo>();
         public readonly List<Review> Reviews = new List<Review>();
         public readonly List<WalletBill> Earnings = new List<WalletBill>();
+
+        /// <summary>Whom a gift goes to: the ids of to_users ("1,2"), once each, the sender aside, each one that may receive it.</summary>
+        public static List<int> Receivers(string to_users, User me, Func<int, bool> may) =>
+            to_users.Split(',').Select(t => int.TryParse(t, out var id) ? id : 0).Where(id => id != me.user_id && may(id)).Distinct().ToList();
 
         /// <summary>The reply envelope of Models/Base.cs: timestamp, code, msg, data.</summary>
         public static object Reply(object data, int code = 1, string msg = "") =>
