@@ -68,11 +68,8 @@ namespace Voice.Tests
             // A recording: the record button held a little over a second.
             SignedIn.Pause();
             phone.Tap("tabVoiceIcon.png");
-            var record = UiThread.Run(() => (ImageButton)OnTop<ChatPage>().FindByName("btn_Record"));
             Thread.Sleep(1100);
-            UiThread.Run(record.SendPressed);
-            Thread.Sleep(1200);
-            UiThread.Run(record.SendReleased);
+            phone.Hold("btn_Record", 1.2);
             WaitUntil(() => Sent(me).Count == 2);
             // A gift, paid from the balance.
             phone.Tap("tabGiftsIcon.png");

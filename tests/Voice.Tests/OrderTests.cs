@@ -207,9 +207,9 @@ namespace Voice.Tests
 
             // 2. the voice: a first press asks for the microphone; then the user holds the button for five seconds.
             WaitFor(phone, "page: BigGodVoicePage");
-            Hold(phone, "btn_Record", 0);
+            phone.Hold("btn_Record", 0);
             TapLater(phone, "重新录制");
-            Hold(phone, "btn_Record", 5.3);
+            phone.Hold("btn_Record", 5.3);
             WaitFor(phone, "重新录制");
             TapLater(phone, "下一步");
 
@@ -319,7 +319,7 @@ namespace Voice.Tests
             WaitFor(phone, "page: EditSkillsVoicePage");
             TapLater(phone, "重新录制");
             WaitFor(phone, "按住说话5~15秒");
-            Hold(phone, "btn_Record", 6);
+            phone.Hold("btn_Record", 6);
             TapLater(phone, "保存");
             WaitFor(phone, "page: EditSkillsPage");
             Assert.Equal("toast message (Short): 设置用户声音成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
@@ -355,7 +355,7 @@ namespace Voice.Tests
             TapLater(phone, "声音设置");
             TapLater(phone, "重新录制");
             WaitFor(phone, "按住说话5~15秒");
-            Hold(phone, "btn_Record", 2);
+            phone.Hold("btn_Record", 2);
             TapLater(phone, "保存");
 
             Assert.Equal("toast message (Short): 上传语音太短，请上传超过5秒语音", Plugin.Toast.CrossToastPopUp.Shown.Last());
@@ -597,16 +597,6 @@ namespace Voice.Tests
             WaitFor(phone, "下单");
             TapLater(phone, "下单");
             WaitFor(phone, "page: ConfirmAnOrderPage");
-        }
-
-        // The user keeps a finger on the button for the seconds, then lifts it.
-        static void Hold(Phone phone, string name, double seconds)
-        {
-            var button = UiThread.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Last().FindByName(name) as Xamarin.Forms.ImageButton);
-            UiThread.Run(() => ((Xamarin.Forms.IButtonController)button).SendPressed());
-            Thread.Sleep(TimeSpan.FromSeconds(seconds));
-            UiThread.Run(() => ((Xamarin.Forms.IButtonController)button).SendReleased());
-            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
         }
 
         static string WaitFor(Phone phone, string text)
