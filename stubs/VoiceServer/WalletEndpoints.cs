@@ -135,14 +135,12 @@ namespace VoiceServer
             });
 
             // Withdrawals of income to an account (Pay: data is the new order id), with the SMS code
-            // last sent to the user's phone: the wallet's (bill/createrefundbill) and the one the
-            // phone's wallet opens (bill/creatematchwithdrawbattlebill, trade_type 9; 6 changes it into coins).
-            app.MapGet("/bill/createrefundbill", (int trade_type, decimal amount, int charge_fee, decimal amount_get, string pay_type, string card_no, string card_username, string code, HttpRequest request, Store store) =>
-                Signed(request, store, me => Withdraw(me, store, trade_type, amount, charge_fee, amount_get, pay_type, card_no, card_username, code)));
-            app.MapGet("/bill/creatematchwithdrawbill", (int trade_type, decimal amount, int charge_fee, decimal amount_get, string pay_type, string card_no, string card_username, string code, HttpRequest request, Store store) =>
-                Signed(request, store, me => Withdraw(me, store, trade_type, amount, charge_fee, amount_get, pay_type, card_no, card_username, code)));
-            app.MapGet("/bill/creatematchwithdrawbattlebill", (int trade_type, decimal amount, int charge_fee, decimal amount_get, string pay_type, string card_no, string card_username, string code, HttpRequest request, Store store) =>
-                Signed(request, store, me => Withdraw(me, store, trade_type, amount, charge_fee, amount_get, pay_type, card_no, card_username, code)));
+            // last sent to the user's phone: the wallet's (bill/createrefundbill), the tournament
+            // promotion's (bill/creatematchwithdrawbill) and the one the phone's wallet opens
+            // (bill/creatematchwithdrawbattlebill, trade_type 9; 6 changes it into coins).
+            foreach (var path in new[] { "/bill/createrefundbill", "/bill/creatematchwithdrawbill", "/bill/creatematchwithdrawbattlebill" })
+                app.MapGet(path, (int trade_type, decimal amount, int charge_fee, decimal amount_get, string pay_type, string card_no, string card_username, string code, HttpRequest request, Store store) =>
+                    Signed(request, store, me => Withdraw(me, store, trade_type, amount, charge_fee, amount_get, pay_type, card_no, card_username, code)));
         }
 
         static object Withdraw(User me, Store store, int trade_type, decimal amount, int charge_fee, decimal amount_get, string pay_type, string card_no, string card_username, string code)
