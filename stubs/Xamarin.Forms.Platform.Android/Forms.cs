@@ -18,7 +18,7 @@ namespace Xamarin.Forms
         // The assemblies an Android build of Voice packs beside the activity's own.
         static readonly string[] AppAssemblies = { "Voice", "Voice.Droid", "Voice.Droid.Services" };
 
-        public static bool IsInitialized { get; private set; }
+        static bool IsInitialized;
 
         [Obsolete("Context is obsolete as of version 2.5. Please use a local context instead.")]
         public static Context Context { get; private set; }

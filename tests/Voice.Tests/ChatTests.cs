@@ -65,13 +65,21 @@ namespace Voice.Tests
             phone.Tap("tabImageIcon.png");
             WaitUntil(() => Sent(me).Count == 1);
             Assert.EndsWith(".jpg", Sent(me)[0].content.link);
-            // A recording: the record button held a little over a second.
+            // A recording: the record button held a little over a second, sent with the recorder's length.
             SignedIn.Pause();
             phone.Tap("tabVoiceIcon.png");
             Thread.Sleep(1100);
             phone.Hold("btn_Record", 1.2);
             WaitUntil(() => Sent(me).Count == 2);
+            Assert.Equal("1", Sent(me)[1].content.fragment);
+            SignedIn.WaitFor(phone, "1\"");
+            // Let go within a second of the press: too fast, and the recording ends unsent.
+            Thread.Sleep(1100);
+            phone.Hold("btn_Record", 0.5);
+            Assert.EndsWith("点击太快了", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            Assert.Equal("record stop", Voice.Droid.Services.DeviceLog.Calls.Last(c => c.StartsWith("record")));
             // A gift, paid from the balance.
+            SignedIn.Pause();
             phone.Tap("tabGiftsIcon.png");
             SignedIn.WaitFor(phone, "棒棒糖");
             phone.Tap("棒棒糖");
@@ -142,8 +150,9 @@ namespace Voice.Tests
             phone.Tap("跑车");
             phone.Tap("赠送");
 
-            Thread.Sleep(500);
+            Assert.Contains("小鱼干不足，请先充值", WaitForToast("小鱼干不足，请先充值"));
             Assert.Empty(Sent(me));
+            SignedIn.WaitFor(phone, "来聊");
             Assert.Single(UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.ToList()));
             lock (fixture.Store.Gate)
                 Assert.Equal(10m, fixture.Store.Balances[me.user_id]);
@@ -375,6 +384,8 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
                 return fixture.Store.ChatMessages.Where(m => m.user_id == me.user_id).ToList();
         }
+
+        static string WaitForToast(string text) => SignedIn.WaitForToast(text);
 
         static void WaitUntil(Func<bool> done)
         {

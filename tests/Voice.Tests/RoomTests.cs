@@ -54,7 +54,7 @@ namespace Voice.Tests
 
             phone.Type("说点什么...", "大家好");
             phone.Tap("发送");
-            Assert.Contains("row: 阿杰 | 大家好", phone.Show());
+            SignedIn.WaitFor(phone, "row: 阿杰 | 大家好");
 
             // A gift of 2 to the host.
             SignedIn.Pause();
@@ -87,6 +87,32 @@ namespace Voice.Tests
                 Assert.DoesNotContain(me.user_id, fixture.Store.Lobbies[room.lobby_id].Members);
                 Assert.DoesNotContain(me.user_id, fixture.Store.Lobbies[room.lobby_id].BossSeats);
             }
+
+            // Back in the room, the owner sees the chat still locked.
+            SignedIn.Pause();
+            phone.Tap("夜聊电台");
+            Assert.Contains("button: 禁言中", SignedIn.WaitFor(phone, "禁言中"));
+        }
+
+        [Fact]
+        public void ALineTheServerRefusesShowsNowhere()
+        {
+            var room = ARoom("深夜书房", AnotherUser("主持阿梅"));
+            var (phone, _) = SignedIn.NewUser(fixture, "阿强");
+            SignedIn.Pause();
+            phone.Tap("深夜书房");
+            SignedIn.WaitFor(phone, "主持阿梅");
+
+            // The owner locked the chat after the guest came in: the server refuses the guest's line.
+            lock (fixture.Store.Gate)
+                fixture.Store.Lobbies[room.lobby_id].chat_enable = 0;
+            phone.Type("说点什么...", "还能说话吗");
+            phone.Tap("发送");
+
+            Assert.NotNull(SignedIn.WaitForToast("发言过于频繁"));
+            Assert.DoesNotContain("还能说话吗", phone.Show());
+            lock (fixture.Store.Gate)
+                Assert.Empty(fixture.Store.Lobbies[room.lobby_id].Chat);
         }
 
         [Fact]

@@ -152,9 +152,9 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void HelpOpensTheAgreementAndTheFeedbackPage()
+        public void HelpOpensTheAgreementAndSendsASuggestion()
         {
-            var (phone, _) = SignedIn.OnMyTab(fixture);
+            var (phone, me) = SignedIn.OnMyTab(fixture);
             TapLater(phone, "帮助");
             WaitFor(phone, "page: HelpPage");
             TapLater(phone, "用户协议");
@@ -163,8 +163,15 @@ namespace Voice.Tests
             WaitFor(phone, "page: HelpPage");
 
             TapLater(phone, "意见与建议");
-
             WaitFor(phone, "page: TextSuggestPage");
+
+            // The counter follows the text; 提交 sends it (user/advice) and the app thanks the user.
+            phone.Type("editInfo", "希望多些房间");
+            Assert.Contains("label: 6", WaitFor(phone, "label: 6"));
+            TapLater(phone, "提交");
+            Assert.NotNull(WaitForToast("感谢您的反馈"));
+            lock (fixture.Store.Gate)
+                Assert.Contains(fixture.Store.Suggestions, s => s.user_id == me.user_id && s.reason_desc == "希望多些房间");
         }
 
         [Fact]
@@ -287,12 +294,7 @@ namespace Voice.Tests
 
         static string WaitFor(Phone phone, string text) => SignedIn.WaitFor(phone, text);
 
-        static string WaitForToast(string text)
-        {
-            for (int i = 0; i < 50 && !Plugin.Toast.CrossToastPopUp.Shown.Any(t => t.Contains(text)); i++)
-                Thread.Sleep(100);
-            return Plugin.Toast.CrossToastPopUp.Shown.LastOrDefault(t => t.Contains(text));
-        }
+        static string WaitForToast(string text) => SignedIn.WaitForToast(text);
 
     }
 }

@@ -91,6 +91,14 @@ namespace Voice.Tests
         /// <summary>A user's pause between two taps: the app drops a tap that follows another within 0.8 s (Helper.IsFastClick).</summary>
         public static void Pause() => Thread.Sleep(800);
 
+        /// <summary>Waits (a few seconds at most) for a toast holding the text; returns it (null if none came).</summary>
+        public static string WaitForToast(string text)
+        {
+            for (int i = 0; i < 50 && !Plugin.Toast.CrossToastPopUp.Shown.Any(t => t.Contains(text)); i++)
+                Thread.Sleep(100);
+            return Plugin.Toast.CrossToastPopUp.Shown.LastOrDefault(t => t.Contains(text));
+        }
+
         /// <summary>Waits (a few seconds at most) until the screen shows the text; returns the screen.</summary>
         public static string WaitFor(Phone phone, string text)
         {

@@ -80,7 +80,7 @@ namespace Voice.ViewModels
         /// <summary>
         /// Images, videos and recordings are uploaded first and sent with their address in
         /// Link; a custom emoji is sent with its own path. A recording carries its length in
-        /// seconds in Fragment. Each body goes to Send; UploadFailed hears of a file that could
+        /// seconds, as the recorder gave it (durationWAV), in Fragment. Each body goes to Send; UploadFailed hears of a file that could
         /// not be uploaded.
         /// </summary>
         protected async Task SendMedia(IEnumerable<MediaFile> Files, Func<MessageBody, Task> Send, Action UploadFailed = null)
@@ -100,7 +100,7 @@ namespace Voice.ViewModels
                             break;
                         case MediaFileType.Audio:
                             Content.Type = MessageService.BODY_TYPE_AUDIO_MESSAGE;
-                            Content.Fragment = Helper.GetVoiceDuration(File.Path).ToString();
+                            Content.Fragment = File.durationWAV.ToString();
                             Content.Link = await Upload.PutFile(File.Path);
                             break;
                         case MediaFileType.Video:

@@ -457,10 +457,16 @@ namespace Voice.ViewModels
                 var Result = Match
                     ? await Service.SendMatchGifts(OtherId.ToString(), Product.product_id, 1, 0, true)
                     : await Service.SendGift(OtherId.ToString(), Product.product_id, 1, 0, 0, true);
-                // "1" when it was paid; "0" when the balance is too low.
+                // "1" when it was paid; "0" when the balance is too low, told in the pay page's words.
                 if (Result != "1")
                 {
-                    Device.BeginInvokeOnMainThread(() => Page?.ShowTip(Result ?? "gift"));
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        if (Result == "0")
+                            ChatPage.Toast("小鱼干不足，请先充值");
+                        else
+                            Page?.ShowTip(Result ?? "gift");
+                    });
                     return;
                 }
                 await SendMessage(NewMessage(new MessageBody

@@ -632,15 +632,24 @@ namespace Voice.ViewModels
             await SendMessage(message);
         }
 
+        /// <summary>
+        /// The line is shown and goes to the room's channel once the server took it; a refused
+        /// line (the chat locked, the sender silenced) is told as Send tells a locked chat.
+        /// </summary>
         protected virtual async Task<bool> SendMessage(MessageData message)
         {
-            AddMessage(message, false);
             try
             {
+                var response = await MessageStore.SendLobbyChatMessageAsync(message);
+                if (response == null || response.code != 1)
+                {
+                    Device.BeginInvokeOnMainThread(() => (Page as LobbyPage)?.DisableChat());
+                    return false;
+                }
+                AddMessage(message, false);
                 var payload = Helper.EncodeBase64(JsonConvert.SerializeObject(message), "utf-8");
                 AgoraServiceRTM.Current?.sendMessage(payload);
-                var response = await MessageStore.SendLobbyChatMessageAsync(message);
-                return response != null && response.code == 1;
+                return true;
             }
             catch (Exception E) { Console.WriteLine(E.Message); }
             return false;

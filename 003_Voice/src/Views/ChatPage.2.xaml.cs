@@ -282,6 +282,12 @@ namespace Voice.Views
             if (Helper.IsFastClick(1000))
             {
                 Toast("点击太快了");
+                // A recording this press started ends unsent, so the countdown sends nothing later.
+                if (!IsVoiceAudioStop)
+                {
+                    IsVoiceAudioStop = true;
+                    DependencyService.Get<IMediaPlayerService>().stopRecord();
+                }
                 return;
             }
 
@@ -346,7 +352,8 @@ namespace Voice.Views
                     {
                         PreviewPath = DependencyService.Get<IMediaPlayerService>().GetFileName(),
                         Path = DependencyService.Get<IMediaPlayerService>().GetFileName(),
-                        Type = MediaFileType.Audio
+                        Type = MediaFileType.Audio,
+                        durationWAV = duration
                     });
 
                     ViewModel.SendMediaCommand.Execute(mediaFiles);
@@ -418,7 +425,8 @@ namespace Voice.Views
                     {
                         PreviewPath = DependencyService.Get<IMediaPlayerService>().GetFileName(),
                         Path = DependencyService.Get<IMediaPlayerService>().GetFileName(),
-                        Type = MediaFileType.Audio
+                        Type = MediaFileType.Audio,
+                        durationWAV = duration
                     });
 
                     ViewModel.SendMediaCommand.Execute(mediaFiles);

@@ -49,6 +49,16 @@ namespace Voice.Views
 
             BindingContext = viewModel = new LobbyViewModel(lobby_id, Settings.HasLobbyRoom == lobby_id ? Settings.HasLobbyRoomName : string.Empty, this);
             viewModel.Orders.CollectionChanged += (sender, e) => ShowSeats();
+            // 锁屏禁言 follows the room's chat lock as the server gives it (chat_enable 0: 禁言中).
+            viewModel.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(LobbyViewModel.Lobby) && viewModel.Lobby != null)
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        Nobtn.Text = viewModel.Lobby.chat_enable == 0 ? "禁言中" : "锁屏禁言";
+                        Nobtn.BackgroundColor = Color.FromHex(viewModel.Lobby.chat_enable == 0 ? "22134b" : "FFC582");
+                    });
+            };
             Lobby_ID = lobby_id;
             // Entering another room than the one kept marks a first entry; the room is kept at once.
             if (Settings.HasLobbyRoom != Lobby_ID)

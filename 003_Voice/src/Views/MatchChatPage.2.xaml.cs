@@ -486,7 +486,8 @@ namespace Voice.Views
                     {
                         PreviewPath = DependencyService.Get<IMediaPlayerService>().GetFileName(),
                         Path = DependencyService.Get<IMediaPlayerService>().GetFileName(),
-                        Type = MediaFileType.Audio
+                        Type = MediaFileType.Audio,
+                        durationWAV = duration
                     });
                     viewModel.SendMediaCommand.Execute(voiceFiles);
                     if (Device.RuntimePlatform == Device.iOS)
@@ -543,7 +544,8 @@ namespace Voice.Views
                     {
                         PreviewPath = DependencyService.Get<IMediaPlayerService>().GetFileName(),
                         Path = DependencyService.Get<IMediaPlayerService>().GetFileName(),
-                        Type = MediaFileType.Audio
+                        Type = MediaFileType.Audio,
+                        durationWAV = duration
                     });
                     viewModel.SendMediaCommand.Execute(voiceFiles);
                     if (Device.RuntimePlatform == Device.iOS)

@@ -82,11 +82,8 @@ namespace Android.Content
         public Intent PutExtra(string name, bool value) { extras[name] = value; return this; }
 
         public Java.Lang.Object GetParcelableExtra(string name) => extras.TryGetValue(name, out var v) ? v as Java.Lang.Object : null;
-        public string GetStringExtra(string name) => extras.TryGetValue(name, out var v) ? v as string : null;
         public int GetIntExtra(string name, int defaultValue) => extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
         public float GetFloatExtra(string name, float defaultValue) => extras.TryGetValue(name, out var v) && v is float f ? f : defaultValue;
-        public bool GetBooleanExtra(string name, bool defaultValue) => extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
-        public bool HasExtra(string name) => extras.ContainsKey(name);
     }
 
     public class ClipData : Java.Lang.Object
@@ -97,7 +94,6 @@ namespace Android.Content
 
         public int ItemCount => items.Count;
         public Item GetItemAt(int index) => items[index];
-        public void AddItem(Item item) => items.Add(item);
 
         public class Item : Java.Lang.Object
         {

@@ -67,7 +67,6 @@ namespace Android.Graphics
 
         public int Width => Pixels.Width;
         public int Height => Pixels.Height;
-        public bool IsRecycled => Pixels == null;
 
         public sealed class CompressFormat : Java.Lang.Object
         {

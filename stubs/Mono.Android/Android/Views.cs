@@ -149,8 +149,6 @@ namespace Android.Views
 
         public StatusBarVisibility SystemUiVisibility { get; set; }
 
-        public ViewGroup.LayoutParams LayoutParameters { get; set; }
-
         public Android.OS.IBinder WindowToken => token;
 
         public bool IsFocused => Focused == this;
@@ -191,20 +189,6 @@ namespace Android.Views
                         return found;
                 }
             return null;
-        }
-
-        public bool IsAttachedToWindow { get; private set; }
-
-        /// <summary>Puts the view on (true) or off (false) the window, as a phone does when its page shows.</summary>
-        public void SetAttachedToWindow(bool attached)
-        {
-            if (attached == IsAttachedToWindow)
-                return;
-            IsAttachedToWindow = attached;
-            if (attached)
-                OnAttachedToWindow();
-            else
-                OnDetachedFromWindow();
         }
 
         protected virtual void OnAttachedToWindow() { }
@@ -252,10 +236,6 @@ namespace Android.Views
         public ViewGroup(Android.Content.Context context) : base(context) { }
 
         protected ViewGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public int ChildCount => Children.Count;
-
-        public View GetChildAt(int index) => Children[index];
 
         public virtual void AddView(View child)
         {

@@ -1,5 +1,5 @@
-// Stand-in for the phone itself: its storage (a folder on this machine, VOICE_DEVICE_DIR or
-// <temp>/voice-android), its screen, its one input focus, the permissions its user has granted,
+// Stand-in for the phone itself: its storage (a folder on this machine, VOICE_DEVICE_DIR or the
+// phone's data folder's android/), its screen, its one input focus, the permissions its user has granted,
 // and the other apps that answer an intent started for a result (camera, gallery, and those that
 // libraries add, such as uCrop's crop screen).
 using System;
@@ -20,7 +20,13 @@ namespace Android.Runtime
             {
                 var root = System.Environment.GetEnvironmentVariable("VOICE_DEVICE_DIR");
                 if (string.IsNullOrEmpty(root))
-                    root = Path.Combine(Path.GetTempPath(), "voice-android");
+                {
+                    // Each phone's own data folder (VOICE_DATA_DIR, else the app's), as the app's files are.
+                    var data = System.Environment.GetEnvironmentVariable("VOICE_DATA_DIR");
+                    if (string.IsNullOrEmpty(data))
+                        data = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "Voice");
+                    root = Path.Combine(data, "android");
+                }
                 return root;
             }
         }

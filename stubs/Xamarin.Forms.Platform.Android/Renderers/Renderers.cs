@@ -32,9 +32,6 @@ namespace Xamarin.Forms.Platform.Android
     {
         public static double FromPixels(this global::Android.Content.Context self, double pixels)
             => pixels / self.Resources.DisplayMetrics.Density;
-
-        public static float ToPixels(this global::Android.Content.Context self, double dp)
-            => (float)Math.Round(dp * self.Resources.DisplayMetrics.Density);
     }
 
     /// <summary>What every renderer does with its element: tell of the change, follow its property
