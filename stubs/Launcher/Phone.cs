@@ -20,6 +20,8 @@ namespace Launcher
     {
         static readonly TimeSpan Patience = TimeSpan.FromSeconds(15);
         List<AlertDialog> nativeDialogsSeen = new List<AlertDialog>();
+        Activity activity;
+        Instrumentation system;
 
         Phone() { }
 
@@ -30,16 +32,31 @@ namespace Launcher
             lock (Dialogs.Open)
                 Dialogs.Open.Clear();
             Popups.Clear();
-            var phone = new Phone();
-            var system = new Instrumentation();
+            var phone = new Phone { activity = activity, system = new Instrumentation() };
             phone.Act(() =>
             {
-                system.CallActivityOnCreate(activity, null);
-                system.CallActivityOnStart(activity);
-                system.CallActivityOnResume(activity);
+                phone.system.CallActivityOnCreate(activity, null);
+                phone.system.CallActivityOnStart(activity);
+                phone.system.CallActivityOnResume(activity);
             });
             return phone;
         }
+
+        /// <summary>Sends the app to the background and back (the home key, then the app's icon): on its stop
+        /// the Forms activity sends the app's sleep, on its restart the app's resume, then OnStart and OnResume.</summary>
+        public void Resume()
+        {
+            Act(() => Application.Current.SendSleep());
+            Act(() =>
+            {
+                Application.Current.SendResume();
+                system.CallActivityOnStart(activity);
+                system.CallActivityOnResume(activity);
+            });
+        }
+
+        /// <summary>Puts the text on the phone's clipboard, as copying it in another app does.</summary>
+        public void Copy(string text) => Xamarin.Essentials.Clipboard.SetTextAsync(text).Wait();
 
         /// <summary>The page on top: its type, title, tabs and the texts it shows.</summary>
         public string Show() => UiThread.Run(() =>
@@ -130,8 +147,9 @@ namespace Launcher
         }
 
         /// <summary>Fills in the entry or editor with that x:Name or placeholder, or sets the date picker or chooses the picker item with that x:Name.
-        /// A text that ends with the two characters \n then presses the keyboard's return key: an entry's Completed
-        /// (search, send, done), a new line in an editor.</summary>
+        /// A text that ends with the two characters \n then presses the keyboard's return key: as Android's done action,
+        /// the entry loses focus (Unfocused) and sends Completed (search, send, done); the chat's ChatEntryView sends
+        /// through its KeyBoardReturnKeyAction, as 004's ChatEntryViewRenderer does; a new line in an editor.</summary>
         public void Type(string name, string text) => Act(() =>
         {
             var page = TopPage(out _);
@@ -160,8 +178,15 @@ namespace Launcher
             if (enter)
                 text = text.Substring(0, text.Length - 2);
             input.Text = enter && input is Editor ? text + "\n" : text;
-            if (enter && input is Entry entry)
+            if (enter && input is Voice.Controls.ChatEntryView chat)
+                chat.KeyBoardReturnKeyAction?.Invoke(0);
+            else if (enter && input is Entry entry)
+            {
+                // The user's tap had focused the entry; the done action clears its focus, then completes.
+                entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
                 ((IEntryController)entry).SendCompleted();
+            }
         });
 
         /// <summary>Android's back key: closes a dialog or popup, else goes to the page's back handling.</summary>
@@ -190,12 +215,15 @@ namespace Launcher
             return handled;
         }
 
-        // Runs a user's action on the UI thread, waits for what it started, and fails on a crash.
+        // Runs a user's action on the UI thread, waits for what it started (a dialog on screen waits for
+        // the user: then the next command runs at once), and fails on a crash.
         void Act(Action action)
         {
             int crashes = UiThread.Crashes.Count;
             UiThread.Run(action);
-            UiThread.WaitIdle(Patience);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!UiThread.WaitIdle(TimeSpan.FromMilliseconds(50)) && watch.Elapsed < Patience && Dialogs.Open.Count == 0 && NativeDialogs().Count == 0)
+                continue;
             if (UiThread.Crashes.Count > crashes)
                 throw new InvalidOperationException("the app crashed: " + UiThread.Crashes.Last().Message, UiThread.Crashes.Last());
             UiThread.Run(() =>
@@ -359,7 +387,11 @@ namespace Launcher
                     continue;
                 view.BindingContext = data;
                 Action tap = () => Select(collection as SelectableItemsView, data);
-                items.Add(Row(view, tap, names));
+                var row = Row(view, tap, names);
+                // A chosen item of a multiple-choice list shows as chosen.
+                if (collection is SelectableItemsView selectable && selectable.SelectionMode == SelectionMode.Multiple && selectable.SelectedItems.Contains(data))
+                    row.Kind = "row [x]";
+                items.Add(row);
             }
         }
 
@@ -367,7 +399,8 @@ namespace Launcher
         {
             if (collection?.SelectionMode == SelectionMode.Single)
                 collection.SelectedItem = data;
-            else if (collection?.SelectionMode == SelectionMode.Multiple)
+            // A second tap on a chosen item unchooses it.
+            else if (collection?.SelectionMode == SelectionMode.Multiple && !collection.SelectedItems.Remove(data))
                 collection.SelectedItems.Add(data);
         }
 

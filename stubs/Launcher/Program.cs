@@ -1,6 +1,6 @@
 // The phone stand-in's console: `dotnet run --project stubs/Launcher [voice|toast-sample]`, then
 // typed commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (a TEXT ending in \n then presses return),
-// back, quit.
+// copy TEXT (onto the phone's clipboard), resume (the app to the background and back), back, quit.
 using System;
 
 namespace Launcher
@@ -29,7 +29,7 @@ namespace Launcher
                 Console.Error.WriteLine("start failed: " + e.Message);
                 return 1;
             }
-            Console.WriteLine("started " + mode + "; commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), back, quit");
+            Console.WriteLine("started " + mode + "; commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), copy TEXT, resume, back, quit");
 
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -57,6 +57,12 @@ namespace Launcher
                         case "type" when words.Length > 1:
                             phone.Type(words[1], words.Length > 2 ? words[2] : "");
                             break;
+                        case "copy" when words.Length > 1:
+                            phone.Copy(line.Trim().Substring(4).Trim());
+                            break;
+                        case "resume":
+                            phone.Resume();
+                            break;
                         case "back":
                             if (!phone.Back())
                                 Console.WriteLine("back: nothing to go back to");
@@ -64,7 +70,7 @@ namespace Launcher
                         case "quit":
                             return 0;
                         default:
-                            Console.WriteLine("commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), back, quit");
+                            Console.WriteLine("commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), copy TEXT, resume, back, quit");
                             break;
                     }
                 }

@@ -40,8 +40,8 @@ namespace Voice.Tests
             Assert.Equal("小红", UiThread.Run(() => OnTop<ChatPage>().FindByName<Label>("TopBarTitle").Text));
             phone.Type("ChatEntry", "第一行");
             phone.Tap("发送");
-            phone.Type("ChatEntry", "第二行");
-            phone.Tap("发送");
+            // The keyboard's send key sends too.
+            phone.Type("ChatEntry", "第二行\\n");
             phone.Tap("tabEmojiIcon.png");
             phone.Tap("😀");
             phone.Tap("发送");

@@ -501,14 +501,16 @@ namespace Voice.Tests
 
         // --- helpers ---
 
-        // A tap whose handler asks in an alert and waits for the answer: the tap returns once the alert is answered.
+        // A tap whose handler asks in an alert and waits for the answer: the alert waits for the user, so
+        // the tap returns at once (not after the phone's 15 s patience).
         static void TapAndAnswer(Phone phone, string text, string answer)
         {
             Thread.Sleep(450);
-            var tap = System.Threading.Tasks.Task.Run(() => phone.Tap(text));
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            phone.Tap(text);
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), $"the tap took {watch.Elapsed}");
             WaitFor(phone, "[" + answer + "]");
             phone.Tap(answer);
-            tap.Wait();
         }
 
         // Signs an existing user in again through the sign-in pages (the profile is complete: no InformationPage).

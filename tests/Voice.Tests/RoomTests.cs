@@ -60,6 +60,10 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("gift.png");
             SignedIn.WaitFor(phone, "棒棒糖");
+            // A second tap unchooses the receiver, a third chooses it again: the gift goes to the host once.
+            phone.Tap("主持");
+            phone.Tap("主持");
+            Assert.DoesNotContain("row [x]", phone.Show());
             phone.Tap("主持");
             phone.Tap("棒棒糖");
             phone.Tap("赠送");
@@ -108,13 +112,35 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void ARoomsShareCommandCopiedInAnotherAppOpensTheRoomWhenTheAppComesBack()
+        {
+            var phone = InARoom("分享电台", "主持阿秋", "小秋");
+
+            // 分享 to a WeChat friend shows the room's share command; the user leaves the room.
+            SignedIn.Pause();
+            phone.Tap("分享");
+            SignedIn.WaitFor(phone, "page: SharePopPage");
+            SignedIn.Pause();
+            phone.Tap("微信好友");
+            var command = SignedIn.WaitFor(phone, "复制这段话").Split('\n').Single(l => l.Contains("复制这段话")).Replace("label:", "").Trim();
+            phone.Back();
+            phone.Back();
+            SignedIn.Pause();
+            phone.Tap("退出");
+            SignedIn.WaitFor(phone, "tabs: [首页]");
+
+            // Copied in another app, the command opens the room when the app comes back (read 3 s after the resume).
+            phone.Copy(command);
+            phone.Resume();
+            for (int i = 0; i < 100 && !phone.Show().Contains("page: LobbyPage"); i++)
+                Thread.Sleep(100);
+            SignedIn.WaitFor(phone, "page: LobbyPage \"分享电台\"");
+        }
+
+        [Fact]
         public void TheFloatingButtonGoesBackToTheActiveRoom()
         {
-            ARoom("晚安频道", AnotherUser("主持阿花"));
-            var (phone, _) = SignedIn.NewUser(fixture, "小林");
-            SignedIn.Pause();
-            phone.Tap("晚安频道");
-            SignedIn.WaitFor(phone, "主持阿花");
+            var phone = InARoom("晚安频道", "主持阿花", "小林");
 
             // 返回 keeps the room: the floating button brings the chat room back.
             SignedIn.Pause();
@@ -404,6 +430,17 @@ namespace Voice.Tests
                 Thread.Sleep(100);
             UiThread.Run(() => Com.Norletia.Floatingview.FloatingView.Get().View.PerformClick());
             UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+        }
+
+        // A new user in a new hot room (run by the host) opened from the home tab.
+        Phone InARoom(string room, string host, string user)
+        {
+            ARoom(room, AnotherUser(host));
+            var (phone, _) = SignedIn.NewUser(fixture, user);
+            SignedIn.Pause();
+            phone.Tap(room);
+            SignedIn.WaitFor(phone, host);
+            return phone;
         }
 
         // A hot chat room run by the host.

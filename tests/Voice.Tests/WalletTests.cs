@@ -126,14 +126,8 @@ namespace Voice.Tests
 
             WaitFor(phone, "工商银行（2222)");
             phone.Type("pickerAccount", "工商银行（2222)");
-            // The amount typed in, then the finger moves on (the entry loses focus).
-            phone.Type("lbAmount", "200");
-            UiThread.Run(() =>
-            {
-                var page = OnTop();
-                var entry = (VisualElement)page.FindByName("lbAmount");
-                page.GetType().GetMethod("lbAmount_Unfocused", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { entry, new FocusEventArgs(entry, false) });
-            });
+            // The amount typed in, then the return key (the entry loses focus).
+            phone.Type("lbAmount", "200\\n");
             phone.Type("lbCode", "1234");
             SignedIn.Pause();
             phone.Tap("立即提现");
