@@ -42,14 +42,18 @@ namespace Launcher
             return phone;
         }
 
-        /// <summary>Sends the app to the background and back (the home key, then the app's icon): on its stop
-        /// the Forms activity sends the app's sleep, on its restart the app's resume, then OnStart and OnResume.</summary>
+        /// <summary>Sends the app to the background and back (the home key, then the app's icon): OnPause and
+        /// OnStop (the Forms activity sends the app's sleep), then OnRestart, OnStart (its resume) and OnResume.</summary>
         public void Resume()
         {
-            Act(() => Application.Current.SendSleep());
             Act(() =>
             {
-                Application.Current.SendResume();
+                system.CallActivityOnPause(activity);
+                system.CallActivityOnStop(activity);
+            });
+            Act(() =>
+            {
+                system.CallActivityOnRestart(activity);
                 system.CallActivityOnStart(activity);
                 system.CallActivityOnResume(activity);
             });

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms' FormsAppCompatActivity: LoadApplication makes the app current, the
-// activity's start sends the app's start, and from its resume on the pages on screen (popups
+// activity's start sends the app's start (after a restart its resume), its stop the app's sleep, and from its resume on the pages on screen (popups
 // included) are marked as drawn (IsPlatformEnabled, which DisplayAlert waits for) and get their
 // Appearing/Disappearing as the page renderers of a phone send them.
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ namespace Xamarin.Forms.Platform.Android
     public class FormsAppCompatActivity : global::Android.App.Activity
     {
         Application application;
-        bool started;
+        bool started, restarted;
         List<Page> shown = new List<Page>();
 
         static FormsAppCompatActivity last;
@@ -30,6 +30,9 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnStart()
         {
             base.OnStart();
+            if (restarted && application != null)
+                application.SendResume();
+            restarted = false;
             if (started || application == null)
                 return;
             started = true;
@@ -42,6 +45,18 @@ namespace Xamarin.Forms.Platform.Android
             UiThread.ActionDone -= ShowPages;
             UiThread.ActionDone += ShowPages;
             ShowPages();
+        }
+
+        protected override void OnStop()
+        {
+            base.OnStop();
+            application?.SendSleep();
+        }
+
+        protected override void OnRestart()
+        {
+            base.OnRestart();
+            restarted = true;
         }
 
         // Sends Disappearing to the pages that left the screen and Appearing to those that came on.

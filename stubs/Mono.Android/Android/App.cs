@@ -313,9 +313,15 @@ namespace Android.App
         protected virtual void OnCreate(Android.OS.Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
+        protected virtual void OnPause() { }
+        protected virtual void OnStop() { }
+        protected virtual void OnRestart() { }
         internal void PerformCreate(Android.OS.Bundle savedInstanceState) => OnCreate(savedInstanceState);
         internal void PerformStart() => OnStart();
         internal void PerformResume() => OnResume();
+        internal void PerformPause() => OnPause();
+        internal void PerformStop() => OnStop();
+        internal void PerformRestart() => OnRestart();
 
         public virtual void Finish() => IsFinishing = true;
 
@@ -338,6 +344,9 @@ namespace Android.App
         public virtual void CallActivityOnCreate(Activity activity, Android.OS.Bundle icicle) => activity.PerformCreate(icicle);
         public virtual void CallActivityOnStart(Activity activity) => activity.PerformStart();
         public virtual void CallActivityOnResume(Activity activity) => activity.PerformResume();
+        public virtual void CallActivityOnPause(Activity activity) => activity.PerformPause();
+        public virtual void CallActivityOnStop(Activity activity) => activity.PerformStop();
+        public virtual void CallActivityOnRestart(Activity activity) => activity.PerformRestart();
     }
 
     public class Dialog : Java.Lang.Object
