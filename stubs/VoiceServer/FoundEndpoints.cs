@@ -103,7 +103,7 @@ namespace VoiceServer
                     var hobbies = store.Skills.Where(s => s.user_id == user_id && s.isaudit == 1).Select((s, i) => new
                     {
                         rownum = i + 1, s.user_id, s.hobby_id, s.hobby_name, s.hobby_icon, s.hobby_desc, s.hobby_price, s.hobby_unit,
-                        s.hobby_voice, s.hobby_img, s.start_hour, s.stop_hour, s.isavailable, s.isaudit,
+                        s.hobby_voice, s.hobby_voice_length, s.hobby_img, s.start_hour, s.stop_hour, s.isavailable, s.isaudit,
                         bill_count = store.Bills.Count(b => b.to_user_id == user_id.ToString()),
                         hobby_comment = store.Reviews.Where(r => r.to_user_id == user_id && r.hobby_id == s.hobby_id).OrderByDescending(r => r.create_time).ToList(),
                     }).ToList();

@@ -2,24 +2,30 @@
 // their service options, gifts, frames, VIP levels, naming packages, tickets, banks, texts, banners,
 // system notices, chat rooms, a few staff and companion accounts), read at start from one JSON file
 // (operator.json beside the server, or the file of --operator). Each key of the file names a Store
-// member and holds its items in that member's shape. It holds no balance and no payment.
+// member and holds its items in that member's shape. It holds no balance and no payment. Its pictures
+// and voices are named ("xiaolu.png"): each becomes an address on the server's own host, under oss/
+// as uploads are (found/getcdnsetting's Host); nothing fetches them.
 using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 
 namespace VoiceServer
 {
     public static class Operator
     {
-        /// <summary>A Store holding the file's data; an empty one without a file (the tests' start).</summary>
-        public static Store Load(string file)
+        /// <summary>A Store holding the file's data, its files named as addresses under self ("http://127.0.0.1:5080/");
+        /// an empty one without a file (the tests' start).</summary>
+        public static Store Load(string file, string self)
         {
             var store = new Store();
             if (string.IsNullOrEmpty(file))
                 return store;
-            using var json = JsonDocument.Parse(File.ReadAllText(file));
+            // A file name stands alone in a string or in a string's JSON array ("[\"a.png\"]").
+            var text = Regex.Replace(File.ReadAllText(file), @"(?<="")[\w\-]+\.(png|jpg|gif|wav|mp3)(?=\\?"")", name => self + "oss/" + name.Value);
+            using var json = JsonDocument.Parse(text);
             foreach (var item in json.RootElement.EnumerateObject())
             {
                 var field = typeof(Store).GetField(item.Name) ?? throw new InvalidDataException($"{file}: no Store member {item.Name}");

@@ -126,9 +126,12 @@ namespace VoiceServer
             app.MapGet("/user/hasuserhobby", (HttpRequest request, Store store) => Signed(request, store, me =>
                 Store.Reply(store.Skills.Any(s => s.user_id == me.user_id && s.isaudit == 1) ? 1 : 0)));
 
-            // UserHobbys: the user's approved skills as the edit page reads them.
-            app.MapGet("/user/getuserhobbyedit", (HttpRequest request, Store store) => Signed(request, store, me =>
-                Store.Reply(store.Skills.Where(s => s.user_id == me.user_id && s.isaudit == 1).ToList())));
+            // UserHobbys: the user's approved skills as the edit page reads them; another user's ("user_id/N": the room's user card).
+            app.MapGet("/user/getuserhobbyedit/{**rest}", (string rest, HttpRequest request, Store store) => Signed(request, store, me =>
+            {
+                int.TryParse((rest ?? "").Replace("user_id/", ""), out var user_id);
+                return Store.Reply(store.Skills.Where(s => s.user_id == (user_id > 0 ? user_id : me.user_id) && s.isaudit == 1).ToList());
+            }));
 
             // BaseInt 1: the skill's price, introduction, picture, voice and hours are changed.
             app.MapGet("/user/edituserskill", (int hobby_id, string hobby_desc, int? hobby_price, string hobby_voice, int? hobby_voice_length, string hobby_img, string start_hour, string stop_hour, HttpRequest request, Store store) => Signed(request, store, me =>
@@ -141,12 +144,12 @@ namespace VoiceServer
                 return Store.Reply(1);
             }));
 
-            // 接单状态: the skill (no hobby_id: every skill) takes orders (isavailable 1) or not (0); code 1 when one was changed.
+            // Base (ChangeSkillSwitchAsync): the skill (no hobby_id: every skill) takes orders (isavailable 1) or not (0); code 1 when one was changed.
             app.MapGet("/user/edituserskillswitch", (int? hobby_id, int isavailable, HttpRequest request, Store store) => Signed(request, store, me =>
             {
                 var skills = store.Skills.Where(s => s.user_id == me.user_id && s.isaudit == 1 && (hobby_id == null || s.hobby_id == hobby_id)).ToList();
                 skills.ForEach(s => s.isavailable = isavailable);
-                return skills.Count > 0 ? Store.Reply(1) : Store.Reply(0, 0, "没有该技能");
+                return skills.Count > 0 ? Store.Reply(null) : Store.Reply(null, 0, "没有该技能");
             }));
 
             // UserHobbyValue: the service options the user chose (for one skill, or all).

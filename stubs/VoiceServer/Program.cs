@@ -23,7 +23,8 @@ namespace VoiceServer
             var url = builder.Configuration["urls"]?.Split(';').First() ?? Environment.GetEnvironmentVariable("VOICE_API_URL") ?? "http://127.0.0.1:5080/";
             var port = int.Parse(Regex.Match(url, @":(\d+)(/|$)").Groups[1].Value);
             builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
-            builder.Services.AddSingleton(Operator.Load(builder.Configuration["operator"]));
+            // Its pictures are addresses on this host, where uploads go too (found/getcdnsetting).
+            builder.Services.AddSingleton(Operator.Load(builder.Configuration["operator"], $"http://127.0.0.1:{port}/"));
             builder.Services.AddSingleton<RtmRelay>();
 
             var app = builder.Build();

@@ -226,7 +226,7 @@ namespace VoiceServer
                 }));
             // Pay: a bid on a user's naming. It must beat the lead bid (else code -32). Paid from the
             // balance (credit_type 1) it takes the lead at once; any other way makes an order that
-            // stays unpaid (data: this server's Alipay page, or the order id).
+            // stays unpaid (data: this server's Alipay page, or the order id) and no naming.
             app.MapGet("/naming/namingbill/nick_name/{nick_name}/naming_user_id/{naming_user_id:int}/naming_nick_name/{naming_nick_name}/naming_type/{naming_type:int}/money/{money}/credit_type/{credit_type:int}/anonymous/{anonymous:int}",
                 (int naming_user_id, int naming_type, decimal money, int credit_type, int anonymous, HttpRequest request, Store store) => Signed(request, store, me =>
                 {
@@ -238,19 +238,21 @@ namespace VoiceServer
                         return Store.Reply("", -32, "已有更高出价");
                     if (credit_type == 1 && store.Balances.GetValueOrDefault(me.user_id) < money)
                         return Store.Reply("", -302, "余额不足");
-                    if (naming == null)
-                    {
-                        naming = new NamingState { naming_id = store.Namings.Count + 1, naming_user_id = naming_user_id, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
-                        store.Namings.Add(naming);
-                    }
                     var bid = new NamingBid
                     {
-                        naming_bill_no = "N" + DateTime.Now.ToString("yyyyMMddHHmmss") + store.NamingBids.Count.ToString("D4"), naming_id = naming.naming_id, user_id = me.user_id, user_nick_name = me.nick_name,
+                        naming_bill_no = "N" + DateTime.Now.ToString("yyyyMMddHHmmss") + store.NamingBids.Count.ToString("D4"), naming_id = naming?.naming_id ?? 0, user_id = me.user_id, user_nick_name = me.nick_name,
                         naming_type = naming_type, money = money, credit_type = credit_type, anonymous = anonymous, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
                     };
                     store.NamingBids.Add(bid);
                     if (credit_type != 1)
                         return Store.Reply(credit_type == 3 ? $"{request.Scheme}://{request.Host}/bill/alipay/order_id/{bid.naming_bill_no}" : bid.naming_bill_no);
+                    // A user's naming exists from the first paid bid on.
+                    if (naming == null)
+                    {
+                        naming = new NamingState { naming_id = store.Namings.Count + 1, naming_user_id = naming_user_id, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+                        store.Namings.Add(naming);
+                    }
+                    bid.naming_id = naming.naming_id;
                     store.Balances[me.user_id] -= money;
                     store.WalletBills.Add(new WalletBill { user_id = me.user_id, order_id = bid.naming_bill_no, order_type = 2, credit_type = 1, amount = money, create_time = DateTime.Now, bill_desc = "冠名" + named.nick_name, plus_minus = "-" + money });
                     bid.paid = true;

@@ -146,7 +146,7 @@ namespace Voice.Tests
             {
                 if (!fixture.Store.Games.Any(g => g.hb_id == "1"))
                     fixture.Store.Games.Add(new Game { index = 1, hb_id = "1", hb_name = "王者荣耀", hb_unit = "局" });
-                fixture.Store.Skills.Add(new Skill { user_id = god.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 12, hobby_unit = "局", hobby_img = fixture.Url + "skill.png", isaudit = 1 });
+                fixture.Store.Skills.Add(new Skill { user_id = god.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 12, hobby_unit = "局", hobby_img = fixture.Url + "skill.png", hobby_voice = fixture.Url + "skill.wav", hobby_voice_length = 6, isaudit = 1 });
             }
 
             OpenProfile(phone, me, god);
@@ -156,6 +156,8 @@ namespace Voice.Tests
             var shown = WaitFor(phone, "我要下单");
             Assert.Contains("label: 王者荣耀", shown);
             Assert.Contains("label: 12", shown);
+            // The skill's voice row: its length in seconds.
+            Assert.Matches(@"label: 6\r?\n\s*label: """, shown);
             TapLater(phone, "我要下单");
 
             Assert.Contains("王者荣耀", WaitFor(phone, "page: ConfirmAnOrderPage"));

@@ -269,6 +269,7 @@ namespace Voice.Tests
             phone.Tap("swIsavailable");
             for (int i = 0; i < 50 && !Plugin.Toast.CrossToastPopUp.Shown.Contains("toast message (Short): 设置开关打开"); i++)
                 Thread.Sleep(100);
+            Assert.Contains("toast message (Short): 设置开关打开", Plugin.Toast.CrossToastPopUp.Shown);
             lock (fixture.Store.Gate)
                 Assert.Equal(0, fixture.Store.Skills.Single(s => s.user_id == me.user_id).isavailable);
             phone.Type("lbDesc", "王者五十星");

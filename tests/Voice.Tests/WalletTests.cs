@@ -266,7 +266,7 @@ namespace Voice.Tests
             phone.Back();
 
             // Short of coins: the app asks how to pay; Alipay answers not paid and nothing is taken.
-            (phone, me, _) = OnTheNamingBidPage(50);
+            (phone, me, named) = OnTheNamingBidPage(50);
             phone.Tap("支付");
             phone.Tap("确认支付");
             WaitFor(phone, "选择支付方式");
@@ -277,6 +277,8 @@ namespace Voice.Tests
             {
                 Assert.Equal(50, fixture.Store.Balances[me.user_id]);
                 Assert.False(fixture.Store.NamingBids.Single(b => b.user_id == me.user_id).paid);
+                // An unpaid bid names no one.
+                Assert.DoesNotContain(fixture.Store.Namings, n => n.naming_user_id == named.user_id);
             }
         }
 
