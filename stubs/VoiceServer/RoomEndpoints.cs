@@ -57,9 +57,9 @@ namespace VoiceServer
                 InRoom(lobby_id, request, store, (me, lobby) => Results.Json(Store.ListReply(QueueList(lobby.GodWait, lobby, me, store)))));
 
             app.MapGet("/lobby/inseatboss/lobby_id/{lobby_id:int}/user_id/{user_id:int}", (int lobby_id, int user_id, HttpRequest request, Store store) =>
-                InRoom(lobby_id, request, store, (me, lobby) => Seat(lobby.BossWait, lobby.BossSeats, user_id)));
+                InRoom(lobby_id, request, store, (me, lobby) => Seat(lobby, lobby.BossWait, lobby.BossSeats, user_id, request, me, "InSite_Boss")));
             app.MapGet("/lobby/inseatgod/lobby_id/{lobby_id:int}/user_id/{user_id:int}", (int lobby_id, int user_id, HttpRequest request, Store store) =>
-                InRoom(lobby_id, request, store, (me, lobby) => Seat(lobby.GodWait, lobby.GodSeats, user_id)));
+                InRoom(lobby_id, request, store, (me, lobby) => Seat(lobby, lobby.GodWait, lobby.GodSeats, user_id, request, me, "InSite_God")));
 
             app.MapGet("/lobby/outlobbywait/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
                 InRoom(lobby_id, request, store, (me, lobby) =>
@@ -69,16 +69,16 @@ namespace VoiceServer
                     return Results.Json(Store.Reply(""));
                 }));
 
-            // Off the seat and out of the queues (the signed-in user when no user_id is given).
+            // Off the seat (the host seat too) and out of the queues (the signed-in user when no user_id is given).
             app.MapGet("/lobby/outlobby/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
-                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, me.user_id, false)));
+                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, me.user_id, false, request, me)));
             app.MapGet("/lobby/outlobby/lobby_id/{lobby_id:int}/user_id/{user_id:int}", (int lobby_id, int user_id, HttpRequest request, Store store) =>
-                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, user_id > 0 ? user_id : me.user_id, false)));
-            // Leaving the room: out of the seats, the queues and the members.
+                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, user_id > 0 ? user_id : me.user_id, false, request, me)));
+            // Leaving the room: out of the seats, the queues and the members (is_kick 1: put out by the host).
             app.MapGet("/lobby/leavelobby/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
-                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, me.user_id, true)));
+                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, me.user_id, true, request, me)));
             app.MapGet("/lobby/leavelobby/lobby_id/{lobby_id:int}/user_id/{user_id:int}/is_kick/{is_kick:int}/room_type/{room_type:int}", (int lobby_id, int user_id, int is_kick, int room_type, HttpRequest request, Store store) =>
-                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, user_id > 0 ? user_id : me.user_id, true)));
+                InRoom(lobby_id, request, store, (me, lobby) => Out(lobby, user_id > 0 ? user_id : me.user_id, true, request, me, is_kick == 1 ? "Kick" : "OutSite")));
 
             // A chat line of a room (the app's Message as JSON); the history gives them back,
             // newest first, base64-encoded as the RTM channel carries them.
@@ -347,12 +347,13 @@ namespace VoiceServer
                         return Results.Json(Store.Reply(null, 0, "主持位已有人"));
                     Out(lobby, me.user_id, false);
                     lobby.HostId = me.user_id;
+                    RtmRelay.Of(request).RoomCommand(lobby_id, me, "InSite_CS", me.user_id);
                     return Results.Json(Store.Reply(LobbyData(lobby, me, store)));
                 }));
             app.MapGet("/lobby/setchatenable/lobby_id/{lobby_id:int}/chat_enable/{chat_enable:int}", (int lobby_id, int chat_enable, HttpRequest request, Store store) =>
-                Hosting(lobby_id, request, store, (me, lobby) => lobby.chat_enable = chat_enable == 0 ? 0 : 1));
+                Hosting(lobby_id, request, store, (me, lobby) => lobby.chat_enable = chat_enable == 0 ? 0 : 1, chat_enable == 0 ? "Chat_Disable" : "Chat_Enable"));
             app.MapGet("/lobby/noticeadd", (int lobby_id, string notice, HttpRequest request, Store store) =>
-                Hosting(lobby_id, request, store, (me, lobby) => lobby.notice = notice ?? ""));
+                Hosting(lobby_id, request, store, (me, lobby) => lobby.notice = notice ?? "", "Notice"));
             // Silences a member for time hours (0 lets them speak again).
             app.MapGet("/lobby/setuserchatdisable/lobby_id/{lobby_id:int}/to_user_id/{to_user_id:int}/time/{time:int}", (int lobby_id, int to_user_id, int time, HttpRequest request, Store store) =>
                 Hosting(lobby_id, request, store, (me, lobby) =>
@@ -361,12 +362,12 @@ namespace VoiceServer
                         lobby.Silenced[to_user_id] = DateTime.Now.AddHours(time);
                     else
                         lobby.Silenced.Remove(to_user_id);
-                }));
+                }, time > 0 ? "Chat_Disable" : "Chat_Enable", to_user_id));
             app.MapGet("/lobby/clearchat/lobby_id/{lobby_id:int}", (int lobby_id, HttpRequest request, Store store) =>
-                Hosting(lobby_id, request, store, (me, lobby) => lobby.Chat.Clear()));
+                Hosting(lobby_id, request, store, (me, lobby) => lobby.Chat.Clear(), "Chat_Clear"));
             // Recalls the line sent at totalmilliseconds (its Content.TotalMilliseconds).
             app.MapGet("/lobby/chatrevoke/lobby_id/{lobby_id:int}/totalmilliseconds/{totalmilliseconds:long}", (int lobby_id, long totalmilliseconds, HttpRequest request, Store store) =>
-                Hosting(lobby_id, request, store, (me, lobby) => lobby.Chat.RemoveAll(line => SentAt(line) == totalmilliseconds)));
+                Hosting(lobby_id, request, store, (me, lobby) => lobby.Chat.RemoveAll(line => SentAt(line) == totalmilliseconds), "Chat_Revoke", -1, totalmilliseconds.ToString()));
             // mute 1 mutes a seated user for the room (the seat's audiomute_globa), 0 lets them speak.
             app.MapGet("/lobby/setaudiomute/lobby_id/{lobby_id:int}/user_id/{user_id:int}/user_type/{user_type:int}/mute/{mute:int}", (int lobby_id, int user_id, int user_type, int mute, HttpRequest request, Store store) =>
                 Hosting(lobby_id, request, store, (me, lobby) =>
@@ -375,15 +376,17 @@ namespace VoiceServer
                         lobby.Muted.Add(user_id);
                     else
                         lobby.Muted.Remove(user_id);
-                }));
+                }, mute == 1 ? "Mute" : "UnMute", user_id));
         }
 
-        static IResult Hosting(int lobby_id, HttpRequest request, Store store, Action<User, LobbyState> action) =>
+        // The change, then its command (MessageCommandType's name) to the room (RtmRelay.RoomCommand).
+        static IResult Hosting(int lobby_id, HttpRequest request, Store store, Action<User, LobbyState> action, string command, int to_user_id = -1, string extra = "") =>
             InRoom(lobby_id, request, store, (me, lobby) =>
             {
                 if (!RunsRoom(lobby, me.user_id))
                     return Results.Json(Store.Reply(null, 0, "您不是房主"));
                 action(me, lobby);
+                RtmRelay.Of(request).RoomCommand(lobby_id, me, command, to_user_id, extra);
                 return Results.Json(Store.Reply(null));
             });
 
@@ -588,7 +591,7 @@ namespace VoiceServer
             return Results.Json(Store.ListReply(QueueList(queue, lobby, me, store)));
         }
 
-        static IResult Seat(List<int> queue, int[] seats, int user_id)
+        static IResult Seat(LobbyState lobby, List<int> queue, int[] seats, int user_id, HttpRequest request, User me, string command)
         {
             var free = Array.IndexOf(seats, 0);
             if (!queue.Contains(user_id))
@@ -597,19 +600,25 @@ namespace VoiceServer
                 return Results.Json(Store.Reply("", 0, "麦位已满"));
             queue.Remove(user_id);
             seats[free] = user_id;
+            RtmRelay.Of(request).RoomCommand(lobby.Room.lobby_id, me, command, user_id);
             return Results.Json(Store.Reply(""));
         }
 
-        static IResult Out(LobbyState lobby, int user_id, bool leave)
+        // The host seat is freed too. With the user who asks (me), the room is told: command (OutSite unless given) for user_id.
+        static IResult Out(LobbyState lobby, int user_id, bool leave, HttpRequest request = null, User me = null, string command = "OutSite")
         {
             foreach (var seats in new[] { lobby.BossSeats, lobby.GodSeats })
                 for (int i = 0; i < seats.Length; i++)
                     if (seats[i] == user_id)
                         seats[i] = 0;
+            if (lobby.HostId == user_id)
+                lobby.HostId = 0;
             lobby.BossWait.Remove(user_id);
             lobby.GodWait.Remove(user_id);
             if (leave)
                 lobby.Members.Remove(user_id);
+            if (me != null)
+                RtmRelay.Of(request).RoomCommand(lobby.Room.lobby_id, me, command, user_id);
             return Results.Json(Store.Reply(null));
         }
 

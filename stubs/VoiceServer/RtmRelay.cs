@@ -5,7 +5,7 @@
 // message every phone signed in as that user; one for a phone not connected is dropped. Where the backend
 // sends a message itself (from user 0), in the form the app reads: a waiting premium room is offered to the
 // first staff member in line, an order push (a system order, a premium room's dispatch) reaches its companions, a gift sent in a chat
-// room goes to the room.
+// room goes to the room, and so does each change of a chat room's state (a command, on which each phone in it refreshes the room).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -130,6 +130,16 @@ namespace VoiceServer
         /// <summary>An order push (订单推送) the server stored as a notice reaches its companion now too, in the same form
         /// (the app keeps one copy); its 我要抢单 grabs the order until display_time has passed.</summary>
         public void Push(ChatMessage push) => ToPeer(push.to_user_id, Backend, Payload(push));
+
+        /// <summary>A chat room's state changed (a seat, the host seat, the notice, the chat lock, a mute, a kick): the room's channel gets
+        /// the command (MessageCommandType's name) as the app sends one (BODY_TYPE_COMMAND_MESSAGE, hidden), from the user who made the
+        /// change, to the user it concerns (-1: the whole room, as BossOrderViewModel reads a command); each phone in the room refreshes it.</summary>
+        public void RoomCommand(int lobby_id, User from, string command, int to_user_id = -1, string extra = "") =>
+            ToChannel(lobby_id.ToString(), Backend, Payload(new ChatMessage
+            {
+                user_id = from.user_id, to_user_id = to_user_id, msg_type = 0, room = lobby_id.ToString(), create_time = Now(),
+                content = new MessageContent { type = "BODY_TYPE_COMMAND_MESSAGE", content = command, extra = extra },
+            }));
 
         /// <summary>A gift sent in a chat room goes to everyone in the room, one line per receiver ("A 送给 B", the gift and
         /// count), and the room plays its animation.</summary>

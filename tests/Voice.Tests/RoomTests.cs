@@ -1,10 +1,14 @@
 using System;
 using System.Linq;
+using System.Net.Http;
+using System.Net.WebSockets;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using Launcher;
 using Voice.Models;
 using VoiceServer;
+using Xamarin.Agora.Full.Forms;
 using Room = VoiceServer.Room;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -12,8 +16,8 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J10-J15: the chat-room lobby (seats, chat, gifts), the premium order room, the system-recommended order, the
-    // customer-service room and the floating button back to the active room.
+    // J10-J15: the chat-room lobby (seats, chat, gifts, another phone's changes shown at once), the premium order room, the
+    // system-recommended order, the customer-service room and the floating button back to the active room.
     public class RoomTests : IClassFixture<ServerFixture>, IDisposable
     {
         readonly ServerFixture fixture;
@@ -87,6 +91,60 @@ namespace Voice.Tests
                 Assert.DoesNotContain(me.user_id, fixture.Store.Lobbies[room.lobby_id].Members);
                 Assert.DoesNotContain(me.user_id, fixture.Store.Lobbies[room.lobby_id].BossSeats);
             }
+        }
+
+        [Fact]
+        public async Task AGuestSeesTheOwnersChangesAtOnceAndTheHostSeatEmptiesWhenHeLeaves()
+        {
+            var owner = AnotherUser("房主阿德");
+            var room = ARoom("周末K歌", null);
+            var (phone, me) = SignedIn.NewUser(fixture, "小客人");
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Lobbies[room.lobby_id].Owners = owner.user_id.ToString();
+                fixture.Store.Sessions["owner-token"] = owner.user_id;
+            }
+            // The owner's phone, as its app calls the server.
+            using var ownersPhone = new HttpClient { BaseAddress = new Uri(fixture.Url) };
+            ownersPhone.DefaultRequestHeaders.Add("Authorization", "owner-token");
+            Task<string> Owner(string path) => ownersPhone.GetStringAsync("lobby/" + path);
+
+            // The guest enters the room and queues for the boss seat, once his RTM session (App.RTMInit starts it 2 s after
+            // sign-in) is on the server's relay.
+            SignedIn.Pause();
+            phone.Tap("周末K歌");
+            SignedIn.WaitFor(phone, "label: 主持");
+            var rtm = AgoraServiceRTM.Current;
+            bool OnTheRelay() => (uint)me.user_id == (uint)rtm.GetType().GetField("uid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rtm)
+                && (rtm.GetType().GetField("relay", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rtm) as ClientWebSocket)?.State == WebSocketState.Open;
+            for (int i = 0; i < 50 && !OnTheRelay(); i++)
+                Thread.Sleep(100);
+            Assert.True(OnTheRelay());
+            SignedIn.Pause();
+            phone.Tap("上麦");
+            phone.Tap("我是老板");
+            phone.Tap("上麦确认");
+            SignedIn.WaitFor(phone, "page: LobbyPopPage");
+            phone.Back();
+
+            // The owner takes the host seat, seats the guest, posts a notice and takes him off the seat: the guest's page follows each.
+            await Owner($"createlobby/lobby_id/{room.lobby_id}/room_type/0");
+            await Owner($"inlobbycs/lobby_id/{room.lobby_id}");
+            SignedIn.WaitFor(phone, "label: 房主阿德");
+            await Owner($"inseatboss/lobby_id/{room.lobby_id}/user_id/{me.user_id}");
+            SignedIn.WaitFor(phone, "label: 小客人");
+            await Owner($"noticeadd?lobby_id={room.lobby_id}&user_id={owner.user_id}&notice={Uri.EscapeDataString("今晚唱到十二点")}&send=1");
+            SignedIn.WaitFor(phone, "公告: 今晚唱到十二点");
+            await Owner($"outlobby/lobby_id/{room.lobby_id}/user_id/{me.user_id}");
+            for (int i = 0; i < 50 && phone.Show().Contains("label: 小客人"); i++)
+                Thread.Sleep(100);
+            Assert.DoesNotContain("label: 小客人", phone.Show());
+
+            // The owner leaves the room: the host seat is free again.
+            await Owner($"leavelobby/lobby_id/{room.lobby_id}/user_id/{owner.user_id}/is_kick/0/room_type/0");
+            SignedIn.WaitFor(phone, "label: 主持");
+            lock (fixture.Store.Gate)
+                Assert.Equal(0, fixture.Store.Lobbies[room.lobby_id].HostId);
         }
 
         [Fact]
