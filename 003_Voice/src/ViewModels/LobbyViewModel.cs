@@ -574,7 +574,7 @@ namespace Voice.ViewModels
         }
 
         /// <summary>
-        /// Room commands: a kick of the signed-in user leaves the room; the others refresh it.
+        /// Room commands (a change of the room's seats, notice or chat lock): the room is reloaded.
         /// </summary>
         protected virtual void ReceiveCommandMessage(Message message)
         {
