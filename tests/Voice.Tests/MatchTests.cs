@@ -331,6 +331,15 @@ namespace Voice.Tests
             phone.Tap("发送");
             WaitForServer(() => fixture.Store.Lobbies[room.lobby_id].Chat.Any(c => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(c)).Contains("今晚八点开黑")));
             WaitFor(phone, "今晚八点开黑");
+
+            // With the group's chat locked by its host, the next line is refused and shows nowhere.
+            lock (fixture.Store.Gate)
+                fixture.Store.Lobbies[room.lobby_id].chat_enable = 0;
+            Thread.Sleep(1100);
+            phone.Type("ChatEntry", "还能说话吗");
+            phone.Tap("发送");
+            WaitForToast("发送失败");
+            Assert.DoesNotContain("还能说话吗", phone.Show());
         }
 
         [Fact]

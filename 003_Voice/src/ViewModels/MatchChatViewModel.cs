@@ -158,16 +158,25 @@ namespace Voice.ViewModels
             base.ReceiveCommandMessage(message);
         }
 
+        /// <summary>
+        /// As in the chat room, the line is shown and goes to the channel once the server took it;
+        /// a refused line (the chat locked, the sender silenced) is told as a failed send.
+        /// </summary>
         protected override async Task<bool> SendMessage(MessageData message)
         {
-            AddMessage(message, false);
-            Device.BeginInvokeOnMainThread(() => ChatPage?.ScrollTo());
             try
             {
+                var response = await MessageStore.SendLobbyChatMessageRedisAsync(Lobby_ID.ToString(), message);
+                if (response == null || response.code != 1)
+                {
+                    Device.BeginInvokeOnMainThread(() => MatchChatPage.Toast("发送失败"));
+                    return false;
+                }
+                AddMessage(message, false);
+                Device.BeginInvokeOnMainThread(() => ChatPage?.ScrollTo());
                 var payload = Helper.EncodeBase64(JsonConvert.SerializeObject(message), "utf-8");
                 AgoraServiceRTM.Current?.sendMessage(payload);
-                var response = await MessageStore.SendLobbyChatMessageRedisAsync(Lobby_ID.ToString(), message);
-                return response != null && response.code == 1;
+                return true;
             }
             catch (Exception E) { Console.WriteLine(E.Message); }
             return false;
