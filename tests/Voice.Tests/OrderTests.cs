@@ -258,7 +258,7 @@ namespace Voice.Tests
             var (phone, me) = SignedIn.NewUser(fixture);
             Companion("陪练", 10);
             lock (fixture.Store.Gate)
-                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 8, hobby_unit = "局", hobby_desc = "新手", isaudit = 1 });
+                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 8, hobby_unit = "局", hobby_desc = "新手", isaudit = 1, hobby_voice = fixture.Url + "skill.wav", hobby_voice_length = 6 });
             phone.Tap("我的");
             TapLater(phone, "我的技能");
             WaitFor(phone, "编辑技能资料");
@@ -278,7 +278,10 @@ namespace Voice.Tests
             WaitFor(phone, "page: SkillsSpecificationsPage");
             Assert.Equal("toast message (Short): 设置技能成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
             lock (fixture.Store.Gate)
-                Assert.Equal("王者五十星", fixture.Store.Skills.Single(s => s.user_id == me.user_id).hobby_desc);
+            {
+                var skill = fixture.Store.Skills.Single(s => s.user_id == me.user_id);
+                Assert.Equal(("王者五十星", 6), (skill.hobby_desc, skill.hobby_voice_length));
+            }
         }
 
         [Fact]
