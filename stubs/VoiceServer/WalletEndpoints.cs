@@ -134,7 +134,7 @@ namespace VoiceServer
                     return Results.Json(Store.Reply(store.WithdrawFeeRate));
             });
 
-            // Withdrawals of income to an account (Pay: data is the new order id), with the SMS code
+            // Withdrawals of income (a refund: of the balance) to an account (Pay: data is the new order id), with the SMS code
             // last sent to the user's phone: the wallet's (bill/createrefundbill), the tournament
             // promotion's (bill/creatematchwithdrawbill) and the one the phone's wallet opens
             // (bill/creatematchwithdrawbattlebill, trade_type 9; 6 changes it into coins).
@@ -145,20 +145,24 @@ namespace VoiceServer
 
         static object Withdraw(User me, Store store, int trade_type, decimal amount, int charge_fee, decimal amount_get, string pay_type, string card_no, string card_username, string code)
         {
-            var income = store.Incomes.GetValueOrDefault(me.user_id);
+            // trade_type 2: the refund form's (TextAccountPage) refund of the coin balance to the account it
+            // types; its SMS code was checked before the form (PhoneVerifyPage, user/checkpaycode).
+            var refund = trade_type == 2;
+            var wallet = refund ? store.Balances : store.Incomes;
+            var income = wallet.GetValueOrDefault(me.user_id);
             if (amount <= 0 || amount > income)
                 return Store.Reply("", -302, "余额不足");
-            if (trade_type != 6 && !store.Accounts.Any(a => a.user_id == me.user_id && a.card_no == card_no))
+            if (trade_type != 6 && !refund && !store.Accounts.Any(a => a.user_id == me.user_id && a.card_no == card_no))
                 return Store.Reply("", -303, "请选择提现账户");
-            if (string.IsNullOrEmpty(code) || !store.SmsCodes.TryGetValue(me.user_name ?? "", out var sent) || sent != code)
+            if (!refund && (string.IsNullOrEmpty(code) || !store.SmsCodes.TryGetValue(me.user_name ?? "", out var sent) || sent != code))
                 return Store.Reply("", -301, "验证码错误");
             store.SmsCodes.Remove(me.user_name);
-            store.Incomes[me.user_id] = income - amount;
+            wallet[me.user_id] = income - amount;
             var withdrawal = new Withdrawal
             {
                 order_id = "W" + DateTime.Now.ToString("yyyyMMddHHmmss") + store.Withdrawals.Count.ToString("D4"), user_id = me.user_id, status = 0,
                 create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), amount_ori = income, amount = amount, amount_get = amount_get, charge_fee = charge_fee,
-                trade_type = trade_type, pay_type = trade_type == 6 ? 6 : store.Accounts.First(a => a.user_id == me.user_id && a.card_no == card_no).pay_type,
+                trade_type = trade_type, pay_type = trade_type == 6 ? 6 : refund ? (pay_type == "支付宝" ? 1 : 2) : store.Accounts.First(a => a.user_id == me.user_id && a.card_no == card_no).pay_type,
                 card_no = card_no, card_username = card_username, tradeno = "",
             };
             store.Withdrawals.Add(withdrawal);

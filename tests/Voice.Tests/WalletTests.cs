@@ -38,12 +38,33 @@ namespace Voice.Tests
             var bills = WaitFor(phone, "送礼物");
             Assert.Contains("充值100", bills);
 
-            // The wallet's 退款 opens the refund page.
+            // The wallet's 退款 opens the refund page; after the phone check, the balance is refunded to the account typed.
             phone.Back();
             WaitFor(phone, "toolbar: 退款");
             SignedIn.Pause();
             phone.Tap("退款");
             WaitFor(phone, "page: RefundPage");
+            phone.Tap("确定");
+            WaitFor(phone, "page: PhoneVerifyPage");
+            SignedIn.Pause();
+            phone.Tap("获取验证码");
+            SignedIn.WaitForToast("验证码已发送");
+            phone.Type("lbCode", SignedIn.CodeSentTo(fixture, me.user_name));
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            WaitFor(phone, "page: TextAccountPage");
+            phone.Type("lbMoney", "50\\n");
+            phone.Type("lbAccoutName", "张三");
+            phone.Type("lbAccount", "13800000000");
+            phone.Type("lbConfirmAccount", "13800000000\\n");
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            WaitFor(phone, "page: WithdrawDepositSliderPage");
+            lock (fixture.Store.Gate)
+            {
+                var refund = fixture.Store.Withdrawals.Single(w => w.user_id == me.user_id);
+                Assert.Equal((50m, 2, "13800000000", 38.5m), (refund.amount, refund.trade_type, refund.card_no, fixture.Store.Balances[me.user_id]));
+            }
         }
 
         [Fact]
