@@ -394,7 +394,8 @@ namespace Voice.Tests
 
             SignedIn.Pause();
             phone.Tap("陪玩小七");
-            SignedIn.WaitFor(phone, "page: CardPopPage");
+            // The card shows whom it is for (user/getuserinfo/userid).
+            SignedIn.WaitFor(phone, "label: 陪玩小七");
             phone.Tap("指定他排麦");
 
             Until(() => room.Queue.Single().selected_position == 1);
