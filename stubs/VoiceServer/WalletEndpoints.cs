@@ -149,19 +149,19 @@ namespace VoiceServer
             // types; its SMS code was checked before the form (PhoneVerifyPage, user/checkpaycode).
             var refund = trade_type == 2;
             var wallet = refund ? store.Balances : store.Incomes;
-            var income = wallet.GetValueOrDefault(me.user_id);
-            if (amount <= 0 || amount > income)
+            var held = wallet.GetValueOrDefault(me.user_id);
+            if (amount <= 0 || amount > held)
                 return Store.Reply("", -302, "余额不足");
             if (trade_type != 6 && !refund && !store.Accounts.Any(a => a.user_id == me.user_id && a.card_no == card_no))
                 return Store.Reply("", -303, "请选择提现账户");
             if (!refund && (string.IsNullOrEmpty(code) || !store.SmsCodes.TryGetValue(me.user_name ?? "", out var sent) || sent != code))
                 return Store.Reply("", -301, "验证码错误");
             store.SmsCodes.Remove(me.user_name);
-            wallet[me.user_id] = income - amount;
+            wallet[me.user_id] = held - amount;
             var withdrawal = new Withdrawal
             {
                 order_id = "W" + DateTime.Now.ToString("yyyyMMddHHmmss") + store.Withdrawals.Count.ToString("D4"), user_id = me.user_id, status = 0,
-                create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), amount_ori = income, amount = amount, amount_get = amount_get, charge_fee = charge_fee,
+                create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), amount_ori = held, amount = amount, amount_get = amount_get, charge_fee = charge_fee,
                 trade_type = trade_type, pay_type = trade_type == 6 ? 6 : refund ? (pay_type == "支付宝" ? 1 : 2) : store.Accounts.First(a => a.user_id == me.user_id && a.card_no == card_no).pay_type,
                 card_no = card_no, card_username = card_username, tradeno = "",
             };
