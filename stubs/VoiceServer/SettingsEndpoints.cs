@@ -146,7 +146,7 @@ namespace VoiceServer
             lock (store.Gate)
             {
                 var share = new ShareCommand { command = "pai排" + Guid.NewGuid().ToString("N").Substring(0, 8) + "排", type = type.ToString(), link = topage, passid = passid, param = param };
-                share.content = (title ?? "") + " 复制这段话打开小鲸歌 " + share.command;
+                share.content = (title ?? "") + " 复制这段话打开App " + share.command;
                 store.Shares.Add(share);
                 return Results.Json(Store.Reply(new { rtype = "cmd", share.content }));
             }
