@@ -7,6 +7,8 @@ namespace Launcher
 {
     static class Program
     {
+        const string Commands = "commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), copy TEXT, resume, back, quit";
+
         static int Main(string[] args)
         {
             Console.OutputEncoding = System.Text.Encoding.UTF8;
@@ -29,7 +31,7 @@ namespace Launcher
                 Console.Error.WriteLine("start failed: " + e.Message);
                 return 1;
             }
-            Console.WriteLine("started " + mode + "; commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), copy TEXT, resume, back, quit");
+            Console.WriteLine("started " + mode + "; " + Commands);
 
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -70,7 +72,7 @@ namespace Launcher
                         case "quit":
                             return 0;
                         default:
-                            Console.WriteLine("commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), copy TEXT, resume, back, quit");
+                            Console.WriteLine(Commands);
                             break;
                     }
                 }

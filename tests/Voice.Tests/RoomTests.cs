@@ -105,11 +105,7 @@ namespace Voice.Tests
         [Fact]
         public void ALineTheServerRefusesShowsNowhere()
         {
-            var room = ARoom("深夜书房", AnotherUser("主持阿梅"));
-            var (phone, _) = SignedIn.NewUser(fixture, "阿强");
-            SignedIn.Pause();
-            phone.Tap("深夜书房");
-            SignedIn.WaitFor(phone, "主持阿梅");
+            var (phone, room) = InARoom("深夜书房", "主持阿梅", "阿强");
 
             // The owner locked the chat after the guest came in: the server refuses the guest's line.
             lock (fixture.Store.Gate)
@@ -198,7 +194,7 @@ namespace Voice.Tests
         [Fact]
         public void ARoomsShareCommandCopiedInAnotherAppOpensTheRoomWhenTheAppComesBack()
         {
-            var phone = InARoom("分享电台", "主持阿秋", "小秋");
+            var (phone, _) = InARoom("分享电台", "主持阿秋", "小秋");
 
             // 分享 to a WeChat friend shows the room's share command; the user leaves the room.
             SignedIn.Pause();
@@ -224,7 +220,7 @@ namespace Voice.Tests
         [Fact]
         public void TheFloatingButtonGoesBackToTheActiveRoom()
         {
-            var phone = InARoom("晚安频道", "主持阿花", "小林");
+            var (phone, _) = InARoom("晚安频道", "主持阿花", "小林");
 
             // 返回 keeps the room: the floating button brings the chat room back.
             SignedIn.Pause();
@@ -518,14 +514,14 @@ namespace Voice.Tests
         }
 
         // A new user in a new hot room (run by the host) opened from the home tab.
-        Phone InARoom(string room, string host, string user)
+        (Phone, Room) InARoom(string name, string host, string user)
         {
-            ARoom(room, AnotherUser(host));
+            var room = ARoom(name, AnotherUser(host));
             var (phone, _) = SignedIn.NewUser(fixture, user);
             SignedIn.Pause();
-            phone.Tap(room);
+            phone.Tap(name);
             SignedIn.WaitFor(phone, host);
-            return phone;
+            return (phone, room);
         }
 
         // A hot chat room run by the host.
