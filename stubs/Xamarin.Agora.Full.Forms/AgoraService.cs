@@ -1,6 +1,7 @@
 // Stand-in for the outside package Xamarin.Agora.Full.Forms (Agora voice SDK and Agora RTM
 // messaging): only what Voice uses. No audio is sent or heard and no Agora server is reached.
-// The voice service raises JoinChannelSuccess when a channel is joined. The RTM service carries
+// The voice service raises JoinChannelSuccess when a channel is joined; a channel's join and leave
+// and the microphone's mute and unmute (SetAudioMute) print a line. The RTM service carries
 // messages between phones through the server stand-in's relay (stubs/VoiceServer/RtmRelay.cs) at
 // the app's own backend address (App.ApiBackendUrl): StartSession signs in as the user and raises
 // OnConnectionStateChanged (connected, login success); a peer message reaches the phones signed in
@@ -65,6 +66,8 @@ namespace Xamarin.Agora.Full.Forms
 
         /// <summary>The channel joined, null when in none.</summary>
         string channel;
+        /// <summary>Whether the microphone is muted (SetAudioMute).</summary>
+        bool muted;
 
         public void StartSession(string token, string channel, uint uid, string appId, VideoAgoraProfile profile, bool enableVideo, bool enableAudio, int clientRole)
         {
@@ -96,6 +99,8 @@ namespace Xamarin.Agora.Full.Forms
 
         public void SetAudioMute(bool muted)
         {
+            this.muted = muted;
+            Console.WriteLine("[voice] " + (muted ? "muted" : "unmuted") + " the microphone in channel " + channel);
         }
 
         public void MuteAllRemoteAudioStreams(bool muted)

@@ -153,12 +153,22 @@ namespace Voice.Tests
             SignedIn.WaitFor(phone, "page: LobbyPopPage");
             phone.Back();
 
-            // The owner takes the host seat, seats the guest, posts a notice and takes him off the seat: the guest's page follows each.
+            // The owner takes the host seat, seats the guest, mutes and unmutes his seat (控麦: the guest's voice follows), posts a
+            // notice and takes him off the seat: the guest's page follows each.
             await Owner($"createlobby/lobby_id/{room.lobby_id}/room_type/0");
             await Owner($"inlobbycs/lobby_id/{room.lobby_id}");
             SignedIn.WaitFor(phone, "label: 房主阿德");
             await Owner($"inseatboss/lobby_id/{room.lobby_id}/user_id/{me.user_id}");
             SignedIn.WaitFor(phone, "label: 小客人");
+            var voice = AgoraService.Current;
+            bool Muted() => (bool)voice.GetType().GetField("muted", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(voice);
+            foreach (var mute in new[] { true, false })
+            {
+                await Owner($"setaudiomute/lobby_id/{room.lobby_id}/user_id/{me.user_id}/user_type/1/mute/{(mute ? 1 : 0)}");
+                for (int i = 0; i < 50 && Muted() != mute; i++)
+                    Thread.Sleep(100);
+                Assert.Equal(mute, Muted());
+            }
             await Owner($"noticeadd?lobby_id={room.lobby_id}&user_id={owner.user_id}&notice={Uri.EscapeDataString("今晚唱到十二点")}&send=1");
             SignedIn.WaitFor(phone, "公告: 今晚唱到十二点");
             await Owner($"outlobby/lobby_id/{room.lobby_id}/user_id/{me.user_id}");

@@ -80,8 +80,8 @@ namespace Voice.ViewModels
         /// <summary>
         /// Images, videos and recordings are uploaded first and sent with their address in
         /// Link; a custom emoji is sent with its own path. A recording carries its length in
-        /// seconds, as the recorder gave it (durationWAV), in Fragment. Each body goes to Send; UploadFailed hears of a file that could
-        /// not be uploaded.
+        /// seconds, as the recorder gave it (durationWAV), in Fragment. Each body goes to Send;
+        /// UploadFailed hears of a file that could not be uploaded.
         /// </summary>
         protected async Task SendMedia(IEnumerable<MediaFile> Files, Func<MessageBody, Task> Send, Action UploadFailed = null)
         {

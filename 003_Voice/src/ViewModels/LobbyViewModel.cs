@@ -575,11 +575,15 @@ namespace Voice.ViewModels
 
         /// <summary>
         /// Room commands (a change of the room's seats, notice or chat lock): the room is reloaded.
+        /// A Mute or UnMute aimed at the signed-in user also mutes or unmutes his voice.
         /// </summary>
         protected virtual void ReceiveCommandMessage(Message message)
         {
             if (!IsThisRoom(message))
                 return;
+            var command = message.Content?.Content;
+            if (message.To_user_id == MyId && (command == MessageCommandType.Mute.ToString() || command == MessageCommandType.UnMute.ToString()))
+                AgoraService.Current?.SetAudioMute(command == MessageCommandType.Mute.ToString());
             Task.Run(async () => await RefreshLobby());
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Plugins.Toast;
 using Rg.Plugins.Popup.Extensions;
+using Rg.Plugins.Popup.Services;
 using Voice.Helpers;
 using Voice.Models;
 using Voice.Services;
@@ -133,7 +134,13 @@ namespace Voice.Views
                     else if (arg == -10)
                         CrossToastPopUp.Current.ShowToastMessage("礼物数量不足", Plugins.Toast.Abstractions.ToastLength.Short);
                     else if (await DisplayAlert("", "您的小鱼干不足，请先充值", "确定", "取消"))
+                    {
+                        // The gift panel is closed first, as its own 充值 does, so the top-up page
+                        // is not opened underneath it.
+                        if (PopupNavigation.Instance.PopupStack.Count > 0)
+                            await Navigation.PopPopupAsync();
                         await Navigation.PushAsync(new TopUpPage());
+                    }
                 });
             });
 
