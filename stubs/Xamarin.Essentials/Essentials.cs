@@ -1,9 +1,8 @@
 // Stand-in for the outside package Xamarin.Essentials, whose off-device build throws for the
 // members Voice uses: the phone stand-in's device. It reports an Android phone on the Internet,
 // keeps the clipboard in memory (a test may set it), and opens no browser: Browser.OpenAsync
-// prints the address and keeps it in Browser.Opened. Vibration does nothing.
+// prints the address. Vibration does nothing.
 using System;
-using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -34,7 +33,7 @@ namespace Xamarin.Essentials
         public static string VersionString => "10";
     }
 
-    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+    public enum NetworkAccess { Internet }
 
     public static class Connectivity
     {
@@ -71,24 +70,14 @@ namespace Xamarin.Essentials
         public static void Vibrate()
         {
         }
-
-        public static void Vibrate(TimeSpan duration)
-        {
-        }
     }
 
     public enum BrowserLaunchMode { SystemPreferred, External }
 
     public static class Browser
     {
-        /// <summary>Every address asked to be opened, oldest first.</summary>
-        public static List<string> Opened { get; } = new List<string>();
-
-        public static Task<bool> OpenAsync(string uri) => OpenAsync(uri, BrowserLaunchMode.SystemPreferred);
-
         public static Task<bool> OpenAsync(string uri, BrowserLaunchMode launchMode)
         {
-            lock (Opened) Opened.Add(uri);
             Console.WriteLine("[browser] " + uri);
             return Task.FromResult(true);
         }

@@ -35,12 +35,9 @@ namespace Android.Content
 
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.Drawable { ResourceId = id };
 
-        /// <summary>The broadcasts sent, newest last (the media scanner reads them on a phone).</summary>
-        public static readonly List<Intent> SentBroadcasts = new List<Intent>();
-
+        /// <summary>On a phone the media scanner receives it; nothing here does.</summary>
         public virtual void SendBroadcast(Intent intent)
         {
-            lock (SentBroadcasts) SentBroadcasts.Add(intent);
         }
     }
 
@@ -48,7 +45,6 @@ namespace Android.Content
     public enum ActivityFlags
     {
         GrantReadUriPermission = 1,
-        NewTask = 268435456,
     }
 
     public class Intent : Java.Lang.Object
@@ -90,14 +86,11 @@ namespace Android.Content
     {
         readonly List<Item> items = new List<Item>();
 
-        public ClipData(Item item) { items.Add(item); }
-
         public int ItemCount => items.Count;
         public Item GetItemAt(int index) => items[index];
 
         public class Item : Java.Lang.Object
         {
-            public Item(Android.Net.Uri uri) { Uri = uri; }
             public Android.Net.Uri Uri { get; }
         }
     }
@@ -186,10 +179,8 @@ namespace Android.OS
     public enum BuildVersionCodes
     {
         Kitkat = 19,
-        M = 23,
         N = 24,
         P = 28,
-        Q = 29,
     }
 
     public static class Build
@@ -286,7 +277,6 @@ namespace Android.App
     public enum Result
     {
         Canceled = 0,
-        FirstUser = 1,
         Ok = -1,
     }
 
@@ -301,8 +291,6 @@ namespace Android.App
     public class Activity : Android.Content.Context
     {
         readonly Android.Views.Window window = new Android.Views.Window();
-
-        public bool IsFinishing { get; private set; }
 
         public Android.Views.Window Window => window;
 
@@ -323,7 +311,8 @@ namespace Android.App
         internal void PerformStop() => OnStop();
         internal void PerformRestart() => OnRestart();
 
-        public virtual void Finish() => IsFinishing = true;
+        /// <summary>The stand-in keeps no stack of activities: nothing is left to close.</summary>
+        public virtual void Finish() { }
 
         /// <summary>The app that handles the intent answers at once (the stand-in's user does what
         /// the app asks) and the answer comes back through OnActivityResult; when no app handles it,
@@ -354,17 +343,13 @@ namespace Android.App
         /// <summary>The dialogs on screen, newest last (for the phone stand-in to show and tap).</summary>
         public static readonly List<Dialog> Showing = new List<Dialog>();
 
-        public bool IsShowing { get; private set; }
-
         public virtual void Show()
         {
-            IsShowing = true;
             lock (Showing) Showing.Add(this);
         }
 
         public virtual void Dismiss()
         {
-            IsShowing = false;
             lock (Showing) Showing.Remove(this);
         }
     }
@@ -407,12 +392,6 @@ namespace Android.App
             }
 
             public AlertDialog Create() => dialog;
-
-            public AlertDialog Show()
-            {
-                dialog.Show();
-                return dialog;
-            }
         }
     }
 }
@@ -449,9 +428,7 @@ namespace AndroidX.Core.App
         /// <summary>The stand-in's user grants what is asked.</summary>
         public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode)
         {
-            lock (Device.GrantedPermissions)
-                foreach (var p in permissions)
-                    Device.GrantedPermissions.Add(p);
+            Device.Grant(permissions);
         }
     }
 }

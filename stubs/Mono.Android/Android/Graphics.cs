@@ -14,9 +14,6 @@ namespace Android.Graphics
         public Color(int argb) { this.argb = argb; }
 
         public byte A => (byte)(argb >> 24);
-        public byte R => (byte)(argb >> 16);
-        public byte G => (byte)(argb >> 8);
-        public byte B => (byte)argb;
 
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
@@ -72,7 +69,6 @@ namespace Android.Graphics
         {
             public static readonly CompressFormat Jpeg = new CompressFormat(SKEncodedImageFormat.Jpeg);
             public static readonly CompressFormat Png = new CompressFormat(SKEncodedImageFormat.Png);
-            public static readonly CompressFormat Webp = new CompressFormat(SKEncodedImageFormat.Webp);
 
             internal readonly SKEncodedImageFormat Format;
             CompressFormat(SKEncodedImageFormat format) { Format = format; }
@@ -131,8 +127,6 @@ namespace Android.Graphics
         public class Options : Java.Lang.Object
         {
             public bool InJustDecodeBounds { get; set; }
-            public int OutWidth { get; set; }
-            public int OutHeight { get; set; }
         }
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
@@ -153,15 +147,10 @@ namespace Android.Graphics
             var pixels = SKBitmap.Decode(pathName);
             if (pixels == null)
                 return null;
-            if (opts != null)
+            if (opts != null && opts.InJustDecodeBounds)
             {
-                opts.OutWidth = pixels.Width;
-                opts.OutHeight = pixels.Height;
-                if (opts.InJustDecodeBounds)
-                {
-                    pixels.Dispose();
-                    return null;
-                }
+                pixels.Dispose();
+                return null;
             }
             return new Bitmap(pixels);
         }
@@ -174,9 +163,8 @@ namespace Android.Graphics.Drawables
     {
         internal int ResourceId;
 
-        public Color? ColorFilter { get; private set; }
-
-        public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
+        /// <summary>Nothing is drawn here: the filter is not kept.</summary>
+        public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
     }
 
     public class ColorDrawable : Drawable
@@ -190,14 +178,9 @@ namespace Android.Media
 {
     public enum Orientation
     {
-        Undefined = 0,
         Normal = 1,
-        FlipHorizontal = 2,
         Rotate180 = 3,
-        FlipVertical = 4,
-        Transpose = 5,
         Rotate90 = 6,
-        Transverse = 7,
         Rotate270 = 8,
     }
 

@@ -1,8 +1,8 @@
 // Stand-in for Android.Views, Android.Widget, Android.Util and Android.Database: views keep their
-// state (position, focus, padding, flags, listeners) in memory; touches and editor actions are
-// delivered to the listeners as a phone delivers them; nothing is drawn.
+// state (focus, padding, flags, listeners) in memory; touches and editor actions are delivered to
+// the listeners as a phone delivers them; nothing is drawn. Each call to the status bar's colour
+// and to the keyboard prints a line.
 using System;
-using System.Collections.Generic;
 using Android.Runtime;
 
 namespace Android.Views
@@ -10,32 +10,19 @@ namespace Android.Views
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0,
-        Left = 3,
         Right = 5,
-        Top = 48,
         Bottom = 80,
-        CenterVertical = 16,
-        CenterHorizontal = 1,
-        Center = 17,
     }
 
     [Flags]
     public enum StatusBarVisibility
     {
-        Visible = 0,
-        Hidden = 1,
     }
 
     [Flags]
     public enum SystemUiFlags
     {
         Visible = 0,
-        LowProfile = 1,
-        HideNavigation = 2,
-        Fullscreen = 4,
-        LayoutStable = 256,
-        LayoutHideNavigation = 512,
         LayoutFullscreen = 1024,
         LightStatusBar = 8192,
     }
@@ -53,7 +40,6 @@ namespace Android.Views
         Up = 1,
         Move = 2,
         Cancel = 3,
-        Outside = 4,
         PointerDown = 5,
         PointerUp = 6,
         Mask = 255,
@@ -79,13 +65,10 @@ namespace Android.Views
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
             => new MotionEvent((int)action, new[] { 0 }, new[] { x }, new[] { y });
 
-        public MotionEventActions Action => (MotionEventActions)action;
         public MotionEventActions ActionMasked => (MotionEventActions)(action & (int)MotionEventActions.Mask);
         public int ActionIndex => (action & (int)MotionEventActions.PointerIndexMask) >> (int)MotionEventActions.PointerIndexShift;
         public int PointerCount => ids.Length;
         public int GetPointerId(int pointerIndex) => ids[pointerIndex];
-        public float GetX() => xs[0];
-        public float GetY() => ys[0];
         public float GetX(int pointerIndex) => xs[pointerIndex];
         public float GetY(int pointerIndex) => ys[pointerIndex];
     }
@@ -105,26 +88,11 @@ namespace Android.Views
 
         public Android.Content.Context Context { get; }
 
-        public int Id { get; set; }
-
-        /// <summary>The view's place on the screen, in pixels.</summary>
-        public int Left { get; private set; }
-        public int Top { get; private set; }
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-
-        public void Layout(int l, int t, int r, int b)
-        {
-            Left = l;
-            Top = t;
-            Width = r - l;
-            Height = b - t;
-        }
-
+        /// <summary>No view is laid out here: each sits at the screen's top left.</summary>
         public void GetLocationOnScreen(int[] location)
         {
-            location[0] = Left;
-            location[1] = Top;
+            location[0] = 0;
+            location[1] = 0;
         }
 
         public int PaddingLeft { get; private set; }
@@ -177,93 +145,67 @@ namespace Android.Views
             return false;
         }
 
-        public View FindViewById(int id)
-        {
-            if (Id == id && id != 0)
-                return this;
-            if (this is ViewGroup g)
-                foreach (var child in g.Children)
-                {
-                    var found = child.FindViewById(id);
-                    if (found != null)
-                        return found;
-                }
-            return null;
-        }
+        /// <summary>No layout is inflated here, so no view carries an id: none is found.</summary>
+        public View FindViewById(int id) => null;
 
         protected virtual void OnAttachedToWindow() { }
         protected virtual void OnDetachedFromWindow() { }
 
-        public event EventHandler Click;
-
         public event EventHandler<TouchEventArgs> Touch;
 
-        /// <summary>A tap: on a view of a Java library the library handles it, else the Click listeners.</summary>
+        /// <summary>A tap: on a view of a Java library the library handles it; no other view here has a click listener.</summary>
         public virtual bool PerformClick()
         {
             if (IsJavaSideWrapper)
                 return (bool)JavaVM.Call(JavaVM.Resolve(Handle), "performClick.()Z");
-            Click?.Invoke(this, EventArgs.Empty);
-            return Click != null;
+            return false;
         }
 
         public virtual bool DispatchTouchEvent(MotionEvent e)
         {
-            var args = new TouchEventArgs(true, e);
             var handler = Touch;
             if (handler == null)
                 return false;
-            handler(this, args);
-            return args.Handled;
+            handler(this, new TouchEventArgs(e));
+            return true;
         }
 
         public class TouchEventArgs : EventArgs
         {
-            public TouchEventArgs(bool handled, MotionEvent e)
+            public TouchEventArgs(MotionEvent e)
             {
-                Handled = handled;
                 Event = e;
             }
-            public bool Handled { get; set; }
             public MotionEvent Event { get; }
         }
     }
 
     public class ViewGroup : View
     {
-        internal readonly List<View> Children = new List<View>();
-
         public ViewGroup(Android.Content.Context context) : base(context) { }
 
         protected ViewGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public virtual void AddView(View child)
         {
-            Children.Add(child);
             child.ParentGroup = this;
         }
 
         public virtual void RemoveView(View child)
         {
-            Children.Remove(child);
             child.ParentGroup = null;
         }
 
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int WrapContent = -2;
 
+            /// <summary>Nothing is laid out here: the size is not kept.</summary>
             public LayoutParams(int width, int height)
             {
-                Width = width;
-                Height = height;
             }
 
             protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-            public int Width { get; set; }
-            public int Height { get; set; }
         }
 
         public class MarginLayoutParams : LayoutParams
@@ -272,15 +214,11 @@ namespace Android.Views
 
             public int LeftMargin { get; set; }
             public int TopMargin { get; set; }
-            public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
 
             public void SetMargins(int left, int top, int right, int bottom)
             {
                 LeftMargin = left;
                 TopMargin = top;
-                RightMargin = right;
-                BottomMargin = bottom;
             }
         }
     }
@@ -314,6 +252,7 @@ namespace Android.Views
         public void SetStatusBarColor(Android.Graphics.Color color)
         {
             StatusBarColor = color;
+            Console.WriteLine("[device] status bar " + color);
         }
     }
 
@@ -352,7 +291,6 @@ namespace Android.Views.InputMethods
     {
         None = 0,
         ImplicitOnly = 1,
-        NotAlways = 2,
     }
 
     [Flags]
@@ -364,12 +302,7 @@ namespace Android.Views.InputMethods
 
     public enum ImeAction
     {
-        Unspecified = 0,
-        None = 1,
-        Go = 2,
-        Search = 3,
         Send = 4,
-        Next = 5,
         Done = 6,
     }
 
@@ -383,22 +316,29 @@ namespace Android.Views.InputMethods
 
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags)
         {
+            // No view has the focus (no window's token): Android hides nothing.
             if (windowToken == null)
+            {
+                Console.WriteLine("[device] keyboard not hidden: no window token");
                 return false;
+            }
             bool wasShown = IsSoftInputShown;
-            IsSoftInputShown = false;
+            Set(false);
             return wasShown;
         }
 
         public bool ShowSoftInput(View view, ShowFlags flags)
         {
-            IsSoftInputShown = true;
+            Set(true);
             return true;
         }
 
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags)
+        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => Set(!IsSoftInputShown);
+
+        void Set(bool shown)
         {
-            IsSoftInputShown = !IsSoftInputShown;
+            IsSoftInputShown = shown;
+            Console.WriteLine("[device] keyboard " + (shown ? "shown" : "hidden"));
         }
     }
 }
@@ -443,20 +383,18 @@ namespace Android.Widget
         /// <summary>The keyboard's action key (Send, Done ...) on this field.</summary>
         public void OnEditorAction(ImeAction actionCode)
         {
-            EditorAction?.Invoke(this, new EditorActionEventArgs(false, actionCode, null));
+            EditorAction?.Invoke(this, new EditorActionEventArgs(false, actionCode));
         }
 
         public class EditorActionEventArgs : EventArgs
         {
-            public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent e)
+            public EditorActionEventArgs(bool handled, ImeAction actionId)
             {
                 Handled = handled;
                 ActionId = actionId;
-                Event = e;
             }
             public bool Handled { get; set; }
             public ImeAction ActionId { get; }
-            public KeyEvent Event { get; }
         }
     }
 
@@ -473,13 +411,6 @@ namespace Android.Widget
     public class ImageButton : ImageView
     {
         public ImageButton(Android.Content.Context context) : base(context) { }
-    }
-}
-
-namespace Android.Views
-{
-    public class KeyEvent : Java.Lang.Object
-    {
     }
 }
 
@@ -504,8 +435,6 @@ namespace Android.Util
     public enum Base64Flags
     {
         Default = 0,
-        NoPadding = 1,
-        NoWrap = 2,
     }
 
     public static class Base64

@@ -1,7 +1,7 @@
 // Stand-in for the phone itself: its storage (a folder on this machine, VOICE_DEVICE_DIR or the
-// phone's data folder's android/), its screen, its one input focus, the permissions its user has granted,
-// and the other apps that answer an intent started for a result (camera, gallery, and those that
-// libraries add, such as uCrop's crop screen).
+// phone's data folder's android/), its screen, its one input focus, the permissions its user has
+// granted (kept in its storage), and the other apps that answer an intent started for a result
+// (camera, gallery, and those that libraries add, such as uCrop's crop screen).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,8 +57,22 @@ namespace Android.Runtime
             }
         }
 
-        /// <summary>The user of the stand-in phone has granted what the app asks for.</summary>
-        public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
+        static HashSet<string> grantedPermissions;
+
+        static string PermissionsFile => Path.Combine(Folder("data", "system"), "runtime-permissions");
+
+        /// <summary>What the user of the stand-in phone has granted, kept on the device as a phone keeps it across starts.</summary>
+        public static HashSet<string> GrantedPermissions => grantedPermissions ?? (grantedPermissions =
+            new HashSet<string>(File.Exists(PermissionsFile) ? File.ReadAllLines(PermissionsFile) : new string[0]));
+
+        public static void Grant(IEnumerable<string> permissions)
+        {
+            lock (GrantedPermissions)
+            {
+                GrantedPermissions.UnionWith(permissions);
+                File.WriteAllLines(PermissionsFile, GrantedPermissions);
+            }
+        }
 
         static readonly List<Func<Intent, Tuple<Result, Intent>>> apps = new List<Func<Intent, Tuple<Result, Intent>>>
         {

@@ -27,8 +27,6 @@ namespace Java.IO
 
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
 
-        public string Name => System.IO.Path.GetFileName(Path);
-
         public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
 
         public bool Mkdirs()
@@ -96,7 +94,6 @@ namespace Java.Util
     /// <summary>A moment as milliseconds since 1970-01-01 UTC, as java.util.Date holds it.</summary>
     public class Date : Java.Lang.Object
     {
-        public Date() : this(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()) { }
         public Date(long date) { Time = date; }
         public long Time { get; }
     }

@@ -80,8 +80,6 @@ namespace Java.Lang
 
         public static Class FromType(Type type) => new Class(type);
 
-        public string Name => type.FullName;
-
         /// <summary>The stand-in's views keep no private Java fields to reach by reflection.</summary>
         public Reflect.Field GetDeclaredField(string name) => throw new NoSuchFieldException(name);
     }

@@ -254,7 +254,7 @@ namespace Android.Runtime
             var (types, _) = ParseSignature(id);
             var result = new object[types.Count];
             for (int i = 0; i < types.Count; i++)
-                result[i] = DecodeOne(types[i], args[i].l, args[i].j, args[i].i, args[i].f, args[i].d, args[i].z);
+                result[i] = DecodeOne(types[i], args[i].l, args[i].i);
             return result;
         }
 
@@ -263,11 +263,12 @@ namespace Android.Runtime
             var (types, _) = ParseSignature(id);
             var result = new object[types.Count];
             for (int i = 0; i < types.Count; i++)
-                result[i] = DecodeOne(types[i], args[i].l, args[i].j, args[i].i, args[i].f, args[i].d, args[i].z);
+                result[i] = DecodeOne(types[i], args[i].l, args[i].i);
             return result;
         }
 
-        static object DecodeOne(char type, IntPtr l, long j, int i, float f, double d, bool z)
+        /// <summary>The bindings pass objects and ints only.</summary>
+        static object DecodeOne(char type, IntPtr l, int i)
         {
             switch (type)
             {
@@ -277,10 +278,6 @@ namespace Android.Runtime
                 case 'S':
                 case 'C':
                 case 'B': return i;
-                case 'J': return j;
-                case 'F': return f;
-                case 'D': return d;
-                case 'Z': return z;
                 default: throw new NotSupportedException("JNI type " + type);
             }
         }

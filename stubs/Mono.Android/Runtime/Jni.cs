@@ -10,7 +10,6 @@ namespace Android.Runtime
     {
         DoNotTransfer = 0,
         TransferLocalRef = 1,
-        TransferGlobalRef = 2,
     }
 
     public interface IJavaObject : IDisposable
@@ -42,17 +41,9 @@ namespace Android.Runtime
     [StructLayout(LayoutKind.Explicit)]
     public struct JValue
     {
-        [FieldOffset(0)] internal bool z;
         [FieldOffset(0)] internal int i;
-        [FieldOffset(0)] internal long j;
-        [FieldOffset(0)] internal float f;
-        [FieldOffset(0)] internal double d;
         [FieldOffset(0)] internal IntPtr l;
-        public JValue(bool value) : this() { z = value; }
         public JValue(int value) : this() { i = value; }
-        public JValue(long value) : this() { j = value; }
-        public JValue(float value) : this() { f = value; }
-        public JValue(double value) : this() { d = value; }
         public JValue(IntPtr value) : this() { l = value; }
     }
 
@@ -146,17 +137,9 @@ namespace Java.Interop
     [StructLayout(LayoutKind.Explicit)]
     public struct JniArgumentValue
     {
-        [FieldOffset(0)] internal bool z;
         [FieldOffset(0)] internal int i;
-        [FieldOffset(0)] internal long j;
-        [FieldOffset(0)] internal float f;
-        [FieldOffset(0)] internal double d;
         [FieldOffset(0)] internal IntPtr l;
-        public JniArgumentValue(bool value) : this() { z = value; }
         public JniArgumentValue(int value) : this() { i = value; }
-        public JniArgumentValue(long value) : this() { j = value; }
-        public JniArgumentValue(float value) : this() { f = value; }
-        public JniArgumentValue(double value) : this() { d = value; }
         public JniArgumentValue(IntPtr value) : this() { l = value; }
     }
 
