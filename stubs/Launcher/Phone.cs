@@ -151,6 +151,7 @@ namespace Launcher
         }
 
         /// <summary>Fills in the entry or editor with that x:Name or placeholder, or sets the date picker or chooses the picker item with that x:Name.
+        /// The finger in the field moves the focus to it: the field focused before loses it (Unfocused).
         /// A text that ends with the two characters \n then presses the keyboard's return key: as Android's done action,
         /// the entry loses focus (Unfocused) and sends Completed (search, send, done); the chat's ChatEntryView sends
         /// through its KeyBoardReturnKeyAction, as 004's ChatEntryViewRenderer does; a new line in an editor.</summary>
@@ -175,9 +176,12 @@ namespace Launcher
                 picker.Date = DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                 return;
             }
-            var input = All(Items(page)).Select(i => i.Element).OfType<InputView>()
-                .FirstOrDefault(e => (names.TryGetValue(e, out var n) && n == name) || Placeholder(e) == name)
+            var inputs = All(Items(page)).Select(i => i.Element).OfType<InputView>().ToList();
+            var input = inputs.FirstOrDefault(e => (names.TryGetValue(e, out var n) && n == name) || Placeholder(e) == name)
                 ?? throw new InvalidOperationException($"no entry is named \"{name}\"");
+            foreach (var before in inputs.Where(e => e.IsFocused && e != input))
+                before.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            input.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             var enter = text.EndsWith("\\n");
             if (enter)
                 text = text.Substring(0, text.Length - 2);
@@ -186,12 +190,22 @@ namespace Launcher
                 chat.KeyBoardReturnKeyAction?.Invoke(0);
             else if (enter && input is Entry entry)
             {
-                // The user's tap had focused the entry; the done action clears its focus, then completes.
-                entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                // The done action clears the entry's focus, then completes.
                 entry.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
                 ((IEntryController)entry).SendCompleted();
             }
         });
+
+        /// <summary>The web view on the page on top gets the text from its page's script, as a button of that page sends it.</summary>
+        public void Web(string text) => Act(() =>
+        {
+            var web = Descendants(TopPage(out _)).OfType<Voice.Controls.HybridWebView>().FirstOrDefault(w => w.IsVisible)
+                ?? throw new InvalidOperationException("no web view on the page");
+            web.InvokeAction(text);
+        });
+
+        static IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(c => Enumerable.Prepend(Descendants(c), c));
 
         /// <summary>Android's back key: closes a dialog or popup, else goes to the page's back handling.</summary>
         public bool Back()

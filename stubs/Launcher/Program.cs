@@ -1,13 +1,14 @@
 // The phone stand-in's console: `dotnet run --project stubs/Launcher [voice|toast-sample]`, then
 // typed commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (a TEXT ending in \n then presses return),
-// copy TEXT (onto the phone's clipboard), resume (the app to the background and back), back, quit.
+// copy TEXT (onto the phone's clipboard), web TEXT (the top page's web view gets TEXT from its script), resume
+// (the app to the background and back), back, quit.
 using System;
 
 namespace Launcher
 {
     static class Program
     {
-        const string Commands = "commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), copy TEXT, resume, back, quit";
+        const string Commands = "commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), copy TEXT, web TEXT, resume, back, quit";
 
         static int Main(string[] args)
         {
@@ -61,6 +62,9 @@ namespace Launcher
                             break;
                         case "copy" when words.Length > 1:
                             phone.Copy(line.Trim().Substring(4).Trim());
+                            break;
+                        case "web" when words.Length > 1:
+                            phone.Web(line.Trim().Substring(3).Trim());
                             break;
                         case "resume":
                             phone.Resume();

@@ -1,9 +1,11 @@
 // Stand-in for Xamarin.Forms' FormsAppCompatActivity: LoadApplication makes the app current, the
 // activity's start sends the app's start (after a restart its resume), its stop the app's sleep, and from its resume on the pages on screen (popups
-// included) are marked as drawn (IsPlatformEnabled, which DisplayAlert waits for) and get their
-// Appearing/Disappearing as the page renderers of a phone send them.
+// included) are marked as drawn (IsPlatformEnabled, which DisplayAlert waits for, on each of their views too), get their
+// Appearing/Disappearing as the page renderers of a phone send them and are laid out at the screen's size;
+// a navigation page's pop takes a turn of the UI thread, as its animation does.
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Platform.Android
@@ -73,10 +75,43 @@ namespace Xamarin.Forms.Platform.Android
                     page.SendDisappearing();
                 foreach (var page in now.Except(before))
                 {
-                    page.IsPlatformEnabled = true;
+                    Rendered(page);
+                    page.DescendantAdded -= Rendered;
+                    page.DescendantAdded += Rendered;
+                    if (page is NavigationPage navigation)
+                    {
+                        ((INavigationPageController)navigation).PopRequested -= Animate;
+                        ((INavigationPageController)navigation).PopRequested += Animate;
+                    }
                     page.SendAppearing();
+                    page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
                 }
             }
+        }
+
+        // Each view of a page on screen has its renderer, and so does each view added to it later (Forms tells
+        // of each descendant): Forms lays out only what is drawn.
+        static void Rendered(object sender, ElementEventArgs e)
+        {
+            if (e.Element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
+        }
+
+        static void Rendered(Element element)
+        {
+            if (element is VisualElement visual)
+                visual.IsPlatformEnabled = true;
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                Rendered(child);
+        }
+
+        // The pop's animation: the page leaves the stack a turn later, and a second pop asked meanwhile
+        // (through the page still on top) waits behind the first, as NavigationPage queues it.
+        static void Animate(object sender, NavigationRequestedEventArgs e)
+        {
+            var animation = new TaskCompletionSource<bool>();
+            UiThread.Post(() => animation.SetResult(true));
+            e.Task = animation.Task;
         }
 
         void LeaveScreen()

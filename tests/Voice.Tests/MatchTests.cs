@@ -270,10 +270,9 @@ namespace Voice.Tests
             phone.Tap("立即提现");
             WaitFor(phone, "确认提现至 银行卡?");
             phone.Tap("确定");
-            // The page closes itself (its push of the progress page after its own un-awaited pop is lost here: the
-            // Forms stand-in finishes a pop at once, a phone after the animation).
+            // The page closes itself and opens the progress of the withdrawal.
             WaitForServer(() => fixture.Store.Withdrawals.Any(w => w.user_id == me.user_id));
-            WaitFor(phone, "page: MatchPage");
+            WaitFor(phone, "page: WithdrawDepositSliderPage");
             lock (fixture.Store.Gate)
             {
                 var bill = fixture.Store.Withdrawals.Single(w => w.user_id == me.user_id);

@@ -83,10 +83,6 @@ namespace Voice.Tests
             WaitFor(phone, "page: AdolescentSetPasswordTwoPage");
             TypeDigits(phone, "2580");
             Assert.Equal("toast message (Short): 青少年密码设置成功！", WaitForToast("青少年密码设置成功！"));
-            // The page pops twice without waiting; the phone stand-in's navigation carries out only
-            // the first (a phone animates the first and queues the second), so back does the second.
-            if (!phone.Show().Contains("page: AdolescentModelPage"))
-                phone.Back();
 
             Assert.Contains("青少年模式已开启", WaitFor(phone, "关闭青少年模式"));
             TapLater(phone, "关闭青少年模式");

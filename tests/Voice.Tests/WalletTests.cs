@@ -297,7 +297,7 @@ namespace Voice.Tests
             }
         }
 
-        // Another user, a fan of the signed-in user, opened from the fans list: 冠名 → 日冠 (100 coins) → 下一步 → 日冠.
+        // Another user, a fan of the signed-in user, opened from the fans list: 冠名 → 日冠 (100 coins) → 下一步.
         (Phone, User, User) OnTheNamingBidPage(decimal balance)
         {
             var (phone, me) = SignedIn.OnMyTab(fixture);
@@ -327,8 +327,6 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("下一步");
             WaitFor(phone, "page: NamingBidPage");
-            WaitFor(phone, "日冠");
-            phone.Tap("日冠");
             WaitFor(phone, "合计：100.00币");
             return (phone, me, named);
         }

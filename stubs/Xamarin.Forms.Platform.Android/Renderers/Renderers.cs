@@ -1,8 +1,7 @@
 // Stand-in for the renderer side of Xamarin.Forms' Android platform: the renderer base classes
 // that the app's Android head derives from. A renderer is given its Forms element (SetElement),
-// makes its native view of the Android stand-in, keeps the two in step for the properties the
-// app's renderers use, and hands the element's effects their container and control. Nothing is
-// drawn.
+// makes its native view of the Android stand-in, tells of the element's property changes and
+// hands the element's effects their container and control. Nothing is drawn.
 using System;
 using System.ComponentModel;
 using Xamarin.Forms.Internals;
@@ -138,47 +137,23 @@ namespace Xamarin.Forms.Platform.Android
     public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
     {
         [Obsolete("This constructor is obsolete as of version 2.5. Please use EntryRenderer(Context) instead.")]
-        public EntryRenderer() : this(Forms.Context)
+        public EntryRenderer() : base(Forms.Context)
         {
         }
 
-        public EntryRenderer(global::Android.Content.Context context) : base(context)
-        {
-        }
-
-        /// <summary>The field shows the entry's text and placeholder; what is typed goes back to the entry.</summary>
+        /// <summary>The entry's native field, made when the renderer gets its entry.</summary>
         protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
         {
             base.OnElementChanged(e);
-            if (e.NewElement == null)
-                return;
-            if (Control == null)
+            if (e.NewElement != null && Control == null)
                 SetNativeControl(new FormsEditText(Context));
-            Control.Text = e.NewElement.Text ?? "";
-            Control.Hint = e.NewElement.Placeholder;
-            Control.ImeOptions = e.NewElement.ReturnType == ReturnType.Send ? global::Android.Views.InputMethods.ImeAction.Send : global::Android.Views.InputMethods.ImeAction.Done;
-        }
-
-        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            base.OnElementPropertyChanged(sender, e);
-            if (Control == null)
-                return;
-            if (e.PropertyName == Entry.TextProperty.PropertyName)
-                Control.Text = Element.Text ?? "";
-            else if (e.PropertyName == Entry.PlaceholderProperty.PropertyName)
-                Control.Hint = Element.Placeholder;
         }
     }
 
     public class PageRenderer : VisualElementRenderer<Page>
     {
         [Obsolete("This constructor is obsolete as of version 2.5. Please use PageRenderer(Context) instead.")]
-        public PageRenderer() : this(Forms.Context)
-        {
-        }
-
-        public PageRenderer(global::Android.Content.Context context) : base(context)
+        public PageRenderer() : base(Forms.Context)
         {
         }
     }
@@ -190,22 +165,16 @@ namespace Xamarin.Forms.Platform.Android
 
         public ImageButtonRenderer(global::Android.Content.Context context) : base(context)
         {
-            tracker = new RendererTracker<ImageButton>(OnElementChanged, OnElementPropertyChanged, () => null, () => this);
+            tracker = new RendererTracker<ImageButton>(OnElementChanged, null, () => null, () => this);
         }
 
-        public ImageButton Element => tracker.Element;
-
-        VisualElement IVisualElementRenderer.Element => Element;
+        VisualElement IVisualElementRenderer.Element => tracker.Element;
 
         public global::Android.Views.View View => this;
 
         public void SetElement(VisualElement element) => tracker.SetElement((ImageButton)element);
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<ImageButton> e)
-        {
-        }
-
-        protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
         }
     }
