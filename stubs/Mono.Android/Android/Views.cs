@@ -365,12 +365,6 @@ namespace Android.Widget
     {
         public TextView(Android.Content.Context context) : base(context) { }
 
-        public string Text { get; set; } = "";
-
-        public string Hint { get; set; }
-
-        public ImeAction ImeOptions { get; set; }
-
         public Android.Graphics.Drawables.Drawable TextCursorDrawable { get; set; }
 
         public void SetTextCursorDrawable(int drawable)
