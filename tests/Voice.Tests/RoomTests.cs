@@ -541,5 +541,53 @@ namespace Voice.Tests
                 return room;
             }
         }
+
+        [Fact]
+        public void ARoomFromTheListLeavesTheKeptRoomShowsItsSeatsAndTakesLines()
+        {
+            var kept = ARoom("夜航电台", AnotherUser("主持阿远"));
+            var room = ARoom("星空唱吧", AnotherUser("主持星星"));
+            var (phone, me) = SignedIn.NewUser(fixture, "小航");
+            // No wait queue kept by an earlier test: entering another room asks nothing.
+            UiThread.Run(() => Voice.Helpers.Settings.HasLobbyRoomQueue = false);
+            bool Member(Room lobby) { lock (fixture.Store.Gate) return fixture.Store.Lobbies[lobby.lobby_id].Members.Contains(me.user_id); }
+
+            // A room from the home tab, kept by 返回.
+            SignedIn.Pause();
+            phone.Tap("夜航电台");
+            SignedIn.WaitFor(phone, "主持阿远");
+            SignedIn.Pause();
+            phone.Tap("返回");
+            SignedIn.WaitFor(phone, "floating button");
+
+            // A room from the list (the desktop's room page) leaves the kept one, and shows its host, boss and other seats.
+            phone.Tap("热门");
+            SignedIn.WaitFor(phone, "page: LobbyRoomsPage");
+            SignedIn.Pause();
+            phone.Tap("星空唱吧");
+            var screen = SignedIn.WaitFor(phone, "label: 主持星星").Replace("\r", "");
+            Assert.Contains("label: 老板", screen);
+            Assert.Contains("label: 8\n", screen);
+            Until(() => Member(room) && !Member(kept));
+            for (int i = 0; i < 50 && phone.Show().Contains("floating button"); i++)
+                Thread.Sleep(100);
+            Assert.DoesNotContain("floating button", phone.Show());
+
+            // A line by the keyboard's send key, another by 发送.
+            phone.Type("ChatEntry", "大家好\\n");
+            SignedIn.WaitFor(phone, "row: 小航 | 大家好");
+            phone.Type("ChatEntry", "今晚唱什么");
+            phone.Tap("发送");
+            SignedIn.WaitFor(phone, "row: 小航 | 今晚唱什么");
+            Until(() => fixture.Store.Lobbies[room.lobby_id].Chat.Count == 2);
+
+            // 最小化: the page leaves its room as it goes, so no floating button comes for it.
+            SignedIn.Pause();
+            phone.Tap("最小化");
+            SignedIn.WaitFor(phone, "page: LobbyRoomsPage");
+            Until(() => !Member(room));
+            for (int i = 0; i < 10; i++, Thread.Sleep(100))
+                Assert.DoesNotContain("floating button", phone.Show());
+        }
     }
 }

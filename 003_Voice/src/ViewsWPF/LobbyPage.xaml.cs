@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Voice.ViewModels;
@@ -66,7 +67,21 @@ namespace Voice.ViewsWPF
             NavigationPage.SetHasNavigationBar(this, false);
             Title = dataItem.lobby_name;
             InitializeComponent();
+            // The boss seats (LobbyPage.4) and the emoji panels' items (LobbyPage.8) are built in code;
+            // the keyboard's send key completes the entry, as Enter does on the desktop.
+            BindableLayout.SetItemTemplate(boss, new DataTemplate(CreateBossSeatView));
+            BindableLayout.SetItemTemplate(emoji_apple, CreateEmojiTemplate());
+            BindableLayout.SetItemTemplate(emoji_custom, CreateCustomEmojiTemplate());
+            BindableLayout.SetItemTemplate(emoji_custom_bee, CreateCircleEmojiTemplate());
+            ChatEntry.KeyBoardReturnKeyAction = key => ((IEntryController)ChatEntry).SendCompleted();
             BindingContext = viewModel = new LobbyViewModel(dataItem.lobby_id, dataItem.lobby_name, this);
+            // The room's first seats (as many as its bosses) go to the boss seats, the rest to play.
+            viewModel.Orders.CollectionChanged += (sender, e) =>
+            {
+                var bossCount = Math.Min(viewModel.Lobby?.boss?.Count ?? 0, viewModel.Orders.Count);
+                BindableLayout.SetItemsSource(boss, viewModel.Orders.Take(bossCount).ToList());
+                BindableLayout.SetItemsSource(play, viewModel.Orders.Skip(bossCount).ToList());
+            };
             Lobby_ID = dataItem.lobby_id;
             // IsFirstEnter is set only when the stored room differs from this one. Re-entering the
             // same room keeps it unset, and the stored room is then overwritten with this lobby.

@@ -1,6 +1,9 @@
 using System.Linq;
+using Voice.Helpers;
 using Voice.Models;
+using Voice.Services;
 using Voice.Views;
+using Xamarin.Agora.Full.Forms;
 using Xamarin.Forms;
 
 [assembly: Xamarin.Forms.Dependency(typeof(Voice.Droid.ShareInterfaceRealize.WPFRealize))]
@@ -8,8 +11,9 @@ namespace Voice.Droid.ShareInterfaceRealize
 {
     /// <summary>
     /// The window calls of the pages the phone shares with the desktop, as a phone does them: a
-    /// window opened is a page pushed, closed is popped, minimised is popped with the room kept (the
-    /// floating button brings it back). A window is named by its page's Title. The desktop's own
+    /// window opened is a page pushed, closed is popped, minimised is popped (the floating button
+    /// brings back a room still kept). A window is named by its page's Title; the kept room (on the
+    /// desktop a minimised window, here no page) is closed by its name too. The desktop's own
     /// windows (tray, main window, gift and effect windows, updates, auto-run) have no phone
     /// counterpart: those calls do nothing.
     /// </summary>
@@ -29,7 +33,11 @@ namespace Voice.Droid.ShareInterfaceRealize
         {
             var closed = Named(keyName, page);
             if (closed == null || !Navigation.NavigationStack.Contains(closed))
+            {
+                if (Settings.HasLobbyRoom > 0 && keyName == Settings.HasLobbyRoomName)
+                    LeaveKeptRoom();
                 return;
+            }
             if (closed == Navigation.NavigationStack.Last())
                 Navigation.PopAsync();
             else
@@ -39,7 +47,26 @@ namespace Voice.Droid.ShareInterfaceRealize
         public void Mini(string keyName = "", Page page = null, bool IsSingleFormMini = true, bool IsTitleMini = false)
         {
             Close(keyName, page);
-            MainTabbedPage.ShowFloatButton(true);
+            // Once the page has gone (a room page leaves its room as it disappears), the floating
+            // button shows only for a room still kept.
+            Device.BeginInvokeOnMainThread(() => MainTabbedPage.ShowFloatButton(true));
+        }
+
+        /// <summary>
+        /// Leaves the kept room as the phone does when another room is entered from 首页: its voice and
+        /// message channels at once (the next room joins its own), then the server.
+        /// </summary>
+        static void LeaveKeptRoom()
+        {
+            var lobby_id = Settings.HasLobbyRoom;
+            Settings.HasLobbyRoom = 0;
+            Settings.HasLobbyRoomName = "";
+            Settings.HasLobbyRoomQueue = false;
+            Settings.IsMicMute = false;
+            AgoraServiceRTM.Current?.LeaveChannel();
+            AgoraService.Current?.LeaveChannel();
+            MainTabbedPage.ShowFloatButton(false);
+            new LobbyService().LeaveLobbyQueueAsync(lobby_id, new SqlDB().GetUserInfo()?.user_id ?? 0);
         }
 
         public void Hide(string keyName, Page page) => Mini(keyName, page);
