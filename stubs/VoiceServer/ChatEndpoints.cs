@@ -59,7 +59,7 @@ namespace VoiceServer
                     else
                     {
                         store.Follows.Add(new Follow { user_id = me.user_id, to_user_id = to_user_id, create_time = DateTime.Now });
-                        Interaction(store, me, to_user_id, "关注了你");
+                        Interaction(request, store, me, to_user_id, "关注了你");
                     }
                     return Results.Json(Store.Reply(follow == null ? 1 : 2));
                 }
@@ -118,15 +118,18 @@ namespace VoiceServer
         }
 
         /// <summary>The interaction notice (互动消息) the backend leaves the user whom another followed, or whose post
-        /// another commented, liked or tipped; none for the user's own doing.</summary>
-        public static void Interaction(Store store, User from, int to_user_id, string text)
+        /// another commented, liked or tipped; none for the user's own doing. It reaches the user's phone now too.</summary>
+        public static void Interaction(HttpRequest request, Store store, User from, int to_user_id, string text)
         {
-            if (from.user_id != to_user_id && store.Users.Any(u => u.user_id == to_user_id))
-                store.Notices.Add(new ChatMessage
-                {
-                    user_id = from.user_id, to_user_id = to_user_id, msg_type = 2, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
-                    content = new MessageContent { title = from.nick_name ?? "", content = text, link = from.avatar_url ?? "" },
-                });
+            if (from.user_id == to_user_id || !store.Users.Any(u => u.user_id == to_user_id))
+                return;
+            var notice = new ChatMessage
+            {
+                user_id = from.user_id, to_user_id = to_user_id, msg_type = 2, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
+                content = new MessageContent { title = from.nick_name ?? "", content = text, link = from.avatar_url ?? "" },
+            };
+            store.Notices.Add(notice);
+            RtmRelay.Of(request).Push(notice);
         }
 
         public static List<object> NamesOf(Store store, IEnumerable<ChatMessage> messages)

@@ -36,7 +36,7 @@ namespace VoiceServer
             {
                 var comment = new DynamicComment { comment_id = store.DynamicComments.Count + 1, dynamic_id = dynamic_id, user_id = me.user_id, nick_name = me.nick_name, avatar_url = me.avatar_url, content = content ?? "", create_time = Now() };
                 store.DynamicComments.Add(comment);
-                ChatEndpoints.Interaction(store, me, AuthorOf(dynamic_id, store), "评论了你的动态：" + comment.content);
+                ChatEndpoints.Interaction(request, store, me, AuthorOf(dynamic_id, store), "评论了你的动态：" + comment.content);
                 return Store.Reply(comment);
             }));
 
@@ -50,7 +50,7 @@ namespace VoiceServer
                     return Store.Reply(-1);
                 }
                 store.DynamicPraises.Add(new DynamicPraise { dynamic_id = dynamic_id, user_id = me.user_id, nick_name = me.nick_name, avatar_url = me.avatar_url, create_time = Now() });
-                ChatEndpoints.Interaction(store, me, AuthorOf(dynamic_id, store), "赞了你的动态");
+                ChatEndpoints.Interaction(request, store, me, AuthorOf(dynamic_id, store), "赞了你的动态");
                 return Store.Reply(1);
             }));
 
@@ -79,7 +79,7 @@ namespace VoiceServer
                         if (dynamic_id > 0)
                         {
                             store.DynamicGifts.Add(new DynamicGift { dynamic_id = dynamic_id, user_id = me.user_id, nick_name = me.nick_name, avatar_url = me.avatar_url, product_id = gift.product_id, product_name = gift.product_name, product_img = gift.product_img, product_count = product_count, create_time = Now() });
-                            ChatEndpoints.Interaction(store, me, AuthorOf(dynamic_id, store), $"打赏了你的动态：{gift.product_name}×{product_count}");
+                            ChatEndpoints.Interaction(request, store, me, AuthorOf(dynamic_id, store), $"打赏了你的动态：{gift.product_name}×{product_count}");
                         }
                         return Results.Json(Store.Reply("1"));
                     }
@@ -92,7 +92,8 @@ namespace VoiceServer
             app.MapGet("/place/v2/search", (string query, string location, int? radius, int? page_num, int? page_size, Store store) =>
                 Places(query, location, radius ?? 1000, page_num, page_size, store, "results"));
 
-            // UserHobbyAll: the user and the skills that passed the audit (the skill page).
+            // UserHobbyAll: the user and the skills that passed the audit (the skill page), each with the count of its orders
+            // that the companion took (bill_count: paid, not refused or cancelled).
             app.MapGet("/user/getuserinfohobbyall", (int user_id, Store store) =>
             {
                 lock (store.Gate)
@@ -104,7 +105,7 @@ namespace VoiceServer
                     {
                         rownum = i + 1, s.user_id, s.hobby_id, s.hobby_name, s.hobby_icon, s.hobby_desc, s.hobby_price, s.hobby_unit,
                         s.hobby_voice, s.hobby_voice_length, s.hobby_img, s.start_hour, s.stop_hour, s.isavailable, s.isaudit,
-                        bill_count = store.Bills.Count(b => b.to_user_id == user_id.ToString()),
+                        bill_count = store.Bills.Count(b => b.to_user_id == user_id.ToString() && b.product_id == s.hobby_id && b.status_name != "PayNoPay" && b.status_name != "PayCancle"),
                         hobby_comment = store.Reviews.Where(r => r.to_user_id == user_id && r.hobby_id == s.hobby_id).OrderByDescending(r => r.create_time).ToList(),
                     }).ToList();
                     return Results.Json(Store.Reply(new

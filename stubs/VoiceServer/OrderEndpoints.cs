@@ -48,7 +48,7 @@ namespace VoiceServer
                     // An order placed before and not paid yet (order_id: its id or its batch's) is paid now.
                     var order_id = args.GetValueOrDefault("order_id") ?? "";
                     if (order_id != "")
-                        return Results.Json(PayLater(me, order_id, credit_type, store));
+                        return Results.Json(PayLater(me, order_id, credit_type, store, RtmRelay.Of(request)));
                     var gods = (args.GetValueOrDefault("gods_users") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
                     var skills = gods.Select(g => store.Skills.FirstOrDefault(s => s.user_id.ToString() == g && s.hobby_id == product_id && s.isaudit == 1)).ToList();
                     if (gods.Length == 0 || count <= 0 || skills.Any(s => s == null))
@@ -85,12 +85,12 @@ namespace VoiceServer
                             to_user_nick_name = god?.nick_name,
                             to_user_avatar_url = god?.avatar_url,
                             start_time = args.GetValueOrDefault("start_time"),
-                            pay_time = paid ? DateTimeOffset.Now.ToUnixTimeSeconds().ToString() : "",
+                            pay_time = paid ? PayTime() : "",
                             status = paid ? 1 : 0,
                             status_name = paid ? "PayWaitConfirm" : "PayNoPay",
                         });
                         if (paid)
-                            OrderPush(store.Bills.Last(), store);
+                            OrderPush(store.Bills.Last(), store, RtmRelay.Of(request));
                     }
                     return Results.Json(Store.Reply(batch));
                 }
@@ -223,7 +223,7 @@ namespace VoiceServer
         }
 
         // Pays the user's unpaid order (or batch) from the balance now; other ways of paying leave it unpaid.
-        static object PayLater(User me, string order_id, int credit_type, Store store)
+        static object PayLater(User me, string order_id, int credit_type, Store store, RtmRelay relay)
         {
             var bills = store.Bills.Where(b => b.user_id == me.user_id && (b.order_id == order_id || b.batch_order_id == order_id) && b.status_name == "PayNoPay").ToList();
             if (bills.Count == 0)
@@ -236,22 +236,35 @@ namespace VoiceServer
             store.Balances[me.user_id] = store.Balances.GetValueOrDefault(me.user_id) - total;
             foreach (var bill in bills)
             {
-                (bill.credit_type, bill.pay_time, bill.status, bill.status_name) = ("1", DateTimeOffset.Now.ToUnixTimeSeconds().ToString(), 1, "PayWaitConfirm");
-                OrderPush(bill, store);
+                (bill.credit_type, bill.pay_time, bill.status, bill.status_name) = ("1", PayTime(), 1, "PayWaitConfirm");
+                OrderPush(bill, store, relay);
             }
             return Store.Reply(bills[0].batch_order_id);
         }
 
-        // The order push (订单推送) the backend leaves the companion of a paid direct order.
-        static void OrderPush(Bill bill, Store store) => store.Notices.Add(new ChatMessage
+        /// <summary>The backend keeps Beijing time: a paid order's pay_time is its text there, which the app shows as sent
+        /// (接单详情, the order lists) and the leaderboard reads back.</summary>
+        public const string PayTimeFormat = "yyyy-MM-dd HH:mm:ss";
+
+        public static DateTime BeijingNow => TimeZoneInfo.ConvertTime(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById("Asia/Shanghai"));
+
+        static string PayTime() => BeijingNow.ToString(PayTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
+
+        // The order push (订单推送) the backend leaves the companion of a paid direct order; it reaches the companion's phone now too.
+        static void OrderPush(Bill bill, Store store, RtmRelay relay)
         {
-            user_id = bill.user_id, to_user_id = int.Parse(bill.to_user_id), msg_type = 3, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), display_time = 600,
-            content = new MessageContent
+            var push = new ChatMessage
             {
-                title = bill.product_name ?? "", link = bill.product_icon ?? "", extra = bill.user_id.ToString(),
-                content = $"{bill.nick_name} 向你下单：{bill.product_count}{bill.product_unit}，{bill.amount_real}币，请到接单详情接单",
-            },
-        });
+                user_id = bill.user_id, to_user_id = int.Parse(bill.to_user_id), msg_type = 3, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), display_time = 600,
+                content = new MessageContent
+                {
+                    title = bill.product_name ?? "", link = bill.product_icon ?? "", extra = bill.user_id.ToString(),
+                    content = $"{bill.nick_name} 向你下单：{bill.product_count}{bill.product_unit}，{bill.amount_real}币，请到接单详情接单",
+                },
+            };
+            store.Notices.Add(push);
+            relay.Push(push);
+        }
 
         // The path's name/value pairs; an empty value (order_id//) was collapsed by the server, so a
         // name followed by another name has none.

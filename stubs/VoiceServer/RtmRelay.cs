@@ -4,7 +4,8 @@
 // "C from text" and "P from text". A channel message reaches every other phone in that channel, a peer
 // message every phone signed in as that user; one for a phone not connected is dropped. Where the backend
 // sends a message itself (from user 0), in the form the app reads: a waiting premium room is offered to the
-// first staff member in line, an order push (a system order, a premium room's dispatch) reaches its companions, a gift sent in a chat
+// first staff member in line, an order push (a system order, a premium room's dispatch, a paid direct order) reaches its companions,
+// an interaction notice (a follow, a comment, a like, a tip) its user, a gift sent in a chat
 // room goes to the room, and so does each change of a chat room's state (a command, on which each phone in it refreshes the room).
 using System;
 using System.Collections.Generic;
@@ -127,8 +128,8 @@ namespace VoiceServer
                 }));
         }
 
-        /// <summary>An order push (订单推送) the server stored as a notice reaches its companion now too, in the same form
-        /// (the app keeps one copy); its 我要抢单 grabs the order until display_time has passed.</summary>
+        /// <summary>A notice the server stored for a user (an order push 订单推送, an interaction notice 互动消息) reaches that user's
+        /// phone now too, in the same form (the app keeps one copy); an order push's 我要抢单 grabs the order until display_time has passed.</summary>
         public void Push(ChatMessage push) => ToPeer(push.to_user_id, Backend, Payload(push));
 
         /// <summary>A chat room's state changed (a seat, the host seat, the notice, the chat lock, a mute, a kick): the room's channel gets

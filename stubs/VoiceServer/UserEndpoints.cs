@@ -81,11 +81,12 @@ namespace VoiceServer
 
         static IResult Rank(int tp, int hbid, int weeksAgo, Store store)
         {
-            var monday = System.DateTime.Today.AddDays(-(((int)System.DateTime.Today.DayOfWeek + 6) % 7) - 7 * weeksAgo);
-            long from = new System.DateTimeOffset(monday).ToUnixTimeSeconds(), to = new System.DateTimeOffset(monday.AddDays(7)).ToUnixTimeSeconds();
+            var today = OrderEndpoints.BeijingNow.Date;
+            var monday = today.AddDays(-(((int)today.DayOfWeek + 6) % 7) - 7 * weeksAgo);
             lock (store.Gate)
             {
-                var rows = store.Bills.Where(b => long.TryParse(b.pay_time, out var paid) && paid >= from && paid < to && (hbid == 0 || b.product_id == hbid))
+                var rows = store.Bills.Where(b => System.DateTime.TryParseExact(b.pay_time, OrderEndpoints.PayTimeFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var paid)
+                        && paid >= monday && paid < monday.AddDays(7) && (hbid == 0 || b.product_id == hbid))
                     .GroupBy(b => tp == 2 ? b.user_id : int.Parse(b.to_user_id))
                     .Select(g => (user: store.Users.FirstOrDefault(u => u.user_id == g.Key), num: tp == 3 ? g.Count() : g.Sum(b => b.amount)))
                     .Where(r => r.user != null).OrderByDescending(r => r.num)

@@ -28,10 +28,11 @@ namespace VoiceServer
             app.MapGet("/user/getuserbillearn", (int? type, int? pageindex, int? pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
                 Store.Reply(Page(store.Earnings.Where(b => b.user_id == me.user_id && (type.GetValueOrDefault() == 0 || b.order_type == type)).OrderByDescending(b => b.create_time), pageindex, pagesize))));
 
-            // UserMoney: the user's withdrawals, newest first.
+            // UserMoney: the user's withdrawals, newest first; a row names a refund (trade_type 2) 退款 and shows the amount taken (plus_minus).
             app.MapGet("/user/getuserwithdraw", (int? pageindex, int? pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
                 Store.Reply(Page(store.Withdrawals.Where(w => w.user_id == me.user_id).OrderByDescending(w => w.create_time)
-                    .Select(w => new { w.user_id, withdraw_order_id = w.order_id, w.status, type = w.trade_type, w.amount, create_time = DateTimeOffset.FromUnixTimeSeconds(w.create_time).LocalDateTime, bill_desc = "提现", plus_minus = "-" }), pageindex, pagesize))));
+                    .Select(w => new { w.user_id, withdraw_order_id = w.order_id, w.status, type = w.trade_type, w.amount, create_time = DateTimeOffset.FromUnixTimeSeconds(w.create_time).LocalDateTime,
+                        bill_desc = w.trade_type == 2 ? "退款" : "提现", plus_minus = "-" + w.amount }), pageindex, pagesize))));
 
             // BaseString: the order id of the user's withdrawal still in progress (status 0), or "".
             app.MapGet("/bill/getuserwithdarw", (HttpRequest request, Store store) => Signed(request, store, me =>

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Threading;
+using System.Threading.Tasks;
 using Launcher;
 using Newtonsoft.Json;
 using Voice.Helpers;
@@ -253,6 +255,30 @@ namespace Voice.Tests
             phone.Back();
             SignedIn.WaitFor(phone, "tabs:");
             WaitUntil(() => string.IsNullOrEmpty(Badge()));
+        }
+
+        [Fact]
+        public async Task AFollowAndAPaidOrderReachTheOpenMessageTabAtOnce()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var fan = AnotherUser("下单的粉丝");
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Sessions["fan-" + fan.user_id] = fan.user_id;
+                fixture.Store.Balances[fan.user_id] = 50;
+                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 10, hobby_unit = "局", isaudit = 1 });
+            }
+            SignedIn.OnTheRelay(me);
+            // The fan's phone, as its app calls the server: a follow, then a paid order of the user's skill.
+            using var fansPhone = new HttpClient { BaseAddress = new Uri(fixture.Url) };
+            fansPhone.DefaultRequestHeaders.Add("Authorization", "fan-" + fan.user_id);
+
+            await fansPhone.GetStringAsync($"user/setuserfocus?to_user_id={me.user_id}");
+            SignedIn.WaitFor(phone, "关注了你");
+            WaitUntil(() => Badge() == "1");
+            await fansPhone.GetStringAsync($"bill/createbill/room_id/0/gods_users/{me.user_id}/cs_user_id/0/product_id/1/product_count/1/start_time/0/credit_type/1/order_id//coupon_id/0");
+            SignedIn.WaitFor(phone, "下单的粉丝 向你下单");
+            WaitUntil(() => Badge() == "2");
         }
 
         [Fact]

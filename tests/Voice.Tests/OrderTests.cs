@@ -444,7 +444,8 @@ namespace Voice.Tests
             phone.Tap("我的");
             TapLater(phone, "接单详情");
             WaitFor(phone, "page: ServiceOrdersReceivingPage");
-            Assert.Contains("待接单", WaitFor(phone, "待接单"));
+            // When it was paid: a date, as the server sends it.
+            Assert.Matches(@"待接单 \| \d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2}", WaitFor(phone, "待接单"));
             TapLater(phone, "待接单");
             WaitFor(phone, "page: ServiceOrdersDetailsPage");
             phone.Back();
@@ -501,6 +502,23 @@ namespace Voice.Tests
             Assert.Equal("toast message (Short): 订单R1" + god.user_id + "状态已被变更", Plugin.Toast.CrossToastPopUp.Shown.Last());
             lock (fixture.Store.Gate)
                 Assert.Equal(30, fixture.Store.Balances[1]);
+        }
+
+        [Fact]
+        public void TheSkillsOrderCountCountsOnlyItsOrdersTheCompanionTook()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 10, hobby_unit = "局", isaudit = 1 });
+                // Unpaid, refused, taken; and one taken for another game.
+                foreach (var (game, state) in new[] { (1, "PayNoPay"), (1, "PayCancle"), (1, "PayConfirm"), (2, "PayConfirm") })
+                    fixture.Store.Bills.Add(new Bill { record_id = fixture.Store.Bills.Count + 1, user_id = 1, order_id = "N" + fixture.Store.Bills.Count, product_id = game, to_user_id = me.user_id.ToString(), status_name = state });
+            }
+            phone.Tap("我的");
+            TapLater(phone, "我的技能");
+
+            Assert.Matches(@"接单量：\s+label: 1\r?\n", WaitFor(phone, "接单量："));
         }
 
         // --- helpers ---

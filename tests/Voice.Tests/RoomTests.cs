@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Net.WebSockets;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -140,12 +139,7 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("周末K歌");
             SignedIn.WaitFor(phone, "label: 主持");
-            var rtm = AgoraServiceRTM.Current;
-            bool OnTheRelay() => (uint)me.user_id == (uint)rtm.GetType().GetField("uid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rtm)
-                && (rtm.GetType().GetField("relay", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rtm) as ClientWebSocket)?.State == WebSocketState.Open;
-            for (int i = 0; i < 50 && !OnTheRelay(); i++)
-                Thread.Sleep(100);
-            Assert.True(OnTheRelay());
+            SignedIn.OnTheRelay(me);
             SignedIn.Pause();
             phone.Tap("上麦");
             phone.Tap("我是老板");

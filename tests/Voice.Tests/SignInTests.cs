@@ -142,13 +142,14 @@ namespace Voice.Tests
         public void J5_TheLeaderboardRanksTheCompanionsByTheirPaidOrdersThisWeekAndLastWeek()
         {
             var (phone, me) = NewUser(fixture);
-            var now = DateTimeOffset.Now;
+            // The server's pay_time: Beijing time, as text.
+            var now = TimeZoneInfo.ConvertTime(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById("Asia/Shanghai"));
             lock (fixture.Store.Gate)
             {
                 fixture.Store.Users.Add(new VoiceServer.User { user_id = 20601, nick_name = "本周榜首" });
                 fixture.Store.Users.Add(new VoiceServer.User { user_id = 20602, nick_name = "上周榜首" });
                 foreach (var (to, amount, paid) in new[] { (20601, 50m, now), (20602, 30m, now), (20602, 40m, now.AddDays(-7)) })
-                    fixture.Store.Bills.Add(new VoiceServer.Bill { user_id = me.user_id, to_user_id = to.ToString(), amount = amount, pay_time = paid.ToUnixTimeSeconds().ToString() });
+                    fixture.Store.Bills.Add(new VoiceServer.Bill { user_id = me.user_id, to_user_id = to.ToString(), amount = amount, pay_time = paid.ToString("yyyy-MM-dd HH:mm:ss") });
                 fixture.Store.Bills.Add(new VoiceServer.Bill { user_id = me.user_id, to_user_id = "20602", amount = 100, pay_time = "" });
             }
 

@@ -1,9 +1,12 @@
 using System;
 using System.Linq;
+using System.Net.WebSockets;
+using System.Reflection;
 using System.Threading;
 using Launcher;
 using Voice.Models;
 using VoiceServer;
+using Xamarin.Agora.Full.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 
@@ -86,6 +89,18 @@ namespace Voice.Tests
             signedIn.Phone.Tap("我的");
             Pause();
             return signedIn;
+        }
+
+        /// <summary>Waits until the app's RTM session (App.RTMInit starts it 2 s after sign-in) is on the server's relay as the user:
+        /// from then on what the server relays reaches the phone at once.</summary>
+        public static void OnTheRelay(User me)
+        {
+            var rtm = AgoraServiceRTM.Current;
+            bool onTheRelay() => (uint)me.user_id == (uint)rtm.GetType().GetField("uid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rtm)
+                && (rtm.GetType().GetField("relay", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rtm) as ClientWebSocket)?.State == WebSocketState.Open;
+            for (int i = 0; i < 50 && !onTheRelay(); i++)
+                Thread.Sleep(100);
+            Assert.True(onTheRelay());
         }
 
         /// <summary>A user's pause between two taps: the app drops a tap that follows another within 0.8 s (Helper.IsFastClick).</summary>

@@ -133,8 +133,13 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("明细");
             WaitFor(phone, "page: EarningsPage");
+            // Beside it, a refund of the balance (the refund form's): each row shows the amount taken and what it was.
+            lock (fixture.Store.Gate)
+                fixture.Store.Withdrawals.Add(new Withdrawal { order_id = "R" + bill.order_id, user_id = me.user_id, create_time = bill.create_time - 60, amount = 50, trade_type = 2 });
             phone.Tap("提现明细");
-            WaitFor(phone, bill.order_id);
+            var rows = WaitFor(phone, bill.order_id);
+            Assert.Contains("row: 提现 | -300 | 订单号: | " + bill.order_id, rows);
+            Assert.Contains("row: 退款 | -50 | 订单号: | R" + bill.order_id, rows);
             phone.Tap(bill.order_id);
             WaitFor(phone, "page: WithdrawDepositSliderPage");
             Assert.Equal(bill.order_id, UiThread.Run(() => ((WithdrawDepositSliderPage)OnTop()).orderId));
