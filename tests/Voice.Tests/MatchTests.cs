@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using Launcher;
-using Voice.Controls;
 using Voice.Droid.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -141,13 +140,13 @@ namespace Voice.Tests
             phone.Tap("看视频享好礼");
             WaitFor(phone, "page: RewardVideoPage");
             // The site in the web view asks for a video; the ad SDK has none to show.
-            PageSends("show");
+            phone.Web("show");
             Assert.Contains("union reward video: no ad", DeviceLog.Calls);
 
-            PageSends("backpack");
+            phone.Web("backpack");
             Assert.Contains("page: MyBackpackPage", WaitFor(phone, "玫瑰花"));
             phone.Back();
-            PageSends("rewards");
+            phone.Web("rewards");
             Assert.Contains("2026-12-01 10:00:00", WaitFor(phone, "抽中玫瑰花"));
         }
 
@@ -189,7 +188,7 @@ namespace Voice.Tests
                 WaitFor(phone, "page: RewardVideoPage");
                 Thread.Sleep(500);
                 int before = DeviceLog.Calls.Count;
-                PageSends("show");
+                phone.Web("show");
                 for (int i = 0; i < 50 && !DeviceLog.Calls.Skip(before).Contains("union reward video: no ad"); i++)
                     Thread.Sleep(100);
                 Assert.Equal(new[] { "gdt reward video: no ad", "union init", "union reward video: no ad" }, DeviceLog.Calls.Skip(before).Where(c => c.Contains("gdt") || c.Contains("union")).Take(3));
@@ -212,7 +211,7 @@ namespace Voice.Tests
             }
             OnTheTournamentsPage(phone);
 
-            PageSends("pay={\"product_id\":5,\"product_count\":2,\"charge_type\":100,\"credit_type\":1}");
+            phone.Web("pay={\"product_id\":5,\"product_count\":2,\"charge_type\":100,\"credit_type\":1}");
             WaitForServer(() => fixture.Store.MatchTickets.Any(t => t.user_id == me.user_id));
             lock (fixture.Store.Gate)
                 Assert.Equal(4, fixture.Store.Balances[me.user_id]);
@@ -229,14 +228,14 @@ namespace Voice.Tests
                 fixture.Store.MatchProducts.Add(new MatchProductPrice { product_id = 6, product_name = "决赛门票", price = 3 });
             }
             OnTheTournamentsPage(phone);
-            PageSends("pay={\"product_id\":6,\"product_count\":1,\"charge_type\":100,\"credit_type\":1}");
+            phone.Web("pay={\"product_id\":6,\"product_count\":1,\"charge_type\":100,\"credit_type\":1}");
             WaitFor(phone, "page: TopUpPage");
             WaitForToast("小鱼干不足，请先充值");
 
             phone.Back();
             WaitFor(phone, "page: MatchPage");
             SignedIn.Pause();
-            PageSends("pay={\"product_id\":6,\"product_count\":1,\"charge_type\":100,\"credit_type\":3}");
+            phone.Web("pay={\"product_id\":6,\"product_count\":1,\"charge_type\":100,\"credit_type\":3}");
             WaitForServer(() => fixture.Store.Charges.Any(c => c.user_id == me.user_id));
             for (int i = 0; i < 50 && !DeviceLog.Calls.Contains("alipay pay: not paid"); i++)
                 Thread.Sleep(100);
@@ -255,7 +254,7 @@ namespace Voice.Tests
                 fixture.Store.Accounts.Add(new PayAccount { acc_id = 500 + me.user_id, user_id = me.user_id, pay_type = 2, card_no = "6222000033334444", card_username = "李四", card_bankname = "建设银行", card_phone = me.user_name });
             }
             OnTheTournamentsPage(phone);
-            PageSends("gotoPromotionWithdraw");
+            phone.Web("gotoPromotionWithdraw");
             WaitFor(phone, "page: MatchPromotionWithdrawDepositPage");
             WaitFor(phone, "label: 80.00");
 
@@ -384,7 +383,7 @@ namespace Voice.Tests
             WaitFor(phone, "page: MatchPage");
             SignedIn.Pause();
 
-            PageSends("shareMathRoomInfo|roomname=决赛房|qufu=QQ区|leixing=四排|moshi=经典模式|room_id=77|roomurl=match/room/77|sharecontent=来战|match_id=" + me.user_id);
+            phone.Web("shareMathRoomInfo|roomname=决赛房|qufu=QQ区|leixing=四排|moshi=经典模式|room_id=77|roomurl=match/room/77|sharecontent=来战|match_id=" + me.user_id);
             WaitFor(phone, "分享到");
             phone.Tap("聊天室");
             WaitFor(phone, "page: MatchChatSelectPage");
@@ -428,7 +427,7 @@ namespace Voice.Tests
         void EnterGroupChat(Phone phone, User me, Room room)
         {
             OnTheTournamentsPage(phone);
-            PageSends($"matchgroupchat|groupid={room.lobby_id}|gameid=1");
+            phone.Web($"matchgroupchat|groupid={room.lobby_id}|gameid=1");
             WaitFor(phone, "page: MatchChatPage");
             WaitForServer(() => fixture.Store.Lobbies[room.lobby_id].Members.Contains(me.user_id));
         }
@@ -455,10 +454,6 @@ namespace Voice.Tests
             }
             throw new TimeoutException("the server was not called");
         }
-
-        // The site in the top page's web view sends a message through its script bridge.
-        static void PageSends(string message) =>
-            UiThread.Run(() => OnTop().FindByName<HybridWebView>("hybridWebView").InvokeAction(message));
 
         // The SMS code that user/sendmsg made for the user's number, once it is there.
         string CodeSentTo(User me)
