@@ -314,9 +314,19 @@ namespace Launcher
             return shown;
         }
 
-        // A view's taps (its tap gesture recognizers), or null.
+        // A view's taps (its tap gesture recognizers), or null. The finger first goes down and up on the view's touch
+        // effect, as 004's TouchEffectRenderer reports it: Pressed, then Released when it captures.
         static Action Gestures(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
-            ? () => { foreach (var g in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) g.SendTapped(view); }
+            ? () =>
+            {
+                foreach (var touch in view.Effects.OfType<Voice.Controls.Touch.TouchEffect>().ToList())
+                {
+                    touch.OnTouchAction(view, new Voice.Controls.Touch.TouchActionEventArgs(0, Voice.Controls.Touch.TouchActionType.Pressed, Point.Zero, true, Point.Zero));
+                    if (touch.Capture)
+                        touch.OnTouchAction(view, new Voice.Controls.Touch.TouchActionEventArgs(0, Voice.Controls.Touch.TouchActionType.Released, Point.Zero, false, Point.Zero));
+                }
+                foreach (var g in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) g.SendTapped(view);
+            }
             : (Action)null;
 
         // The items and, before each, what it holds (the texts and links of a row, the links of a text).

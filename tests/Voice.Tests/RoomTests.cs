@@ -593,5 +593,47 @@ namespace Voice.Tests
             for (int i = 0; i < 10; i++, Thread.Sleep(100))
                 Assert.DoesNotContain("floating button", phone.Show());
         }
+
+        [Fact]
+        public void TheListRoomsGiftPanelAsksForATopUpAndItsQueuePageShowsWhoQueued()
+        {
+            var room = ARoom("月光小屋", AnotherUser("主持月月"));
+            var (phone, _) = SignedIn.NewUser(fixture, "小帆");
+            UiThread.Run(() => Voice.Helpers.Settings.HasLobbyRoomQueue = false);
+            lock (fixture.Store.Gate)
+                fixture.Store.Gifts.Add(new Gift { product_id = 902, product_name = "小星星", product_type = 7, product_cost = 3, product_count = "[1]" });
+            phone.Tap("热门");
+            SignedIn.WaitFor(phone, "page: LobbyRoomsPage");
+            SignedIn.Pause();
+            phone.Tap("月光小屋");
+            SignedIn.WaitFor(phone, "label: 主持月月");
+
+            // The gift panel shows the receivers and the room's gifts; a gift to everyone on the seats, with no coins, asks for a top-up.
+            SignedIn.Pause();
+            phone.Tap("送礼");
+            Assert.Contains("label: 全麦", SignedIn.WaitFor(phone, "label: 小星星"));
+            phone.Tap("全麦");
+            phone.Tap("小星星");
+            SignedIn.WaitFor(phone, "您的小鱼干不足，请先充值");
+            phone.Tap("取消");
+
+            // A fresh panel: 赠送 with nobody chosen, the app's own words.
+            SignedIn.Pause();
+            phone.Tap("送礼");
+            SignedIn.Pause();
+            phone.Tap("送礼");
+            phone.Tap("赠送");
+            SignedIn.WaitFor(phone, "请选择要赠送的人");
+            phone.Tap("确定");
+
+            // Another user queued for the boss seat: 排麦 opens the queue page, its boss tab shows them.
+            lock (fixture.Store.Gate)
+                fixture.Store.Lobbies[room.lobby_id].BossWait.Add(AnotherUser("老板阿豪").user_id);
+            SignedIn.Pause();
+            phone.Tap("排麦");
+            SignedIn.WaitFor(phone, "老板(1)");
+            phone.Tap("老板(1)");
+            SignedIn.WaitFor(phone, "| 老板阿豪 |");
+        }
     }
 }
