@@ -132,11 +132,27 @@ namespace VoiceServer
                             return Results.Json(Store.Reply("", 0, "余额不足"));
                         store.Balances[me.user_id] = balance - cost;
                         foreach (var id in to)
+                        {
                             store.Balances[id] = store.Balances.GetValueOrDefault(id) + gift.product_cost * product_count;
+                            lobby.GiftsGiven.Add((me.user_id, id, gift.product_cost * product_count));
+                        }
                         RtmRelay.Of(request).ShowGift(store, lobby_id, me, to, gift, product_count);
                         WalletEndpoints.GiftBills(store, me, to, gift, product_count);
                         return Results.Json(Store.Reply(""));
                     }));
+
+            // The room's rankings (LobbyTopPage; LobbyTopData, Models/Lobby.cs) from the gifts sent in it: type 0 who gave
+            // (贡献榜), 1 who received (魅力榜), each with the coins summed, most first.
+            app.MapGet("/bill/lobbytops/type/{type:int}/lobby_id/{lobby_id:int}", (int type, int lobby_id, HttpRequest request, Store store) =>
+                InRoom(lobby_id, request, store, (me, lobby) => Results.Json(Store.ListReply(lobby.GiftsGiven
+                    .GroupBy(g => type == 0 ? g.from : g.to, g => g.amount)
+                    .Select(g => (user: store.Users.FirstOrDefault(u => u.user_id == g.Key), amount: g.Sum()))
+                    .Where(x => x.user != null).OrderByDescending(x => x.amount)
+                    .Select((x, i) => (object)new
+                    {
+                        index = i + 1, user_id = x.user.user_id.ToString(), amount = x.amount.ToString(), x.user.nick_name, x.user.avatar_url,
+                        sexuality = x.user.sexuality.ToString(), x.user.birthdate,
+                    }).ToList()))));
 
             // A tournament gift in a private chat (ChatPage's 战 panel): paid from the sender's spoils (战利品, the income) to the
             // receiver's. code 1 sent, 0 when the spoils are too low or there is no such gift.
@@ -730,6 +746,8 @@ namespace VoiceServer
         /// <summary>The members the host silenced, until when; the seated users muted for the room.</summary>
         public Dictionary<int, DateTime> Silenced { get; } = new Dictionary<int, DateTime>();
         public HashSet<int> Muted { get; } = new HashSet<int>();
+        /// <summary>The gifts sent in the room: sender, receiver, coins (bill/lobbytops ranks them).</summary>
+        public List<(int from, int to, decimal amount)> GiftsGiven { get; } = new List<(int from, int to, decimal amount)>();
     }
 
     // ProductData (Models/Pay.cs): a gift of the catalogue.

@@ -528,6 +528,21 @@ namespace Voice.Tests
             return (phone, room);
         }
 
+        // A new user in the room opened from the room list (热门), its gift on offer.
+        (Phone, User) InAListRoom(Room room, string host, string user, Gift gift)
+        {
+            var (phone, me) = SignedIn.NewUser(fixture, user);
+            UiThread.Run(() => Voice.Helpers.Settings.HasLobbyRoomQueue = false);
+            lock (fixture.Store.Gate)
+                fixture.Store.Gifts.Add(gift);
+            phone.Tap("热门");
+            SignedIn.WaitFor(phone, "page: LobbyRoomsPage");
+            SignedIn.Pause();
+            phone.Tap(room.lobby_name);
+            SignedIn.WaitFor(phone, "label: " + host);
+            return (phone, me);
+        }
+
         // A hot chat room run by the host.
         bool InTheRoom(Room room, User user)
         {
@@ -598,15 +613,7 @@ namespace Voice.Tests
         public void TheListRoomsGiftPanelAsksForATopUpAndItsQueuePageShowsWhoQueued()
         {
             var room = ARoom("月光小屋", AnotherUser("主持月月"));
-            var (phone, _) = SignedIn.NewUser(fixture, "小帆");
-            UiThread.Run(() => Voice.Helpers.Settings.HasLobbyRoomQueue = false);
-            lock (fixture.Store.Gate)
-                fixture.Store.Gifts.Add(new Gift { product_id = 902, product_name = "小星星", product_type = 7, product_cost = 3, product_count = "[1]" });
-            phone.Tap("热门");
-            SignedIn.WaitFor(phone, "page: LobbyRoomsPage");
-            SignedIn.Pause();
-            phone.Tap("月光小屋");
-            SignedIn.WaitFor(phone, "label: 主持月月");
+            var (phone, _) = InAListRoom(room, "主持月月", "小帆", new Gift { product_id = 902, product_name = "小星星", product_type = 7, product_cost = 3, product_count = "[1]" });
 
             // The gift panel shows the receivers and the room's gifts; a gift to everyone on the seats, with no coins, asks for a top-up.
             SignedIn.Pause();
@@ -634,6 +641,27 @@ namespace Voice.Tests
             SignedIn.WaitFor(phone, "老板(1)");
             phone.Tap("老板(1)");
             SignedIn.WaitFor(phone, "| 老板阿豪 |");
+        }
+
+        [Fact]
+        public void TheListRoomsRankingsShowWhoGaveAndWhoReceivedItsGifts()
+        {
+            var (phone, me) = InAListRoom(ARoom("花园小屋", AnotherUser("主持丹丹")), "主持丹丹", "小林", new Gift { product_id = 903, product_name = "小太阳", product_type = 7, product_cost = 5, product_count = "[1]" });
+            lock (fixture.Store.Gate)
+                fixture.Store.Balances[me.user_id] = 20;
+
+            // A gift to the host, then 榜单: the giver in 贡献榜, the receiver in 魅力榜, with the coins.
+            SignedIn.Pause();
+            phone.Tap("送礼");
+            SignedIn.WaitFor(phone, "label: 小太阳");
+            phone.Tap("全麦");
+            phone.Tap("小太阳");
+            Until(() => fixture.Store.Balances[me.user_id] == 15);
+            SignedIn.Pause();
+            phone.Tap("榜单");
+            Assert.Contains("label: 1\n  label: 小林\n  label: 5", SignedIn.WaitFor(phone, "label: 小林").Replace("\r", ""));
+            phone.Tap("魅力榜");
+            Assert.Contains("label: 1\n  label: 主持丹丹\n  label: 5", SignedIn.WaitFor(phone, "label: 主持丹丹").Replace("\r", ""));
         }
     }
 }
