@@ -646,7 +646,7 @@ namespace Voice.Tests
         [Fact]
         public void TheListRoomsRankingsShowWhoGaveAndWhoReceivedItsGifts()
         {
-            var (phone, me) = InAListRoom(ARoom("花园小屋", AnotherUser("主持丹丹")), "主持丹丹", "小林", new Gift { product_id = 903, product_name = "小太阳", product_type = 7, product_cost = 5, product_count = "[1]" });
+            var (phone, me) = InAListRoom(ARoom("花园小屋", AnotherUser("主持丹丹")), "主持丹丹", "小岚", new Gift { product_id = 903, product_name = "小太阳", product_type = 7, product_cost = 5, product_count = "[1]" });
             lock (fixture.Store.Gate)
                 fixture.Store.Balances[me.user_id] = 20;
 
@@ -659,7 +659,7 @@ namespace Voice.Tests
             Until(() => fixture.Store.Balances[me.user_id] == 15);
             SignedIn.Pause();
             phone.Tap("榜单");
-            Assert.Contains("label: 1\n  label: 小林\n  label: 5", SignedIn.WaitFor(phone, "label: 小林").Replace("\r", ""));
+            Assert.Contains("label: 1\n  label: 小岚\n  label: 5", SignedIn.WaitFor(phone, "label: 小岚").Replace("\r", ""));
             phone.Tap("魅力榜");
             Assert.Contains("label: 1\n  label: 主持丹丹\n  label: 5", SignedIn.WaitFor(phone, "label: 主持丹丹").Replace("\r", ""));
         }
