@@ -600,6 +600,13 @@ namespace Voice.Tests
             SignedIn.WaitFor(phone, "row: 小航 | 今晚唱什么");
             Until(() => fixture.Store.Lobbies[room.lobby_id].Chat.Count == 2);
 
+            // The chat locked, the server refuses the next line: the page's send button says so.
+            lock (fixture.Store.Gate)
+                fixture.Store.Lobbies[room.lobby_id].chat_enable = 0;
+            phone.Type("ChatEntry", "还在吗");
+            phone.Tap("发送");
+            SignedIn.WaitFor(phone, "button: 过于频繁");
+
             // 最小化: the page leaves its room as it goes, so no floating button comes for it.
             SignedIn.Pause();
             phone.Tap("最小化");

@@ -627,13 +627,20 @@ namespace Voice.ViewModels
                 return;
             if (Lobby != null && Lobby.chat_enable == 0 && User_Type != UserType.LobbyOwner)
             {
-                (Page as LobbyPage)?.DisableChat();
+                DisableChat();
                 return;
             }
             var message = NewMessage(body ?? new MessageBody { Content = OutGoingText });
             if (body == null)
                 OutGoingText = string.Empty;
             await SendMessage(message);
+        }
+
+        /// <summary>The room's page (the phone's, or the room list's desktop page) tells the chat is closed.</summary>
+        void DisableChat()
+        {
+            (Page as LobbyPage)?.DisableChat();
+            (Page as ViewsWPF.LobbyPage)?.DisableChat();
         }
 
         /// <summary>
@@ -647,7 +654,7 @@ namespace Voice.ViewModels
                 var response = await MessageStore.SendLobbyChatMessageAsync(message);
                 if (response == null || response.code != 1)
                 {
-                    Device.BeginInvokeOnMainThread(() => (Page as LobbyPage)?.DisableChat());
+                    Device.BeginInvokeOnMainThread(DisableChat);
                     return false;
                 }
                 AddMessage(message, false);
