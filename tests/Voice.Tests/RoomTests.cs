@@ -1,10 +1,14 @@
 using System;
 using System.Linq;
 using System.Net.Http;
+using System.Net.WebSockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Launcher;
+using Newtonsoft.Json;
+using Voice.Helpers;
 using Voice.Models;
 using VoiceServer;
 using Xamarin.Agora.Full.Forms;
@@ -134,12 +138,22 @@ namespace Voice.Tests
             ownersPhone.DefaultRequestHeaders.Add("Authorization", "owner-token");
             Task<string> Owner(string path) => ownersPhone.GetStringAsync("lobby/" + path);
 
-            // The guest enters the room and queues for the boss seat, once his RTM session (App.RTMInit starts it 2 s after
-            // sign-in) is on the server's relay.
+            // The owner's phone is on the relay in the room's channel, as its app is in the room.
+            using var ownersRelay = new ClientWebSocket();
+            await ownersRelay.ConnectAsync(new Uri(fixture.Url.Replace("http", "ws") + "rtm/" + owner.user_id), default);
+            Task Tell(string frame) => ownersRelay.SendAsync(Encoding.UTF8.GetBytes(frame), WebSocketMessageType.Text, true, default);
+            await Tell("J " + room.lobby_id);
+
+            // The guest enters the room, once his RTM session (App.RTMInit starts it 2 s after sign-in) is on the server's
+            // relay: his entry (a welcome row) reaches the owner's phone. He queues for the boss seat.
+            SignedIn.OnTheRelay(me);
             SignedIn.Pause();
             phone.Tap("周末K歌");
-            SignedIn.WaitFor(phone, "label: 主持");
-            SignedIn.OnTheRelay(me);
+            SignedIn.WaitFor(phone, "小客人 进入了房间");
+            var heard = new byte[64 * 1024];
+            var entry = Encoding.UTF8.GetString(heard, 0, (await ownersRelay.ReceiveAsync(heard, new CancellationTokenSource(5000).Token)).Count).Split(' ', 3);
+            Assert.Equal(me.user_id.ToString(), entry[1]);
+            Assert.Contains("BODY_TYPE_INROOM_MESSAGE", Helper.DecodeBase64(entry[2], "utf-8"));
             SignedIn.Pause();
             phone.Tap("上麦");
             phone.Tap("我是老板");
@@ -152,6 +166,9 @@ namespace Voice.Tests
             await Owner($"createlobby/lobby_id/{room.lobby_id}/room_type/0");
             await Owner($"inlobbycs/lobby_id/{room.lobby_id}");
             SignedIn.WaitFor(phone, "label: 房主阿德");
+            await Tell("C " + Helper.EncodeBase64(JsonConvert.SerializeObject(new MessageData { User_id = owner.user_id, Room = room.lobby_id.ToString(), User_name = "房主阿德",
+                Enter_frame = "", Content = new MessageBody { Type = "BODY_TYPE_INROOM_MESSAGE" } }), "utf-8"));
+            SignedIn.WaitFor(phone, "房主阿德 进入了房间");
             await Owner($"inseatboss/lobby_id/{room.lobby_id}/user_id/{me.user_id}");
             SignedIn.WaitFor(phone, "label: 小客人");
             var voice = AgoraService.Current;
@@ -189,7 +206,7 @@ namespace Voice.Tests
             Assert.Contains("午夜茶馆", SignedIn.WaitFor(phone, "page: LobbyRoomsPage"));
             SignedIn.Pause();
             phone.Tap("午夜茶馆");
-            SignedIn.WaitFor(phone, "page: LobbyPage");
+            SignedIn.WaitFor(phone, "小周 进入了房间");
             for (int i = 0; i < 50 && !InTheRoom(room, me); i++)
                 Thread.Sleep(100);
             Assert.True(InTheRoom(room, me));

@@ -163,8 +163,25 @@ namespace Voice.ViewModels
                     Settings.HasLobbyRoomName = Lobby.lobby_name;
                 }
                 JoinChannels();
+                if (IsFirstEnter)
+                    SendEntry();
             }
             catch (Exception E) { Console.WriteLine(E.Message); }
+        }
+
+        /// <summary>
+        /// A first entry is told to the room's channel (BODY_TYPE_INROOM_MESSAGE) with what its welcome row
+        /// and entry banner read: the user's name, VIP level, sex, naming and entry frame.
+        /// </summary>
+        protected void SendEntry()
+        {
+            IsFirstEnter = false;
+            var message = NewMessage(new MessageBody { Type = MessageService.BODY_TYPE_INROOM_MESSAGE });
+            message.Naming = UserData?.naming;
+            message.Naming_type = UserData?.naming_type ?? 0;
+            message.Enter_frame = UserData?.enter_frame ?? string.Empty;
+            AddMessage(message, false);
+            AgoraServiceRTM.Current?.sendMessage(Helper.EncodeBase64(JsonConvert.SerializeObject(message), "utf-8"));
         }
 
         protected void SetLobby(LobbyData lobby)
@@ -555,6 +572,8 @@ namespace Voice.ViewModels
             });
             if (MessageService.IsChatGiftMessageType(message))
                 MessagingCenter.Send(this, "BODY_TYPE_GIFT_SHOW_MESSAGE_" + Lobby_ID, new MessageData(message));
+            if (MessageService.IsChatInRoomMessageType(message))
+                MessagingCenter.Send(MessageStore, "BODY_TYPE_INROOM_MESSAGE_SHOW_" + Lobby_ID, message as MessageData);
         }
 
         protected void onMessageReceived(uint arg1, string message, uint servertime)
