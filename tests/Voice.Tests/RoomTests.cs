@@ -600,6 +600,16 @@ namespace Voice.Tests
             SignedIn.WaitFor(phone, "row: 小航 | 今晚唱什么");
             Until(() => fixture.Store.Lobbies[room.lobby_id].Chat.Count == 2);
 
+            // An alert over the page (赠送 with nobody chosen) leaves the user in the room: the next line is taken.
+            SignedIn.Pause();
+            phone.Tap("送礼");
+            phone.Tap("赠送");
+            SignedIn.WaitFor(phone, "请选择要赠送的人");
+            phone.Tap("确定");
+            phone.Type("ChatEntry", "还在房间\\n");
+            SignedIn.WaitFor(phone, "row: 小航 | 还在房间");
+            Until(() => fixture.Store.Lobbies[room.lobby_id].Chat.Count == 3 && Member(room));
+
             // The chat locked, the server refuses the next line: the page's send button says so.
             lock (fixture.Store.Gate)
                 fixture.Store.Lobbies[room.lobby_id].chat_enable = 0;
@@ -607,7 +617,7 @@ namespace Voice.Tests
             phone.Tap("发送");
             SignedIn.WaitFor(phone, "button: 过于频繁");
 
-            // 最小化: the page leaves its room as it goes, so no floating button comes for it.
+            // 最小化: the page leaves its room as it is closed, so no floating button comes for it.
             SignedIn.Pause();
             phone.Tap("最小化");
             SignedIn.WaitFor(phone, "page: LobbyRoomsPage");

@@ -137,7 +137,7 @@ namespace Voice.ViewsWPF
 
                 if (action == "公告")
                 {
-                    await this.Navigation.PushPopupAsync(new MCPopPage(MCPopPage.LobbyPopType.NOTICE, viewModel.Lobby.lobby_id, this.BindingContext));
+                    await this.Navigation.PushModalAsync(new MCPopPage(MCPopPage.LobbyPopType.NOTICE, viewModel.Lobby.lobby_id, this.BindingContext));
                 }
             }
             else

@@ -263,12 +263,20 @@ namespace Voice.ViewsWPF
                     viewModel.initLobbyCommand.Execute(null);
             });
         }
+        /// <summary>
+        /// The room is left when the page is closed: on the phone, when it leaves the navigation
+        /// stack (关闭, the back key, 最小化, another room). It disappears under every alert, popup
+        /// or page opened over it too, and stays in its room then.
+        /// </summary>
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent == null)
+                leaveHome();
+        }
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // leaveHome runs before the unsubscribes. Messages that arrive while it runs can still
-            // reach the handlers.
-            leaveHome();
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, "BODY_TYPE_GIFT_SHOW_MESSAGE_" + Lobby_ID.ToString());
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_ORDER_CHAT);
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_COMMAND);

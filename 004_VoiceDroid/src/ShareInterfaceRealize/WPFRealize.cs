@@ -47,7 +47,7 @@ namespace Voice.Droid.ShareInterfaceRealize
         public void Mini(string keyName = "", Page page = null, bool IsSingleFormMini = true, bool IsTitleMini = false)
         {
             Close(keyName, page);
-            // Once the page has gone (a room page leaves its room as it disappears), the floating
+            // Once the page has gone (a room page leaves its room as it leaves the stack), the floating
             // button shows only for a room still kept.
             Device.BeginInvokeOnMainThread(() => MainTabbedPage.ShowFloatButton(true));
         }
