@@ -470,6 +470,9 @@ namespace Voice.Tests
         // Each test leaves the app signed out and in no room, as the next test of any part expects.
         public void Dispose() => UiThread.Run(() =>
         {
+            // A room page from the list still open (under 榜单, 排麦 ...) is closed: it leaves its room.
+            foreach (var page in Application.Current.MainPage.Navigation.NavigationStack.OfType<Voice.ViewsWPF.LobbyPage>().ToList())
+                DependencyService.Get<IWPF>().Close(page: page);
             Voice.Helpers.Settings.HasEnjoyRoom = Voice.Helpers.Settings.HasLobbyRoom = Voice.Helpers.Settings.HasSystemRoom = Voice.Helpers.Settings.HasCSRoom = 0;
             new SqlDB().Logout();
             Voice.Helpers.Settings.AccessToken = "";
