@@ -118,15 +118,16 @@ namespace VoiceServer
         }
 
         /// <summary>The interaction notice (互动消息) the backend leaves the user whom another followed, or whose post
-        /// another commented, liked or tipped; none for the user's own doing. It reaches the user's phone now too.</summary>
+        /// another commented, liked or tipped; none for the user's own doing. It reaches the user's phone now too, naming its sender
+        /// (user_name, user_avatar_url), which the app keeps for the notice's row.</summary>
         public static void Interaction(HttpRequest request, Store store, User from, int to_user_id, string text)
         {
             if (from.user_id == to_user_id || !store.Users.Any(u => u.user_id == to_user_id))
                 return;
             var notice = new ChatMessage
             {
-                user_id = from.user_id, to_user_id = to_user_id, msg_type = 2, create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
-                content = new MessageContent { title = from.nick_name ?? "", content = text, link = from.avatar_url ?? "" },
+                user_id = from.user_id, user_name = from.nick_name ?? "", user_avatar_url = from.avatar_url ?? "", to_user_id = to_user_id, msg_type = 2,
+                create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), content = new MessageContent { title = from.nick_name ?? "", content = text, link = from.avatar_url ?? "" },
             };
             store.Notices.Add(notice);
             RtmRelay.Of(request).Push(notice);
@@ -207,6 +208,9 @@ namespace VoiceServer
     {
         public int user_id { get; set; }
         public int to_user_id { get; set; }
+        /// <summary>The sender's name and avatar (MessageData's User_name, User_avatar_url), which an interaction notice carries.</summary>
+        public string user_name { get; set; }
+        public string user_avatar_url { get; set; }
         public int create_time { get; set; }
         public int msg_type { get; set; }
         public int status { get; set; }

@@ -279,6 +279,11 @@ namespace Voice.Tests
             await fansPhone.GetStringAsync($"bill/createbill/room_id/0/gods_users/{me.user_id}/cs_user_id/0/product_id/1/product_count/1/start_time/0/credit_type/1/order_id//coupon_id/0");
             SignedIn.WaitFor(phone, "下单的粉丝 向你下单");
             WaitUntil(() => Badge() == "2");
+            // 互动消息's first opening names the fan: the live notice carried his name and avatar.
+            SignedIn.Pause();
+            phone.Tap("互动消息");
+            SignedIn.WaitFor(phone, "page: InteractPage");
+            Assert.Contains("下单的粉丝 | 关注了你", SignedIn.WaitFor(phone, "关注了你"));
         }
 
         [Fact]

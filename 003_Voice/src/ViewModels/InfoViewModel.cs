@@ -165,12 +165,14 @@ namespace Voice.ViewModels
             });
         }
 
-        private Task ReceiveSystemTypeLatestMessage(MessageData Message)
+        private async Task ReceiveSystemTypeLatestMessage(MessageData Message)
         {
-            // MessageService.ReceiveMessage has already stored the message.
+            // MessageService.ReceiveMessage has already stored the message; a notice's sender (an interaction's) is kept for its row.
             if (Message != null && (MessageService.IsToMyMessage(MyId, Message) || MessageService.IsMassMessage(Message)))
+            {
+                await DataStore.InsertUserNameAvatarFromMessageData(Message, MyId);
                 LoadLatestMessageFromClient();
-            return Task.CompletedTask;
+            }
         }
 
         private async Task ReceiveChatLatestMessage(MessageData Message)
