@@ -55,7 +55,7 @@ namespace VoiceServer
             }));
 
             // BaseString: a gift to users (for a post: dynamic_id), product_cost times the count to each, from the
-            // sender's balance to theirs. data "1" when it was sent, "0" when the balance is too low.
+            // sender's balance to their income (收入). data "1" when it was sent, "0" when the balance is too low.
             app.MapGet("/bill/sendgift/to_users/{to_users}/product_id/{product_id:int}/product_count/{product_count:int}/room_id/{room_id:int}/dynamic_id/{dynamic_id:long}",
                 (string to_users, int product_id, int product_count, int room_id, long dynamic_id, HttpRequest request, Store store) =>
                 {
@@ -74,7 +74,7 @@ namespace VoiceServer
                             return Results.Json(Store.Reply("0", 1, "余额不足"));
                         store.Balances[me.user_id] = balance - cost;
                         foreach (var id in to)
-                            store.Balances[id] = store.Balances.GetValueOrDefault(id) + gift.product_cost * product_count;
+                            store.Incomes[id] = store.Incomes.GetValueOrDefault(id) + gift.product_cost * product_count;
                         WalletEndpoints.GiftBills(store, me, to, gift, product_count);
                         if (dynamic_id > 0)
                         {

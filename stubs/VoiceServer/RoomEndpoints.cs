@@ -114,7 +114,7 @@ namespace VoiceServer
             });
 
             // A gift to users in the room: each costs product_cost times the count, from the
-            // sender's balance. -10: no such gift (or no count); -13: none of them is in the room; 0: the balance is too low.
+            // sender's balance to their income (收入). -10: no such gift (or no count); -13: none of them is in the room; 0: the balance is too low.
             app.MapGet("/bill/sendgiftbylobby/to_users/{to_users}/product_id/{product_id:int}/product_count/{product_count:int}/lobby_id/{lobby_id:int}/send_type/{send_type:int}/send_user_type/{send_user_type:int}/ver/{ver}",
                 (string to_users, int product_id, int product_count, int lobby_id, int send_type, int send_user_type, string ver, HttpRequest request, Store store) =>
                     InRoom(lobby_id, request, store, (me, lobby) =>
@@ -133,7 +133,7 @@ namespace VoiceServer
                         store.Balances[me.user_id] = balance - cost;
                         foreach (var id in to)
                         {
-                            store.Balances[id] = store.Balances.GetValueOrDefault(id) + gift.product_cost * product_count;
+                            store.Incomes[id] = store.Incomes.GetValueOrDefault(id) + gift.product_cost * product_count;
                             lobby.GiftsGiven.Add((me.user_id, id, gift.product_cost * product_count));
                         }
                         RtmRelay.Of(request).ShowGift(store, lobby_id, me, to, gift, product_count);

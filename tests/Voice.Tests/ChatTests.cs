@@ -92,7 +92,7 @@ namespace Voice.Tests
             Assert.Equal(kinds, Sent(me).Select(m => m.content.type));
             Assert.All(Sent(me).Take(2), m => Assert.StartsWith(fixture.Url + "oss/", m.content.link));
             lock (fixture.Store.Gate)
-                Assert.Equal((7m, 3m), (fixture.Store.Balances[me.user_id], fixture.Store.Balances[other.user_id]));
+                Assert.Equal((7m, 3m, false), (fixture.Store.Balances[me.user_id], fixture.Store.Incomes[other.user_id], fixture.Store.Balances.ContainsKey(other.user_id)));
             WaitUntil(() => UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Count) == 4);
             var cells = UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Skip(1).Select(m => m.getTemplateSelector().CreateContent().GetType().Name).ToList());
             Assert.Equal(new[] { "PrivateChatOutgoingImageViewCell", "PrivateChatOutgoingAudioViewCell", "PrivateChatOutgoingGiftViewCell" }, cells);

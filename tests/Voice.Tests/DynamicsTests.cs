@@ -108,7 +108,7 @@ namespace Voice.Tests
             Reward(phone);
             Assert.Equal("toast message (Short): SENDGIFT_SUCCESS", Toasts().Last());
             lock (fixture.Store.Gate)
-                Assert.Equal((90m, 10m), (fixture.Store.Balances[me.user_id], fixture.Store.Balances[author.user_id]));
+                Assert.Equal((90m, 10m), (fixture.Store.Balances[me.user_id], fixture.Store.Incomes[author.user_id]));
 
             // The gift shows in the post's 打赏 tab.
             phone.Back();

@@ -73,7 +73,7 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
             {
                 Assert.Equal(48, fixture.Store.Balances[me.user_id]);
-                Assert.Equal(2, fixture.Store.Balances[host.user_id]);
+                Assert.Equal(2, fixture.Store.Incomes[host.user_id]);
                 Assert.Single(fixture.Store.Lobbies[room.lobby_id].Chat);
             }
             phone.Back();
