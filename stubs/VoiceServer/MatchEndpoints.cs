@@ -91,7 +91,7 @@ namespace VoiceServer
                 store.MatchPromotionBalances[me.user_id] = balance - amount;
                 var withdrawal = new Withdrawal
                 {
-                    order_id = "W" + DateTime.Now.ToString("yyyyMMddHHmmss") + store.Withdrawals.Count.ToString("D4"), user_id = me.user_id, status = 0,
+                    order_id = "W" + DateTime.Now.ToString("yyyyMMddHHmmss") + store.Withdrawals.Count.ToString("D4"), user_id = me.user_id, status = -3,
                     create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), amount_ori = balance, amount = amount, amount_get = amount_get, charge_fee = charge_fee,
                     trade_type = trade_type, pay_type = account.pay_type, card_no = card_no, card_username = card_username, tradeno = "",
                 };

@@ -34,9 +34,9 @@ namespace VoiceServer
                     .Select(w => new { w.user_id, withdraw_order_id = w.order_id, w.status, type = w.trade_type, w.amount, create_time = DateTimeOffset.FromUnixTimeSeconds(w.create_time).LocalDateTime,
                         bill_desc = w.trade_type == 2 ? "退款" : "提现", plus_minus = "-" + w.amount }), pageindex, pagesize))));
 
-            // BaseString: the order id of the user's withdrawal still in progress (status 0), or "".
+            // BaseString: the order id of the user's withdrawal still in progress (status -3 submitted, 0 audited), or "".
             app.MapGet("/bill/getuserwithdarw", (HttpRequest request, Store store) => Signed(request, store, me =>
-                Store.Reply(store.Withdrawals.LastOrDefault(w => w.user_id == me.user_id && w.status == 0)?.order_id ?? "")));
+                Store.Reply(store.Withdrawals.LastOrDefault(w => w.user_id == me.user_id && w.status <= 0)?.order_id ?? "")));
 
             // WithdrawData of one withdrawal (the progress page).
             app.MapGet("/bill/getwithdarw/orderid/{order_id}", (string order_id, HttpRequest request, Store store) => Signed(request, store, me =>
@@ -128,7 +128,7 @@ namespace VoiceServer
 
             // BaseString: the order id of the user's withdrawal of that trade_type still in progress, or "-1"; BaseInt: the withdraw fee in percent.
             app.MapGet("/bill/gettypebill/type/{type:int}", (int type, HttpRequest request, Store store) => Signed(request, store, me =>
-                Store.Reply(store.Withdrawals.LastOrDefault(w => w.user_id == me.user_id && w.trade_type == type && w.status == 0)?.order_id ?? "-1")));
+                Store.Reply(store.Withdrawals.LastOrDefault(w => w.user_id == me.user_id && w.trade_type == type && w.status <= 0)?.order_id ?? "-1")));
             app.MapGet("/bill/getwithdrawfeerate", (Store store) =>
             {
                 lock (store.Gate)
@@ -161,7 +161,7 @@ namespace VoiceServer
             wallet[me.user_id] = held - amount;
             var withdrawal = new Withdrawal
             {
-                order_id = "W" + DateTime.Now.ToString("yyyyMMddHHmmss") + store.Withdrawals.Count.ToString("D4"), user_id = me.user_id, status = 0,
+                order_id = "W" + DateTime.Now.ToString("yyyyMMddHHmmss") + store.Withdrawals.Count.ToString("D4"), user_id = me.user_id, status = -3,
                 create_time = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), amount_ori = held, amount = amount, amount_get = amount_get, charge_fee = charge_fee,
                 trade_type = trade_type, pay_type = trade_type == 6 ? 6 : refund ? (pay_type == "支付宝" ? 1 : 2) : store.Accounts.First(a => a.user_id == me.user_id && a.card_no == card_no).pay_type,
                 card_no = card_no, card_username = card_username, tradeno = "",
@@ -430,7 +430,7 @@ namespace VoiceServer
         public string card_phone { get; set; }
     }
 
-    // WithdrawData: a withdrawal (status 0 in progress).
+    // WithdrawData: a withdrawal (status -3 submitted, 0 audited, 1 paid: WithdrawDepositSliderPage's steps).
     public class Withdrawal
     {
         public string order_id { get; set; }

@@ -60,11 +60,19 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("下一步");
             WaitFor(phone, "page: WithdrawDepositSliderPage");
+            Withdrawal refund;
             lock (fixture.Store.Gate)
             {
-                var refund = fixture.Store.Withdrawals.Single(w => w.user_id == me.user_id);
+                refund = fixture.Store.Withdrawals.Single(w => w.user_id == me.user_id);
                 Assert.Equal((50m, 2, "13800000000", 38.5m), (refund.amount, refund.trade_type, refund.card_no, fixture.Store.Balances[me.user_id]));
             }
+            // Submitted: its progress shows the first step only; back in the wallet, it is the refund in progress.
+            Assert.DoesNotContain("为您完成打款", WaitFor(phone, "已提交，将在七个工作日内审核完毕"));
+            phone.Tap("确定");
+            WaitFor(phone, "page: MyWalletPage");
+            for (int i = 0; i < 50 && UiThread.Run(() => ((MyWalletPage)OnTop()).refundId) != refund.order_id; i++)
+                Thread.Sleep(100);
+            Assert.Equal(refund.order_id, UiThread.Run(() => ((MyWalletPage)OnTop()).refundId));
         }
 
         [Fact]
@@ -125,7 +133,7 @@ namespace Voice.Tests
                 bill = fixture.Store.Withdrawals.Single(w => w.user_id == me.user_id);
                 Assert.Equal(0, fixture.Store.Incomes[me.user_id]);
             }
-            Assert.Equal((300m, 9, "6222000011112222", 0), (bill.amount, bill.trade_type, bill.card_no, bill.status));
+            Assert.Equal((300m, 9, "6222000011112222", -3), (bill.amount, bill.trade_type, bill.card_no, bill.status));
 
             // The wallet's 明细 lists it; its row opens the withdrawal's progress.
             phone.Tap("确定");
