@@ -90,7 +90,7 @@ namespace VoiceServer
                             status_name = paid ? "PayWaitConfirm" : "PayNoPay",
                         });
                         if (paid)
-                            OrderPush(store.Bills.Last(), store, RtmRelay.Of(request));
+                            Paid(store.Bills.Last(), store, RtmRelay.Of(request));
                     }
                     return Results.Json(Store.Reply(batch));
                 }
@@ -237,7 +237,7 @@ namespace VoiceServer
             foreach (var bill in bills)
             {
                 (bill.credit_type, bill.pay_time, bill.status, bill.status_name) = ("1", PayTime(), 1, "PayWaitConfirm");
-                OrderPush(bill, store, relay);
+                Paid(bill, store, relay);
             }
             return Store.Reply(bills[0].batch_order_id);
         }
@@ -249,6 +249,14 @@ namespace VoiceServer
         public static DateTime BeijingNow => TimeZoneInfo.ConvertTime(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById("Asia/Shanghai"));
 
         static string PayTime() => BeijingNow.ToString(PayTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
+
+        // An order paid from the balance: the payer's spending line (账单's 消费) and the companion's order push.
+        static void Paid(Bill bill, Store store, RtmRelay relay)
+        {
+            store.WalletBills.Add(new WalletBill { user_id = bill.user_id, order_id = bill.order_id, order_type = 2, credit_type = 1, amount = bill.amount_real, create_time = DateTime.Now,
+                product_name = bill.product_name, product_count = int.Parse(bill.product_count), bill_desc = "订单消费：" + bill.product_name, plus_minus = "-" + bill.amount_real });
+            OrderPush(bill, store, relay);
+        }
 
         // The order push (订单推送) the backend leaves the companion of a paid direct order; it reaches the companion's phone now too.
         static void OrderPush(Bill bill, Store store, RtmRelay relay)

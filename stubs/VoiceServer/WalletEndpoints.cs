@@ -292,15 +292,15 @@ namespace VoiceServer
             b.naming_type, b.naming_bill_no, anonymous = b.anonymous.ToString(), money = b.money.ToString("F2"), b.create_time,
         };
 
-        /// <summary>The user's VIP state: the one set for them, else worked out from what they spent (paid orders, gifts,
-        /// namings) against the operator's levels (the amount each needs).</summary>
+        /// <summary>The user's VIP state: the one set for them, else worked out from what they spent (paid orders not cancelled,
+        /// whose bill lines count no more; gifts, namings) against the operator's levels (the amount each needs).</summary>
         public static Vip VipOf(int user_id, Store store)
         {
             var set = store.Vips.FirstOrDefault(v => v.user_id == user_id);
             if (set != null)
                 return set;
             var spent = store.Bills.Where(b => b.user_id == user_id && b.status_name != "PayNoPay" && b.status_name != "PayCancle").Sum(b => b.amount_real)
-                + store.WalletBills.Where(b => b.user_id == user_id && b.order_type == 2).Sum(b => b.amount);
+                + store.WalletBills.Where(b => b.user_id == user_id && b.order_type == 2 && !store.Bills.Any(o => o.order_id == b.order_id)).Sum(b => b.amount);
             var levels = store.VipLevels.OrderBy(l => l.need).ToList();
             var cur = levels.LastOrDefault(l => l.need <= spent) ?? new VipLevel();
             var next = levels.FirstOrDefault(l => l.need > spent) ?? cur;

@@ -72,8 +72,9 @@ namespace Voice.Tests
                 Assert.Equal(80, fixture.Store.Balances[me.user_id]);
                 var bill = fixture.Store.Bills.Single(b => b.user_id == me.user_id);
                 Assert.Equal((god.user_id.ToString(), "2", 20m, 1), (bill.to_user_id, bill.product_count, bill.amount, bill.status));
-                // The companion's 订单推送.
+                // The companion's 订单推送; the payer's 消费 line (账单).
                 Assert.Contains(fixture.Store.Notices, n => n.msg_type == 3 && n.user_id == me.user_id && n.to_user_id == god.user_id);
+                Assert.Equal((2, 20m, "-20"), fixture.Store.WalletBills.Where(b => b.user_id == me.user_id).Select(b => (b.order_type, b.amount, b.plus_minus)).Single());
             }
         }
 
