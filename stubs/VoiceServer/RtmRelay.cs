@@ -129,7 +129,8 @@ namespace VoiceServer
         }
 
         /// <summary>A notice the server stored for a user (an order push 订单推送, an interaction notice 互动消息) reaches that user's
-        /// phone now too, in the same form (the app keeps one copy); an order push's 我要抢单 grabs the order until display_time has passed.</summary>
+        /// phone now too, in the same form (the app keeps one copy). OrderPushPage's 我要抢单 grabs only a dispatch (by content type, a
+        /// system-recommended or premium room's order); on a direct order's push it counts down 5 to 0 and asks nothing: 接单详情 takes that order.</summary>
         public void Push(ChatMessage push) => ToPeer(push.to_user_id, Backend, Payload(push));
 
         /// <summary>A chat room's state changed (a seat, the host seat, the notice, the chat lock, a mute, a kick): the room's channel gets
