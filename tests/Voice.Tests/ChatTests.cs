@@ -92,7 +92,7 @@ namespace Voice.Tests
             Assert.Equal(kinds, Sent(me).Select(m => m.content.type));
             Assert.All(Sent(me).Take(2), m => Assert.StartsWith(fixture.Url + "oss/", m.content.link));
             lock (fixture.Store.Gate)
-                Assert.Equal((7m, 3m), (fixture.Store.Balances[me.user_id], fixture.Store.Balances[other.user_id]));
+                Assert.Equal((7m, 3m, false), (fixture.Store.Balances[me.user_id], fixture.Store.Incomes[other.user_id], fixture.Store.Balances.ContainsKey(other.user_id)));
             WaitUntil(() => UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Count) == 4);
             var cells = UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Skip(1).Select(m => m.getTemplateSelector().CreateContent().GetType().Name).ToList());
             Assert.Equal(new[] { "PrivateChatOutgoingImageViewCell", "PrivateChatOutgoingAudioViewCell", "PrivateChatOutgoingGiftViewCell" }, cells);
@@ -279,6 +279,11 @@ namespace Voice.Tests
             await fansPhone.GetStringAsync($"bill/createbill/room_id/0/gods_users/{me.user_id}/cs_user_id/0/product_id/1/product_count/1/start_time/0/credit_type/1/order_id//coupon_id/0");
             SignedIn.WaitFor(phone, "下单的粉丝 向你下单");
             WaitUntil(() => Badge() == "2");
+            // 互动消息's first opening names the fan: the live notice carried his name and avatar.
+            SignedIn.Pause();
+            phone.Tap("互动消息");
+            SignedIn.WaitFor(phone, "page: InteractPage");
+            Assert.Contains("下单的粉丝 | 关注了你", SignedIn.WaitFor(phone, "关注了你"));
         }
 
         [Fact]
