@@ -58,6 +58,33 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void TheFirstOpeningShowsEachNewLineOnce()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var other = AnotherUser("小三");
+            foreach (var (type, text, link) in new[] { ("", "三行", ""), (MessageService.BODY_TYPE_IMAGE_MESSAGE, "", "a.jpg"), (MessageService.BODY_TYPE_IMAGE_MESSAGE, "", "b.jpg") })
+                Deliver(other, me, text, type: type, link: link);
+            SignedIn.Pause();
+            phone.Tap("小三");
+            SignedIn.WaitFor(phone, "b.jpg");
+
+            // The first opening's two loads at once, in the order that showed lines twice: the server's
+            // latest (the same lines) shows while the stored lines are read for the list, empty then.
+            var stored = new SqlDB().GetPrivateChatMessageDescending(MessageService.GetMessageRoom(me.user_id, other.user_id), int.MaxValue, 0, -1).Reverse().ToList();
+            UiThread.Run(() =>
+            {
+                var chat = OnTop<ChatPage>().ViewModel;
+                chat.ChatListViewSource.Clear();
+                foreach (var line in stored)
+                    chat.ReceiveLatestChatMessageCommand.Execute(new MessageData(line));
+                chat.LoadMessageFromClientDBCommand.Execute(true);
+                Thread.Sleep(300); // it reads them meanwhile, off the UI thread
+            });
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+            Assert.Equal(new[] { "", "a.jpg", "b.jpg" }, UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Select(m => m.MessageData.Content.Link).ToList()));
+        }
+
+        [Fact]
         public void SendsAPictureARecordingAndAGift()
         {
             var (phone, me, other) = InAChatWithAGiftOnSale(new Gift { product_id = 61, product_name = "棒棒糖", product_cost = 3, product_swf = "gift/lollipop.json" });

@@ -179,8 +179,10 @@ namespace Voice.ViewModels
                         Page?.EndRefreshed();
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        // AddMessagesToClient, run at the same time, may show some of them already.
                         for (int i = Models.Count - 1; i >= 0; i--)
-                            ChatListViewSource.Insert(0, Models[i]);
+                            if (!ChatListViewSource.Any(Item => Item.EqualsTo(Models[i])))
+                                ChatListViewSource.Insert(0, Models[i]);
                         CanWPFListScroll = Models.Count > 0;
                         Page?.EndRefreshing();
                         if (first)
