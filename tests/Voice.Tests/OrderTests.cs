@@ -258,7 +258,10 @@ namespace Voice.Tests
             var (phone, me) = SignedIn.NewUser(fixture);
             Companion("陪练", 10);
             lock (fixture.Store.Gate)
-                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 8, hobby_unit = "局", hobby_desc = "新手", isaudit = 1, hobby_voice = fixture.Url + "skill.wav", hobby_voice_length = 6 });
+            {
+                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 8, hobby_unit = "局", hobby_desc = "新手", isaudit = 1, hobby_voice = fixture.Url + "skill.wav", hobby_voice_length = 6, hobby_img = "wz.png" });
+                fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 2, hobby_name = "和平精英", hobby_price = 12, hobby_unit = "局", hobby_desc = "吃鸡", isaudit = 1, hobby_voice = "", hobby_img = "hp.png" });
+            }
             phone.Tap("我的");
             TapLater(phone, "我的技能");
             WaitFor(phone, "编辑技能资料");
@@ -271,7 +274,7 @@ namespace Voice.Tests
                 Thread.Sleep(100);
             Assert.Contains("toast message (Short): 设置开关打开", Plugin.Toast.CrossToastPopUp.Shown);
             lock (fixture.Store.Gate)
-                Assert.Equal(0, fixture.Store.Skills.Single(s => s.user_id == me.user_id).isavailable);
+                Assert.Equal(0, fixture.Store.Skills.First(s => s.user_id == me.user_id).isavailable);
             phone.Type("lbDesc", "王者五十星");
             TapLater(phone, "保存");
 
@@ -279,9 +282,19 @@ namespace Voice.Tests
             Assert.Equal("toast message (Short): 设置技能成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
             lock (fixture.Store.Gate)
             {
-                var skill = fixture.Store.Skills.Single(s => s.user_id == me.user_id);
+                var skill = fixture.Store.Skills.First(s => s.user_id == me.user_id);
                 Assert.Equal(("王者五十星", 6), (skill.hobby_desc, skill.hobby_voice_length));
             }
+
+            // Only the price of the skill with no voice: it is sent with no voice length (the skill page hands on the first skill's voice).
+            TapLater(phone, "和平精英");
+            TapLater(phone, "编辑技能资料");
+            WaitFor(phone, "吃鸡");
+            phone.Type("PricePicker", "15");
+            TapLater(phone, "保存");
+            WaitFor(phone, "page: SkillsSpecificationsPage");
+            lock (fixture.Store.Gate)
+                Assert.Equal((15, 0), fixture.Store.Skills.Where(s => s.user_id == me.user_id).Select(s => (s.hobby_price, s.hobby_voice_length)).Last());
         }
 
         [Fact]

@@ -251,15 +251,16 @@ namespace Voice.Views
             _viewModel.hobby_id=hobby_id;
             _viewModel.hobby_img=lbImage.Text;
             // A path longer than 10 characters counts as a freshly recorded clip; otherwise the
-            // voice already shown in lbVoice is resubmitted. The length below is VoiceInfo's (the
-            // skill page's, or the voice page's after a new clip): a stored voice is an address.
+            // voice already shown in lbVoice is resubmitted. The length sent is that voice's:
+            // VoiceInfo's (the skill page's, or the voice page's after a new clip) when it names
+            // that voice, as a stored voice is an address; else a local clip's, none for no voice.
             if(voice_path.Length>10){
                 _viewModel.hobby_voice=voice_path;
             }else{
                 _viewModel.hobby_voice=lbVoice.Text;
             }
 
-            _viewModel.hobby_voice_length= VoiceInfo?.Item2 ?? Helper.GetVoiceDuration(_viewModel.hobby_voice);
+            _viewModel.hobby_voice_length= VoiceInfo != null && VoiceInfo.Item1 == _viewModel.hobby_voice ? VoiceInfo.Item2 : Helper.GetVoiceDuration(_viewModel.hobby_voice);
             _viewModel.start_hour=lbTime.Text;
             _viewModel.stop_hour=lbStopTime.Text;
             _viewModel.hobby_desc=lbDesc.Text;
