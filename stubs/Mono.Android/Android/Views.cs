@@ -311,7 +311,7 @@ namespace Android.Views.InputMethods
     {
         internal static readonly InputMethodManager Instance = new InputMethodManager();
 
-        /// <summary>Whether the keyboard is up (the phone stand-in reads it).</summary>
+        /// <summary>Whether the keyboard is up: hiding and toggling go by it, and the tests read it.</summary>
         public bool IsSoftInputShown { get; private set; }
 
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags)
