@@ -1,6 +1,6 @@
 // message/... and the social lists of user/...: private chat lines, notices (system, interaction,
 // order push), who follows whom and who visited whom. A line or notice stays "latest" for its
-// receiver until the receiver's app feeds it back (message/feedback*).
+// receiver until the receiver's app feeds it, or a later one of its chat or kind, back (message/feedback*).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -110,8 +110,10 @@ namespace VoiceServer
                 var me = UserEndpoints.UserOf(request, store);
                 if (me == null)
                     return Results.Json(Store.Reply(null, -1, "请重新登录"));
-                // The app sends the message back without its body: it is known by sender, time and kind.
-                foreach (var m in messages.Where(m => fed.Any(f => f.user_id == m.user_id && f.create_time == m.create_time && f.msg_type == m.msg_type)))
+                // The app sends back, without its body, the newest line of each chat (by sender) or of each kind of notice that it
+                // stored: every line of that chat or kind sent to the user up to that time is received.
+                foreach (var m in messages.Where(m => (m.to_user_id == me.user_id || m.to_user_id == -1) && fed.Any(f => f.msg_type == m.msg_type
+                    && (messages == store.Notices || f.user_id == m.user_id) && m.create_time <= f.create_time)))
                     m.FedBackBy.Add(me.user_id);
                 return Results.Json(Store.Reply(new { users = new object[0], messages = new object[0] }));
             }

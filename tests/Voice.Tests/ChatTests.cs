@@ -62,11 +62,13 @@ namespace Voice.Tests
         {
             var (phone, me) = SignedInOnTheMessageTab();
             var other = AnotherUser("小三");
-            foreach (var (type, text, link) in new[] { ("", "三行", ""), (MessageService.BODY_TYPE_IMAGE_MESSAGE, "", "a.jpg"), (MessageService.BODY_TYPE_IMAGE_MESSAGE, "", "b.jpg") })
-                Deliver(other, me, text, type: type, link: link);
-            SignedIn.Pause();
-            phone.Tap("小三");
-            SignedIn.WaitFor(phone, "b.jpg");
+            // Three lines that the other's app sent (message/sendchat) while this user was away: the tab fetches them.
+            lock (fixture.Store.Gate)
+                foreach (var (type, text, link) in new[] { ("", "三行", ""), (MessageService.BODY_TYPE_IMAGE_MESSAGE, "", "a.jpg"), (MessageService.BODY_TYPE_IMAGE_MESSAGE, "", "b.jpg") })
+                    fixture.Store.ChatMessages.Add(new ChatMessage { user_id = other.user_id, to_user_id = me.user_id, msg_type = MessageService.MESSAGE_TYPE_CHAT, room = MessageService.GetMessageRoom(other.user_id, me.user_id), create_time = Now(), content = new MessageContent { type = type, content = text, link = link } });
+            OpenFromTheMessageTab(phone, "小三", "b.jpg");
+            // Feeding back the newest line receives every line before it too: none comes back.
+            WaitUntil(() => { lock (fixture.Store.Gate) return fixture.Store.ChatMessages.Where(m => m.user_id == other.user_id).All(m => m.FedBackBy.Contains(me.user_id)); });
 
             // The first opening's two loads at once, in the order that showed lines twice: the server's
             // latest (the same lines) shows while the stored lines are read for the list, empty then.
