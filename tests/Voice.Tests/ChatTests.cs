@@ -84,6 +84,13 @@ namespace Voice.Tests
             });
             UiThread.WaitIdle(TimeSpan.FromSeconds(5));
             Assert.Equal(new[] { "", "a.jpg", "b.jpg" }, UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Select(m => m.MessageData.Content.Link).ToList()));
+
+            // A line older than those shown (the server's latest can hold one past the first page) goes above them.
+            var older = new MessageData(stored[0]) { Content = new MessageBody { Content = "更早", Type = "", Link = "c.jpg" } };
+            older.Create_time -= 60;
+            UiThread.Run(() => OnTop<ChatPage>().ViewModel.ReceiveLatestChatMessageCommand.Execute(older));
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+            Assert.Equal(new[] { "c.jpg", "", "a.jpg", "b.jpg" }, UiThread.Run(() => OnTop<ChatPage>().ViewModel.ChatListViewSource.Select(m => m.MessageData.Content.Link).ToList()));
         }
 
         [Fact]

@@ -249,7 +249,11 @@ namespace Voice.ViewModels
                 {
                     if (ChatListViewSource.Any(Item => Item.EqualsTo(Model)))
                         continue;
-                    ChatListViewSource.Add(Model);
+                    // A line older than those shown (the first opening shows the newest stored) goes in its place.
+                    var Index = ChatListViewSource.Count;
+                    while (Index > 0 && ChatListViewSource[Index - 1].MessageData.Create_time > Model.MessageData.Create_time)
+                        Index--;
+                    ChatListViewSource.Insert(Index, Model);
                     Last = Model;
                 }
                 if (Last != null)
