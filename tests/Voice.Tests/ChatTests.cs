@@ -454,12 +454,7 @@ namespace Voice.Tests
 
         static string WaitForToast(string text) => SignedIn.WaitForToast(text);
 
-        static void WaitUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++)
-                Thread.Sleep(100);
-            Assert.True(done());
-        }
+        static void WaitUntil(Func<bool> done) => SignedIn.WaitUntil(done);
 
         static string Badge() => UiThread.Run(() =>
         {

@@ -114,6 +114,14 @@ namespace Voice.Tests
             return Plugin.Toast.CrossToastPopUp.Shown.LastOrDefault(t => t.Contains(text));
         }
 
+        /// <summary>Waits (a few seconds at most) until the condition holds.</summary>
+        public static void WaitUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 50 && !done(); i++)
+                Thread.Sleep(100);
+            Assert.True(done());
+        }
+
         /// <summary>Waits (a few seconds at most) until the screen shows the text; returns the screen.</summary>
         public static string WaitFor(Phone phone, string text)
         {

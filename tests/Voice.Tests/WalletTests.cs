@@ -70,9 +70,7 @@ namespace Voice.Tests
             Assert.DoesNotContain("为您完成打款", WaitFor(phone, "已提交，将在七个工作日内审核完毕"));
             phone.Tap("确定");
             WaitFor(phone, "page: MyWalletPage");
-            for (int i = 0; i < 50 && UiThread.Run(() => ((MyWalletPage)OnTop()).refundId) != refund.order_id; i++)
-                Thread.Sleep(100);
-            Assert.Equal(refund.order_id, UiThread.Run(() => ((MyWalletPage)OnTop()).refundId));
+            SignedIn.WaitUntil(() => UiThread.Run(() => ((MyWalletPage)OnTop()).refundId) == refund.order_id);
         }
 
         [Fact]
