@@ -254,6 +254,9 @@ namespace Voice.Tests
         public void ANamingBidIsRecordedAndListedInTheRecords()
         {
             var (phone, me, named) = OnTheNamingBidPage(500);
+            // The 竞价加价 row's picker adds its markup to the tier's price.
+            phone.Type("pickAdd", "加价10%");
+            WaitFor(phone, "合计：110.00币");
             phone.Tap("支付");
             WaitFor(phone, "本次需扣除小鱼干");
             phone.Tap("确认支付");
@@ -265,8 +268,8 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
             {
                 bid = fixture.Store.NamingBids.Single(b => b.user_id == me.user_id);
-                Assert.Equal(400, fixture.Store.Balances[me.user_id]);
-                Assert.Equal((me.user_id, 100m), (fixture.Store.Namings.Single(n => n.naming_user_id == named.user_id).lead_user_id, bid.money));
+                Assert.Equal(390, fixture.Store.Balances[me.user_id]);
+                Assert.Equal((me.user_id, 110m), (fixture.Store.Namings.Single(n => n.naming_user_id == named.user_id).lead_user_id, bid.money));
             }
             Assert.True(bid.paid);
             Assert.Contains("支付成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
@@ -275,7 +278,7 @@ namespace Voice.Tests
             SignedIn.Pause();
             phone.Tap("日冠：" + me.nick_name);
             var records = WaitFor(phone, "page: NamingRecordPage");
-            records = WaitFor(phone, "100.00币");
+            records = WaitFor(phone, "110.00币");
             Assert.Contains("label: " + me.nick_name, records);
         }
 
