@@ -33,7 +33,8 @@ namespace VoiceServer
                 return Results.Json(Store.Reply(null));
             });
 
-            // Code sign-in; a number not seen before becomes a new user with no nickname yet.
+            // Code sign-in; a number not seen before becomes a new user with no nickname yet and the app's
+            // placeholder avatar (InformationPage's, when the first profile is skipped) until he uploads one.
             app.MapGet("/user/register/{**rest}", (string rest, Store store) => Register(Args(rest), store));
             app.MapGet("/user/registermobile/{**rest}", (string rest, Store store) => Register(Args(rest), store));
 
@@ -68,7 +69,7 @@ namespace VoiceServer
                 }
             });
 
-            // The first profile (InformationPage): nickname, birth date (yyyy-MM-dd), sex, avatar.
+            // The first profile (InformationPage): nickname, birth date (yyyy-MM-dd), sex, avatar (none chosen: the one he has).
             app.MapGet("/user/userinfoavatarupload", (string nickname, string birthdate, int sex, string avatar, HttpRequest request, Store store) =>
             {
                 lock (store.Gate)
@@ -110,7 +111,7 @@ namespace VoiceServer
                 {
                     // The next id never given: a cancelled account's id is not given again.
                     store.LastUserId = store.Users.Select(u => u.user_id).Append(store.LastUserId).Max() + 1;
-                    user = new User { user_id = store.LastUserId, user_name = mobile, nick_name = "" };
+                    user = new User { user_id = store.LastUserId, user_name = mobile, nick_name = "", avatar_url = "https://res.example/img/nullavatar.png" };
                     store.Users.Add(user);
                 }
                 return Results.Json(Store.Reply(SignIn(user, store)));

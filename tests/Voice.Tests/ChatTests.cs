@@ -297,17 +297,16 @@ namespace Voice.Tests
         public async Task AFollowAndAPaidOrderReachTheOpenMessageTabAtOnce()
         {
             var (phone, me) = SignedInOnTheMessageTab();
-            var fan = AnotherUser("下单的粉丝");
+            // The fan's phone, as its app calls the server: a new user (his first profile without a picture),
+            // a follow, then a paid order of the user's skill.
+            using var fansPhone = new HttpClient { BaseAddress = new Uri(fixture.Url) };
+            var fan = await SignedUp(fansPhone, "下单的粉丝");
             lock (fixture.Store.Gate)
             {
-                fixture.Store.Sessions["fan-" + fan.user_id] = fan.user_id;
                 fixture.Store.Balances[fan.user_id] = 50;
                 fixture.Store.Skills.Add(new Skill { user_id = me.user_id, hobby_id = 1, hobby_name = "王者荣耀", hobby_price = 10, hobby_unit = "局", isaudit = 1 });
             }
             SignedIn.OnTheRelay(me);
-            // The fan's phone, as its app calls the server: a follow, then a paid order of the user's skill.
-            using var fansPhone = new HttpClient { BaseAddress = new Uri(fixture.Url) };
-            fansPhone.DefaultRequestHeaders.Add("Authorization", "fan-" + fan.user_id);
 
             await fansPhone.GetStringAsync($"user/setuserfocus?to_user_id={me.user_id}");
             SignedIn.WaitFor(phone, "关注了你");
@@ -422,6 +421,20 @@ namespace Voice.Tests
                 fixture.Store.Users.Add(user);
                 return user;
             }
+        }
+
+        // A new user as his app signs up: the SMS code, code sign-in, the first profile with no picture chosen; the phone then calls as him.
+        async Task<User> SignedUp(HttpClient phone, string name)
+        {
+            string mobile;
+            lock (fixture.Store.Gate)
+                mobile = "1350000" + fixture.Store.Users.Count.ToString("D4");
+            await phone.GetStringAsync("user/sendmsg/type/1/mobile/" + mobile);
+            var signIn = JsonConvert.DeserializeAnonymousType(await phone.GetStringAsync($"user/register/type/1/mmq/{mobile}/code/{SignedIn.CodeSentTo(fixture, mobile)}"), new { data = new { token = "" } });
+            phone.DefaultRequestHeaders.Add("Authorization", signIn.data.token);
+            await phone.GetStringAsync($"user/userinfoavatarupload?nickname={name}&birthdate=2000-01-01&sex=1&avatar=");
+            lock (fixture.Store.Gate)
+                return fixture.Store.Users.Single(u => u.user_name == mobile);
         }
 
         static int lastTime;
