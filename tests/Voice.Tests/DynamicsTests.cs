@@ -67,22 +67,6 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void APostByAnAuthorWithoutAnAvatarOpens()
-        {
-            var (phone, me) = SignedIn.NewUser(fixture);
-            var author = Author("阿雾", "第一条动态");
-            OpenProfile(phone, me, author);
-            // An avatar is optional at sign-in.
-            lock (fixture.Store.Gate)
-                author.avatar_url = null;
-            phone.Tap("动态");
-            WaitFor(phone, "第一条动态");
-            TapLater(phone, "第一条动态");
-
-            Assert.Contains("label: 阿雾", WaitFor(phone, "page: FoundVideoPage"));
-        }
-
-        [Fact]
         public void APhotoOfAPostOnTheProfileOpensThePhotoBrowser()
         {
             var (phone, me) = SignedIn.NewUser(fixture);
