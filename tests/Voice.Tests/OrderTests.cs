@@ -398,7 +398,8 @@ namespace Voice.Tests
         public void AFriendCutsAnOrderThroughTheBargainLinkAndGetsItsCoupon()
         {
             var (phone, me) = SignedIn.NewUser(fixture);
-            OnMyOrders(phone, me, Companion("砍价", 10), 1, "PayWaitConfirm");
+            var god = Companion("砍价", 20);
+            OnMyOrders(phone, me, god, 1, "PayWaitConfirm");
             WaitFor(phone, "砍一砍");
             TapLater(phone, "砍一砍");
             WaitFor(phone, "page: BargainPage");
@@ -426,13 +427,22 @@ namespace Voice.Tests
             WaitFor(phone, "page: BargainInfoPage");
             UiThread.WaitIdle(TimeSpan.FromSeconds(5));
 
+            decimal money;
             lock (fixture.Store.Gate)
             {
                 var cut = fixture.Store.Bargains.Single(b => b.user_id == me.user_id).Cuts.Single();
+                money = cut.money;
                 Assert.Equal((friend.user_id, true), (cut.user_id, cut.coupon_taken));
                 Assert.Contains(cut.money.ToString("0.00"), popup);
                 Assert.Equal(cut.money, fixture.Store.Coupons.Single(c => c.user_id == friend.user_id).money);
             }
+
+            // The friend's coupon, chosen on 确认订单 (the 请选择优惠券 row focuses its picker), comes off the total.
+            phone.Back();
+            OrderSkill(phone, friend, god);
+            WaitFor(phone, "(砍价红包)");
+            phone.Type("CouponPicker", "砍价红包");
+            Assert.Matches($@"合计:\s+label: {20 - (int)money}\r?\n", WaitFor(phone, "合计:"));
         }
 
         [Fact]
