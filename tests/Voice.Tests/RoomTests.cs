@@ -637,13 +637,17 @@ namespace Voice.Tests
             phone.Tap("发送");
             SignedIn.WaitFor(phone, "button: 过于频繁");
 
-            // 最小化: the page leaves its room as it is closed, so no floating button comes for it.
+            // 最小化 keeps the room: the floating button brings it back (the phone's room page); 退出 there leaves it.
             SignedIn.Pause();
             phone.Tap("最小化");
             SignedIn.WaitFor(phone, "page: LobbyRoomsPage");
+            SignedIn.WaitFor(phone, "floating button");
+            Assert.True(Member(room));
+            TapTheFloatingButton(phone);
+            SignedIn.WaitFor(phone, "page: LobbyPage \"星空唱吧\"");
+            SignedIn.Pause();
+            phone.Tap("退出");
             Until(() => !Member(room));
-            for (int i = 0; i < 10; i++, Thread.Sleep(100))
-                Assert.DoesNotContain("floating button", phone.Show());
         }
 
         [Fact]

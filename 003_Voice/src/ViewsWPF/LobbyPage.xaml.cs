@@ -111,6 +111,8 @@ namespace Voice.ViewsWPF
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // The floating button (a kept room) is hidden while the room page is open, as the phone's own room page does.
+            Views.MainTabbedPage.ShowFloatButton(false);
 
 
             // Subscriptions are registered after a 300 ms delay on a background continuation,
@@ -265,13 +267,14 @@ namespace Voice.ViewsWPF
         }
         /// <summary>
         /// The room is left when the page is closed: on the phone, when it leaves the navigation
-        /// stack (关闭, the back key, 最小化, another room). It disappears under every alert, popup
-        /// or page opened over it too, and stays in its room then.
+        /// stack (关闭, the back key, another room) unless it was minimised, which keeps the room as
+        /// the desktop's minimised window does. It disappears under every alert, popup or page
+        /// opened over it too, and stays in its room then.
         /// </summary>
         protected override void OnParentSet()
         {
             base.OnParentSet();
-            if (Parent == null)
+            if (Parent == null && !LobbyPageWindowStateHelper.IsMinimized)
                 leaveHome();
         }
         protected override void OnDisappearing()

@@ -46,9 +46,11 @@ namespace Voice.Droid.ShareInterfaceRealize
 
         public void Mini(string keyName = "", Page page = null, bool IsSingleFormMini = true, bool IsTitleMini = false)
         {
+            // A minimised room page keeps its room, as the desktop's minimised window does: once the
+            // page has gone, the floating button shows for the room still kept and brings it back.
+            if (Named(keyName, page) is Voice.ViewsWPF.LobbyPage lobby)
+                lobby.LobbyPageWindowStateHelper.IsMinimized = true;
             Close(keyName, page);
-            // Once the page has gone (a room page leaves its room as it leaves the stack), the floating
-            // button shows only for a room still kept.
             Device.BeginInvokeOnMainThread(() => MainTabbedPage.ShowFloatButton(true));
         }
 
