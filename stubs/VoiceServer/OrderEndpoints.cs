@@ -33,7 +33,9 @@ namespace VoiceServer
             });
 
             // bill/createbill/room_id/R/gods_users/U1,U2/cs_user_id/C/product_id/P/product_count/N/
-            // start_time/T/credit_type/K/order_id/O/coupon_id/Q; Pay.data is the order id.
+            // start_time/T/credit_type/K/order_id/O/coupon_id/Q; Pay.data is the order id. The coupon Q (UserCouponData.id,
+            // 0 none) must be the payer's valid one and less than the total: it comes off the companions' parts in turn,
+            // and is used up once the order is paid.
             app.MapGet("/bill/createbill/{**rest}", (string rest, HttpRequest request, Store store) =>
             {
                 var args = Args(rest);
@@ -45,6 +47,7 @@ namespace VoiceServer
                     int.TryParse(args.GetValueOrDefault("product_id"), out var product_id);
                     int.TryParse(args.GetValueOrDefault("product_count"), out var count);
                     int.TryParse(args.GetValueOrDefault("credit_type"), out var credit_type);
+                    int.TryParse(args.GetValueOrDefault("coupon_id"), out var coupon_id);
                     // An order placed before and not paid yet (order_id: its id or its batch's) is paid now.
                     var order_id = args.GetValueOrDefault("order_id") ?? "";
                     if (order_id != "")
@@ -54,15 +57,24 @@ namespace VoiceServer
                     if (gods.Length == 0 || count <= 0 || skills.Any(s => s == null))
                         return Results.Json(Store.Reply(null, 0, "陪陪没有该技能"));
                     decimal total = skills.Sum(s => s.hobby_price) * count;
+                    var coupon = store.Coupons.FirstOrDefault(c => c.id == coupon_id);
+                    if (coupon_id > 0 && (coupon == null || !coupon.ValidFor(me.user_id, total) || coupon.money >= total))
+                        return Results.Json(Store.Reply(null, 0, "优惠券不可用"));
+                    decimal left = coupon?.money ?? 0;
+                    total -= left;
                     bool paid = credit_type == 1;
                     if (paid && store.Balances.GetValueOrDefault(me.user_id) < total)
                         return Results.Json(Store.Reply(null, -2, "余额不足"));
                     if (paid)
                         store.Balances[me.user_id] = store.Balances.GetValueOrDefault(me.user_id) - total;
+                    if (paid && coupon != null)
+                        coupon.status = 1;
                     var batch = DateTime.Now.ToString("yyyyMMddHHmmss") + (store.Bills.Count + 1).ToString("D4");
                     foreach (var skill in skills)
                     {
                         var god = store.Users.FirstOrDefault(u => u.user_id == skill.user_id);
+                        var off = Math.Min(left, skill.hobby_price * count);
+                        left -= off;
                         store.Bills.Add(new Bill
                         {
                             record_id = store.Bills.Count + 1,
@@ -79,8 +91,9 @@ namespace VoiceServer
                             product_icon = skill.hobby_icon,
                             product_count = count.ToString(),
                             product_unit = skill.hobby_unit,
-                            amount = skill.hobby_price * count,
-                            amount_real = skill.hobby_price * count,
+                            amount = skill.hobby_price * count - off,
+                            amount_real = skill.hobby_price * count - off,
+                            coupon_id = off > 0 ? coupon_id : 0,
                             to_user_id = skill.user_id.ToString(),
                             to_user_nick_name = god?.nick_name,
                             to_user_avatar_url = god?.avatar_url,
@@ -231,9 +244,15 @@ namespace VoiceServer
             var total = bills.Sum(b => b.amount_real);
             if (credit_type != 1)
                 return Store.Reply(bills[0].batch_order_id);
+            // Its coupon, paid for by another order meanwhile, can't come off this one.
+            var coupon = store.Coupons.FirstOrDefault(c => bills.Any(b => b.coupon_id == c.id));
+            if (coupon != null && store.Bills.Any(b => b.coupon_id == coupon.id && b.batch_order_id != bills[0].batch_order_id && !string.IsNullOrEmpty(b.pay_time)))
+                return Store.Reply(null, 0, "优惠券不可用");
             if (store.Balances.GetValueOrDefault(me.user_id) < total)
                 return Store.Reply(null, -2, "余额不足");
             store.Balances[me.user_id] = store.Balances.GetValueOrDefault(me.user_id) - total;
+            if (coupon != null)
+                coupon.status = 1;
             foreach (var bill in bills)
             {
                 (bill.credit_type, bill.pay_time, bill.status, bill.status_name) = ("1", PayTime(), 1, "PayWaitConfirm");
@@ -350,6 +369,9 @@ namespace VoiceServer
         public string pay_time { get; set; }
         public int status { get; set; }
         public string status_name { get; set; }
+        /// <summary>The coupon (Coupon.id) that came off this part, 0 none; not sent.</summary>
+        [System.Text.Json.Serialization.JsonIgnore]
+        public int coupon_id { get; set; }
 
         /// <summary>A copy whose to_user_* name the boss: the order as its companion's lists show it.</summary>
         public Bill WithBossAsOtherSide()

@@ -47,7 +47,7 @@ namespace VoiceServer
 
             // UserCoupon: the user's unused coupons not expired that a payment of min reaches.
             app.MapGet("/bill/getvalidcoupon/type/{type:int}/min/{min}", (int type, decimal min, HttpRequest request, Store store) => Signed(request, store, me =>
-                Store.Reply(store.Coupons.Where(c => c.user_id == me.user_id && c.status == 0 && c.end_time > DateTime.Now && c.need_money <= min).ToList())));
+                Store.Reply(store.Coupons.Where(c => c.ValidFor(me.user_id, min)).ToList())));
             app.MapGet("/bill/getcoupon", (int? type, int? pageindex, int? pagesize, HttpRequest request, Store store) => Signed(request, store, me =>
                 Store.Reply(Page(store.Coupons.Where(c => c.user_id == me.user_id && (type.GetValueOrDefault() == 0 || c.status == type - 1)), pageindex, pagesize))));
 
@@ -388,7 +388,7 @@ namespace VoiceServer
         public bool paid { get; set; }
     }
 
-    // UserCouponData.
+    // UserCouponData: status 0 unused, 1 used (an order paid with it).
     public class Coupon
     {
         public int id { get; set; }
@@ -404,6 +404,9 @@ namespace VoiceServer
         public int hobby_id { get; set; }
         public int display_type { get; set; }
         public string desc { get; set; }
+
+        /// <summary>The user's own coupon, unused and not expired, that a payment of min reaches.</summary>
+        public bool ValidFor(int user_id, decimal min) => this.user_id == user_id && status == 0 && end_time > DateTime.Now && need_money <= min;
     }
 
     // UserIDData: the withdrawer's ID.

@@ -443,6 +443,18 @@ namespace Voice.Tests
             WaitFor(phone, "(砍价红包)");
             phone.Type("CouponPicker", "砍价红包");
             Assert.Matches($@"合计:\s+label: {20 - (int)money}\r?\n", WaitFor(phone, "合计:"));
+
+            // Paid with the balance: the total less the coupon is charged, and the coupon is used up.
+            lock (fixture.Store.Gate)
+                fixture.Store.Balances[friend.user_id] = 100;
+            SubmitToThePayPage(phone);
+            phone.Tap("小鱼干支付");
+            WaitFor(phone, "page: OrderCenterPage");
+            lock (fixture.Store.Gate)
+            {
+                Assert.Equal((80 + money, 20 - money), (fixture.Store.Balances[friend.user_id], fixture.Store.Bills.Single(b => b.user_id == friend.user_id).amount_real));
+                Assert.Equal(1, fixture.Store.Coupons.Single(c => c.user_id == friend.user_id).status);
+            }
         }
 
         [Fact]
