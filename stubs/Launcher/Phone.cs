@@ -204,6 +204,25 @@ namespace Launcher
             web.InvokeAction(text);
         });
 
+        /// <summary>The finger pulls down the page's pull-to-refresh list (the one with that x:Name when several show). As Android's
+        /// swipe-refresh layout around a list (Forms' ListViewRenderer), it raises the list's refresh (Refreshing, RefreshCommand)
+        /// only while the list allows a pull and is not refreshing yet.</summary>
+        public void Pull(string name) => Act(() =>
+        {
+            var page = TopPage(out _);
+            var names = Names(page);
+            bool Shows(Element e) => e == page || (!(e is VisualElement v && !v.IsVisible) && e.Parent != null && Shows(e.Parent));
+            var lists = Descendants(page).OfType<ListView>().Where(l => l.IsPullToRefreshEnabled && Shows(l)).ToList();
+            if (name != null)
+                lists = lists.Where(l => names.TryGetValue(l, out var n) && n == name).ToList();
+            if (lists.Count != 1)
+                throw new InvalidOperationException(lists.Count == 0 ? "no list on the page pulls to refresh" + (name == null ? "" : $" named \"{name}\"")
+                    : "several lists pull to refresh: pull NAME (" + string.Join(", ", lists.Select(l => names.TryGetValue(l, out var n) ? n : "?")) + ")");
+            if (lists[0].IsRefreshing || !((IListViewController)lists[0]).RefreshAllowed)
+                throw new InvalidOperationException("the list is still refreshing (or its refresh is off): the pull does nothing");
+            ((IListViewController)lists[0]).SendRefreshing();
+        });
+
         static IEnumerable<Element> Descendants(Element element) =>
             ((IElementController)element).LogicalChildren.SelectMany(c => Enumerable.Prepend(Descendants(c), c));
 

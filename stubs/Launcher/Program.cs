@@ -1,14 +1,14 @@
 // The phone stand-in's console: `dotnet run --project stubs/Launcher [voice|toast-sample]`, then
 // typed commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (a TEXT ending in \n then presses return),
-// copy TEXT (onto the phone's clipboard), web TEXT (the top page's web view gets TEXT from its script), resume
-// (the app to the background and back), back, quit.
+// copy TEXT (onto the phone's clipboard), web TEXT (the top page's web view gets TEXT from its script), pull [NAME]
+// (pulls down the page's pull-to-refresh list), resume (the app to the background and back), back, quit.
 using System;
 
 namespace Launcher
 {
     static class Program
     {
-        const string Commands = "commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), copy TEXT, web TEXT, resume, back, quit";
+        const string Commands = "commands: show, tap TEXT, hold TEXT SECONDS, type NAME TEXT (TEXT\\n: then the return key), copy TEXT, web TEXT, pull [NAME], resume, back, quit";
 
         static int Main(string[] args)
         {
@@ -65,6 +65,9 @@ namespace Launcher
                             break;
                         case "web" when words.Length > 1:
                             phone.Web(line.Trim().Substring(3).Trim());
+                            break;
+                        case "pull":
+                            phone.Pull(words.Length > 1 ? words[1] : null);
                             break;
                         case "resume":
                             phone.Resume();

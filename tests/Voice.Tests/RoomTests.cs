@@ -585,7 +585,8 @@ namespace Voice.Tests
         public void ARoomFromTheListLeavesTheKeptRoomShowsItsSeatsAndTakesLines()
         {
             var kept = ARoom("夜航电台", AnotherUser("主持阿远"));
-            var room = ARoom("星空唱吧", AnotherUser("主持星星"));
+            var host = AnotherUser("主持星星");
+            var room = ARoom("星空唱吧", host);
             var (phone, me) = SignedIn.NewUser(fixture, "小航");
             // No wait queue kept by an earlier test: entering another room asks nothing.
             UiThread.Run(() => Voice.Helpers.Settings.HasLobbyRoomQueue = false);
@@ -637,14 +638,26 @@ namespace Voice.Tests
             phone.Tap("发送");
             SignedIn.WaitFor(phone, "button: 过于频繁");
 
-            // 最小化 keeps the room: the floating button brings it back (the phone's room page); 退出 there leaves it.
+            // 最小化 keeps the room: the floating button brings it back (the phone's room page), where a pull shows the line the
+            // host's phone sent meanwhile; 退出 there leaves it.
             SignedIn.Pause();
             phone.Tap("最小化");
             SignedIn.WaitFor(phone, "page: LobbyRoomsPage");
             SignedIn.WaitFor(phone, "floating button");
             Assert.True(Member(room));
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Lobbies[room.lobby_id].Members.Add(host.user_id);
+                fixture.Store.Sessions["host-token"] = host.user_id;
+            }
+            using var hostsPhone = new HttpClient { BaseAddress = new Uri(fixture.Url) };
+            hostsPhone.DefaultRequestHeaders.Add("Authorization", "host-token");
+            hostsPhone.PostAsync("message/sendlobbychat", new StringContent(JsonConvert.SerializeObject(new MessageData { User_id = host.user_id, User_name = "主持星星",
+                Room = room.lobby_id.ToString(), Msg_type = Services.MessageService.MESSAGE_TYPE_ORDER_CHAT, Content = new MessageBody { Content = "小航还在吗" } }))).Wait();
             TapTheFloatingButton(phone);
             SignedIn.WaitFor(phone, "page: LobbyPage \"星空唱吧\"");
+            phone.Pull(null);
+            SignedIn.WaitFor(phone, "row: 主持星星 | 小航还在吗");
             SignedIn.Pause();
             phone.Tap("退出");
             Until(() => !Member(room));
