@@ -622,6 +622,11 @@ namespace Voice.ViewModels
                 }
             }
             catch (Exception E) { Console.WriteLine(E.Message); }
+            // The one page of history is loaded: the indicator ends, and a later pull only ends it.
+            (Page as LobbyPage)?.EndRefreshed();
+            (Page as ViewsWPF.LobbyPage)?.EndRefreshed();
+            (Page as LobbyPage)?.EndRefreshing();
+            (Page as ViewsWPF.LobbyPage)?.EndRefreshing();
         }
 
         protected MessageData NewMessage(MessageBody content)
