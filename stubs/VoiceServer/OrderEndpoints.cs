@@ -244,9 +244,9 @@ namespace VoiceServer
             var total = bills.Sum(b => b.amount_real);
             if (credit_type != 1)
                 return Store.Reply(bills[0].batch_order_id);
-            // Its coupon, paid for by another order meanwhile, can't come off this one.
+            // Its coupon, used up by another order paid meanwhile, can't come off this one.
             var coupon = store.Coupons.FirstOrDefault(c => bills.Any(b => b.coupon_id == c.id));
-            if (coupon != null && store.Bills.Any(b => b.coupon_id == coupon.id && b.batch_order_id != bills[0].batch_order_id && !string.IsNullOrEmpty(b.pay_time)))
+            if (coupon != null && coupon.status != 0)
                 return Store.Reply(null, 0, "优惠券不可用");
             if (store.Balances.GetValueOrDefault(me.user_id) < total)
                 return Store.Reply(null, -2, "余额不足");
