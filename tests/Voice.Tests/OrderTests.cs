@@ -433,7 +433,7 @@ namespace Voice.Tests
                 var cut = fixture.Store.Bargains.Single(b => b.user_id == me.user_id).Cuts.Single();
                 money = cut.money;
                 Assert.Equal((friend.user_id, true), (cut.user_id, cut.coupon_taken));
-                Assert.Contains(cut.money.ToString("0.00"), popup);
+                Assert.Matches($@"\n  label: 你帮 {me.nick_name} 砍了 {cut.money:0.00}\r?\n", popup);
                 Assert.Equal(cut.money, fixture.Store.Coupons.Single(c => c.user_id == friend.user_id).money);
             }
 
