@@ -86,6 +86,7 @@ namespace Voice
             // MainPage has to be a NavigationPage before the checks below, because the bind-phone
             // and profile pages are pushed onto it and leave the main tabs underneath.
             MainPage = new NavigationPage(new MainTabbedPage());
+            bool sessionExpired = false;
             // A saved session is restored only when the stored access token is longer than 10
             // characters and both the login row and the user-info row exist.
             if ((Settings.AccessToken.Length > 10 && userLoginDB != null && userInfoDB != null))
@@ -103,6 +104,7 @@ namespace Voice
                     else
                     {
                         userLoginStateRecorde.IsAutoLoginApp = false;
+                        sessionExpired = true;
                         db.SetUserLoginStateRecordeTable(userLoginStateRecorde, c => c.ID == userInfoDB.user_id, true, true);
                         // DestoryXGPush reads the push token from the stored login row, so it has
                         // to run before db.Logout.
@@ -124,9 +126,9 @@ namespace Voice
                 }
 
             }
-            // This runs whether or not the restore block ran. A non-blank stored token always
-            // overwrites Settings.AccessToken and rebinds push.
-            if (userLoginDB != null && !string.IsNullOrWhiteSpace(userLoginDB.token))
+            // This runs whether or not the restore block ran, unless the saved login expired
+            // above. A non-blank stored token then overwrites Settings.AccessToken and rebinds push.
+            if (!sessionExpired && userLoginDB != null && !string.IsNullOrWhiteSpace(userLoginDB.token))
             {
                 Settings.AccessToken = userLoginDB.token;
                 SetupXGPush();
