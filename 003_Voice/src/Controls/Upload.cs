@@ -61,10 +61,12 @@ namespace Voice.Controls
             {
                 Console.WriteLine("Failed with error code: {0}; Error info: {1}. \nRequestID:{2}\tHostID:{3}",
                 ex.ErrorCode, ex.Message, ex.RequestId, ex.HostId);
+                throw;
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Failed with error info: {0}", ex.Message);
+                throw;
             }
         }
 
@@ -176,9 +178,9 @@ namespace Voice.Controls
                         {
                             if (putObjectResult.ETag.Length > 0)
                             {
-                                // Host is joined here with no separator, unlike the overload that
-                                // takes an object name.
-                                return CDNSettingDataInfo.Host + file_name;
+                                // Host is joined here with one slash, whether or not it ends in
+                                // one.
+                                return CDNSettingDataInfo.Host.TrimEnd('/') + "/" + file_name;
                             }
                         }
                     }
@@ -192,7 +194,7 @@ namespace Voice.Controls
                     {
                         if (putObjectResult.ETag.Length > 0)
                         {
-                            return CDNSettingDataInfo.Host + file_name;
+                            return CDNSettingDataInfo.Host.TrimEnd('/') + "/" + file_name;
                         }
                     }
                 }
@@ -249,7 +251,7 @@ namespace Voice.Controls
                 {
                     if (putObjectResult.ETag.Length > 0)
                     {
-                        return CDNSettingDataInfo.Host + file_name;
+                        return CDNSettingDataInfo.Host.TrimEnd('/') + "/" + file_name;
                     }
                 }
                 stream.Close();
