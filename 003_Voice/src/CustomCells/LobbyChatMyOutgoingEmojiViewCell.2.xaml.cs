@@ -135,7 +135,8 @@ namespace Voice.CustomCells
                 Margin = new Thickness(0, 0, 4, 0),
                 VerticalOptions = LayoutOptions.Center,
                 CornerRadius = 8,
-                HeightRequest = 16
+                HeightRequest = 16,
+                IsVisible = false
             };
             roleFrame.SetBinding(VisualElement.BackgroundColorProperty, "UserRoleBackgroundColor");
             roleFrame.Triggers.Add(CreateTrigger(typeof(Frame), "UserRoleName", "主持", VisualElement.IsVisibleProperty, true));
