@@ -38,6 +38,7 @@ namespace Voice.CustomCells
                     Command = this.MenuItemToChatDeleteCommand,
                     CommandParameter = this.BindingContext,
                 };
+                new_item.SetBinding(MenuItem.CommandParameterProperty, ".");
                 this.ContextActions.Add(new_item);
             }
         }
