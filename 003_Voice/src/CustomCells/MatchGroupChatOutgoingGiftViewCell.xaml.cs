@@ -22,7 +22,8 @@ namespace Voice.CustomCells
             // The delete context action is added only on WPF.
             if (Device.RuntimePlatform == Device.WPF)
             {
-                var deleteChat = new MenuItem() { Text = "删除", Command = MenuItemToChatDeleteCommand, CommandParameter = this.BindingContext };
+                var deleteChat = new MenuItem() { Text = "删除", Command = MenuItemToChatDeleteCommand };
+                deleteChat.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
                 this.ContextActions.Add(deleteChat);
             }
         }
