@@ -22,7 +22,8 @@ namespace Voice.CustomCells
 #pragma warning restore CS0618 // 类型或成员已过时
             {
                 //添加上下文
-                MenuItem del = new MenuItem() { Text = "删除", Command = MenuItemToChatDeleteCommand, CommandParameter = this.BindingContext };
+                MenuItem del = new MenuItem() { Text = "删除", Command = MenuItemToChatDeleteCommand };
+                del.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
                 this.ContextActions.Add(del);
             }
         }
