@@ -21,13 +21,16 @@ namespace Voice.CustomCells
             base.OnBindingContextChanged();
             if (BindingContext != null)
             {
-                var messageData = ((OrderChatMessageViewModel)this.BindingContext).MessageData;
+                var viewModel = (OrderChatMessageViewModel)this.BindingContext;
+                var messageData = viewModel.MessageData;
                 if (messageData.Content.Type.Equals("BODY_TYPE_NUMBEREMOJI_MESSAGE"))
                 {
                     // The animation source is set 3000 ms after binding, and only for number-emoji
                     // messages; other message types leave both image views unset.
-                    Task.Delay(3000).ContinueWith(t =>
+                    Task.Delay(3000).ContinueWith(t => Device.BeginInvokeOnMainThread(() =>
                     {
+                        if (!ReferenceEquals(BindingContext, viewModel))
+                            return;
                         // Only one of the two image views is filled: gif_wpf on WPF, gif_m on
                         // every other platform.
                         if (Device.RuntimePlatform == "WPF")
@@ -38,7 +41,7 @@ namespace Voice.CustomCells
                         {
                             gif_m.Source = messageData.Content.Gift_extra;
                         }
-                    });
+                    }));
                 }
             }
         }
