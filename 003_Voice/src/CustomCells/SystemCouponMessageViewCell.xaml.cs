@@ -94,9 +94,9 @@ namespace Voice.CustomCells
         {
             try
             {
-                // This lookup goes three parents up, while delete and appearing go four. It must
+                // This lookup goes four parents up, like delete and appearing. It must
                 // match this cell's actual depth in the tree or the page is null.
-                var InfoPage = (this.Parent.Parent.Parent as SystemMsgsPage);
+                var InfoPage = (this.Parent.Parent.Parent.Parent as SystemMsgsPage);
                 var MessageData = (SystemMessageViewModel)arg;
                 if (InfoPage != null)
                 {
@@ -126,10 +126,10 @@ namespace Voice.CustomCells
         {
             try
             {
-                var InfoPage = (this.Parent.Parent.Parent as SystemMsgsPage);
-                // The cast only checks the argument's type; the group itself is not used
+                var InfoPage = (this.Parent.Parent.Parent.Parent as SystemMsgsPage);
+                // The group itself is not used
                 // afterwards.
-                var SystemMessageGroupViewModel = (SystemMsgsViewModel.SystemMessageGroupViewModel)arg;
+                var SystemMessageGroupViewModel = arg as SystemMsgsViewModel.SystemMessageGroupViewModel;
                 if (InfoPage != null)
                 {
                     InfoPage.SetTopBarVisible(true);
