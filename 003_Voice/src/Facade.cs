@@ -121,6 +121,10 @@ namespace Voice
             {
                 throw new Exception(ex.Message);
             }
+            finally
+            {
+                response.Close();
+            }
         }        
     }
 
@@ -130,6 +134,7 @@ namespace Voice
         private string AUDIO_WAV = string.Empty;
         private string AUDIO_MP3 = string.Empty;
         private string TipoVoz = string.Empty;
+        private Exception ErroFala;
 
         private static string CaminhoTemp(string fileName, string extensao)
         {
@@ -193,15 +198,19 @@ namespace Voice
 
             // Synthesis runs on its own thread, and the caller polls it instead of speaking on the
             // COM calling thread.
+            ErroFala = null;
             Thread soundThread = new Thread(new ParameterizedThreadStart(DoSpeech));
             soundThread.Start(word);
 
             Debug.Print("Speak - 6");
 
             // Speak blocks here until the worker thread ends, so the WAV and MP3 exist before the
-            // COM caller returns. An exception inside DoSpeech is not passed back to this loop.
+            // COM caller returns. An exception inside DoSpeech is rethrown here after the thread ends.
             while (soundThread.IsAlive)
                 Thread.Sleep(1000);
+
+            if (ErroFala != null)
+                throw ErroFala;
         }
 
         private void DoSpeech(object Text)
@@ -246,7 +255,7 @@ namespace Voice
             }
             catch (Exception Ex)
             {
-                throw Ex;
+                ErroFala = Ex;
             }
 
         }
