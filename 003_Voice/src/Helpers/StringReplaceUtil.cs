@@ -27,7 +27,7 @@ namespace Voice.Helpers
             if ( length <=1) {
                 result = "*";
             } else if (length == 2) {
-                string regular = "(?<=\\d{0})\\d(?=\\d{1})";
+                string regular = "(?<=\\w{0})\\w(?=\\w{1})";
                 result = replaceAction(userName, regular);
 
             } else if (length >= 3 && length <=6) {
@@ -36,16 +36,16 @@ namespace Voice.Helpers
                 string regular = "(?<=\\w{1})\\w(?=\\w{1})";
                 result = replaceAction(userName,regular);
             } else if (length == 7) {
-                string regular = "(?<=\\d{1})\\d(?=\\d{2})";
+                string regular = "(?<=\\w{1})\\w(?=\\w{2})";
                 result = replaceAction(userName, regular);
             }else if (length == 8) {
-                string regular = "(?<=\\d{2})\\d(?=\\d{2})";
+                string regular = "(?<=\\w{2})\\w(?=\\w{2})";
                 result = replaceAction(userName, regular);
             }else if (length == 9) {
-                string regular = "(?<=\\d{2})\\d(?=\\d{3})";
+                string regular = "(?<=\\w{2})\\w(?=\\w{3})";
                 result = replaceAction(userName, regular);
             }else if (length == 10) {
-                string regular = "(?<=\\d{3})\\d(?=\\d{3})";
+                string regular = "(?<=\\w{3})\\w(?=\\w{3})";
                 result = replaceAction(userName, regular);
             }else if(length >= 11)  {
                 // Eleven or more: keep 3 in front, 4 at the end, e.g. "13812345678" becomes
