@@ -56,12 +56,12 @@ namespace Voice
 
 				// Runs on a continuation after 600 ms, so the status goes back to default as soon
 				// as Execute returns.
-				Task.Delay(600).ContinueWith(t =>
+				Task.Delay(600).ContinueWith(t => Device.BeginInvokeOnMainThread(() =>
 				{
 					Console.WriteLine("------ItemAppearing: begin load more--------");
 					LoadMoreCommand.Execute(null);
 					LoadStatus = LoadMoreStatus.StatusDefault;
-				});
+				}));
 			}
 		}
 
