@@ -950,7 +950,11 @@ namespace Voice.Models
 
         public UserSystemMessageDB(Message Message) : base(Message)
         {
-
+            if (Message is UserSystemMessageData)
+            {
+                execute = ((UserSystemMessageData)Message).Execute;
+                execute_result = ((UserSystemMessageData)Message).Execute_result;
+            }
         }
 
         public new UserSystemMessageData ToMessage()
