@@ -330,7 +330,7 @@ namespace Voice.Models
             CheckTable(typeof(SettingTable));//检查表格
             CheckTableInfo<SettingTable>("IsOrderPush", ColumnType.integer);
 
-            if (GetSettingTable(UserId) != null)
+            if (GetSettingTable(UserId ?? Settingrinfo?.ID) != null)
             {
                 lock (objLock)
                 {
@@ -1829,7 +1829,7 @@ namespace Voice.Models
                 {
                     sqliteConn.CreateTable<TimelineDB>();
                 }
-                return sqliteConn.Table<TimelineDB>().FirstOrDefault().timeline;
+                return sqliteConn.Table<TimelineDB>().FirstOrDefault()?.timeline ?? 0;
             }
         }
         /// <summary>
@@ -2064,7 +2064,7 @@ namespace Voice.Models
                 {
                     sqliteConn = new SQLiteConnection(dbPath);
                 }
-                if (sqliteConn.GetTableInfo(KeyWordTable).Count == 0)
+                if (sqliteConn.GetTableInfo(typeof(ChatRoomListDB).Name).Count == 0)
                 {
                     sqliteConn.CreateTable<ChatRoomListDB>();
                 }
@@ -2087,7 +2087,7 @@ namespace Voice.Models
                 {
                     sqliteConn = new SQLiteConnection(dbPath);
                 }
-                if (sqliteConn.GetTableInfo(KeyWordTable).Count == 0)
+                if (sqliteConn.GetTableInfo(typeof(ChatRoomListDB).Name).Count == 0)
                 {
                     sqliteConn.CreateTable<ChatRoomListDB>();
                 }
@@ -2107,7 +2107,7 @@ namespace Voice.Models
                 {
                     sqliteConn = new SQLiteConnection(dbPath);
                 }
-                if (sqliteConn.GetTableInfo(KeyWordTable).Count == 0)
+                if (sqliteConn.GetTableInfo(typeof(ChatRoomListDB).Name).Count == 0)
                 {
                     sqliteConn.CreateTable<ChatRoomListDB>();
                 }
@@ -2128,7 +2128,7 @@ namespace Voice.Models
                 {
                     sqliteConn = new SQLiteConnection(dbPath);
                 }
-                if (sqliteConn.GetTableInfo(UserInfoTable).Count == 0)
+                if (sqliteConn.GetTableInfo(typeof(ChatRoomListDB).Name).Count == 0)
                 {
                     sqliteConn.CreateTable<ChatRoomListDB>();
                 }
