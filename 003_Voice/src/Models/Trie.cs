@@ -224,11 +224,16 @@ namespace Voice.Models
                     // A word may not start on a skip character.
                     if (IsSkipChar(c))
                         continue;
+                    if (checkNode.IsEnd)
+                    {
+                        checkNode.WordEndAt = index;
+                        backupNode = checkNode;
+                    }
                     CheckWord(word, index);
 
                     // A letter match must also end on a word boundary, so a banned English word
                     // inside a longer word stays.
-                    if (backupNode.IsEnd && backupNode.WordEndAt > 0 && (isEnglishChar || IsWordEnd(word, backupNode.WordEndAt)))
+                    if (backupNode.IsEnd && backupNode.WordEndAt >= 0 && (isEnglishChar || IsWordEnd(word, backupNode.WordEndAt)))
                     {
                         for (int j = index; j <= backupNode.WordEndAt; j++)
                         {
