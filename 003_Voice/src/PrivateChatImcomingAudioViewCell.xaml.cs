@@ -36,14 +36,14 @@ namespace Voice
 
             if (Device.RuntimePlatform == Device.WPF)
             {
-                // The delete menu is added only on WPF. BindingContext is read while the cell is
-                // being built, before any binding is applied.
+                // The delete menu is added only on WPF. The parameter follows the cell's
+                // BindingContext once the list assigns it.
                 MenuItem c_delete = new MenuItem
                 {
                     Text = "删除",
-                    Command = MenuItemToChatDeleteCommand,
-                    CommandParameter = this.BindingContext
+                    Command = MenuItemToChatDeleteCommand
                 };
+                c_delete.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
                 this.ContextActions.Add(c_delete);
             }
         }
