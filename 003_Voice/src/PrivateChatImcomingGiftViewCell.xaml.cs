@@ -25,7 +25,8 @@ namespace Voice
             // The delete context action is added only when running on WPF.
             if (Device.RuntimePlatform == "WPF")
             {
-                MenuItem Delete = new MenuItem { Text = "删除", Command = this.MenuItemToChatDeleteCommand, CommandParameter = this.BindingContext };
+                MenuItem Delete = new MenuItem { Text = "删除", Command = this.MenuItemToChatDeleteCommand };
+                Delete.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
                 ContextActions.Add(Delete);
             }
         }
