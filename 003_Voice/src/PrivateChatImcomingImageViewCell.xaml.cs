@@ -21,9 +21,9 @@ namespace Voice
                 MenuItem mi4 = new MenuItem()
                 {
                     Text = "删除",
-                    Command = MenuItemToChatDeleteCommand,
-                    CommandParameter = BindingContext
+                    Command = MenuItemToChatDeleteCommand
                 };
+                mi4.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
                 ContextActions.Add(mi4);
             }
         }
