@@ -20,8 +20,8 @@ namespace Voice
                 {
                     Text = "删除",
                     Command = MenuItemToChatDeleteCommand,
-                    CommandParameter = BindingContext,
                 };
+                MenuItemToChatDelete.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
                 ContextActions.Add(MenuItemToChatDelete);
             }
         }
