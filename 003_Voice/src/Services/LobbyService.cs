@@ -353,9 +353,9 @@ namespace Voice.Services
             Lobby cs = new Lobby();
             if (forceRefresh && IsConnected)
             {
-                // hpd_ids, friends and desc are placed into the path without escaping, so a slash
+                // hpd_ids and friends are placed into the path without escaping, so a slash
                 // or other reserved character in them changes the route the server sees.
-                var json = await client.GetStringAsync($"lobby/sendorder/lobby_id/{lobby_id}/hb_id/{hb_id}/hpd_ids/{hpd_ids}/price_min/{price_min}/price_max/{price_max}/sex/{sex}/friends/{friends}/desc/{desc}");
+                var json = await client.GetStringAsync($"lobby/sendorder/lobby_id/{lobby_id}/hb_id/{hb_id}/hpd_ids/{hpd_ids}/price_min/{price_min}/price_max/{price_max}/sex/{sex}/friends/{friends}/desc/{Uri.EscapeDataString(desc ?? "")}");
 
                 cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
@@ -376,9 +376,9 @@ namespace Voice.Services
             LobbyData cs_data;
             if (forceRefresh && IsConnected)
             {
-                // lobby_id is accepted but is not part of this request; the string arguments go
-                // into the path without escaping.
-                var json = await client.GetStringAsync($"lobby/systemorder/hb_id/{hb_id}/hpd_ids/{hpd_ids}/price_min/{price_min}/price_max/{price_max}/sex/{sex}/desc/{desc}/refresh/{refresh}");
+                // lobby_id is accepted but is not part of this request; desc is escaped, the other
+                // string arguments go into the path without escaping.
+                var json = await client.GetStringAsync($"lobby/systemorder/hb_id/{hb_id}/hpd_ids/{hpd_ids}/price_min/{price_min}/price_max/{price_max}/sex/{sex}/desc/{Uri.EscapeDataString(desc ?? "")}/refresh/{refresh}");
 
                 cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
