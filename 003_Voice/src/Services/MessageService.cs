@@ -704,7 +704,7 @@ namespace Voice.Services
                 // Block and unblock notices only update the local black table and return early.
                 // They are never stored as messages and never broadcast. Extra carries the other
                 // user's id and is read with int.Parse, so it must be a plain decimal integer.
-                if(messageData.Content.Title.Equals("blacked"))
+                if(messageData.Content.Title == "blacked")
                 {
                     sqlDB.SetOrUpdateBlackTableMethod(new Models.SetBlackTable()
                     {
@@ -713,7 +713,7 @@ namespace Voice.Services
                     }, false);
                     return;
                 }
-                else if(messageData.Content.Title.Equals("unblacked"))
+                else if(messageData.Content.Title == "unblacked")
                 {
                     sqlDB.SetOrUpdateBlackTableMethod(new Models.SetBlackTable()
                     {
