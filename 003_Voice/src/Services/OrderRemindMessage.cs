@@ -47,9 +47,9 @@ namespace Voice.Services
 		public OrderRemindMessage()
 		{
 			UserInfo = new SqlDB().GetUserInfo();
-			// The offset is fetched in the background, so messages built right after construction
-			// may still use -999999 as the offset.
-			Task.Run(async () =>
+			// The offset is fetched in the background; the senders wait for this fetch before
+			// stamping messages.
+			OffsetTask = Task.Run(async () =>
 			{
 				if (ClientTimeSubtractServerTime == -999999)
 				{
@@ -62,6 +62,7 @@ namespace Voice.Services
 			});
 		}
 		UserInfoDB UserInfo;
+		Task OffsetTask;
 
 		//发送“隐藏命令”消息
 		async Task<bool> SendHiddenCommandMessageToFriend(MessageData messageData)
@@ -321,6 +322,7 @@ namespace Voice.Services
 			}
 			// Unlike the other public senders, this does not check UserInfo for null before
 			// reading it.
+			try { await OffsetTask; } catch (Exception) { }
 			var NameAvatar = await GetUserNameAvatar(Convert.ToInt32(To_Users));
 			MessageData MData = new MessageData(new Message
 			{
@@ -406,6 +408,7 @@ namespace Voice.Services
 			{
 				return false;
 			}
+			try { await OffsetTask; } catch (Exception) { }
 			var godAvatar = await GetUserNameAvatar(Convert.ToInt32(toUser));
 			// Either message half is sent only when its title or content is non-empty, so empty
 			// strings suppress that side.
@@ -476,6 +479,7 @@ namespace Voice.Services
 		{
 			// Split never returns an empty array, so the length check does not catch "" input;
 			// empty or "0" entries are skipped instead.
+			try { await OffsetTask; } catch (Exception) { }
 			var ArrayToUsers = To_Users.Split(',');
 			if (ArrayToUsers.Length == 0)
 			{
