@@ -238,16 +238,15 @@ namespace Voice.Services
             return false;
         }
         /// <summary>
-        /// Every argument, including the free-text friends and desc, is formatted straight into
-        /// path segments. A value that holds a slash or other reserved characters changes the path
-        /// the server sees.
+        /// Every argument is formatted into path segments. The free-text friends and desc are
+        /// escaped first, so reserved characters in them stay within their own segment.
         /// </summary>
         public async Task<bool> SendOrderAsync(int room_id, int hb_id, string hpd_ids, int price_min, int price_max, int sex, string friends, string desc, bool forceRefresh = false)
         {
             var items = new Room();
             if (forceRefresh && IsConnected)
             {
-                var json = await client.GetStringAsync(string.Format("room/sendorder/room_id/{0}/hb_id/{1}/hpd_ids/{2}/price_min/{3}/price_max/{4}/sex/{5}/friends/{6}/desc/{7}", room_id, hb_id, hpd_ids, price_min, price_max, sex, friends, desc));
+                var json = await client.GetStringAsync(string.Format("room/sendorder/room_id/{0}/hb_id/{1}/hpd_ids/{2}/price_min/{3}/price_max/{4}/sex/{5}/friends/{6}/desc/{7}", room_id, hb_id, hpd_ids, price_min, price_max, sex, Uri.EscapeDataString(friends ?? ""), Uri.EscapeDataString(desc ?? "")));
                 items = await Task.Run(() => JsonConvert.DeserializeObject<Room>(json));
             }
             if (items.code == 1)
@@ -264,7 +263,7 @@ namespace Voice.Services
             var items = new Room();
             if (forceRefresh && IsConnected)
             {
-                var json = await client.GetStringAsync(string.Format("room/systemorder/hb_id/{0}/hpd_ids/{1}/price_min/{2}/price_max/{3}/sex/{4}/desc/{5}/refresh/{6}", hb_id, hpd_ids, price_min, price_max, sex, desc, refresh));
+                var json = await client.GetStringAsync(string.Format("room/systemorder/hb_id/{0}/hpd_ids/{1}/price_min/{2}/price_max/{3}/sex/{4}/desc/{5}/refresh/{6}", hb_id, hpd_ids, price_min, price_max, sex, Uri.EscapeDataString(desc ?? ""), refresh));
                 items = await Task.Run(() => JsonConvert.DeserializeObject<Room>(json));
             }
             RoomData roomdata = new RoomData();
