@@ -178,7 +178,7 @@ namespace Voice.Services
 		}
 
 		public UserInfoDB userinfo;
-		private string tk;
+		private string tk = "";
 
 		public UserService()
 		{
@@ -1497,7 +1497,7 @@ namespace Voice.Services
 
 			if (forceRefresh && IsConnected)
 			{
-				var json = await client.GetStringAsync("user/setpassword?" + "password=" + password + "&code=" + code + "&token=" + tk);
+				var json = await client.GetStringAsync("user/setpassword?" + "password=" + WebUtility.UrlEncode(password) + "&code=" + code + "&token=" + tk);
 				datas = await Task.Run(() => JsonConvert.DeserializeObject<Base>(json));
 			}
 			if (datas.code == 1)
@@ -1525,7 +1525,7 @@ namespace Voice.Services
 
 			if (forceRefresh && IsConnected)
 			{
-				var json = await client.GetStringAsync("user/setnewpassword?" + "mobile=" + mobile + "&password=" + password + "&code=" + code + "&token=" + tk);
+				var json = await client.GetStringAsync("user/setnewpassword?" + "mobile=" + mobile + "&password=" + WebUtility.UrlEncode(password) + "&code=" + code + "&token=" + tk);
 				datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseInt>(json));
 			}
 			if (datas.code == 1)
@@ -1585,7 +1585,7 @@ namespace Voice.Services
 
 			if (forceRefresh && IsConnected)
 			{
-				var json = await client.GetStringAsync("user/changemobile?" + "password=" + password + "&code=" + code + "&token=" + tk);
+				var json = await client.GetStringAsync("user/changemobile?" + "password=" + WebUtility.UrlEncode(password) + "&code=" + code + "&token=" + tk);
 				datas = await Task.Run(() => JsonConvert.DeserializeObject<Base>(json));
 			}
 			if (datas.code == 1)
@@ -2361,7 +2361,7 @@ namespace Voice.Services
 			{
 				UserInfoData uif = datas.data.userinfo;
 				SetClientUserInfo(datas.data);
-				if (uif.user_name.Length == 0)
+				if (string.IsNullOrEmpty(uif.user_name))
 				{
 
 					MessagingCenter.Send<BindAccountPage, string>(new BindAccountPage(), "weixinbind", "success");
@@ -3207,7 +3207,7 @@ namespace Voice.Services
 
 			if (forceRefresh && IsConnected)
 			{
-				var json = await client.GetStringAsync($"user/edituserskillswitch?isavailable={isavailable}");
+				var json = await client.GetStringAsync($"user/edituserskillswitch?hobby_id={hobby_id}&isavailable={isavailable}");
 				datas = await Task.Run(() => JsonConvert.DeserializeObject<Base>(json));
 			}
 			if (datas.code == 1)
