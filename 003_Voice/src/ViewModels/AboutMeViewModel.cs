@@ -88,7 +88,16 @@ namespace Voice.ViewModels
         {
             SubFounds = new ObservableCollection<UserDynamicData>();
             DataStore = new Services.UserService();
-            GetUserCommand = new Command(async () => await GetUserInfoCommand());
+            GetUserCommand = new Command(async () =>
+            {
+                try
+                {
+                    await GetUserInfoCommand();
+                }
+                catch (Exception)
+                {
+                }
+            });
             SetFocusCommand = new Command(async () => await SetUserFocusCommand());
             SubFoundCommand = new Command(async () => await SubRecommendCommand());
             IsFocusedCommand = new Command(async () => await IsUserFocusedCommand());
@@ -207,8 +216,8 @@ namespace Voice.ViewModels
         }
 
         /// <summary>
-        /// Unlike the other commands, this one rethrows its failures to the caller instead of
-        /// swallowing them.
+        /// Unlike the other commands, this one rethrows its failures to the caller;
+        /// GetUserCommand catches them.
         /// </summary>
         private async Task GetUserInfoCommand()
         {
@@ -271,9 +280,9 @@ namespace Voice.ViewModels
                 }
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                throw ex;
+                throw;
             }
             finally
             {
