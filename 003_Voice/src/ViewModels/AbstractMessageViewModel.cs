@@ -104,11 +104,11 @@ namespace Voice.ViewModels
                 if (tmpTimeZoneInfo == null)
                     tmpTimeZoneInfo = TimeZoneInfo.CreateCustomTimeZone("Asia/Shanghai", TimeSpan.FromHours(8), "Asia/Shanghai", "CST");
             }
-            // The epoch is adjusted and then 8 hours are added on top. For example, Create_time 0
-            // gives a base of 1970-01-01 08:00 before any local conversion.
-            DateTime resultTime = TimeZoneInfo.ConvertTime(new DateTime(1970, 1, 1, 0, 0, 0), tmpTimeZoneInfo).AddSeconds(tmpMessageData.Create_time + 8 * 3600);
+            // The seconds are added to the UTC epoch and the result is expressed in UTC+8. For
+            // example, Create_time 0 gives 1970-01-01 08:00 before any local conversion.
+            DateTime resultTime = TimeZoneInfo.ConvertTime(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(tmpMessageData.Create_time), tmpTimeZoneInfo);
             if (!TimeZoneInfo.Local.HasSameRules(tmpTimeZoneInfo))
-                resultTime = TimeZoneInfo.ConvertTime(resultTime, TimeZoneInfo.Local);
+                resultTime = TimeZoneInfo.ConvertTime(resultTime, tmpTimeZoneInfo, TimeZoneInfo.Local);
             string alias_time;
             DateTime nowTime = DateTime.Today;
             // Same day shows "HH:mm", the previous day is labelled as yesterday, and other days
