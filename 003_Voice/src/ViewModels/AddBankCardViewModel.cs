@@ -104,7 +104,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                MessagingCenter.Send<AddBankCardViewModel, bool>(this, "setresult", false);
             }
             finally
             {
