@@ -63,7 +63,11 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                IsBusy = false;
+                if (IsSaveAdolescentPwd != null)
+                {
+                    IsSaveAdolescentPwd(false);
+                }
             }
             finally
             {
