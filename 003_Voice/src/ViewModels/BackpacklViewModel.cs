@@ -169,9 +169,9 @@ namespace Voice.ViewModels
             try
             {
                 // Stops once the pages fetched so far cover the total count. For example, with
-                // count 45 and page size 20, the check on index 2 is 45 <= 60, so loading stops.
+                // count 45 and page size 20, the check on index 3 is 45 <= 60, so loading stops.
                 // Before the first response the count is 0, so the check is skipped.
-                if (Count_RewardBills != 0 && Count_RewardBills <= (PageIndex_RewardBills + 1) * PageSize)
+                if (Count_RewardBills != 0 && Count_RewardBills <= PageIndex_RewardBills * PageSize)
                 {
                     IsBusy = false;
                     CanLoadMore = false;
