@@ -7,7 +7,7 @@ using Xamarin.Forms;
 namespace Voice.ViewModels
 {
     /// <summary>
-    /// Fields are set by the page before a command runs; coderes keeps its previous value if the
+    /// Fields are set by the page before a command runs; coderes is set to false if the
     /// save throws.
     /// </summary>
     public class BigGodDatumViewModel : BaseViewModel
@@ -44,7 +44,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                coderes = false;
             }
             finally
             {
@@ -67,7 +67,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                coderes = false;
             }
             finally
             {
