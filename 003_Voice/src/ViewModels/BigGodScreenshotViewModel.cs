@@ -164,7 +164,7 @@ namespace Voice.ViewModels
             }
         }
         /// <summary>
-        /// Sets coderes to 1 on success, 0 on failure; a thrown error leaves the previous value.
+        /// Sets coderes to 1 on success, 0 on failure or a thrown error.
         /// </summary>
         private async Task SaveUserHobbyImgCommand()
         {
@@ -182,7 +182,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                coderes = 0;
             }
             finally
             {
@@ -209,7 +209,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                coderes = 0;
             }
             finally
             {
