@@ -116,6 +116,8 @@ namespace Voice.ViewModels
             }
             catch (Exception)
             {
+                IsBusy = false;
+                MessagingCenter.Send(this, "CSINROOM_SUCCESS",0);
             }
             finally
             {
