@@ -338,6 +338,8 @@ namespace Voice.ViewModels
                 }
             catch (Exception ex)
                 {
+                Settings.HasEnjoyRoom = 0;
+                MessagingCenter.Send(this, "ROOM_IS_NULL");
 
                 }
             finally
@@ -548,6 +550,7 @@ namespace Voice.ViewModels
 
             //更新待麦列表 
             ObservableCollection<Seat> Wait_tem = new ObservableCollection<Seat>(Waits);
+            Wait_tem.ForEach(m => m.user = null);
             int index = 0;
             RoomQueue.ForEach(n =>
             {
@@ -863,6 +866,7 @@ namespace Voice.ViewModels
                     AgoraService.Current.onStreamMessageReceive -= onStreamMessageReceive;
                     AgoraService.Current.onConnectionNetWorkStateChanged -= onConnectionNetWorkStateChanged;
                     AgoraService.Current.onAudioVolumeIndication -= onAudioVolumeIndication;
+                    AgoraService.Current.onMyAudioVolumeIndication -= onMyAudioVolumeIndication;
 
                     AgoraService.Current.LeaveChannel();
                     }
@@ -903,6 +907,7 @@ namespace Voice.ViewModels
                 Helper.ClearAllEvents(AgoraService.Current, "onStreamMessageReceive");
                 Helper.ClearAllEvents(AgoraService.Current, "onConnectionNetWorkStateChanged");
                 Helper.ClearAllEvents(AgoraService.Current, "onAudioVolumeIndication");
+                Helper.ClearAllEvents(AgoraService.Current, "onMyAudioVolumeIndication");
                 //初始化事件
                 AgoraService.Current.JoinChannelSuccess += OnJoinChannelSuccess;
                 AgoraService.Current.OnDisconnected += OnDisconnected;
@@ -959,7 +964,8 @@ namespace Voice.ViewModels
             {
             if (speakers.FindIndex(a => a.Trim() == "1") == 0)
                 {
-                SpeakersMy.Add(UserData.user_id.ToString());
+                if (!SpeakersMy.Contains(UserData.user_id.ToString()))
+                    SpeakersMy.Add(UserData.user_id.ToString());
                 }
             else
                 {
@@ -1171,6 +1177,7 @@ namespace Voice.ViewModels
                             Pop_frame = this.userdata.pop_frame,
                             Pop_back_color = this.userdata.pop_back_color,
                             Pop_border_color = this.userdata.pop_border_color,
+                            Create_time = (int)Helper.GetUnixTimeFromDateTime(DateTime.Now) - (int)(ClientTimeSubtractServerTime / 1000),
                             };
                         }
                     OrderChatMessageViewModel.MergeRoleNameplate(message, ToRoleNameplate(MyRoomQueueData), ToRoleNameplate(To_User));
@@ -1257,7 +1264,7 @@ namespace Voice.ViewModels
                     {
                     var NewMessage = DistinguishMessage(message);
                     if (NewMessage != null)
-                        SendOrderChatMessageToClient(NewMessage);
+                        Device.BeginInvokeOnMainThread(() => SendOrderChatMessageToClient(NewMessage));
                     }
             });
             }
@@ -1480,7 +1487,7 @@ namespace Voice.ViewModels
                         {
                         var NewMessage = DistinguishMessage(Item);
                         if (NewMessage != null)
-                            ChatMessages.Insert(0, NewMessage);
+                            Device.BeginInvokeOnMainThread(() => ChatMessages.Insert(0, NewMessage));
                         }
                     }
                 catch (Exception e)
@@ -1508,7 +1515,7 @@ namespace Voice.ViewModels
                     {
                     if (Message.Room == (Room.room_id + ""))
                         {
-                        if (Message.User_id != Room.cs.user_id && !Message.User_id.ToString().Equals("1000"))
+                        if ((Room.cs == null || Message.User_id != Room.cs.user_id) && !Message.User_id.ToString().Equals("1000"))
                             return;
 
                         if (Message.To_user_id >= 0 && Message.To_user_id != UserData.user_id) //非特定用户发送的指令，刷新数据
@@ -1516,7 +1523,8 @@ namespace Voice.ViewModels
                             getRoomQueueCommand.Execute(false);
                             return;
                             }
-                        MessageCommandType command = (MessageCommandType)Enum.Parse(typeof(MessageCommandType), Message.Content.Content);
+                        if (!Enum.TryParse(Message.Content.Content, out MessageCommandType command))
+                            return;
                         switch (command)
                             {
                             case MessageCommandType.Mute:
@@ -1671,7 +1679,7 @@ namespace Voice.ViewModels
                         To_user_name = "",
                         Content = new MessageBody { Content = command.Command.ToString(), Type = MessageService.MESSAGE_TYPE_COMMAND_MESSAGE },
                         Msg_type = MessageService.MESSAGE_TYPE_HIDDEN,
-                        Room = Room_ID + "",
+                        Room = Room.room_id + "",
                         Create_time = (int)Helper.GetUnixTimeFromDateTime(DateTime.Now) - (int)(ClientTimeSubtractServerTime / 1000),
                         };
 
