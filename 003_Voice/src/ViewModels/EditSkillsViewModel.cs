@@ -199,7 +199,10 @@ namespace Voice.ViewModels
 
             if (Device.OS == TargetPlatform.Android)
             {
-                Result = new Tuple<Stream, string>(null, fileImageSource.ToString().Replace("File: ", ""));
+                if (fileImageSource != null)
+                {
+                    Result = new Tuple<Stream, string>(null, fileImageSource.ToString().Replace("File: ", ""));
+                }
             }
             else
             {
@@ -270,6 +273,10 @@ namespace Voice.ViewModels
                 else
                 {
                     var markId = await ImagePickerService();
+                    if (markId == null)
+                    {
+                        return;
+                    }
                     // A non-empty path means the Android branch ran, so the file is uploaded by
                     // path. Otherwise the stream is uploaded.
                     if (!markId.Item2.Equals(""))
@@ -284,9 +291,12 @@ namespace Voice.ViewModels
 
                 // Three places receive the new URL: listeners on this view model, MyHobby (so a
                 // later save can read it), and listeners keyed on a fresh EditSkillsPage instance.
-                // MyHobby must already be loaded, or this line throws.
+                // If MyHobby isn't loaded yet, it is skipped.
                 MessagingCenter.Send(this, "AddImage", file_path_res);
-                MyHobby.hobby_img = file_path_res;
+                if (MyHobby != null)
+                {
+                    MyHobby.hobby_img = file_path_res;
+                }
 
                 MessagingCenter.Send(new EditSkillsPage(), "ImagePath", file_path_res);
             }
