@@ -45,6 +45,8 @@ namespace Voice.ViewModels
         async Task RefreshItemsAsync()
         {
             IsRefreshing = true;
+            try
+            {
 
             // Keeps the refresh indicator showing for RefreshDuration (2) seconds before the fetch
             // starts.
@@ -67,8 +69,15 @@ namespace Voice.ViewModels
             // Page 0 is now loaded, so the next page to request is 1.
             pageindex++;
 
-            // If the fetch throws, this line is never reached and IsRefreshing stays true.
-            IsRefreshing = false;
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                // Runs even if the fetch throws, so the refresh indicator always stops.
+                IsRefreshing = false;
+            }
             
 
         }
