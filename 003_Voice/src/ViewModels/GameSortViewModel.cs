@@ -63,12 +63,14 @@ namespace Voice.ViewModels
             set => SetProperty(ref isRefreshBusy, value);
         }
         /// <summary>
-        /// Unlike the other commands this does not check IsBusy first, so overlapping calls can
-        /// request the same page and append it twice.
+        /// Returns at once while IsBusy is set, so overlapping calls do not request the same page
+        /// and append it twice.
         /// </summary>
         async Task ExecuteLoadRecommendCommand(object paras)
         {
             // 进入下一页。                                   
+            if (IsBusy)
+                return;
             IsBusy = true;
             try
             {
