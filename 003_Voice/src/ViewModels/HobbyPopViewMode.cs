@@ -89,9 +89,9 @@ namespace Voice.ViewModels
                 }
                 else
                 {
-                    // Failure sends the same "success" text, so subscribers cannot tell the
-                    // outcome from the message.
-                    MessagingCenter.Send(new HobbyPopPage(), "setresult", "success");
+                    // Failure sends "failed", so subscribers can tell the outcome from the
+                    // message.
+                    MessagingCenter.Send(new HobbyPopPage(), "setresult", "failed");
                 }
             }
             catch (Exception)
