@@ -62,7 +62,7 @@ namespace Voice.ViewModels
             {
                 if (await DataStore.SaveUserIDentyBindAsync(imgPathFront, imgPathBack, idname, idno, true))
                 {
-                    // Nothing is sent if the call throws, only on a true or false result.
+                    // A thrown exception is reported as "failed", like a false result.
                     MessagingCenter.Send(new MessageService(), "setidpicbindresult", "success");
                 }
                 else
@@ -72,7 +72,7 @@ namespace Voice.ViewModels
             }
             catch (Exception)
             {
-
+                MessagingCenter.Send(new MessageService(), "setidpicbindresult", "failed");
             }
             finally
             {
