@@ -69,6 +69,7 @@ namespace Voice.ViewModels
             }
             catch (Exception)
             {
+                MessagingCenter.Send(new MessageService(), "setidpicresult", "failed");
               
             }
             finally
