@@ -34,8 +34,8 @@ namespace Voice.ViewModels
 
             try
             {
-                // An exception sends no message at all, so a subscriber waiting on
-                // "setidpicresult" hears nothing when the call throws.
+                // An exception is reported as "failed" too, so a subscriber waiting on
+                // "setidpicresult" hears an outcome even when the call throws.
                 if (await DataStore.SaveUserIDentyPicAsync(imgPathFront, imgPathBack, true))
                 {
                     MessagingCenter.Send(new MessageService(), "setidpicresult", "success");
@@ -47,7 +47,7 @@ namespace Voice.ViewModels
             }
             catch (Exception)
             {
-
+                MessagingCenter.Send(new MessageService(), "setidpicresult", "failed");
             }
             finally
             {
