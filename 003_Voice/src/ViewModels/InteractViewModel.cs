@@ -20,6 +20,7 @@ namespace Voice.ViewModels
         private readonly MessageService DataStore;
         private readonly InteractPage InfoPage;
         private bool Updating;
+        private readonly object ListLock = new object();
 
         #region Command
         public ICommand SetCheckBoxSelectAllCommand => new Command(async arg => await SetCheckBoxSelectAll());
@@ -188,7 +189,7 @@ namespace Voice.ViewModels
                             var Model = DistinguishMessage(Message);
                             if (Model != null)
                             {
-                                InteractListViewSource.Add(Model);
+                                lock (ListLock) InteractListViewSource.Add(Model);
                             }
                         }
                     }
@@ -255,6 +256,7 @@ namespace Voice.ViewModels
                 foreach (var Message in Messages.OrderBy(m => m.Create_time))
                 {
                     var Model = DistinguishMessage(Message);
+                    lock (ListLock)
                     if (Model != null)
                     {
                         var First = InteractListViewSource.FirstOrDefault();
@@ -285,7 +287,7 @@ namespace Voice.ViewModels
                                     // Index points at the newest older-or-equal item, so the new
                                     // model goes just before it. Index 0 means it becomes the head
                                     // of the list.
-                                    InteractListViewSource.Insert(Index <= 0 ? 0 : --Index, Model);
+                                    InteractListViewSource.Insert(Index <= 0 ? 0 : Index, Model);
                                     break;
                                 }
                             }
@@ -395,6 +397,7 @@ namespace Voice.ViewModels
                                 RemoveList.Add(Item);
                             }
                         }
+                        lock (ListLock)
                         foreach (var Item in RemoveList)
                         {
                             InteractListViewSource.Remove(Item);
