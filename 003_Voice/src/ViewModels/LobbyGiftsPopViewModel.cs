@@ -143,6 +143,12 @@ namespace Voice.ViewModels
                 // in the empty catch.
                 int gift_type = arg != null ? int.Parse(arg.ToString()) : 8;
                 var gifts = await DataStore.GetGifts(gift_type, true);
+                if (gifts != null)
+                {
+                    Gifts.Clear();
+                    Gifts_Group.Clear();
+                    Gifts_Group_WPF_MORE.Clear();
+                }
                 int index = 0;
                 foreach (var gift in gifts)
                 {
