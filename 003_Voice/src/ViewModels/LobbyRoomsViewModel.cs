@@ -165,8 +165,7 @@ namespace Voice.ViewModels
 
                     // Dictionary.Add throws if the category is already loaded. The throw is caught
                     // and the result is false, so reload only after
-                    // ExecuteLoadLobbyCategoryCommand has cleared LobbyList. LobbyListCount is
-                    // never cleared, so a second load of the same category fails here even then.
+                    // ExecuteLoadLobbyCategoryCommand has cleared LobbyList and LobbyListCount.
                     LobbyListCount.Add(category, loadbooks.count);
                     LobbyList.Add(category, loadbooks.data);
                     return true;
@@ -192,6 +191,7 @@ namespace Voice.ViewModels
                     // A null result leaves the existing lists untouched. Only a successful fetch
                     // clears the cached rooms.
                     LobbyList.Clear();
+                    LobbyListCount.Clear();
                     LobbysCategory.Clear();
                     foreach (var cate in category)
                     {
