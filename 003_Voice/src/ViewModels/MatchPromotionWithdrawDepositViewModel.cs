@@ -182,7 +182,7 @@ namespace Voice.ViewModels
 
         /// <summary>
         /// Results go out under "refundno" as one of three strings: the server's data on success,
-        /// "-301", or "error". An exception sends nothing.
+        /// "-301", or "error". An exception sends "error".
         /// </summary>
         async Task WithdrawUserCommand()
         {
@@ -194,8 +194,8 @@ namespace Voice.ViewModels
             {
                 var isSuccessPay = await new MatchService().createMatchPromotionWithdrawBillAsync(trade_type, amount_ori, amount, charge_fee, charge_fee_amount, amount_get, pay_type, card_no, card_username, card_bankname, code, "", "");
                 // Success is judged only by data being longer than 10 characters, not by code; a
-                // null data throws and ends in the silent catch.
-                if (isSuccessPay.data.Length > 10)
+                // null data falls through to the code checks.
+                if (isSuccessPay.data?.Length > 10)
                 {
                     MessagingCenter.Send(this, "refundno", isSuccessPay.data);
                     var msgtitle = "提现申请已提交";
@@ -216,6 +216,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
+                MessagingCenter.Send(this, "refundno", "error");
               
             }
             finally
