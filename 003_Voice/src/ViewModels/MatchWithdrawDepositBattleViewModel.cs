@@ -222,8 +222,8 @@ namespace Voice.ViewModels
             {
                 var isSuccessPay = await new MatchService().createMatchWithdrawBillBattleAsync(trade_type, amount_ori, amount, charge_fee, charge_fee_amount, amount_get, pay_type, card_no, card_username, card_bankname, code, "", "",card_phone);
                 // Success means data is longer than 10 characters; code is checked only when that
-                // fails. A null data throws and nothing is sent.
-                if (isSuccessPay.data.Length > 10)
+                // fails. A null data counts as a failure.
+                if (isSuccessPay.data != null && isSuccessPay.data.Length > 10)
                 {
                     MessagingCenter.Send(this, "refundno", isSuccessPay.data);
                     var msgtitle = "提现申请已提交";
@@ -247,7 +247,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-                
+                MessagingCenter.Send(this, "refundno", "err-");
             }
             finally
             {
