@@ -301,6 +301,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
+                MessagingCenter.Send(this, "refundno", "error");
                 return;
             }
             finally
