@@ -35,7 +35,7 @@ namespace Voice.ViewModels
         public UserInfoHobbyData UserInfoHobby
         {
             get => userInfoHobby;
-            set => SetProperty(ref userInfoHobby, value);
+            set { SetProperty(ref userInfoHobby, value); OnPropertyChanged(nameof(ViewVip)); }
         }
         public int vip_level { get; set; }
         public Command GetUserVipCommand { get; set; }
@@ -219,7 +219,7 @@ namespace Voice.ViewModels
             {
                 if (UserInfoHobby != null)
                 {
-                    // Depends on UserInfoHobby, yet no change notice is raised for ViewVip when
+                    // Depends on UserInfoHobby; a change notice is raised for ViewVip when
                     // UserInfoHobby is set.
                     return "V " + UserInfoHobby.vip_level;
                 }
