@@ -91,10 +91,10 @@ namespace Voice.ViewModels
 			IsBusy = true;
 			try
 			{
-				// Stops once the next page would start past the reported total. Example: Total_Num
-				// 20, Page_Size 8, Page_Num 3 gives 32 > 20, so nothing loads. While Total_Num is
+				// Stops once the next page would start at or past the reported total. Example: Total_Num
+				// 20, Page_Size 8, Page_Num 3 gives 24 >= 20, so nothing loads. While Total_Num is
 				// 0 (before the first reply) this check never fires.
-				if ((Page_Num + 1) * Page_Size > Total_Num && Total_Num > 0)
+				if (Page_Num * Page_Size >= Total_Num && Total_Num > 0)
 				{
 					IsBusy = false;
 					IsRefreshing = false;
