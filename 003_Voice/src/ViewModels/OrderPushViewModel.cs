@@ -375,9 +375,9 @@ namespace Voice.ViewModels
                                 break;
                             if (Item.FirstOrDefault().MessageData.Create_time < Message.Create_time)
                             {
-                                // Index starts at the newest older group. Decrementing it places
+                                // Index starts at the newest older group. Inserting at it places
                                 // the new group just before that one; index 0 stays at 0.
-                                var TargetIndex = Index > 0 ? --Index : 0;
+                                var TargetIndex = Index > 0 ? Index : 0;
                                 var TitleContentViewModel = new OrderPushMessageGroupViewModel();
                                 TitleContentViewModel.TitleCreateTime = PrivateMessageViewModel.MessageData.Alias_time;
                                 TitleContentViewModel.TitleCreateTimeOrder = PrivateMessageViewModel.MessageData.Create_time;
