@@ -26,7 +26,7 @@ namespace Voice.ViewModels
         public Command ChangeNewPasswordCommand { get; set; }
         public Command CancelUserAccountCommand { get; set; }
         /// <summary>
-        /// 1 on success, 0 on failure. An exception leaves the previous value in place.
+        /// 1 on success, 0 on failure. An exception sets 0 when changing the password; elsewhere it leaves the previous value in place.
         /// </summary>
         public int coderes;
         public string mobile;
@@ -80,6 +80,7 @@ namespace Voice.ViewModels
             }
             catch (Exception)
             {
+                coderes = 0;
             }
             finally
             {
