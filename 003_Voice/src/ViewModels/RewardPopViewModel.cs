@@ -88,13 +88,12 @@ namespace Voice.ViewModels
                 if (gifts != null)
                 {
                     // Groups are built two gifts at a time: for 5 gifts, i runs 0, 1, 2 and takes
-                    // gifts 0-1, 2-3 and 4. Insert(i, gift) places both gifts of a pair at index
-                    // i, so the second gift ends up ahead of the first.
+                    // gifts 0-1, 2-3 and 4. Each gift is appended, so the list keeps server order.
                     for (int i = 0; i * 2 < gifts.Count(); i++)
                     {
                         foreach (ProductData gift in gifts.Skip(i * 2).Take(2))
                         {
-                            Gifts_Group.Insert(i, gift);
+                            Gifts_Group.Add(gift);
                         }
                     }
                 }
