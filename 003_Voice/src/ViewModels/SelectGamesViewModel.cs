@@ -103,9 +103,8 @@ namespace Voice.ViewModels
             }
             catch (Exception e)
             {
-                // Rethrowing this way loses the original stack trace. Because the command lambda
-                // awaits it, the exception leaves the command handler.
-                throw e;
+                // The error is logged here so that it does not leave the command handler.
+                System.Diagnostics.Debug.WriteLine(e);
             }
             finally
             {
