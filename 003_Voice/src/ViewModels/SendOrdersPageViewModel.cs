@@ -75,8 +75,8 @@ namespace Voice.ViewModels
         }
 
         /// <summary>
-        /// Expects a Dictionary&lt;string,string&gt;; any other argument type throws on the cast
-        /// and is swallowed, so nothing is sent and no message is posted.
+        /// Expects a Dictionary&lt;string,string&gt;; any other argument type throws on the cast,
+        /// so nothing is sent and a false SENDORDER_SUCCESS message is posted.
         /// </summary>
         async Task ExecuteSendOrderCommand(object datas)
         {
@@ -95,7 +95,7 @@ namespace Voice.ViewModels
                 
                 // TryGetValue writes null into the out variable when a key is missing, so the
                 // defaults above are lost; a missing Hbid, Sex or range key makes int.Parse throw
-                // and the send silently aborts.
+                // and the send aborts with false posted.
                 var pairs =  (Dictionary<string, string>)datas;
                 pairs.TryGetValue("Hbid", out HbId);
                 pairs.TryGetValue("Hdps", out HdPrice);               
@@ -111,14 +111,14 @@ namespace Voice.ViewModels
                 // empty string for it.
                 result = await DataStore.SendOrderAsync(Room_ID, int.Parse(HbId), HdPrice, int.Parse(SearchRange_Min), int.Parse(SearchRange_Max), int.Parse(Sex), Refresh, Desc, true);
 
-                // Only reached on a completed call; on an exception no SENDORDER_SUCCESS message
-                // is sent, so the page gets neither true nor false.
+                // Only reached on a completed call; on an exception the catch below posts false.
                 MessagingCenter.Send(this, "SENDORDER_SUCCESS", result);
 
                  return;
             }
             catch (Exception)
             {
+                 MessagingCenter.Send(this, "SENDORDER_SUCCESS", false);
                  return;
             }
             finally
@@ -303,6 +303,7 @@ namespace Voice.ViewModels
             }
             catch (Exception)
             {
+                MessagingCenter.Send(this, "SENDORDER_SUCCESS", false);
                 return;
             }
             finally
