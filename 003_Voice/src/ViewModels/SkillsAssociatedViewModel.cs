@@ -34,7 +34,7 @@ namespace Voice.ViewModels
         }
 
         /// <summary>
-        /// Appends without clearing, so running the command twice shows each skill twice.
+        /// Replaces the current list with the loaded skills.
         /// </summary>
         async Task ExecuteLoadSkillCommand()
         {
@@ -49,6 +49,7 @@ namespace Voice.ViewModels
                 var datas = await DataStore.GetUserHobbysEditAsync(0, true);
                 if (datas != null)
                 {
+                    Skills.Clear();
                     foreach (var x in datas)
                     {
                         Skills.Add(x);
