@@ -91,8 +91,8 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                // Assigns the field, not UserData, so no change notification reaches bindings.
-                userData = await DataStore.GetUserSimpleDataAsync(user_id, true);
+                // Assigns through UserData so bindings receive the change notification.
+                UserData = await DataStore.GetUserSimpleDataAsync(user_id, true);
                 return;
             }
             catch (Exception)
