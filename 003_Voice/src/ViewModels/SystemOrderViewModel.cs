@@ -255,9 +255,6 @@ namespace Voice.ViewModels
                 if (Room.room_id >= 0)
                 {
                     return_value = await DataStore.LeaveSystemRoomAsync(Room.room_id, user_id);
-                    // The queue is reloaded after leaving. IsBusy is still set at this point, so
-                    // that reload returns at once.
-                    getRoomQueueCommand.Execute(false);
                 }
 
             }
@@ -268,6 +265,9 @@ namespace Voice.ViewModels
             {
                 IsBusy = false;
             }
+            // The queue is reloaded after leaving, once IsBusy is cleared.
+            if (Room.room_id >= 0)
+                getRoomQueueCommand.Execute(false);
             return return_value;
         }
 
@@ -435,6 +435,7 @@ namespace Voice.ViewModels
             // index counts the next free wait slot and only grows, starting from slot 0 on each
             // refresh.
             int index = 0;
+            Wait_tem.ForEach(m => m.user = null);
             RoomQueue.ForEach(delegate (RoomQueueData n)
             {
                 if (n.position == 0 && n.selected_position == 0 && n.user_id > 0)
@@ -673,7 +674,7 @@ namespace Voice.ViewModels
             {
                 return;
             }
-            await Task.Run(() =>
+            await Device.InvokeOnMainThreadAsync(() =>
             {
                 Message Message = InfoModel.MessageData;
                 //找出時間不晚於此訊息的
@@ -730,25 +731,27 @@ namespace Voice.ViewModels
                     }
                     if (InfoModel.OrderChatDBId > 0)
                     {
-
-                        if (InfoModel.MessageData.Create_time > 0)
+                        Device.BeginInvokeOnMainThread(() =>
                         {
-                            // A message already listed with the same create time and content is
-                            // not added again.
-                            IEnumerable<OrderChatMessageViewModel> vOrderList = ChatMessages.Where(Item => Item.MessageData.Create_time == Message.Create_time);
-                            if (vOrderList != null && vOrderList.Count() > 0)
+                            if (InfoModel.MessageData.Create_time > 0)
                             {
-                                foreach (var Item in vOrderList)
+                                // A message already listed with the same create time and content is
+                                // not added again.
+                                IEnumerable<OrderChatMessageViewModel> vOrderList = ChatMessages.Where(Item => Item.MessageData.Create_time == Message.Create_time);
+                                if (vOrderList != null && vOrderList.Count() > 0)
                                 {
-                                    if (Message.EqualsTo(Item.MessageData))
+                                    foreach (var Item in vOrderList)
                                     {
-                                        return;
+                                        if (Message.EqualsTo(Item.MessageData))
+                                        {
+                                            return;
+                                        }
                                     }
                                 }
                             }
-                        }
-                        ChatMessages.Add(InfoModel);
-                        ScrollTo();
+                            ChatMessages.Add(InfoModel);
+                            ScrollTo();
+                        });
                     }
                 }
             });
@@ -830,7 +833,9 @@ namespace Voice.ViewModels
         }
             catch (Exception)
             {
-
+                if (NewModel.OrderChatDBId > 0)
+                    sqlDB.DeleteOrderChatMessage(NewModel.OrderChatDBId, NewModel.MessageData);
+                NewModel.MessageStatus = "发送失败";
             }
         }
 
@@ -863,16 +868,19 @@ namespace Voice.ViewModels
                         EndRefreshed();
                         return;
                     }
-                    foreach (Message Message in Messages)
+                    Device.BeginInvokeOnMainThread(() =>
                     {
-                        OrderChatMessageViewModel vChatModel = DistinguishMessage(Message);
-                        if (vChatModel != null)
+                        foreach (Message Message in Messages)
                         {
-                            // Messages come newest first, so inserting each at index 0 leaves the
-                            // list oldest at the top.
-                            ChatMessages.Insert(0, vChatModel);
+                            OrderChatMessageViewModel vChatModel = DistinguishMessage(Message);
+                            if (vChatModel != null)
+                            {
+                                // Messages come newest first, so inserting each at index 0 leaves the
+                                // list oldest at the top.
+                                ChatMessages.Insert(0, vChatModel);
+                            }
                         }
-                    }
+                    });
 
                 }
                 catch (Exception)
@@ -880,8 +888,11 @@ namespace Voice.ViewModels
                 }
                 finally
                 {
-                    EndRefreshing();
-                    Loading = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        EndRefreshing();
+                        Loading = false;
+                    });
                 }
             });
         }
