@@ -77,10 +77,10 @@ namespace Voice.Views
                             }
                             else
                             {
-                                Device.BeginInvokeOnMainThread(() =>
+                                Device.BeginInvokeOnMainThread(async () =>
                                 {
-                                    Navigation.PopPopupAsync();
-                                    bossOut();
+                                    await Navigation.PopPopupAsync();
+                                    await bossOut();
                                 });
                             }
                             // Runs before the dispatched navigation, so accept stays disabled
@@ -169,7 +169,7 @@ namespace Voice.Views
         /// </summary>
         async Task bossOut()
         {
-            var result = await DisplayAlert("", "没有接到单,老板已经离开了", "确定", "取消");
+            var result = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("", "没有接到单,老板已经离开了", "确定", "取消");
             if (result || !result)
             {
                 Device.BeginInvokeOnMainThread(() =>
