@@ -55,7 +55,8 @@ namespace Voice.Views
                 bankList = arg;
                 foreach (var item in arg)
                 {
-                    pickerBankName.Items.Add(item.bankname);
+                    if (!pickerBankName.Items.Contains(item.bankname))
+                        pickerBankName.Items.Add(item.bankname);
                 }
 
             });
