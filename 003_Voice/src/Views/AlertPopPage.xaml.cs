@@ -111,7 +111,7 @@ namespace Voice.Views
                         PayPara.TryGetValue("nikc_name", out nikc_name);
                         PayPara.TryGetValue("bargain_money", out bargain_money);
                         // When bargain_order_id is missing, TryGetValue sets Order_ID to null, and
-                        // the bargain tap then throws on Length.
+                        // the bargain tap then does nothing.
                         PayPara.TryGetValue("bargain_order_id", out Order_ID);
                         spanbargain_nick_name.Text = nikc_name;
                         spanbargain_money.Text = bargain_money;
@@ -526,7 +526,7 @@ namespace Voice.Views
         {
             // The bargain page opens only when an order id was given; an empty id makes the tap do
             // nothing.
-            if(Order_ID.Length>0)
+            if(!string.IsNullOrEmpty(Order_ID))
             {
                 Rg.Plugins.Popup.Extensions.NavigationExtension.PopPopupAsync(Navigation, true);
                 Navigation.PushAsync(new BargainInfoPage(Order_ID));
