@@ -20,14 +20,15 @@ namespace Voice.Views
         public string img_path = "";
         public ImageSource Ios_ImageSource = null;
         /// <summary>
-        /// hid is not stored; hobby_id comes from the hobbyid field, which is 0 here unless set
-        /// before the page appears.
+        /// hid is stored in the hobbyid field, from which hobby_id comes; the field may still be
+        /// changed before the page appears.
         /// </summary>
         public BigGodScreenshotPage(int hid)
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, true);
             BindingContext = _viewModel = new ViewModels.BigGodScreenshotViewModel(null);
+            hobbyid = hid;
             _viewModel.hobby_id = hobbyid;
             _viewModel.GetCurrentHobbyCommand.Execute(null);
         }
