@@ -343,7 +343,7 @@ namespace Voice.Views
             }
             else
             {
-                // These calls are not awaited, so exceptions from the recorder do not reach this
+                // This call is not awaited, so exceptions from the recorder do not reach this
                 // method's caller's catch.
                 StartVoiceRecordings();
             }
@@ -356,7 +356,7 @@ namespace Voice.Views
             }
             else
             {
-                StopVoiceRecordings();
+                await StopVoiceRecordings();
             }
         }
         async void Voice_Pressed(object sender, EventArgs e)
@@ -471,7 +471,7 @@ namespace Voice.Views
                     }
                     var err = string.Empty;
                     //播放录音
-                    filePath = recorder.FilePath;
+                    filePath = DependencyService.Get<IMediaPlayerService>().GetFileName();
                     DependencyService.Get<IMediaPlayerService>().startPlay<MessageService>(filePath, ref err);
                 }
                 catch (Exception ex)
