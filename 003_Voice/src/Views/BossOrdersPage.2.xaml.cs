@@ -482,13 +482,13 @@ namespace Voice.Views
         /// The gift banner slides left 800 units over 11 s, then is reset to off-screen right for
         /// next time; nothing happens while _isAnimate is true.
         /// </summary>
-        void OnTranslate(object sender, EventArgs e)
+        async void OnTranslate(object sender, EventArgs e)
         {
             if (_isAnimate)
             {
                 return;
             }
-            giftbox.TranslateTo(
+            await giftbox.TranslateTo(
             -800,
             0,
             11000,
@@ -686,17 +686,21 @@ namespace Voice.Views
         /// the timeout branch runs on the eighth tick, at 16008 &gt; 14000, about 16 seconds after
         /// start.
         /// </summary>
+        private bool giftWatchdogRunning;
+
         private async Task ReIniGiftShowingStatus()
         {
             // Each new playback resets the counter, so a watchdog that is still running measures
             // from the latest animation rather than the first.
             this.iShowingStatusTime = 0;
             // When called from GiftSHowMessage2 the flag is still false from the previous run, so
-            // a timer is started here; a call while already showing only resets the counter.
-            if(isShowing)
+            // a timer is started here unless one is still running; a call while already showing
+            // only resets the counter.
+            if(isShowing || giftWatchdogRunning)
             {
                 return;
             }
+            giftWatchdogRunning = true;
             Device.StartTimer(TimeSpan.FromMilliseconds(2000), () =>
             {
                 // When the app is not active the timer stops itself, and showing state is then
@@ -704,6 +708,7 @@ namespace Voice.Views
                 if (!Helper.CurrentAppStatus)
                 {
                     this.iShowingStatusTime = 0;
+                    giftWatchdogRunning = false;
                     return false;
                 }
                 if (iShowingStatusTime > 1000*14)
@@ -738,6 +743,7 @@ namespace Voice.Views
                     }
 
                     this.isShowing = false;
+                    giftWatchdogRunning = false;
                     // Goes on to the next queued gift, or clears isShowing when the queue is
                     // empty.
                     CheckGiftAndContinueShowing();
