@@ -87,7 +87,7 @@ namespace Voice.Views
             NavigationPage.SetHasNavigationBar(this, false);
             Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
             // With a null message the page pops itself and returns early, leaving ViewModel and
-            // RawMessage null; OnAppearing and OnDisappearing dereference both.
+            // RawMessage null; OnAppearing and OnDisappearing check for this.
             if (Message == null)
             {
                 Navigation.PopAsync();
@@ -233,9 +233,10 @@ namespace Voice.Views
         private void ToConfirmAnOrderPage()
         {
             ObservableCollection<RoomQueueData> RoomQueueData = new ObservableCollection<RoomQueueData>();
-            // ChatHobbyDetail is dereferenced for hobby_id, so this overload needs the skill
-            // detail to be loaded.
+            // ChatHobbyDetail is dereferenced for hobby_id, so this overload does nothing until
+            // the skill detail is loaded.
             RoomQueueData data = ViewModel.ChatHobbyDetail;
+            if (data == null) return;
             RoomQueueData.Add(data);
             Navigation.PushAsync(new ConfirmAnOrderPage(RoomQueueData, data.hobby_id));
         }
@@ -477,9 +478,14 @@ namespace Voice.Views
         {
             Console.WriteLine("----------chat page: OnAppearing begin:" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:FFF") + "--------------------");
             base.OnAppearing();
+            if (ViewModel == null)
+            {
+                Navigation.PopAsync();
+                return;
+            }
             Dialogs = UserDialogs.Instance;
             ViewModel.LoadChatHobbyDetailFromServerCommand.Execute(null);
-            // Setup runs 250 ms later on a background continuation, so handlers and scroll sizing
+            // Setup runs 250 ms later on a main thread continuation, so handlers and scroll sizing
             // are wired only after the page has laid out; Content.Bounds.Height read below is
             // taken at that point rather than during OnAppearing itself.
             Task.Delay(250).ContinueWith(async t =>
@@ -573,7 +579,7 @@ namespace Voice.Views
                 btn_Record.ActionMoved += EventHandlerSendButtonMover;
                 btn_Record.ActionOutsided += EventHandlerSendButtonOutside;
                 Console.WriteLine("----------chat page: OnAppearing end:" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:FFF") + "--------------------");
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
 
 
             DependencyService.Get<ICommonTools>().UmengOnPageStart(GetType().ToString());
@@ -591,6 +597,11 @@ namespace Voice.Views
 
         protected override void OnDisappearing()
         {
+            if (RawMessage == null)
+            {
+                base.OnDisappearing();
+                return;
+            }
             // This must rebuild exactly the key used in OnAppearing, with the smaller id first; a
             // different order or separator would leave the chat subscription in place.
             int aus = Math.Min(RawMessage.User_id, RawMessage.To_user_id);
