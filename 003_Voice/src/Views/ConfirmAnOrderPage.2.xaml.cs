@@ -103,9 +103,9 @@ namespace Voice.Views
                                     DateTime startime = Convert.ToDateTime(_CouponList[i].coupon_limitstartime);
                                     DateTime endtime = Convert.ToDateTime(_CouponList[i].coupon_limitendtime);
                                     // A coupon is dropped when the current total does not exceed
-                                    // its limit price and today falls in its validity window.
-                                    // Coupons outside that window stay in the list.
-                                    if (orderMoney.Text.ToFloat() <= _CouponList[i].coupon_limitprice && DateTime.Now >= startime && DateTime.Now < endtime)
+                                    // its limit price or today falls outside its validity window.
+                                    // Only coupons usable for this order stay in the list.
+                                    if (orderMoney.Text.ToFloat() <= _CouponList[i].coupon_limitprice || DateTime.Now < startime || DateTime.Now >= endtime)
                                     {
                                         // Removing shifts later items down one slot, so stepping
                                         // the index back keeps the next coupon from being skipped.
@@ -253,10 +253,10 @@ namespace Voice.Views
                             // isAliPay is false here because payment has already been run just
                             // above. The call only shows success, clears the cart and leaves the
                             // page.
+                            UserDialogs.Instance.HideLoading();
                             PaySussecc(data, false);
-                            // Returning here skips the HideLoading below. The indicator is
-                            // dismissed only by the later dialogs or navigation, not by this
-                            // method.
+                            // Returning here skips the HideLoading below. The indicator has
+                            // already been dismissed just above.
                             return;
                         }
                         else
