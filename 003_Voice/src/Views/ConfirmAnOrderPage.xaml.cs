@@ -23,15 +23,15 @@ namespace Voice.Views
         TranslateExtension i18l = new TranslateExtension();
         /// <summary>
         /// Builds the order from the queue entries the user picked. The current user is filtered
-        /// out, so the order can never include themselves. When selected is null the view model is
-        /// never created, so the GetHobbyCommand call at the end throws.
+        /// out, so the order can never include themselves. When selected is null the order list
+        /// stays empty, but the view model is still created and the hobbies are still loaded.
         /// </summary>
         public ConfirmAnOrderPage(ObservableCollection<RoomQueueData> selected,int hobby_id=1,RoomData room=null)
         {
             InitializeComponent();
+            BindingContext = viewModel = new ConfirmAnOrderViewModel();
             if (selected != null)
             {
-                BindingContext = viewModel = new ConfirmAnOrderViewModel();
                 NavigationPage.SetHasNavigationBar(this, true);
                 foreach (var item in selected)
                 {
@@ -171,14 +171,20 @@ namespace Voice.Views
                     }
                 }
 
-                // Price_Sum is rebuilt from what is left in the list. The total labels are not
-                // recalculated here; they update on the next quantity change or when the page
-                // appears.
+                // Price_Sum is rebuilt from what is left in the list, and the total labels and
+                // coupon threshold are recalculated from it.
                 Price_Sum = 0;
                 foreach (var item in selectedList)
                 {
                     Price_Sum += Decimal.ToInt32(Decimal.Parse(item.hobby_price));
                 }
+                int num = Math.Abs(int.Parse(orderNum.Text));
+                num *= Price_Sum;
+                orderMoney.Text = num.ToString();
+                sumMoney.Text = num.ToString();
+                CouponPicker_SelectedIndexChanged(null, null);
+                viewModel.min = num;
+                viewModel.GetCouponCommand.Execute(false);
             }
            
             
