@@ -406,7 +406,7 @@ namespace Voice.Views
                         // The status field inside the JSON body is checked, not the HTTP status of
                         // the response. Any other value leaves the list and the page counter
                         // unchanged.
-                        if (dataResult.status == (int)HttpStatusCode.OK)
+                        if (dataResult != null && dataResult.status == (int)HttpStatusCode.OK)
                         {
                             // Page 1 replaces whatever was loaded before. Any later page is
                             // appended.
@@ -627,7 +627,14 @@ namespace Voice.Views
                 // The counter is raised before the request. The load method lowers it again if the
                 // new page comes back empty.
                 page++;
-                await allDetails();
+                try
+                {
+                    await allDetails();
+                }
+                catch (Exception)
+                {
+                    page--;
+                }
             }
         }
         private async void lwTopupBills_ItemAppearing(System.Object sender, Xamarin.Forms.ItemVisibilityEventArgs e)
