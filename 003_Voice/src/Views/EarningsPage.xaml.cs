@@ -29,6 +29,13 @@ namespace Voice.Views
         {
             base.OnAppearing();
             allDel.IsVisible = true;
+            orderDel.IsVisible = false;
+            giftsDel.IsVisible = false;
+            withdrawDel.IsVisible = false;
+            all.Children[1].IsVisible = true;
+            order.Children[1].IsVisible = false;
+            gifts.Children[1].IsVisible = false;
+            withdraw.Children[1].IsVisible = false;
             // The view model receives the page so it can reach the page, such as the HaveMoreList
             // flags.
             _viewModel.page = this;
