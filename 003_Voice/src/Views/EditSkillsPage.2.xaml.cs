@@ -230,18 +230,18 @@ namespace Voice.Views
             // The picture path is read from btnPhoto.StyleId before validation runs.
             // ParameterValidation requires this same value to be non-blank.
             string path = btnPhoto.StyleId;
+            try
+            {
             if (!await ParameterValidation())
             {
                 return;
             }
             var Names = Convert.ToInt32(Plugin.Settings.CrossSettings.Current.GetValueOrDefault("Names", ""));
             string values = Plugin.Settings.CrossSettings.Current.GetValueOrDefault("UploadVoiceUrl", "");
-            try
-            {
 
-                // The hours come from the pickers' Time values, not from the lbTime/lbStopTime
-                // labels.
-                var hobby = await ResultService.GetEditHobbyAsync(Names,path, swIsavailable.IsToggled == true ? "1" : "0", lbDesc.Text, GradePicker.SelectedItem.ToString(), timePicker.Time.ToString(@"hh\:mm"), EndTimePicker.Time.ToString(@"hh\:mm"), lbPrice.Text,values);
+                // The hours come from the lbTime/lbStopTime labels, which hold the loaded hours
+                // or the last picker selection.
+                var hobby = await ResultService.GetEditHobbyAsync(Names,path, swIsavailable.IsToggled == true ? "1" : "0", lbDesc.Text, GradePicker.SelectedItem.ToString(), lbTime.Text, lbStopTime.Text, lbPrice.Text,values);
                 // Sends one schedule per index 0 to 6, all with the same start and stop hours.
                 for (int i = 0; i < 7; i++)
                 {
@@ -264,7 +264,7 @@ namespace Voice.Views
                     }
                     // The first false result ends the save with no message. Indices already sent
                     // stay sent, and the page does not navigate.
-                    if (!ResultService.GetApiTime(Names, timePicker.Time.ToString(@"hh\:mm"), EndTimePicker.Time.ToString(@"hh\:mm"), am_start_break_time, am_stop_break_time, pm_start_break_time, pm_stop_break_time, "0", "0", swIsavailable.IsToggled == true ? "1" : "0", i))
+                    if (!ResultService.GetApiTime(Names, lbTime.Text, lbStopTime.Text, am_start_break_time, am_stop_break_time, pm_start_break_time, pm_stop_break_time, "0", "0", swIsavailable.IsToggled == true ? "1" : "0", i))
                     {
                        
                         return;
@@ -285,9 +285,9 @@ namespace Voice.Views
         private void PricePicker_SelectedIndexChanged(object sender, EventArgs e)
         {
             lbImage.Text = PricePicker.SelectedItem.ToString();
-            // The stored price is one less than the picked item. Picking "30" sets lbPrice to
-            // "29", while lbImage keeps "30". A non-numeric item makes Convert.ToInt32 throw.
-            lbPrice.Text = (Convert.ToInt32(lbImage.Text) - 1).ToString();
+            // The stored price is the picked item. Picking "30" sets lbPrice to "30", and
+            // lbImage keeps "30". A non-numeric item makes Convert.ToInt32 throw.
+            lbPrice.Text = (Convert.ToInt32(lbImage.Text)).ToString();
         }
 
         private void TimePicker_Unfocused(object sender, FocusEventArgs e)
