@@ -553,6 +553,12 @@ namespace Voice.Views
                 }
                 else
                 {
+                    if (IsOperate != true)
+                    {
+                        CrossToastPopUp.Current.ShowToastMessage("设置用户声音成功");
+                        this.Navigation.PopAsync();
+                        return;
+                    }
                     filePath = recorder.FilePath;
                     Random rd = new Random();
                     var extension = Path.GetExtension(filePath) ?? string.Empty;
