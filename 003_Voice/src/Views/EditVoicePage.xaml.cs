@@ -349,6 +349,7 @@ namespace Voice.Views
 
                 CrossToastPopUp.Current.ShowToastMessage("录音完成", Plugins.Toast.Abstractions.ToastLength.Short);
                 recorderLayout.IsVisible = false;
+                voicelength = Convert.ToInt32(Helper.GetVoiceDuration(recorder.FilePath));
                 lbWavLength.Text = Helper.GetVoiceDuration(recorder.FilePath).ToString();
                 playerLayout.IsVisible = true;
             }
@@ -412,9 +413,16 @@ namespace Voice.Views
             filePath = recorder.FilePath;
             if (filePath != null)
             {
-                File.Copy(filePath, "/storage/emulated/0/Download/tt.wav", true);
-                var path = "/storage/emulated/0/Download/tt.wav";
-                player.Play(path);
+                try
+                {
+                    var path = Path.Combine(Path.GetTempPath(), "tt.wav");
+                    File.Copy(filePath, path, true);
+                    player.Play(path);
+                }
+                catch (Exception)
+                {
+                    CrossToastPopUp.Current.ShowToastMessage($"播放失败", Plugins.Toast.Abstractions.ToastLength.Short);
+                }
             }
         }
 
