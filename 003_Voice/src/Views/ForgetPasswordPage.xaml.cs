@@ -163,10 +163,10 @@ namespace Voice.Views
                     Device.BeginInvokeOnMainThread(new Action(() =>
                     {
 
-                        if (sum >= 1)
+                        if (displayint >= 1)
                             btn_getcode.Text = "剩余" + displayint.ToString() + "秒";
 
-                        if (sum == 0)
+                        if (displayint == 1)
                         {                        
                             btn_getcode.IsEnabled = true;
                             btn_getcode.TextColor = Color.FromHex("#97979f");
