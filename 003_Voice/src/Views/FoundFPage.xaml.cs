@@ -10,6 +10,7 @@ namespace Voice.Views
 	public partial class FoundFPage : ContentPage
 	{
 		ViewModels.FoundViewModel viewModel;
+		bool inLoadBand;
 
 		public FoundFPage ()
 		{
@@ -95,13 +96,21 @@ namespace Voice.Views
         {
             var scrollview = (ScrollView)sender;
 
-            // Threshold is 600 units above the bottom, measured against the content height. Every
-            // Scrolled event inside that band increments pageindex and runs FoundCommand again, so
-            // one fling can request several pages.
+            // Threshold is 600 units above the bottom, measured against the content height. Only
+            // the first Scrolled event after entering that band increments pageindex and runs
+            // FoundCommand; leaving the band allows the next request.
             if (scrollview.ScrollY > scrollview.ContentSize.Height - 600)
             {
-                viewModel.pageindex++;
-                viewModel.FoundCommand.Execute(null);
+                if (!inLoadBand)
+                {
+                    inLoadBand = true;
+                    viewModel.pageindex++;
+                    viewModel.FoundCommand.Execute(null);
+                }
+            }
+            else
+            {
+                inLoadBand = false;
             }
         }
 
