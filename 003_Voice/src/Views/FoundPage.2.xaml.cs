@@ -31,9 +31,8 @@ namespace Voice.Views
         public FoundPage()
         {
             InitializeComponent();
-            // InitializeComponent already set a translated title, and this assignment overwrites
-            // it with the literal key.
-            Title = "FoundTab";
+            // This assignment sets the same translated title that InitializeComponent set.
+            Title = (string)((IMarkupExtension)new TranslateExtension { Text = "FoundTab" }).ProvideValue(null);
             // This replaces the dictionary that InitializeComponent assigned, so from here on the
             // page's resource keys resolve to the templates added below, not to the loader-built
             // ones.
