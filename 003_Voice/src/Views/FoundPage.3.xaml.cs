@@ -98,7 +98,7 @@ namespace Voice.Views {
                 var layout = new StackLayout();
 
                 var image = CreateTappableImage();
-                FlexLayout.SetBasis(image, new FlexBasis(0.333f, true));
+                FlexLayout.SetBasis(layout, new FlexBasis(0.333f, true));
                 image.HeightRequest = 110;
                 image.WidthRequest = 110;
                 image.Margin = new Thickness(0, 6, 6, 6);
