@@ -43,8 +43,17 @@ namespace Voice.Views
             this.ifResume = false;
 
             CommonFunctionService.ShowLD();
-            var result = await viewModel.Verify();
-            CommonFunctionService.CloseLD();
+            try
+            {
+                var result = await viewModel.Verify();
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                CommonFunctionService.CloseLD();
+            }
         }
 
 
@@ -52,19 +61,24 @@ namespace Voice.Views
         public void Article_Refreshing(object sender, EventArgs e)
         {
             // The fetch runs off the UI thread and the spinner is only switched off inside
-            // BeginInvokeOnMainThread; if GetArticlesFirst throws, IsRefreshing stays true.
+            // BeginInvokeOnMainThread, which runs whether or not GetArticlesFirst throws.
             Task.Run(async () =>
             {
-                var result = await viewModel.GetArticlesFirst();
-                // cards.Position and the tab Index are set from the worker thread, not through the
-                // main-thread dispatch used for the spinner.
-                cards.Position = 0;
-                this.addData();
+                try
+                {
+                    var result = await viewModel.GetArticlesFirst();
+                    this.addData();
+                }
+                catch (Exception)
+                {
+                }
 
-                system_message_tabview.Index = 0;
-
+                // cards.Position and the tab Index are set through the same main-thread
+                // dispatch used for the spinner.
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    cards.Position = 0;
+                    system_message_tabview.Index = 0;
                     article_pullToReresh.IsRefreshing = false;
                 });
             });
@@ -136,9 +150,9 @@ namespace Voice.Views
             // This notification can fire before the queued assignment above has run, so the
             // binding may read null once and pick up the value only on a later change.
             OnPropertyChanged("TabViewItems");
-            // In device-independent units, a page taller than 800 is treated as a tall-screen
+            // In device-independent units, a display taller than 800 is treated as a tall-screen
             // iPhone that needs the taller 68 header with a fixed 20 top margin.
-            bool isIPhoneX = this.Height > 800;
+            bool isIPhoneX = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density > 800;
             if (DeviceInfo.Platform == DevicePlatform.Android)
             {
                 title_header.HeightRequest = 48;
@@ -192,10 +206,9 @@ namespace Voice.Views
                 // tab bars always list the same entries.
                 this.addData_Match();
 
-                match_tabview.Index = 0;
-
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    match_tabview.Index = 0;
                     match_pullToReresh.IsRefreshing = false;
                     // ScrollTo(0) runs only after the refill queued by addData_Match, since both
                     // are dispatched to the main thread in that order.
@@ -246,9 +259,9 @@ namespace Voice.Views
         {
             try
             {
-                // The tapped item arrives through the view's bound CommandParameter, which the
-                // match template sets to the whole item.
-                MatchTest data = (MatchTest)((View)sender).GetValue(TapGestureRecognizer.CommandParameterProperty);
+                // The tapped item arrives through the view's BindingContext, which is the whole
+                // item the match template is bound to.
+                MatchTest data = (MatchTest)((View)sender).BindingContext;
 
                 if (data != null)
                 {
