@@ -383,8 +383,8 @@ namespace Voice.Views
 			var hobby = (HobbyData)((TappedEventArgs)e).Parameter;
 			var index = viewModel.Games.IndexOf(hobby);
 
-			// The float bar also leaves the underline and PubSelected_index alone for index 4. It
-			// does not map tab 0 to the hot list, so there it looks for ItemsListView_0.
+			// The float bar also leaves the underline and PubSelected_index alone for index 4. Like
+			// the inline tabs, it maps tab 0 to the hot list when VerStatus is false.
 			if (index != 5 && index != 4)
 			{
 				viewModel.PubSelected_index = index;
@@ -435,6 +435,10 @@ namespace Voice.Views
 				}
 
 				string StyleId = "ItemsListView_" + index.ToString();
+				if (Settings.VerStatus == false && index == 0)
+				{
+					StyleId = "ItemsListView_hot";
+				}
 
 				bool loaded = false;
 				foreach (var item in Bottom.Children)
