@@ -65,10 +65,6 @@ namespace Voice.Views
                 {
                     Console.WriteLine("***********set failed**************");
                 }
-                // This push and removal run after the if/else too, so a success result pushes
-                // AddBankCardPage twice, and a failure still leaves this page.
-                Navigation.PushAsync(new AddBankCardPage());
-                Navigation.RemovePage(this);
             });
 
             MessagingCenter.Unsubscribe<UserService, UserIDData>(this, "getbase_Identity");
@@ -109,8 +105,8 @@ namespace Voice.Views
                     {
                         frmStatus1.IsVisible = true;
                         frmStatus0.IsVisible = false;
-                        this.idname = lbIdName0.Text = arg.identityname;
-                        this.idno = lbIdNo0.Text = arg.identitycard;
+                        this.idname = lbIdName0.Text = lbIdName1.Text = arg.identityname;
+                        this.idno = lbIdNo0.Text = lbIdNo1.Text = arg.identitycard;
                         // Stored photos are kept only when a front URL exists. Their URLs are
                         // copied into imgPathFront/imgPathBack so Next_Clicked can resend them
                         // without a new upload.
