@@ -84,8 +84,8 @@ namespace Voice.Views
                     {
                         frmStatus1.IsVisible = true;
                         frmStatus0.IsVisible = false;
-                        idname = lbIdName0.Text = arg.identityname;
-                        idno = lbIdNo0.Text = arg.identitycard;
+                        idname = lbIdName0.Text = lbIdName1.Text = arg.identityname;
+                        idno = lbIdNo0.Text = lbIdNo1.Text = arg.identitycard;
                         // Stored photo paths are copied only when a front photo exists; the back
                         // path is assumed to be present whenever the front one is.
                         if (arg.identycard_front.Length > 0)
