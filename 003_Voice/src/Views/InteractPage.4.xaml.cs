@@ -26,6 +26,8 @@ namespace Voice.Views
         }
 
         public event EventHandler<Models.FriendItem> SelectChanged;
+        private int timerVersion;
+        private bool isLoading;
         /// <summary>
         /// Returning true consumes the back press, so the page on top of PageExtends.CurrentPage is
         /// popped here instead of by the default handling.
@@ -44,13 +46,21 @@ namespace Voice.Views
             // use the default and show errors.
             GetClientStatus(false);
             this.listView.RefreshAsync();
-            // Returning true keeps the timer repeating every second for as long as the app runs;
-            // nothing here ever stops it.
+            // The timer repeats every second until the page disappears or appears again.
+            var version = ++timerVersion;
             Device.StartTimer(new TimeSpan(0, 0, 1), () =>
             {
+                if (version != timerVersion)
+                    return false;
                 GetClientStatus();
                 return true;
             });
+        }
+
+        protected override void OnDisappearing()
+        {
+            timerVersion++;
+            base.OnDisappearing();
         }
 
         protected override void OnSizeAllocated(double width, double height)
@@ -81,20 +91,23 @@ namespace Voice.Views
                 connectStatusLabel.Text = status ? "已连接" : "未连接";
                 // The full load runs only once connected and while the list is empty. Once items
                 // are set, later timer ticks skip it.
-                if (status && this.listView.ItemsSource.Count == 0)
+                if (status && !isLoading && this.listView.ItemsSource.Count == 0)
                 {
+                    isLoading = true;
                     this.initLoading.IsVisible = true;
                     // The steps run in order. The friend list uses Host.user_id, so it comes after
                     // GetUser and GetGroupInfo have finished.
                     Task.Factory.StartNew(async () =>
                     {
+                      try
+                      {
                         // 获取用户信息
                         await GetUser();
                         // 更新组信息
                         await this.GetGroupInfo(status, this.connectStatusIcon);
                         // 获取好友列表
                         var items = await this.GetFriend(App.ViewModel.Host.user_id);
-                        this.listView.ItemsSource = items;
+                        Device.BeginInvokeOnMainThread(() => this.listView.ItemsSource = items);
                         // 获取通知数量
                         this.NotifyCount();
                         // 获取我的资料
@@ -102,7 +115,8 @@ namespace Voice.Views
                         // HostInfo must be set before the main-thread block, because the AgoraPage
                         // below is built from it.
                         this.HostInfo = JsonConvert.DeserializeObject<Models.FriendItem>(userJson);
-                        this.Title = this.HostInfo.user_name;
+                        var hostName = this.HostInfo.user_name;
+                        Device.BeginInvokeOnMainThread(() => this.Title = hostName);
 
                         // The refresh command, the event subscription and the loading indicator
                         // are set up on the UI thread.
@@ -122,7 +136,19 @@ namespace Voice.Views
                             this.SelectChanged += new AgoraPage(this.recentName, this.HostInfo, this.IsTop).Test;
                             ((DelegateCommand)this.currentContract.Command).Execute(null);
                             this.initLoading.IsVisible = false;
+                            isLoading = false;
                         });
+                      }
+                      catch (Exception loadEx)
+                      {
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            this.initLoading.IsVisible = false;
+                            isLoading = false;
+                            if (showErrorMessage)
+                                UserDialogs.Instance.ShowError(loadEx.Message);
+                        });
+                      }
                     });
                 }
             }
