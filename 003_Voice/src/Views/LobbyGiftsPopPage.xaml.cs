@@ -47,7 +47,7 @@ namespace Voice.Views
                             {
                                 user_id = item.user_id,
                                 avatar_url = item.avatar_url,
-                                nick_name = item.avatar_url,
+                                nick_name = item.nick_name,
                                 sexuality = item.sexuality,
                                 role = item.role,
                                 position = item.position,
@@ -218,7 +218,7 @@ namespace Voice.Views
 
                 Device.BeginInvokeOnMainThread(() =>
                  {
-                     IsLottery.IsVisible = false;
+                     IsLottery.IsVisible = true;
                  });
             }
             else
