@@ -472,9 +472,9 @@ namespace Voice.Views
                     }
                 }
             }
-            else
+            else if (e is TappedEventArgs tappedArgs)
             {
-                var model = ((TappedEventArgs)e).Parameter;
+                var model = tappedArgs.Parameter;
                 viewModel.OnUserTabpped(model);
             }
         }
@@ -684,6 +684,8 @@ namespace Voice.Views
             }
         }
 
+        private int giftStatusTimerId;
+
         /// <summary>
         /// Watchdog that resets a stuck animation. It ticks every 2 s and adds 2001, so it reaches
         /// 14007 after 7 ticks and forces a reset on the 8th tick, about 16 s after starting.
@@ -700,8 +702,14 @@ namespace Voice.Views
                 return;
             }
 
+            int timerId = ++giftStatusTimerId;
             Device.StartTimer(TimeSpan.FromMilliseconds(2000), () =>
             {
+                // A newer timer replaces this one.
+                if (timerId != giftStatusTimerId)
+                {
+                    return false;
+                }
                 // The timer stops while the app is not in the foreground.
                 if (!Helper.CurrentAppStatus)
                 {
