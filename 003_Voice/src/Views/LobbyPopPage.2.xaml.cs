@@ -66,6 +66,7 @@ namespace Voice.Views
                 var godBadge = new Frame
                 {
                     HasShadow = false,
+                    IsVisible = false,
                     Padding = new Thickness(0),
                     IsClippedToBounds = true,
                     Margin = new Thickness(0, 0, 4, 0),
