@@ -87,7 +87,7 @@ namespace Voice.Views
                 }
                 else
                 {
-                    msg.Text = "send code fail";
+                    Device.BeginInvokeOnMainThread(() => { msg.Text = "send code fail"; });
                 }
             });
             MessagingCenter.Unsubscribe<UserService, string>(this, "registermobile_verifytt");
@@ -190,12 +190,12 @@ namespace Voice.Views
                     var displayint = tb;
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             this.Vercode.Text = displayint.ToString() + "秒后重新获取";
                             this.Vercode.TextColor = Color.Gray;
                         }
-                        if (i == 0)
+                        if (displayint == 1)
                         {
                             this.Vercode.IsEnabled = true;
                             this.Vercode.TextColor = Color.FromHex("#4EA6FF");
@@ -474,7 +474,7 @@ namespace Voice.Views
             Regex regex = new Regex("^1[3456789]\\d{9}$");
             // The code login button is enabled only for a valid number and a code of exactly 4
             // characters.
-            if (regex.IsMatch(loginPhone2.Text.Trim()) && lb_Code.Text.Length == 4)
+            if (loginPhone2.Text != null && regex.IsMatch(loginPhone2.Text.Trim()) && lb_Code.Text.Length == 4)
             {
                 btn_Login.BackgroundColor = Color.White;
                 btn_Login.IsEnabled = true;
