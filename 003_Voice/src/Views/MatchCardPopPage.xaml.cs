@@ -101,7 +101,7 @@ namespace Voice.Views
             MessagingCenter.Unsubscribe<MatchCardViewModel, string>(this, "error_info");
             MessagingCenter.Subscribe<MatchCardViewModel, string>(this, "error_info", (sender, arg) => {
                 Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("未找到用户信息");
-                Navigation.PopAsync();
+                Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
             });
         }
 
