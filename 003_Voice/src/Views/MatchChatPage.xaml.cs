@@ -65,10 +65,10 @@ namespace Voice.Views
                 Dialogs.ShowLoading();
             viewModel.initLobbyCommand.Execute(null);
 
-            // The rest of the appearing setup runs 250 ms later on a background continuation, so
+            // The rest of the appearing setup runs 250 ms later on the main thread, so
             // the loading dialog shown above stays up until that block calls HideLoading; isFirst
             // is only cleared at its end, so a quick second appearance can show loading again.
-            Task.Delay(250).ContinueWith(async (t) =>
+            Task.Delay(250).ContinueWith((t) => Device.BeginInvokeOnMainThread(() =>
             {
                 viewModel.PageAppearingInitCommand.Execute(null);
 
@@ -138,7 +138,7 @@ namespace Voice.Views
                 Dialogs.HideLoading();
 
                 isFirst = false;
-            });
+            }));
 
             // Any other MatchChatPage left in the stack for a different group is removed, so only
             // one group chat screen stays open. Removal is posted to the main thread so the stack
@@ -176,6 +176,8 @@ namespace Voice.Views
 
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_ORDER_CHAT);
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_COMMAND);
+
+            KeyBoardHelperAction.getIntance().KeyboardHeight -= KeyboardHeightChange;
 
             // Voice playback or recording is stopped only while the play animation runs; on iOS
             // and Android this goes through the platform media service, elsewhere through the page
