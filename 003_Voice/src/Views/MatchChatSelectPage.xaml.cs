@@ -28,6 +28,7 @@ namespace Voice.Views
         int MyId;//记录本人id
         long ClientTimeSubtractServerTime;//客户机时间-服务器时间（多一个函数，本地时间算毫秒时间所差）
         public Dictionary<int, UserNameAvatar> UserNameAvatarDictionary = new Dictionary<int, UserNameAvatar>();
+        TaskCompletionSource<bool> joinChannelTcs;//等待进群成功
 
         public MatchChatSelectPage(MatchRoom matchRoom)
         {
@@ -117,6 +118,8 @@ namespace Voice.Views
             //消息体编码
             Dialogs.ShowLoading(null, MaskType.Black);
             JoinMatchGroupChat(Roomid);
+            if (joinChannelTcs != null)
+                await joinChannelTcs.Task;
             Message Message = new Message();
             Message.User_id = MyId;//消息的主人            
             // 0 addresses the lobby group chat rather than a single user.
@@ -281,6 +284,7 @@ namespace Voice.Views
         private void JoinMatchGroupChat(string ChatChannelID)
         {
             //进群
+            joinChannelTcs = null;
             if (AgoraServiceRTM.Current != null)
             {
                 // Every handler on these four events is cleared before this page adds its own.
@@ -301,8 +305,8 @@ namespace Voice.Views
                 AgoraServiceRTM.Current.onMessageReceived += onMessageReceived;
                 AgoraServiceRTM.Current.onSendMessageResult += onSendMessageResult;
 
-                // Joins the tapped lobby's channel. The message below is sent on whatever channel
-                // the RTM service currently holds.
+                // Joins the tapped lobby's channel. The message is sent once the join succeeds.
+                joinChannelTcs = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
                 AgoraServiceRTM.Current.JoinChannel(ChatChannelID);
             }
         }
@@ -330,7 +334,7 @@ namespace Voice.Views
 
         private void OnJoinRTMChannelSuccess(uint obj)
         {
-
+            joinChannelTcs?.TrySetResult(true);
         }
 
         private void onSendMessageResult(uint arg1, int arg2)
