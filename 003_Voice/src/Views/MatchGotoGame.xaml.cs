@@ -62,7 +62,7 @@ namespace Voice.Views
             // Keeps the navigation bar visible so the page title and back navigation show above
             // the web view.
             NavigationPage.SetHasNavigationBar(this, true);
-            hybridWebView.Source = "http://downloads.example/my4l";
+            hybridWebView.Source = url;
         }
     }
 }
