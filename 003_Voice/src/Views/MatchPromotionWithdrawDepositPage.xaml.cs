@@ -368,11 +368,11 @@ namespace Voice.Views
                     var displayint = image;
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             btn_GetCode.Text = "剩余" + displayint.ToString() + "秒";
                         }
-                        if (i == 0)
+                        if (displayint == 1)
                         {
                             btn_GetCode.IsEnabled = true;
                             btn_GetCode.Text = "获取验证码";
@@ -499,8 +499,15 @@ namespace Voice.Views
             AccountData accData = (AccountData)pickerAccount.SelectedItem;
             if (accData != null)
             {
-                // This parse uses the current culture and runs before the regex check below.
-                decimal _amount = decimal.Parse(lbAmount.Text);
+                // This parse uses the current culture; text it cannot read gets the format
+                // message of the regex check below at once.
+                decimal _amount;
+                if (!decimal.TryParse(lbAmount.Text, out _amount))
+                {
+                    CrossToastPopUp.Current.ShowToastMessage("请输入整数或者两位小数", Plugins.Toast.Abstractions.ToastLength.Long);
+                    lbAmount.Text = "";
+                    return;
+                }
                 if (accData.pay_type == 3)
                 {
                     // When the amount is below the dried-fish minimum, the entry and result labels
@@ -536,7 +543,7 @@ namespace Voice.Views
                     }
                 }
             }
-            else if (!string.IsNullOrEmpty(lbAmount.Text) && Convert.ToDecimal(lbAmount.Text) < 10)
+            else if (!string.IsNullOrEmpty(lbAmount.Text) && decimal.TryParse(lbAmount.Text, out decimal typedAmount) && typedAmount < 10)
             {
                 CrossToastPopUp.Current.ShowToastMessage("提现金额需大于等于10元", Plugins.Toast.Abstractions.ToastLength.Long);
                 lbAmount.Text = "";
