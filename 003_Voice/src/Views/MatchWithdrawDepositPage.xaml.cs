@@ -282,6 +282,8 @@ namespace Voice.Views
                 // against it.
                 amountAviliable = decimal.Parse(lbAccountAviliable.Text);
             }           
+            this.amount = Convert.ToDecimal(lbAmount.Text.Trim());
+            this.amountGet = Math.Round(this.amount - this.amountFee, 2);
 
             if (CheckAmount())
             {
@@ -381,11 +383,11 @@ namespace Voice.Views
                     int displayint = a;
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             btn_GetCode.Text = "剩余" + displayint.ToString() + "秒";
                         }
-                        if (i == 0)
+                        if (displayint == 1)
                         {
                             this.btn_GetCode.IsEnabled = true;
                             btn_GetCode.Text = "获取验证码";
@@ -527,9 +529,15 @@ namespace Voice.Views
             AccountData item = pickerAccount.SelectedItem as AccountData;         
             if(item!=null)
             {
-                // decimal.Parse uses the current culture and throws on text it cannot read. The
-                // format regex further down runs only after this parse.
-                var cc = decimal.Parse(lbAmount.Text);
+                // The amount is read with "." as the decimal separator. Text that cannot be read
+                // is cleared with the same message as the format regex further down.
+                decimal cc;
+                if (!decimal.TryParse(lbAmount.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out cc))
+                {
+                    CrossToastPopUp.Current.ShowToastMessage("请输入整数或者两位小数", Plugins.Toast.Abstractions.ToastLength.Short);
+                    lbAmount.Text = "";
+                    return;
+                }
                 if (item.pay_type == 3 || item.pay_type == 6)
                 {
                     if (cc < 2)
