@@ -177,6 +177,8 @@ namespace Voice.Views
             if (cancelled)
             {
                 var b = reward_flowlist.SelectedItem as Backpack;
+                if (b == null)
+                    return;
                 ResultModel<string> res = await RewardHelper.UndoSynthesisReward(new { b.reward_url, profile_id = currentProfile.profile_id });
 
                 if (res.code == 0)
