@@ -331,8 +331,6 @@ namespace Voice.Views
                     // 清空列表
                     AbsoluteLayout1List.Clear();
 
-                    // minitms is later used as the offset in the selection arithmetic of
-                    // ChatPopIconList_Tapped.
                     minitms = _myPackProp.property.Count;
                     // Half the owned count, rounded up. For example, 5 items give 3 and 4 items
                     // give 2.
@@ -478,21 +476,18 @@ namespace Voice.Views
             }
             try
             {
-                // The tapped child's raw index is compared here without the minitms offset used
-                // below.
+                // The tapped child's raw index is compared with the stored selection index.
                 if (MainChatListView.Children.IndexOf((View)sender) == chatProductIndex)
                 {
                     return;
                 }
 
-                // The currently selected card is found by adding minitms back to chatProductIndex,
-                // so both lines must use the same offset.
-                MainChatListView.Children[chatProductIndex + minitms].IsVisible = false;
-                // The -1 and +1 cancel out, so the stored value is the tapped child's index minus
-                // minitms. For example, with 3 owned items and the tapped child at index 5,
-                // chatProductIndex becomes 2.
-                chatProductIndex = MainChatListView.Children.IndexOf((View)sender) - 1 - minitms + 1;
-                MainChatListView.Children[MainChatListView.Children.IndexOf((View)sender)].IsVisible = true;
+                // The container holds only product cards, so chatProductIndex is the selected
+                // card's index. Its outline button (last child) marks the selection.
+                ((AbsoluteLayout)MainChatListView.Children[chatProductIndex]).Children.Last().IsVisible = false;
+                // The stored value is the tapped child's index in the container.
+                chatProductIndex = MainChatListView.Children.IndexOf((View)sender);
+                ((AbsoluteLayout)sender).Children.Last().IsVisible = true;
 
             }
             catch (Exception ex)
