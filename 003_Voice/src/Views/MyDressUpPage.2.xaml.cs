@@ -462,8 +462,8 @@ namespace Voice.Views
             }
         }
         /// <summary>
-        /// Tap handler for CardIconList3. It applies no level check, and it writes curImgUrlgod and
-        /// userBImg exactly as shown.
+        /// Tap handler for CardIconList3. It applies no level check, and it writes curImgUrlcardchip
+        /// and cordBImg exactly as shown.
         /// </summary>
         void FragmentCardIconList_Tapped(System.Object sender, System.EventArgs e)
         {
@@ -473,14 +473,14 @@ namespace Voice.Views
                 ((Button)((AbsoluteLayout)item).Children[4]).IsVisible = false;
             }
             ((Button)((AbsoluteLayout)sender).Children[4]).IsVisible = true;
-            userBImg.Source = ((CachedImage)b2.Children[1]).Source;
-            curImgUrlgod = userBImg.Source.ToString().Replace("Uri: ", "");
-            if (curImgUrlgod == "https://res.dressup.example/img/god0.png")
+            cordBImg.Source = ((CachedImage)b2.Children[1]).Source;
+            curImgUrlcardchip = cordBImg.Source.ToString().Replace("Uri: ", "");
+            if (curImgUrlcardchip == "https://res.dressup.example/img/V0.png")
             {
-                userBImg.IsVisible = false;
+                cordBImg.IsVisible = false;
             }
             else {
-                userBImg.IsVisible = true;
+                cordBImg.IsVisible = true;
             }
         }
 
