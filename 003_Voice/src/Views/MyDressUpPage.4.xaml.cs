@@ -94,7 +94,8 @@ namespace Voice.Views
             {
                 string enterframeurl = "https://res.cdn-host.example/img/headnull.png";
 
-                if (curImgUrlapproachgod != "https://res.cdn-host.example/img/VV0.png")
+                if (curImgUrlapproachgod != "https://res.cdn-host.example/img/VV0.png"
+                    && curImgUrlapproachgod != "https://res.cdn-host.example/img/card0.png")
                 {
                     enterframeurl = curImgUrlapproachgod;
                 }
