@@ -57,7 +57,8 @@ namespace Voice.Views
             {
                 // Hide the loading dialog first so the error toast is not left beneath it.
                 UserDialogs.Instance.HideLoading();
-                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
+                if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
                 Utils.ToastError(Strings.ConnectionTimeout);
             }
         }
