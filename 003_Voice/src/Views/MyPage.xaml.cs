@@ -108,9 +108,8 @@ namespace Voice.Views
             lbNickname.Text = userinfodb.nick_name;
             lbUserid.Text = userinfodb.user_id.ToString();
             imgAvatar.Source = userinfodb.avatar_url;
-            // An empty or null frame hides the image. The else branch does not set IsVisible back
-            // to true, so once hidden it stays hidden for this page instance even after a frame is
-            // set here.
+            // An empty or null frame hides the image. The else branch shows it again when a frame
+            // is set.
             if (string.IsNullOrEmpty(userinfodb.head_frame))
             {
                 imgHeadFrame.IsVisible = false;
@@ -118,6 +117,7 @@ namespace Voice.Views
             else
             {
                 imgHeadFrame.Source = userinfodb.head_frame;
+                imgHeadFrame.IsVisible = true;
             }
 
             var tag = userinfodb.iscs;
