@@ -8,6 +8,7 @@ namespace Voice.Views
     {
         public MySkillsAddPage()
         {
+            InitializeComponent();
         }
     }
 }
