@@ -8,6 +8,7 @@ namespace Voice.Views
     {
         public MySkillsPage()
         {
+            InitializeComponent();
         }
     }
 }
