@@ -88,13 +88,20 @@ namespace Voice.Views
             {
                 // This must match the constructor's price rule, or the text will change once the
                 // selection changes.
-                price = int.Parse(TaldeMex.RentalTime[pickAdd.SelectedIndex]) * 7;
+                price = int.Parse(RentalPrice(pickAdd.SelectedIndex)) * 7;
             }
             else
-                price = int.Parse(TaldeMex.RentalTime[pickAdd.SelectedIndex]);
+                price = int.Parse(RentalPrice(pickAdd.SelectedIndex));
 
 
             pricePicker.Text = price + " 币<br>" + (int.Parse(TaldeMex.bid_info[0].product_cost) - price) + " 币";
+        }
+
+        private string RentalPrice(int index)
+        {
+            if (index < 2)
+                return TaldeMex.RentalTime[index];
+            return tslist[index - 2].TrimEnd('￥');
         }
 
         //名单条目模板
