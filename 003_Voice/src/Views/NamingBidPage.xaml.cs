@@ -37,17 +37,14 @@ namespace Voice.Views
             base.OnAppearing();
 
             // Loading runs on every appearance; the loading dialog opened in the constructor is
-            // hidden only when the view model reports success through the message below.
-            viewModel.LoadNammingCommand.Execute(Naming_User_Id);
+            // hidden when the view model reports its result through the message below.
             // Unsubscribing first keeps repeated appearances from stacking duplicate handlers.
             MessagingCenter.Unsubscribe<NamingBidViewModel, bool>(this, "ExecuteLoadNammingCommandAsync");
             MessagingCenter.Subscribe<NamingBidViewModel, bool>(this, "ExecuteLoadNammingCommandAsync", (sender, arg) =>
             {
-                if (arg)
-                {
-                    this.Dialogs.HideLoading();
-                }
+                this.Dialogs.HideLoading();
             });
+            viewModel.LoadNammingCommand.Execute(Naming_User_Id);
             // Page-start and page-end tracking are paired by the page's type name.
             DependencyService.Get<ICommonTools>().UmengOnPageStart(this.GetType().ToString());
         }
@@ -170,7 +167,7 @@ namespace Voice.Views
             }
             else
             {
-                if (viewModel.MarkupList_Source.FirstOrDefault().product_cost <= 0)
+                if (viewModel.MarkupList_Source.FirstOrDefault()?.product_cost <= 0)
                 {
                     viewModel.MarkupList.Remove(viewModel.MarkupList_Source.FirstOrDefault());
                 }
