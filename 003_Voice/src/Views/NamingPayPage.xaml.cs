@@ -47,8 +47,7 @@ namespace Voice.Views
             }
             else if(this.Credit_Type == 5)
             {
-                PopupNavigation.Instance.PopAllAsync();
-                Navigation.PushAsync(new TopUpPage());
+                // Leaving for top-up waits until the popup is shown; see OnAppearing.
             }
             else
             {
@@ -100,10 +99,11 @@ namespace Voice.Views
                             break;
                         case "3":
                             IAlipay  ialipay = DependencyService.Get<IAlipay>();
-                            ialipay.pay(data);
-                            // The handler is attached after pay has been called and is never
-                            // detached.
+                            // The handler is attached before pay is called and is detached once
+                            // the result arrives.
+                            ialipay.payResult -= PayResult;
                             ialipay.payResult += PayResult;
+                            ialipay.pay(data);
                             break;
                         case "5":
                             // In-app purchase runs only on iOS. On other platforms credit type 5
@@ -111,8 +111,9 @@ namespace Voice.Views
                             if (DeviceInfo.Platform == DevicePlatform.iOS)
                             {
                                 IIAP iap = DependencyService.Get<IIAP>();
-                                iap.pay(data);
+                                iap.OnTransactionStatus -= Iiap_OnTransactionStatus;
                                 iap.OnTransactionStatus += Iiap_OnTransactionStatus;
+                                iap.pay(data);
                             }
                             break;
 
@@ -134,6 +135,9 @@ namespace Voice.Views
         //支付回调
         private void PayResult(bool obj)
         {
+            IAlipay alipay = DependencyService.Get<IAlipay>();
+            if (alipay != null)
+                alipay.payResult -= PayResult;
             if (obj)
             {
                 CrossToastPopUp.Current.ShowToastSuccess("支付成功");
@@ -153,6 +157,7 @@ namespace Voice.Views
         /// </summary>
         private void Iiap_OnTransactionStatus(bool status, string payContent, string receiptData)
         {
+            DependencyService.Get<IIAP>().OnTransactionStatus -= Iiap_OnTransactionStatus;
             if (status)
             {
                 IAPContent content = JsonConvert.DeserializeObject<IAPContent>(payContent);
@@ -191,6 +196,11 @@ namespace Voice.Views
 
             base.OnAppearing();
             DependencyService.Get<ICommonTools>().UmengOnPageStart(this.GetType().ToString());
+            if (this.Credit_Type == 5 && Content == null)
+            {
+                PopupNavigation.Instance.PopAllAsync();
+                Application.Current.MainPage.Navigation.PushAsync(new TopUpPage());
+            }
         }
         protected override void OnDisappearing()
         {
