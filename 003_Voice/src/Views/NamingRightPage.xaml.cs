@@ -101,7 +101,9 @@ namespace Voice.Views
         {
             NamingDataItem item = (NamingDataItem)((Button)sender).CommandParameter;
             // The tapped record's initiator opens its history; anyone else bids on it. This
-            // assumes UserInfo has loaded; until then, UserInfo may be null.
+            // needs UserInfo; taps before it has loaded are ignored.
+            if (viewModel.UserInfo == null)
+                return;
             if (item.lead_user_id == viewModel.UserInfo.user_id)
             {
                 //发起人
