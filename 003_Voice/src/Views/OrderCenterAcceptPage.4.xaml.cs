@@ -78,8 +78,8 @@ namespace Voice.Views
 
             if (itemsource != null)
             {
-                // The handler is added again on every refresh with no removal, so repeated
-                // refreshes call LsvMessage_LoadMoreAction more than once per load.
+                // The handler is removed before it is added, so it runs once per load.
+                LsvMessage.LoadMoreAction -= LsvMessage_LoadMoreAction;
                 LsvMessage.LoadMoreAction += LsvMessage_LoadMoreAction;
                 lightStartIndex = 0;
                 LsvMessage.LoadOnce(itemsource);
@@ -243,7 +243,8 @@ namespace Voice.Views
                     {
                         pictureLock = true;
                         pictureTrailing = 0;
-                        itemsource.RemoveAt(lightStartIndex + 1);
+                        if (lightStartIndex + 1 < itemsource.Count)
+                            itemsource.RemoveAt(lightStartIndex + 1);
                         if (PictureUrl != null)
                             PictureUrl.Clear();
                         if (PictureIndex != null)
@@ -271,9 +272,9 @@ namespace Voice.Views
                         getInfoTemp[1] = getInfoTemp[1].Length < 15 ? getInfoTemp[1] : getInfoTemp[1].Substring(0, 15);
                     }
 
-                    itemsource.Insert(lightStartIndex + 1 + i, new AccompanConvery
+                    itemsource.Insert(lightStartIndex + i, new AccompanConvery
                     {
-                        IdCard = lightAcceptId,
+                        IdCard = i.ToString(),
                         Imagurl = getInfoTemp[0],
                         Convery = getInfoTemp[1],
                         Name = i >= 1 && i <= 10 ? "" : getInfoTemp[0],
@@ -332,6 +333,7 @@ namespace Voice.Views
             LsvMessage.EvTouched = false;
             isRefreshing = false;
 
+            LsvMessage.LoadMoreAction -= LsvMessage_LoadMoreAction;
             LsvMessage.LoadMoreAction += LsvMessage_LoadMoreAction;
 
             // Clears the disk image cache so refreshed cards fetch their pictures again.
