@@ -12,6 +12,7 @@ namespace Voice.Views
 		/// </summary>
 		public OrderCenterAcceptPage(string title, int type = 1)
 		{
+			InitializeComponent();
 			// Each page instance gets its own view model for the given type.
 			BindingContext = new OrderCenterPageViewModel(type);
 		}
