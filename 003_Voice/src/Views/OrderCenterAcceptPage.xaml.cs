@@ -36,10 +36,8 @@ namespace Voice.Views
         {
             base.OnAppearing();
             // All orders are reloaded every time the page appears, including when returning from a
-            // pushed page, and the all tab's list is shown again. The tab highlight is not reset
-            // here, though, so the highlight can point to a different tab than the list on screen.
-            this.viewModel.LoadBossBillsCommand.Execute(null);
-            allDetal.IsVisible = true;
+            // pushed page, and the all tab is selected again, with its highlight and its list only.
+            ALL_Tapped(all, EventArgs.Empty);
             // The page's full type name is the key for page tracking, so the start call here and
             // the end call in OnDisappearing must pass the same string to pair up.
             DependencyService.Get<ICommonTools>().UmengOnPageStart(this.GetType().ToString());
