@@ -229,17 +229,25 @@ namespace Voice.Views
                 { "order_id", order_id },
                 { "comment", commentDb.comment.Value}
             };
-            dynamic rtn = await CommonInterface.DoRequestAPI("order/Order/comment_order", dictionary);
-            if (CommonInterface.convertToInt(rtn["status"]) == 1)
+            try
             {
-                // Reloads the list before popping, so the order just reviewed shows its new state
-                // if this page is shown again.
-                loadOrders();
-                CommonInterface.popMsg("提交成功！");
-                await Navigation.PopAsync(true);
+                dynamic rtn = await CommonInterface.DoRequestAPI("order/Order/comment_order", dictionary);
+                if (CommonInterface.convertToInt(rtn["status"]) == 1)
+                {
+                    // Reloads the list before popping, so the order just reviewed shows its new state
+                    // if this page is shown again.
+                    loadOrders();
+                    CommonInterface.popMsg("提交成功！");
+                    await Navigation.PopAsync(true);
+                }
+                else
+                {
+                    CommonInterface.popMsg(CommonInterface.userWrong);
+                }
             }
-            else
+            catch (System.Exception ex)
             {
+                System.Diagnostics.Debug.WriteLine(ex.ToString());
                 CommonInterface.popMsg(CommonInterface.userWrong);
             }
         }
@@ -413,7 +421,7 @@ namespace Voice.Views
             completeFrame.GestureRecognizers.Add(OrderTap(BtnComplete_Clicked));
             completeFrame.Triggers.Add(ShowWhen(typeof(Frame), "status_name", "PayConfirm"));
 
-            var channelFrame = ActionFrame(blue, true, ActionLabel("进入频道", blue));
+            var channelFrame = ActionFrame(blue, false, ActionLabel("进入频道", blue));
             // The channel button uses the same tap handler as the complete button, so both open
             // the comment page for the order.
             channelFrame.GestureRecognizers.Add(OrderTap(BtnComplete_Clicked));
@@ -434,7 +442,7 @@ namespace Voice.Views
             var btnBossDelete = new Image
             {
                 Source = ImageSource.FromFile("Assets/order_del.png"),
-                IsVisible = true,
+                IsVisible = false,
                 HeightRequest = 24,
                 WidthRequest = 24,
                 VerticalOptions = LayoutOptions.Center,
@@ -443,8 +451,8 @@ namespace Voice.Views
                 StyleId = "btnBossDelete"
             };
             btnBossDelete.GestureRecognizers.Add(OrderTap(BtnBossDelete_Clicked));
-            // The delete icon is visible at start, so these triggers can only set it visible
-            // again. They never hide it.
+            // The delete icon is hidden at start, so these triggers show it only for completed
+            // or cancelled orders.
             btnBossDelete.Triggers.Add(ShowWhen(typeof(Image), "status_name", "PayComplete"));
             btnBossDelete.Triggers.Add(ShowWhen(typeof(Image), "status_name", "PayCancle"));
 
