@@ -213,7 +213,7 @@ namespace Voice.Views
             var blueColor = Color.FromHex("#2C9EFF");
             var redColor = Color.FromHex("#E2442B");
 
-            // Each action starts hidden, or visible for the channel button, and this trigger shows
+            // Each action starts hidden, and this trigger shows
             // it only while the bound property equals value. Once the value no longer matches, the
             // trigger's setter is undone and IsVisible goes back to what the control was built
             // with. The comparison is against the string form, so "0" matches a numeric 0 as well.
@@ -341,10 +341,8 @@ namespace Voice.Views
             completeFrame.GestureRecognizers.Add(OrderTap(BtnComplete_Clicked));
             completeFrame.Triggers.Add(VisibleWhen(typeof(Frame), "status_name", "PayConfirm"));
 
-            // Built visible, unlike the other actions. This means it shows for any status whose
-            // trigger is not involved, and only the trigger's match keeps it shown after a status
-            // change.
-            var channelFrame = ActionFrame("进入频道", blueColor, true);
+            // Built hidden like the other actions, so it shows only while the trigger matches.
+            var channelFrame = ActionFrame("进入频道", blueColor, false);
             // This shares its tap handler with the complete button, so both taps take the same
             // path with the tapped order's id.
             channelFrame.GestureRecognizers.Add(OrderTap(BtnComplete_Clicked));
@@ -368,7 +366,7 @@ namespace Voice.Views
             {
                 StyleId = "btnBossDelete",
                 Source = "Assets/order_del.png",
-                IsVisible = true,
+                IsVisible = false,
                 HeightRequest = 24,
                 WidthRequest = 24,
                 Margin = new Thickness(0, 8, 12, 0),
@@ -376,8 +374,8 @@ namespace Voice.Views
                 VerticalOptions = LayoutOptions.Center
             };
             deleteImage.GestureRecognizers.Add(OrderTap(BtnBossDelete_Clicked));
-            // The delete icon is built visible, so it shows even without these triggers. They only
-            // matter for restoring visibility after a status change.
+            // The delete icon is built hidden, so these triggers show it only for completed or
+            // cancelled orders.
             deleteImage.Triggers.Add(VisibleWhen(typeof(Image), "status_name", "PayComplete"));
             deleteImage.Triggers.Add(VisibleWhen(typeof(Image), "status_name", "PayCancle"));
 
