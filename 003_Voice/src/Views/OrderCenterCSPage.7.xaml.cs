@@ -248,7 +248,7 @@ namespace Voice.Views
             completeFrame.Triggers.Add(CreateVisibleTrigger(typeof(Frame), "status_name", "PayConfirm"));
             actions.Children.Add(completeFrame);
 
-            var channelFrame = CreateActionFrame("进入频道", blueColor, true);
+            var channelFrame = CreateActionFrame("进入频道", blueColor, false);
             channelFrame.GestureRecognizers.Add(CreateOrderTap(BtnComplete_Clicked));
             channelFrame.Triggers.Add(CreateVisibleTrigger(typeof(Frame), "status_name", "PayOngoing"));
             actions.Children.Add(channelFrame);
