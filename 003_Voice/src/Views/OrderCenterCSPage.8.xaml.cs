@@ -11,7 +11,7 @@ namespace Voice.Views
 		/// Holds the page and parent values for a bound list template; the class name is kept as
 		/// is.
 		/// </summary>
-		private sealed class vm 
+		private sealed partial class vm 
 		{
 			public vm()
 			{
