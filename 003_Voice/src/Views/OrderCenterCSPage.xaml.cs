@@ -43,11 +43,9 @@ namespace Voice.Views
             base.OnAppearing();
             // The list is reloaded every time the page appears, so returning from another page
             // shows current orders.
-            viewModel.LoadBossBillsCommand.Execute(null);
-
-            // The "all" panel is made visible on appear. The tab indicators and label colours are
-            // left as they were.
-            allDetal.IsVisible = true;
+            // The "all" tab is selected on appear, so its panel, indicator and label colour match
+            // the reloaded list.
+            ALL_Tapped(all, EventArgs.Empty);
 
             // Page-start and page-end analytics calls use the same key, the type name, so the two
             // events pair up.
