@@ -51,10 +51,17 @@ namespace Voice.Views
             HandleResponse(obj);
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            MessagingCenter.Unsubscribe<IHttpProgress<JsonModel<List<Order>>>>(this, "CallServerEvent");
+            MessagingCenter.Subscribe<IHttpProgress<JsonModel<List<Order>>>>(this, "CallServerEvent", OnCallServerEvent);
+        }
+
         protected override void OnDisappearing()
         {
-            // The subscription is dropped on every disappearance but only added in the
-            // constructor, so it is not restored when the page appears again.
+            // The subscription is dropped on every disappearance and restored when the page
+            // appears again.
             MessagingCenter.Unsubscribe<IHttpProgress<JsonModel<List<Order>>>>(this, "CallServerEvent");
             base.OnDisappearing();
         }
@@ -79,7 +86,7 @@ namespace Voice.Views
 
         private async Task OnLoadMore()
         {
-            var task = OrderManager.GetOrders((viewModel.PageIndex + 1) * 10, viewModel.State, GlobalSetting.Instance.Member.token);
+            var task = OrderManager.GetOrders(viewModel.PageIndex * 10, viewModel.State, GlobalSetting.Instance.Member.token);
 
             await HandleResponse(task);
         }
@@ -100,7 +107,7 @@ namespace Voice.Views
                 viewModel.Items.AddRange(rep.Data);
 
                 // PageIndex counts pages received, not requested. After the first load it is 1, so
-                // load-more asks for offset (1+1)*10 = 20, assuming pages of 10 items.
+                // load-more asks for offset 1*10 = 10, assuming pages of 10 items.
                 viewModel.PageIndex += 1;
             }
         }
