@@ -85,9 +85,8 @@ namespace Voice.Views
             // value loads neither list until a tab is tapped.
             if (this.NavID==1)
             {
-                // This runs the command but does not set lwMyBossBills.ItemsSource, so
-                // MyUpOrder_Tapped and the tab handler still see null and run the load again on
-                // their first use.
+                // The XAML binds lwMyBossBills.ItemsSource to MyBossBills, so MyUpOrder_Tapped and
+                // the tab handler see a non-null source and do not run the load again.
                 viewModel.LoadBossBillsCommand.Execute(null);
             }
             if (this.NavID==2)
