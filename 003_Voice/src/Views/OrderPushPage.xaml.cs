@@ -326,7 +326,8 @@ namespace Voice.Views
             }
             // These room checks run before the countdown starts, so a refusal here leaves the
             // button disabled with its original text.
-            if (Settings.HasEnjoyRoom > 0)
+            var enjoyData = ((OrderPushMessageViewModel)btn.CommandParameter)?.MessageData;
+            if (Settings.HasEnjoyRoom > 0 && (enjoyData == null || int.Parse(enjoyData.Content.Extra) != Settings.HasEnjoyRoom))
             {
                 await DisplayAlert("", "您已经在尊享房间内无法再次进行接单", "确定");
                 return;
@@ -377,6 +378,7 @@ namespace Voice.Views
                         // This is a one-shot handler. It unsubscribes itself on the first reply so
                         // later grabs do not stack handlers. It is registered before the command
                         // runs so a fast reply is not missed.
+                        MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER");
                         MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER", async (sender1, arg) =>
                         {
                             MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER");
@@ -432,6 +434,7 @@ namespace Voice.Views
                     {
                         // This has the same one-shot pattern as the system order. Here a positive
                         // arg is the order id passed to BossOrdersPage.
+                        MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER");
                         MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_ORDER", async (Sender, arg) =>
                         {
                             MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER");
@@ -572,7 +575,7 @@ namespace Voice.Views
 
         /// <summary>
         /// Selection mode is switched on first. The delay lets the checkboxes become visible before
-        /// they are checked from a pool thread. Each check then raises CheckedChanged and
+        /// they are checked on the main thread. Each check then raises CheckedChanged and
         /// increments the counter.
         /// </summary>
         public async Task MenuItemSelectedAll(object arg)
@@ -584,13 +587,16 @@ namespace Voice.Views
                 CheckBoxVisibility = true;
                 Task.Delay(100).ContinueWith(t =>
                 {
-                    foreach (var item1 in ViewModel.OrderPushListGroup)
+                    Device.BeginInvokeOnMainThread(() =>
                     {
-                        foreach (var item2 in item1)
+                        foreach (var item1 in ViewModel.OrderPushListGroup)
                         {
-                            item2.IsChecked = true;
+                            foreach (var item2 in item1)
+                            {
+                                item2.IsChecked = true;
+                            }
                         }
-                    }
+                    });
                 });
             }
             catch (Exception ex)
