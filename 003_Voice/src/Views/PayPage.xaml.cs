@@ -237,6 +237,7 @@ namespace Voice.Views
     /// </summary>
     void PayResult(Boolean flag)
     {
+      DependencyService.Get<IAlipay>().payResult -= PayResult;
       if (flag)
       {
         CrossToastPopUp.Current.ShowToastSuccess("支付成功");
