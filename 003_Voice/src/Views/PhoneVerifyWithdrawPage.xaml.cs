@@ -111,6 +111,8 @@ namespace Voice.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            MessagingCenter.Unsubscribe<PhoneVerifyWithdrawPage, string>(this, "checkresult");
+            MessagingCenter.Unsubscribe<PhoneVerifyWithdrawPage, string>(this, "send");
             Xamarin.Forms.DependencyService.Get<ICommonTools>().UmengOnPageEnd(this.GetType().ToString());//友盟
         }
 
