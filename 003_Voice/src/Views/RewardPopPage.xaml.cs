@@ -71,7 +71,7 @@ namespace Voice.Views
 
         private void BtnSendGift_Clicked(object sender, EventArgs e)
         {
-            if (productSelected != null)
+            if (productSelected != null && productSelected.ProductData != null)
             {
                 var info = new Dictionary<string, string>();
                 info.Add("to_users", userDynamic.user_id.ToString());
