@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Linq;
 using Acr.UserDialogs;
 using Rg.Plugins.Popup.Extensions;
 using Voice.Controls;
@@ -201,6 +202,24 @@ namespace Voice.Views
                 });
             }
             base.OnAppearing();
+            if (unionMedia != null)
+            {
+                unionMedia.RewardResult -= UnionMedia_RewardResult;
+                unionMedia.RewardClose -= UnionMedia_RewardClose;
+                unionMedia.RewardClick -= UnionMedia_RewardClick;
+                unionMedia.RewardResult += UnionMedia_RewardResult;
+                unionMedia.RewardClose += UnionMedia_RewardClose;
+                unionMedia.RewardClick += UnionMedia_RewardClick;
+            }
+            if (gdtMediaAD != null)
+            {
+                gdtMediaAD.RewardClose -= GDTMediaAD_RewardClose;
+                gdtMediaAD.RewardClose += GDTMediaAD_RewardClose;
+                gdtMediaAD.RewardClick -= GdtMediaAD_RewardClick;
+                gdtMediaAD.RewardClick += GdtMediaAD_RewardClick;
+                gdtMediaAD.RewardError -= GdtMediaAD_RewardError;
+                gdtMediaAD.RewardError += GdtMediaAD_RewardError;
+            }
             // This pairs with the page-end call in OnDisappearing. Both use the runtime type name
             // as the page key.
             DependencyService.Get<ICommonTools>().UmengOnPageStart(GetType().ToString());
@@ -209,6 +228,21 @@ namespace Voice.Views
         {
             base.OnDisappearing();
             DependencyService.Get<ICommonTools>().UmengOnPageEnd(GetType().ToString());
+            if (Navigation != null && !Navigation.NavigationStack.Contains(this))
+            {
+                if (unionMedia != null)
+                {
+                    unionMedia.RewardResult -= UnionMedia_RewardResult;
+                    unionMedia.RewardClose -= UnionMedia_RewardClose;
+                    unionMedia.RewardClick -= UnionMedia_RewardClick;
+                }
+                if (gdtMediaAD != null)
+                {
+                    gdtMediaAD.RewardClose -= GDTMediaAD_RewardClose;
+                    gdtMediaAD.RewardClick -= GdtMediaAD_RewardClick;
+                    gdtMediaAD.RewardError -= GdtMediaAD_RewardError;
+                }
+            }
         }
 
         private void UnionMedia_RewardResult(bool reward)
