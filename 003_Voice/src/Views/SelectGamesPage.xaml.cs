@@ -72,6 +72,7 @@ namespace Voice.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            MessagingCenter.Unsubscribe<UserService, int>(this, "checkres_selectgame");
             DependencyService.Get<ICommonTools>().UmengOnPageEnd(GetType().ToString());
         }
 
