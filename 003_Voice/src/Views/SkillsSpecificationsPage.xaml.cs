@@ -618,6 +618,7 @@ namespace Voice.Views
             }
             catch (Exception)
             {
+                UserDialogs.Instance.HideLoading();
             }
         }
         #endregion
