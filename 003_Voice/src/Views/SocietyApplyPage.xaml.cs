@@ -21,6 +21,7 @@ namespace Voice.Views
         public int invite_id = 0;
         public int guild_id = 0;
         public string userPhone;
+        private bool _countingDown = false;
         public SocietyApplyPage()
         {
             InitializeComponent();
@@ -101,11 +102,12 @@ namespace Voice.Views
         {
             // Repeated taps within 400 ms are ignored, so one tap sends one code and starts one
             // countdown.
-            if (Helper.IsFastClick(400))
+            if (Helper.IsFastClick(400) || _countingDown)
             {
                 return;
             }
             _viewModel.mobile = userPhone;
+            _countingDown = true;
             _viewModel.SendCommand.Execute(null);
             // The countdown runs off the UI thread and ticks once per second from 60 down to 1.
             // Label updates are marshalled to the main thread.
@@ -116,17 +118,18 @@ namespace Voice.Views
                     int displayint = await GetImageAsync(i);
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             btn_GetCode.IsVisible = true;
                             btn_GetCode.Text = "剩余" + displayint + "秒";
                         }
-                        if (i == 0)
+                        if (displayint == 1)
                         {
                             btn_GetCode.Text = "获取验证码";
                         }
                     });
                 }
+                Device.BeginInvokeOnMainThread(() => _countingDown = false);
             });
         }
         /// <summary>
