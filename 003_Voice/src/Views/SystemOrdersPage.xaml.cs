@@ -49,10 +49,7 @@ namespace Voice.Views
 
         async Task OnVoicePause()
         {
-            // IsVoicePause is toggled on entry. Since BtnPlay_Clicked sets it to true before
-            // calling, the toggle turns it false and the method returns at the next line without
-            // playing.
-            IsVoicePause = !IsVoicePause;
+            // BtnPlay_Clicked sets IsVoicePause to true before calling, so playback proceeds.
             if (!IsVoicePause) {
                 return;
             }
@@ -67,11 +64,11 @@ namespace Voice.Views
                 // Before each seat is handled, every seat's speaking animation is hidden and
                 // stopped, so at most one seat shows the animation at a time.
                 Device.BeginInvokeOnMainThread(() => {
-                    foreach (var layout in this.SeatList.Children)
+                    foreach (var layout in this.SeatList.Children.OfType<AbsoluteLayout>())
                     {
-                        // Assumes each seat layout is an AbsoluteLayout whose first child is an
-                        // AbsoluteLayout holding the AnimationView at index 0. A different XAML
-                        // tree breaks these casts.
+                        // A seat laid out as an AbsoluteLayout holds an AbsoluteLayout with the
+                        // AnimationView at index 0; the XAML's seat template (a MyContentView) has
+                        // no animation and is skipped.
                         var abLayout = (AbsoluteLayout)((AbsoluteLayout)layout).Children[0];
                         var av = (AnimationView)((AbsoluteLayout)abLayout).Children[0];
                         av.IsVisible = false;
@@ -102,7 +99,7 @@ namespace Voice.Views
                     play_index = item.index;
                     // Seat indexes are treated as 1-based: seat index 1 maps to
                     // SeatList.Children[0]. An index of 0, or one past the child count, throws.
-                    var layout = (AbsoluteLayout)this.SeatList.Children[play_index - 1];
+                    var layout = this.SeatList.Children[play_index - 1] as AbsoluteLayout;
                     if (layout != null) {
 
                         Device.BeginInvokeOnMainThread(() => {
