@@ -191,6 +191,11 @@ namespace Voice.Views
                 CrossToastPopUp.Current.ShowToastMessage("ERROR INPUT", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
+            lbMoney_Unfocused(lbMoney, null);
+            if (string.IsNullOrEmpty(lbMoney.Text))
+            {
+                return;
+            }
             if (pickerPayWay.SelectedItem == null)
             {
 
@@ -269,7 +274,11 @@ namespace Voice.Views
                     CrossToastPopUp.Current.ShowToastMessage("请输入银行账号信息", Plugins.Toast.Abstractions.ToastLength.Short);
                     return false;
                 }
-                Helper.IsBankCardNum(lbBankNum.Text);
+                if (!Helper.IsBankCardNum(lbBankNum.Text))
+                {
+                    CrossToastPopUp.Current.ShowToastMessage("请输入正确银行账号信息", Plugins.Toast.Abstractions.ToastLength.Short);
+                    return false;
+                }
                 if (lbBankNum.Text != lbConfirmBankNum.Text)
                 {
                     CrossToastPopUp.Current.ShowToastMessage("您两次输入的账号不同", Plugins.Toast.Abstractions.ToastLength.Short);
