@@ -164,6 +164,12 @@ namespace Voice.Views
             }
 
             ((StackLayout)sender).BackgroundColor = Color.FromHex("#f6f6f9");
+
+            emoji_custom_inter.IsVisible = false;
+
+            emoji_apple.IsVisible = true;
+            emoji_custom.IsVisible = false;
+            emoji_custom_bee.IsVisible = false;
         }
         void Emoji_Custom_Bee(object sender, EventArgs e)
         {
