@@ -76,14 +76,14 @@ namespace Voice.Views
 
             try
             {
-                // Any network, HTTP or JSON failure ends in the empty catch below, which leaves
-                // the placeholder view with no message.
+                // Any network, HTTP or JSON failure ends in the catch below, which clears the
+                // placeholder view and shows a message.
                 var source = await client.PostAsync(API.URL + "Voice.ashx?optFlag=anchorRoomTitleSponsorOrSign", new StringContent(content, Encoding.UTF8, "application/json"));
 
                 var strContent = await source.Content.ReadAsStringAsync();
 
                 // A body that deserializes to null makes the next line throw
-                // NullReferenceException, which the empty catch swallows.
+                // NullReferenceException, which the catch below reports.
                 TitleSponsorModel titleSponsorModel = JsonConvert.DeserializeObject<TitleSponsorModel>(strContent);
 
                 if (titleSponsorModel.Success)
@@ -102,8 +102,9 @@ namespace Voice.Views
                         case 0:
                             // Main.Children.Clear removes every child built in
                             // InitializeComponent, TopBar included. From here on, Main holds only
-                            // the layout added below.
+                            // TopBar and the layout added below.
                             Main.Children.Clear();
+                            Main.Children.Add(TopBar);
                             TopBar.IsVisible = true;
 
 
@@ -115,6 +116,7 @@ namespace Voice.Views
                         case 1:
 
                             Main.Children.Clear();
+                            Main.Children.Add(TopBar);
 
                             TopBar.IsVisible = true;
                             TopBarTitle.Text = "我的冠名";
@@ -122,6 +124,7 @@ namespace Voice.Views
                             break;
                         case 2:
                             Main.Children.Clear();
+                            Main.Children.Add(TopBar);
 
                             TopBar.IsVisible = true;
                             TopBarTitle.Text = "我的冠名";
@@ -131,10 +134,12 @@ namespace Voice.Views
 
                         case 3:
 
-                            // Unlike the other cases, this one leaves TopBar.IsVisible as it was.
+                            // Like the other cases, this one shows TopBar.
                             TopBarTitle.Text = "我的冠名";
 
                             Main.Children.Clear();
+                            Main.Children.Add(TopBar);
+                            TopBar.IsVisible = true;
                             Main.Children.Add(Title(titleSponsorModel));
                             break;
                     }
@@ -143,6 +148,11 @@ namespace Voice.Views
             }
             catch (Exception)
             {
+                Main.Children.Clear();
+                Main.Children.Add(TopBar);
+                TopBar.IsVisible = true;
+                var toast = Helper.GetToast();
+                toast.ShowLongMessage("加载失败");
             }
         }
 
