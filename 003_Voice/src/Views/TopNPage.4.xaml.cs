@@ -8,7 +8,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Voice.Views {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TopNPage : ContentPage {
 		private static readonly Color RankTextColor = Color.FromHex("#141418");
 
