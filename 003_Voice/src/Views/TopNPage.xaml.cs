@@ -24,6 +24,8 @@ namespace Voice.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TopNPage : ContentPage
     {
+        private ImageButton rankIcon;
+
         TopNViewModel viewModel;
 
         public TopNPage()
@@ -54,8 +56,9 @@ namespace Voice.Views
                 contributionDel.IsVisible = false;
                 contribution.BackgroundColor = Color.FromHex("#F4F5F8");
                 contributionText.TextColor = Color.FromHex("#8D94A7");
-                // Adds an icon without removing earlier ones, so each pass through this branch
-                // adds one more child to the tab.
+                // Replaces any icon added on an earlier pass, so the tab holds at most one added icon.
+                if (rankIcon != null)
+                    contribution.Children.Remove(rankIcon);
                 ImageButton imageButton = new ImageButton
                 {
                     Source = "rakingup.png",
@@ -63,15 +66,16 @@ namespace Voice.Views
                     HeightRequest = 16
                 };
                 contribution.Children.Add(imageButton);
+                rankIcon = imageButton;
             }
             else
             {
                 contributionDel.IsVisible = true;
                 contribution.BackgroundColor = Color.White;
                 contributionText.TextColor = Color.FromHex("#141418");
-                // Removes whatever child sits second in the tab. On the first pass that is the
-                // underline BoxView declared in the XAML, after the label at index 0.
-                contribution.Children.RemoveAt(1);
+                // Removes the icon added on an earlier pass, leaving the children declared in the XAML.
+                if (rankIcon != null)
+                    contribution.Children.Remove(rankIcon);
                 ImageButton imageButton = new ImageButton
                 {
                     Source = "rankingdn.png",
@@ -79,6 +83,7 @@ namespace Voice.Views
                     HeightRequest = 16
                 };
                 contribution.Children.Add(imageButton);
+                rankIcon = imageButton;
             }
         }
         #endregion
