@@ -229,7 +229,7 @@ namespace Voice.Views
 
         private void PayResult(bool obj)
         {
-
+            DependencyService.Get<IWechat>().payResult -= PayResult;
             if (obj)
             {
                 Device.BeginInvokeOnMainThread(() =>
@@ -308,9 +308,12 @@ namespace Voice.Views
             if (!string.IsNullOrEmpty(e.NewTextValue))
             {
                 string changedText = e.NewTextValue;
-                // decimal.Parse throws on non-numeric text; values of zero or below are clamped to
+                // Non-numeric text is ignored; values of zero or below are clamped to
                 // 1, so "-5" charges 1.
-                var convert = decimal.Parse(changedText);
+                if (!decimal.TryParse(changedText, out var convert))
+                {
+                    return;
+                }
                 if (convert <= 0)
                 {
                     convert = 1;
@@ -368,8 +371,11 @@ namespace Voice.Views
             }
             //增加支付按钮可用
             _ = System.Threading.Tasks.Task.Delay(1000).ContinueWith(t => {
-                btnCharge.IsEnabled = true;
-                btnCharge.TextColor = Color.White;
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    btnCharge.IsEnabled = true;
+                    btnCharge.TextColor = Color.White;
+                });
             });
            
         }
