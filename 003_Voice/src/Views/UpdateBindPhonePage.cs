@@ -80,8 +80,8 @@ namespace Voice.Views
         public void Commit_Click(object sender, EventArgs e)
         {
             //验证信息
-            viewModel.password = lb_Password.Text.Trim();
-            viewModel.code = lb_Code.Text.Trim();
+            viewModel.password = (lb_Password.Text ?? string.Empty).Trim();
+            viewModel.code = (lb_Code.Text ?? string.Empty).Trim();
 
             // The change command runs only when both password and code pass their checks;
             // otherwise a single toast covers either failure.
