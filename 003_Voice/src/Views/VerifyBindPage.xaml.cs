@@ -388,8 +388,11 @@ namespace Voice.Views
                     return true;
 
                 }
-                // When all boxes are non-null but not all numeric, false is returned without
-                // changing the button's colours or IsEnabled.
+                // When all boxes are non-null but not all numeric, the button is disabled and
+                // false is returned.
+                Login.BackgroundColor = Color.FromHex("#e7eaf0");
+                Login.TextColor = Color.FromHex("#97979f");
+                Login.IsEnabled = false;
                 return false;
             }
 			Login.BackgroundColor = Color.FromHex("#e7eaf0");
@@ -476,15 +479,15 @@ namespace Voice.Views
             // 60 steps take roughly a minute.
             Task.Run(async () =>
             {
-                for (int i = 60; i >= 1; i--)
+                for (int i = 60; i >= 0; i--)
                 {
                     int displayint = await GetImageAsync(i);
                     Device.BeginInvokeOnMainThread(() => {
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             lbRegetCode.Text = displayint + "秒后重新获取";
                         }
-                        if (i == 0)
+                        if (displayint == 0)
                         { 
                             lbRegetCode.IsEnabled = true;
                             lbRegetCode.TextColor = Color.Gray;
