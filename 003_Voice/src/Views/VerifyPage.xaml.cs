@@ -279,6 +279,9 @@ namespace Voice.Views
                 }
                 else
                 {
+                    Login.BackgroundColor = Color.FromHex("#e7eaf0");
+                    Login.TextColor = Color.FromHex("#97979f");
+                    Login.IsEnabled = false;
                     return false;
                 }
             }
@@ -315,20 +318,20 @@ namespace Voice.Views
             Task task = Task.Run(async () =>
             {
                
-                // There are 60 steps of one second each. The label reads 60 after the first second
-                // and 1 after the sixtieth.
-                for (int i = 60; i >= 1; i--)
+                // The steps are one second each. The label reads 60 after the first second
+                // and 1 after the sixtieth, and the link is enabled again one second later.
+                for (int i = 60; i >= 0; i--)
                 {
                     var tmp = await GetImageAsync(i);
                     int displayint = tmp;
                     Device.BeginInvokeOnMainThread(() =>
                     {
 
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             lbRegetCode.Text = displayint.ToString() + "秒后重新获取";
                         }
-                        if (i == 0)
+                        if (displayint == 0)
                         {
 
 
