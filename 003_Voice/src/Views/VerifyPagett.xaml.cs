@@ -556,6 +556,9 @@ namespace Voice.Views
                 }
                 else
                 {
+                    Login.BackgroundColor = Color.FromHex("#66ffffff");
+                    Login.TextColor = Color.FromHex("#97979f");
+                    Login.IsEnabled = false;
                     return false;
                 }
             }
