@@ -208,6 +208,11 @@ namespace Voice.Views
                 CrossToastPopUp.Current.ShowToastMessage("提现金额不足100元，不能提现！", Plugins.Toast.Abstractions.ToastLength.Short);
                 return;
             }
+            if (Convert.ToDecimal(lbAmount.Text.Trim()) != amount)
+            {
+                CrossToastPopUp.Current.ShowToastMessage("提现金额错误，请修改", Plugins.Toast.Abstractions.ToastLength.Short);
+                return;
+            }
             account_id = account.acc_id;
             // The SMS code must be exactly 4 characters. It is copied to the view model only then.
             if (lbCode.Text != null && lbCode.Text.Length == 4)
@@ -312,11 +317,11 @@ namespace Voice.Views
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             btn_GetCode.Text = "剩余" + displayint.ToString() + "秒";
                         }
-                        if (i == 0)
+                        if (displayint == 1)
                         {
                             btn_GetCode.IsEnabled = true;
                             btn_GetCode.Text = "获取验证码";
@@ -444,7 +449,7 @@ namespace Voice.Views
             }
             // Amounts under 100 are cleared here, so a later click fails the text check rather
             // than sending too little.
-            if (!string.IsNullOrEmpty(lbAmount.Text) && Convert.ToDecimal(lbAmount.Text) < 100)
+            if (!string.IsNullOrEmpty(lbAmount.Text) && decimal.TryParse(lbAmount.Text, out decimal enteredAmount) && enteredAmount < 100)
             {
                 CrossToastPopUp.Current.ShowToastMessage("提现金额需大于等于100元", Plugins.Toast.Abstractions.ToastLength.Short);
                 lbAmount.Text = "";
