@@ -47,6 +47,8 @@ namespace Voice.ViewsWPF
         }
         async void AddMethod()
         {
+            try
+            {
             await _connection.Start();
 
             // Login runs after Start completes and before the invoke, because GetUserAbouts is
@@ -59,6 +61,20 @@ namespace Voice.ViewsWPF
             {
                 User_id = Convert.ToDecimal(((AboutMeVM)BindingContext).User_id)
             });
+            }
+            catch (Exception e)
+            {
+                try
+                {
+                    ActionExecute e2 = ActionExecute.ActionSetExecute();
+                    Procedures p1 = await e2.ErrorGlobal(e, "AboutMePage.AddMethod");
+                    var post = await new EFCore_Webs().webCore.Appdata.Procedures.AddAsync(p1);
+                    await new EFCore_Webs().webCore.SaveChangesAsync();
+                }
+                catch (Exception)
+                {
+                }
+            }
         }
         async Task RemoveMethod()
         {
