@@ -32,6 +32,8 @@ namespace Voice.ViewsWPF
                 // The value arrives URL-escaped from the "user_id" query parameter, so it is
                 // unescaped before parsing; a non-numeric value throws FormatException here.
                 _user_id = int.Parse(Uri.UnescapeDataString(value));
+                _viewModel.user_id = _user_id;
+                _viewModel.GetUserCommand.Execute(null);
             }
         }
 
@@ -58,6 +60,8 @@ namespace Voice.ViewsWPF
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, true);
             BindingContext = _viewModel = new AboutMeViewModel();
+            _infoViewModel = new InformationWPFViewModel(null);
+            viewModels = new HomeViewModel();
 
             _viewModel.user_id = _user_id;
             _viewModel.GetUserCommand.Execute(null);
