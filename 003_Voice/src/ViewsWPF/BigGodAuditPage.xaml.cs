@@ -23,13 +23,14 @@ namespace Voice.ViewsWPF
 
         private void Button_Clicked(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new ApplyPlanPage());
+            var applyPlanPage = new ApplyPlanPage();
+            Navigation.PushAsync(applyPlanPage);
             // Removal happens in a second loop because taking pages out of NavigationStack while
             // enumerating it would change the sequence being walked.
             var remove_list = new List<Page>();
             foreach (var page in Navigation.NavigationStack)
             {
-                if (page != null)
+                if (page != null && page != Navigation.NavigationStack[0] && page != applyPlanPage)
                 {
                     remove_list.Add(page);
                 }
