@@ -182,6 +182,7 @@ namespace Voice.ViewsWPF
                 textNum.TextColor = Color.FromHex("#97979f");
                 textNumThree.TextColor = Color.FromHex("#97979f");
 
+                btnEditVoice.IsEnabled = true;
             }
         }
 
