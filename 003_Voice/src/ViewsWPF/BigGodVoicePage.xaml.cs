@@ -58,7 +58,7 @@ namespace Voice.ViewsWPF
             TopBarTitle.Text = hobbyname;
 
             MessagingCenter.Unsubscribe<UserService, string>(this, "setuploadresult_godvoice");
-            MessagingCenter.Subscribe<UserService, string>(this, "setuploadresult", (sender, arg) =>
+            MessagingCenter.Subscribe<UserService, string>(this, "setuploadresult_godvoice", (sender, arg) =>
             {
                 // A reply longer than 20 characters is taken as the uploaded file's URL, and
                 // anything shorter as a failure.
@@ -113,6 +113,11 @@ namespace Voice.ViewsWPF
 
                 if (filePath != null)
                 {
+                    if (player == null)
+                    {
+                        player = new AudioPlayer();
+                        player.FinishedPlaying += Finaliza_Player;
+                    }
                     player.Play(filePath);
                 }
 
@@ -199,6 +204,7 @@ namespace Voice.ViewsWPF
         {
             if (recorder.IsRecording)
             {
+                IsVoiceAudioStop = true;
                 await recorder.StopRecording(true);
 
                 if (!string.IsNullOrEmpty(recorder.GetAudioFilePath()))
