@@ -38,9 +38,9 @@ namespace Voice.ViewsWPF
             MessagingCenter.Subscribe<UserService, UserBaseData>(this, "getbase_bindaccount", (sender, arg) => {
                 if (arg != null)
                 {
-                    // A WeChat nickname only counts as linked when it is longer than 3 characters;
-                    // null or shorter shows "未绑定". QQ accepts any non-empty nickname.
-                    lbWeixin.Text = (arg.wx_nick_name != null && arg.wx_nick_name.Length > 3) ? arg.wx_nick_name : "未绑定";
+                    // A WeChat nickname counts as linked when it is non-empty;
+                    // null or empty shows "未绑定". QQ accepts any non-empty nickname.
+                    lbWeixin.Text = (arg.wx_nick_name != null && arg.wx_nick_name.Length >= 1) ? arg.wx_nick_name : "未绑定";
                     lbQQ.Text = (arg.qq_nick_name != null && arg.qq_nick_name.Length >= 1) ? arg.qq_nick_name : "未绑定";
                 }
             });
@@ -52,10 +52,11 @@ namespace Voice.ViewsWPF
 
             MessagingCenter.Unsubscribe<BindAccountPage, string>(this, "qqbind");
             MessagingCenter.Subscribe<BindAccountPage, string>(this, "qqbind", async (sender, arg) => {
-                // Any message other than "success" shows the "绑定成功" popup; only "success" triggers
+                // Only "success" shows the "绑定成功" popup; it also triggers
                 // a refresh of the linked names.
-                if (arg != "success")
+                if (arg == "success")
                 {
+                    viewModel.EditGetWxCommand.Execute(null);
                     await Navigation.PushModalAsync(new AlertPopPage("MessageBox_OK", "", "绑定成功"));
                 }
                 else
