@@ -98,13 +98,30 @@ namespace Voice.ViewsWPF
             // The button text doubles as the pause/resume state, toggling between "暂离" and "接单".
             if (goout.Text == "暂离")
             {
-                Navigation.PushModalAsync(new AlertPopPage("MSG_CONFIRM", "", "您是否要离开客服队列"));
-                goout.Text = "接单";
+                var toast = new AlertPopPage("MSG_CONFIRM", "", "您是否要离开客服队列");
+                toast.Result += (sender1, answer) =>
+                {
+                    if (answer)
+                    {
+                        Settings.HasCSRoom = 0;
+                        viewModel.csOutCSQueueommand.Execute(null);
+                        goout.Text = "接单";
+                    }
+                };
+                Navigation.PushModalAsync(toast);
             }
             else
             {
-                Navigation.PushModalAsync(new AlertPopPage("MSG_CONFIRM", "", "您准备接单！"));
-                goout.Text = "暂离";
+                var toast = new AlertPopPage("MSG_CONFIRM", "", "您准备接单！");
+                toast.Result += (sender1, answer) =>
+                {
+                    if (answer)
+                    {
+                        viewModel.csInCSQueueommand.Execute(false);
+                        goout.Text = "暂离";
+                    }
+                };
+                Navigation.PushModalAsync(toast);
             }
 
         }
