@@ -335,9 +335,17 @@ namespace Voice.ViewsWPF
 			{
 				return;
 			}
-			this.viewModel.OutGoingText = this.ChatEntry.Text.Trim();
-			this.viewModel.SendCommand.Execute(null);
-			initChatView();
+			if (this.ChatEntry.GetTextBefore() != null && this.ChatEntry.GetTextBefore().Length>0)
+			{
+				List<string> list = check.FindSensitiveWords(this.ChatEntry.GetTextBefore().Trim());
+				if (list != null && list.Count > 0)
+				{
+					ChatEntry.Text=check.SensitiveWordsReplace(this.ChatEntry.GetTextBefore(), '*');
+				}
+				this.viewModel.OutGoingText = this.ChatEntry.GetTextBefore().Trim();
+				this.viewModel.SendCommand.Execute(null);
+				initChatView();
+			}
         }
 
         void QueueClicked(object sender, EventArgs e)
@@ -533,10 +541,10 @@ namespace Voice.ViewsWPF
 			{
 				return;
 			}
-			// Starts an 11-second linear slide to -800 while the box jumps to +800 at once, so the
+			// Jumps the box to +800 at once, then starts an 11-second linear slide to -800, so the
 			// box crosses from the right edge to the left.
-			this.giftbox.TranslateTo(-800, 0, 11000, Easing.Linear);
 			this.giftbox.TranslationX = 800;
+			this.giftbox.TranslateTo(-800, 0, 11000, Easing.Linear);
 
 		}
 
@@ -613,16 +621,18 @@ namespace Voice.ViewsWPF
             }
         }
         int iShowingStatusTime = 0;
+        bool isShowingTimerRunning = false;
         //重置显示状态 定时器方式，若 ShowGiftWindow 失败则下一次执行
         private async Task ReIniGiftShowingStatus()
         {
             // Resetting the counter here lets an already running timer restart its countdown for
             // the gift about to play.
             iShowingStatusTime = 0;
-            if (isShowing)
+            if (isShowing || isShowingTimerRunning)
             {
                 return;
             }
+            isShowingTimerRunning = true;
             // Fallback for a gift window that never reports completion. The timer ticks every 2
             // seconds, and once the counter passes 15000 it drops the head of the queue, clears
             // isShowing and moves on, so one stuck animation cannot block the rest.
@@ -635,6 +645,7 @@ namespace Voice.ViewsWPF
                         giftShowingArr.Remove(giftShowingArr.FirstOrDefault());
                     }
                     isShowing = false;
+                    isShowingTimerRunning = false;
                     CheckGiftAndContinueShowing();
                     return false;
                 }
