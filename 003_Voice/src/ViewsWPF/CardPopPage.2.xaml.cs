@@ -393,7 +393,7 @@ namespace Voice.ViewsWPF
 			var cardFrameImage = new CachedImage
 			{
 				InputTransparent = true,
-				BackgroundColor = Color.Red,
+				BackgroundColor = Color.Transparent,
 				Aspect = Aspect.Fill,
 				HorizontalOptions = LayoutOptions.Center,
 				VerticalOptions = LayoutOptions.Center,
