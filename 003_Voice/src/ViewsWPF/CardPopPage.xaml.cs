@@ -127,7 +127,7 @@ namespace Voice.ViewsWPF
                 btnSelected.IsVisible = false;
                 btnOrder.IsVisible = false;
                 // User_Type 3 in the lobby may move members off the microphone and remove them.
-                if (((LobbyViewModel)RoomViewModel).User_Type == 3)
+                if (RoomViewModel is LobbyViewModel lobbyViewModel && lobbyViewModel.User_Type == 3)
                 {
                     btnOutMic.IsVisible = true;
                     btnKickout.IsVisible = true;
