@@ -27,7 +27,8 @@ namespace Voice.CustomCells
             InitializeComponent();
             if (Device.RuntimePlatform == "WPF")
             {
-                MenuItem MenuItemToChatDelete = new MenuItem { Text = "删除", Command = MenuItemToChatDeleteCommand, CommandParameter = this.BindingContext };
+                MenuItem MenuItemToChatDelete = new MenuItem { Text = "删除", Command = MenuItemToChatDeleteCommand };
+                MenuItemToChatDelete.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
                 this.ContextActions.Add(MenuItemToChatDelete);
             }
         }
