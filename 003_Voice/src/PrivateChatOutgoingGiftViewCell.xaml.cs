@@ -22,7 +22,8 @@ namespace Voice
             if (Device.RuntimePlatform == "WPF")
             {
                 //右键菜单
-                var menu = new MenuItem() { Text = "删除", Command = this.MenuItemToChatDeleteCommand, CommandParameter = this.BindingContext };
+                var menu = new MenuItem() { Text = "删除", Command = this.MenuItemToChatDeleteCommand };
+                menu.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
 
                 this.ContextActions.Add(menu);
             }
