@@ -38,8 +38,8 @@ namespace Voice
                 {
                     Text = "删除",
                     Command = MenuItemToChatDeleteCommand,
-                    CommandParameter = this.BindingContext,
                 };
+                Refer.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
                 ContextActions.Add(Refer);
             }
 
