@@ -419,6 +419,8 @@ namespace Voice.Tests
             WaitFor(phone, "page: BindIDsucPage");
             lock (fixture.Store.Gate)
                 Assert.Equal(("王五", "11010119900101123X"), fixture.Store.Identities.Where(i => i.user_id == me.user_id).Select(i => (i.identityname, i.identitycard)).Single());
+            // The page shows the name masked, as the card number.
+            Assert.DoesNotContain("王五", WaitFor(phone, "*五"));
         }
 
         // Nothing on the phone's screens hands on HomePage's GoMatch_Tapped (the home page's match entries are hidden and

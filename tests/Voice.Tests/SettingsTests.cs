@@ -123,6 +123,26 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void APasswordWithSymbolsReachesTheServerAsTyped()
+        {
+            var (phone, me) = SignedIn.OnMyTab(fixture);
+            TapLater(phone, "修改密码");
+            WaitFor(phone, "page: PasswordChangePage");
+            phone.Type("entry_pwd", "new&pass+1");
+            phone.Type("entry_pwd2", "new&pass+1");
+            TapLater(phone, "获取验证码");
+            string code;
+            lock (fixture.Store.Gate)
+                code = fixture.Store.SmsCodes[me.user_name];
+            phone.Type("entry_code", code);
+            TapLater(phone, "确定");
+
+            WaitFor(phone, "page: SettingPage");
+            lock (fixture.Store.Gate)
+                Assert.Equal("new&pass+1", me.password);
+        }
+
+        [Fact]
         public void AShareCommandOnTheClipboardAtStartOpensThePageItNames()
         {
             User shared;
