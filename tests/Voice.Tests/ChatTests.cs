@@ -34,6 +34,8 @@ namespace Voice.Tests
             // The other user's line arrives through RTM: a row on the 消息 tab and the tab's badge.
             Deliver(other, me, "在吗");
             Assert.Contains("在吗", phone.Show());
+            // Its time is read on the phone's own clock, whatever its zone.
+            Assert.Contains($" {DateTimeOffset.FromUnixTimeSeconds(lastTime).LocalDateTime:HH:mm} |", phone.Show());
             Assert.Equal("1", Badge());
 
             SignedIn.Pause();
