@@ -223,22 +223,24 @@ namespace Voice.ViewsWPF
                 }
             }
         }
+        bool isShowingTimerRunning = false;
         /// <summary>
         /// Watchdog for the full-screen queue in case the finish callback never arrives. Every call
-        /// resets the counter to 0, but a new timer starts only when isShowing is false, so one
-        /// timer keeps running while animations chain. The counter grows by 2001 per 2-second tick
-        /// and the check runs before the add, so with no reset it fires on the 9th tick (8 × 2001 =
-        /// 16008 &gt; 15000), about 18 seconds in. It then drops the head item and moves to the
-        /// next.
+        /// resets the counter to 0, but a new timer starts only when isShowing is false and no
+        /// timer is running, so one timer keeps running while animations chain. The counter grows
+        /// by 2001 per 2-second tick and the check runs before the add, so with no reset it fires
+        /// on the 9th tick (8 × 2001 = 16008 &gt; 15000), about 18 seconds in. It then drops the
+        /// head item and moves to the next.
         /// </summary>
         async Task ReIniGiftShowingStatus()
         {
             iShowingStatusTime = 0;
 
-            if (isShowing == true)
+            if (isShowing == true || isShowingTimerRunning)
             {
                 return;
             }
+            isShowingTimerRunning = true;
             Device.StartTimer(new TimeSpan(0, 0, 0, 0, 2000), () =>
             {
                 if (iShowingStatusTime > 15000)
@@ -248,6 +250,7 @@ namespace Voice.ViewsWPF
                         giftShowingArr.Remove(giftShowingArr.FirstOrDefault());
                     }
                     isShowing = false;
+                    isShowingTimerRunning = false;
                     CheckGiftAndContinueShowing();
 
                     return false;
