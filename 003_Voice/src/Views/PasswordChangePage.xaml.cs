@@ -143,17 +143,18 @@ namespace Voice.Views
                         // value: the first update, after one second, reads "剩余60秒".
                         int displayint = num;
 
-                        // Control properties are changed only on the main thread. djs is shared
-                        // with the loop, so it may already be decremented when this runs.
+                        // Control properties are changed only on the main thread. The checks read
+                        // this tick's displayint, not djs, which the loop may already have
+                        // decremented; the button comes back on the last tick.
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            if (djs >= 1)
+                            if (displayint >= 1)
                             {
                                 btn_GetCode.IsVisible = false;
                                 btntext_GetCode.IsVisible = true;
                                 btntext_GetCode.Text = "剩余" + displayint + "秒";
                             }
-                            if (djs == 0)
+                            if (displayint == 1)
                             {
                                 btn_GetCode.IsVisible = true;
                                 btntext_GetCode.IsVisible = false;
