@@ -283,6 +283,8 @@ namespace Voice.Views
 
             //检查提现金额
             amountAviliable = decimal.Parse(lbBalance.Text);
+            amount = Convert.ToDecimal(lbAmount.Text.Trim());
+            amountGet = Math.Round(amount - amountFee, 2);
             if (CheckAmount())
             {
                 // The trade type is 9 unless the account is pay_type 6, which overrides it to 6.
@@ -369,11 +371,11 @@ namespace Voice.Views
                     Device.BeginInvokeOnMainThread(() =>
                     {
 
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             btn_GetCode.Text = "剩余" + displayint.ToString() + "秒";
                         }
-                        if (i == 0)
+                        if (displayint == 1)
                         {
                             btn_GetCode.IsEnabled = true;
                             btn_GetCode.Text = "获取验证码";
@@ -498,7 +500,13 @@ namespace Voice.Views
             AccountData acc = (AccountData)pickerAccount.SelectedItem;
             if (acc != null)
             {
-                decimal lbAmountDeM = decimal.Parse(lbAmount.Text);
+                decimal lbAmountDeM;
+                if (!decimal.TryParse(lbAmount.Text, out lbAmountDeM))
+                {
+                    CrossToastPopUp.Current.ShowToastMessage("请输入整数", Plugins.Toast.Abstractions.ToastLength.Short);
+                    lbAmount.Text = "";
+                    return;
+                }
                 if (acc.pay_type == 3 || acc.pay_type == 6)
                 {
                     // For pay types 3 and 6, an amount under 100 or a balance under 100 clears the
@@ -538,7 +546,7 @@ namespace Voice.Views
             {
                 if (!string.IsNullOrEmpty(lbAmount.Text))
                 {
-                    if (Convert.ToDecimal(lbAmount.Text) < 100)
+                    if (decimal.TryParse(lbAmount.Text, out decimal typedAmount) && typedAmount < 100)
                     {
                         CrossToastPopUp.Current.ShowToastMessage("提现金额需大于等于100元", Plugins.Toast.Abstractions.ToastLength.Short);
                         lbAmount.Text = "";
@@ -546,8 +554,8 @@ namespace Voice.Views
                     }
                 }
             }
-            // Whole numbers only. This runs after the minimum checks, so an unparsable entry can
-            // reach decimal.Parse above first.
+            // Whole numbers only, with the message that an entry the minimum checks above cannot
+            // read gets too.
             if (string.IsNullOrEmpty(lbAmount.Text) || !Helper.IsInteger(lbAmount.Text))
             {
                 CrossToastPopUp.Current.ShowToastMessage("请输入整数", Plugins.Toast.Abstractions.ToastLength.Short);
