@@ -173,12 +173,12 @@ namespace Voice.ViewsWPF
 					Device.BeginInvokeOnMainThread(() =>
 					{
 
-						if (i >= 1)
+						if (displayint >= 1)
 						{
 							btn_GetCode.Text = "剩余" + displayint.ToString() + "秒";
 						}
 
-						if (i == 0)
+						if (displayint == 1)
 						{
 							btn_GetCode.IsEnabled = true;
 							btn_GetCode.TextColor = Color.White;
