@@ -118,13 +118,13 @@ namespace Voice.ViewsWPF
                     // number, because i keeps changing after the update is posted.
                     var displayint = res;
                     Device.BeginInvokeOnMainThread(() => {
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             btn_GetCode.IsVisible = true;
                             btn_GetCode.Text = "剩余" + displayint.ToString() + "秒";
                         }
 
-                        if (i == 0)
+                        if (displayint == 1)
                         {
                             btn_GetCode.Text = "获取验证码";
                         }
