@@ -190,11 +190,11 @@ namespace Voice.ViewsWPF
                     int displayint = await GetImageAsync(i);
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (i >= 1)
+                        if (displayint >= 1)
                         {
                             lbRegetCode.Text = displayint + "秒后重新获取";
                         }
-                        if (i == 0)
+                        if (displayint == 1)
                         {
                             lbRegetCode.IsEnabled = true;
                             lbRegetCode.TextColor = Color.Gray; ;
