@@ -92,11 +92,11 @@ namespace Voice.ViewsWPF {
 					// Button properties may only be set on the UI thread, so each tick is
 					// marshalled back from the pool thread.
 					Device.BeginInvokeOnMainThread(() => {
-						if (i >= 1)
+						if (displayint >= 1)
 						{
 							btn_GetCode.Text = "剩余" + displayint.ToString() + "秒";
 						}
-						if (i == 0)
+						if (displayint == 0)
 						{
 							btn_GetCode.IsEnabled = true;
 							btn_GetCode.TextColor = Color.White;
