@@ -212,6 +212,9 @@ namespace Voice.Tests
             TapLater(phone, "重新录制");
             phone.Hold("btn_Record", 5.3);
             WaitFor(phone, "重新录制");
+            // A tap on its length plays what the phone's recorder made.
+            phone.Tap("5");
+            Assert.Equal("play " + Xamarin.Forms.DependencyService.Get<IMediaPlayerService>().GetFileName(), Voice.Droid.Services.DeviceLog.Calls.Last(c => c.StartsWith("play")));
             TapLater(phone, "下一步");
 
             // 3. the introduction.

@@ -149,6 +149,11 @@ namespace Voice.Tests
             phone.Tap(bill.order_id);
             WaitFor(phone, "page: WithdrawDepositSliderPage");
             Assert.Equal(bill.order_id, UiThread.Run(() => ((WithdrawDepositSliderPage)OnTop()).orderId));
+
+            // Back on the bills, the page shows its 全部 list again, and that list alone.
+            phone.Back();
+            WaitFor(phone, "page: EarningsPage");
+            SignedIn.WaitUntil(() => !phone.Show().Contains("row: 提现 | -300"));
         }
 
         [Fact]
