@@ -35,15 +35,14 @@ namespace Voice.ViewsWPF
         DataTemplate GridImageTemplate => new DataTemplate(() =>
         {
             var image = CreateTappableImage();
-            // A 0.333 relative basis puts three images on each row of the grid.
-            FlexLayout.SetBasis(image, new FlexBasis(0.333f, true));
             image.HeightRequest = 110d;
             image.WidthRequest = 110d;
             image.Margin = new Thickness(0d, 6d, 6d, 6d);
 
-            // The image is wrapped in a StackLayout, so the FlexLayout basis set on the inner
-            // image does not size the item placed in the row.
+            // The image is wrapped in a StackLayout, the item placed in the row: a 0.333 relative
+            // basis on it puts three images on each row of the grid.
             var stack = new StackLayout();
+            FlexLayout.SetBasis(stack, new FlexBasis(0.333f, true));
             stack.Children.Add(image);
             return stack;
         });
