@@ -281,6 +281,25 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void APromotionAmountThatIsNoNumberGetsTheFormatMessage()
+        {
+            var (phone, me) = SignedIn.NewUser(fixture);
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.MatchPromotionBalances[me.user_id] = 80;
+                fixture.Store.Accounts.Add(new PayAccount { acc_id = 500 + me.user_id, user_id = me.user_id, pay_type = 2, card_no = "6222000055556666", card_username = "王五", card_bankname = "建设银行", card_phone = me.user_name });
+            }
+            OnTheTournamentsPage(phone);
+            phone.Web("gotoPromotionWithdraw");
+            WaitFor(phone, "建设银行（6666)");
+            phone.Type("pickerAccount", "建设银行（6666)");
+            // A lone decimal point, then the return key (the entry loses focus).
+            phone.Type("lbAmount", ".\\n");
+            Assert.Equal("toast message (Long): 请输入整数或者两位小数", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            Assert.Contains("entry: lbAmount [0.00] \n", phone.Show().Replace("\r", ""));
+        }
+
+        [Fact]
         public void TheTournamentBillsTheServerHoldsAreListedByKind()
         {
             var (phone, me) = SignedIn.OnMyTab(fixture);

@@ -259,6 +259,29 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void TheQueueMarksOnlyAGodsRowWithTheHallBadge()
+        {
+            var room = ARoom("午夜电台", AnotherUser("主持阿兰"));
+            var (phone, me) = SignedIn.NewUser(fixture, "排队阿伟");
+            lock (fixture.Store.Gate)
+                fixture.Store.Lobbies[room.lobby_id].Owners = me.user_id.ToString();
+            SignedIn.WaitFor(phone, "午夜电台");
+            SignedIn.Pause();
+            phone.Tap("午夜电台");
+            SignedIn.WaitFor(phone, "主持阿兰");
+            SignedIn.Pause();
+            phone.Tap("上麦");
+            phone.Tap("我是老板");
+            phone.Tap("上麦确认");
+            // The hall's list holds every queued user: the owner, queued as a boss, is no god.
+            SignedIn.WaitFor(phone, "老板(1)");
+            phone.Tap("大厅(1)");
+            var queue = phone.Show();
+            Assert.Contains("label: 排队阿伟", queue);
+            Assert.DoesNotContain("label: 厅", queue);
+        }
+
+        [Fact]
         public void TheCustomerServiceRoomRefusesOtherUsers()
         {
             var (phone, _) = SignedIn.NewUser(fixture, "路人");

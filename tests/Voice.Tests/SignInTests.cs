@@ -66,6 +66,20 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void J1_ACodeTypedBeforeTheNumberLeavesTheSignInGoingOn()
+        {
+            var phone = SignedIn.SignedOut();
+            phone.Tap("消息");
+            WaitFor(phone, "page: LoginBPage");
+            phone.Tap("ckOk");
+            // The code box first, the number still empty, then the number.
+            phone.Type("lb_Code", "1234");
+            phone.Type("loginPhone2", "13711113333");
+            phone.Tap("获取验证码");
+            WaitFor(phone, "page: VerifyPagett");
+        }
+
+        [Fact]
         public void J1_AForgottenPasswordIsSetWithTheSmsCodeAndThenSignsIn()
         {
             var (_, me) = NewUser(fixture);

@@ -157,6 +157,53 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void TheIdSentForTheCheckIsShownWhenTheWithdrawAccountIsSetUp()
+        {
+            var (phone, me) = SignedIn.OnMyTab(fixture);
+            lock (fixture.Store.Gate)
+                fixture.Store.Incomes[me.user_id] = 300;
+            phone.Tap("我的钱包");
+            WaitFor(phone, "button: 提现");
+            SignedIn.Pause();
+            phone.Tap("提现");
+            WaitFor(phone, "page: IDAuthPage");
+            phone.Type("lbIdName0", "张三");
+            phone.Type("lbIdNo0", "110101199003077777");
+            foreach (var photo in new[] { "IDFront1.png", "IDReverse1.png" })
+            {
+                phone.Tap(photo);
+                WaitFor(phone, "dialog: 请选择 [相机] [相册]");
+                phone.Tap("相册");
+            }
+            SignedIn.WaitUntil(() => phone.Show().Split("SampleCropImage").Length == 3);
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            WaitFor(phone, "page: AddBankCardPage");
+            phone.Back();
+
+            // The withdraw asks for an account: after the phone check, the ID page shows the ID waiting for its check.
+            WaitFor(phone, "page: MyWalletPage");
+            SignedIn.Pause();
+            phone.Tap("提现");
+            WaitFor(phone, "请先设置提现账号");
+            SignedIn.Pause();
+            phone.Tap("去设置");
+            WaitFor(phone, "page: PhoneVerifyWithdrawPage");
+            SignedIn.Pause();
+            phone.Tap("获取验证码");
+            SignedIn.WaitForToast("验证码已发送");
+            phone.Type("lbCode", SignedIn.CodeSentTo(fixture, me.user_name));
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            WaitFor(phone, "page: AccountSelectPage");
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            var id = WaitFor(phone, "label: 张三");
+            Assert.Contains("page: IDAuthPage", id);
+            Assert.Contains("110101199003077777", id);
+        }
+
+        [Fact]
         public void AWithdrawAboveTheBalanceShowsTheAppsMessage()
         {
             var (phone, me) = WithIncomeOnTheWithdrawPage(150);
@@ -172,6 +219,18 @@ namespace Voice.Tests
             Assert.Equal("toast message (Short): 提现金额错误，请修改", Plugin.Toast.CrossToastPopUp.Shown.Last());
             lock (fixture.Store.Gate)
                 Assert.DoesNotContain(fixture.Store.Withdrawals, w => w.user_id == me.user_id);
+        }
+
+        [Fact]
+        public void AWithdrawAmountThatIsNoNumberGetsTheFormatMessage()
+        {
+            var (phone, _) = WithIncomeOnTheWithdrawPage(150);
+
+            WaitFor(phone, "工商银行（2222)");
+            phone.Type("pickerAccount", "工商银行（2222)");
+            phone.Type("lbAmount", ".\\n");
+            Assert.Equal("toast message (Short): 请输入整数", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            Assert.Contains("entry: lbAmount [输入提现金额] \n", phone.Show().Replace("\r", ""));
         }
 
         [Fact]
