@@ -22,7 +22,7 @@ namespace Voice.ViewsWPF
                 var blue = Color.FromRgba(44, 158, 255, 255);
                 var red = Color.FromRgba(226, 68, 43, 255);
 
-                // Every action control starts hidden (or, for enter-channel, visible) and only
+                // Every action control starts hidden and only
                 // this trigger turns it on; leaving the bound value never sets IsVisible back, the
                 // trigger just stops applying and the control's own IsVisible returns.
                 DataTrigger ShowWhen(Type targetType, string path, string value)
@@ -291,9 +291,8 @@ namespace Voice.ViewsWPF
                 AddTap(completeButton, root.BtnComplete_Clicked);
                 completeButton.Triggers.Add(ShowWhen(typeof(Frame), "status_name", "PayConfirm"));
 
-                // Unlike the others this button starts visible, so it shows for every status and
-                // the trigger adds nothing for PayOngoing.
-                var enterChannelButton = ActionButton("进入频道", blue, true);
+                // Like the others this button starts hidden, so it shows only for PayOngoing.
+                var enterChannelButton = ActionButton("进入频道", blue, false);
                 AddTap(enterChannelButton, root.BtnComplete_Clicked);
                 enterChannelButton.Triggers.Add(ShowWhen(typeof(Frame), "status_name", "PayOngoing"));
 
@@ -311,13 +310,13 @@ namespace Voice.ViewsWPF
                 cancelButton.Triggers.Add(ShowWhen(typeof(Frame), "status_name", "PayNoPay"));
                 cancelButton.Triggers.Add(ShowWhen(typeof(Frame), "status_name", "PayWaitConfirm"));
 
-                // The delete image also starts visible, so its two triggers for PayComplete and
-                // PayCancle do not narrow when it shows.
+                // The delete image also starts hidden, so it shows only for PayComplete and
+                // PayCancle.
                 var btnBossDelete = new Image
                 {
                     StyleId = "btnBossDelete",
                     Source = "Assets/order_del.png",
-                    IsVisible = true,
+                    IsVisible = false,
                     HeightRequest = 24,
                     VerticalOptions = LayoutOptions.Center,
                     WidthRequest = 24,
