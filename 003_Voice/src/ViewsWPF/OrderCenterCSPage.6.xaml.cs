@@ -256,6 +256,7 @@ namespace Voice.ViewsWPF
                                             new Frame
                                             {
                                                 HasShadow = false,
+                                                IsVisible = false,
                                                 Padding = new Thickness(0),
                                                 HeightRequest = 24,
                                                 WidthRequest = 80,
@@ -301,7 +302,7 @@ namespace Voice.ViewsWPF
                                             {
                                                 StyleId = "btnBossDelete",
                                                 Source = "Assets/order_del.png",
-                                                IsVisible = true,
+                                                IsVisible = false,
                                                 HeightRequest = 24,
                                                 WidthRequest = 24,
                                                 Margin = new Thickness(0, 8, 12, 0),
