@@ -238,6 +238,7 @@ namespace Voice.ViewsWPF{
 				completeFrame.Triggers.Add (CreateVisibleTrigger (typeof (Frame), "status_name", "PayConfirm"));
 
 				var channelFrame = CreateActionFrame ("进入频道", buttonBlue);
+				channelFrame.IsVisible = false;
 				AddOrderTap (channelFrame, root.BtnComplete_Clicked);
 				channelFrame.Triggers.Add (CreateVisibleTrigger (typeof (Frame), "status_name", "PayOngoing"));
 
@@ -259,7 +260,7 @@ namespace Voice.ViewsWPF{
 
 				var btnBossDelete = new Image () {
 					Source = ImageSource.FromFile ("Assets/order_del.png"),
-					IsVisible = true,
+					IsVisible = false,
 					HeightRequest = 24,
 					WidthRequest = 24,
 					Margin = new Thickness (0, 8, 12, 0),
