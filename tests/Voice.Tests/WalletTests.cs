@@ -222,15 +222,31 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void AWithdrawAmountThatIsNoNumberGetsTheFormatMessage()
+        public void AWithdrawTakesTheAmountShownAndClearsTextThatIsNoNumber()
         {
-            var (phone, _) = WithIncomeOnTheWithdrawPage(150);
+            var (phone, me) = WithIncomeOnTheWithdrawPage(300);
 
             WaitFor(phone, "工商银行（2222)");
             phone.Type("pickerAccount", "工商银行（2222)");
-            phone.Type("lbAmount", ".\\n");
-            Assert.Equal("toast message (Short): 请输入整数", Plugin.Toast.CrossToastPopUp.Shown.Last());
-            Assert.Contains("entry: lbAmount [输入提现金额] \n", phone.Show().Replace("\r", ""));
+            phone.Type("lbAmount", "1..2\\n");
+            Assert.NotNull(SignedIn.WaitForToast("请输入整数"));
+            Assert.Equal("", UiThread.Run(() => OnTop().FindByName<Entry>("lbAmount").Text));
+
+            phone.Tap("获取验证码");
+            phone.Type("lbCode", SignedIn.CodeSentTo(fixture, me.user_name));
+            SignedIn.Pause();
+            // 全部提现, then a smaller amount typed while the amount keeps the focus.
+            phone.Tap("全部提现");
+            phone.Type("lbAmount", "200");
+            phone.Tap("立即提现");
+            WaitFor(phone, "确认提现至 银行卡?");
+            phone.Tap("确定");
+            WaitFor(phone, "您的提现请求已经提交");
+            lock (fixture.Store.Gate)
+            {
+                Assert.Equal(200m, fixture.Store.Withdrawals.Single(w => w.user_id == me.user_id).amount);
+                Assert.Equal(100m, fixture.Store.Incomes[me.user_id]);
+            }
         }
 
         [Fact]
