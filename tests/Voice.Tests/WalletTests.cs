@@ -264,6 +264,24 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void AHeadFrameChosenByAUserWithoutOneShowsOnMyPage()
+        {
+            var (phone, me) = SignedIn.OnMyTab(fixture);
+            const string moon = "https://res.dressup.example/img/moon.png";
+            lock (fixture.Store.Gate)
+                fixture.Store.Frames.Add(new DressUpFrame { group = "headvip", product_id = 5, product_name = "月影", product_img = moon, product_desc = "VIP0可用", product_vip = 0 });
+
+            phone.Tap("我的装扮");
+            WaitFor(phone, "page: MyDressUpPage");
+            phone.Tap("VIP");
+            WaitFor(phone, "月影");
+            phone.Tap("月影");
+            SignedIn.Pause();
+            phone.Tap("保存");
+            Assert.Contains("image: " + moon, WaitFor(phone, "page: MyPage"));
+        }
+
+        [Fact]
         public void AChosenHeadFrameIsStoredAndShownInUseAfterReopening()
         {
             var (phone, me) = SignedIn.OnMyTab(fixture);
