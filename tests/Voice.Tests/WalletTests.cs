@@ -409,6 +409,29 @@ namespace Voice.Tests
             }
         }
 
+        [Fact]
+        public void ASecondAlipayAttemptForANamingBidIsAnsweredOnce()
+        {
+            var (phone, me, named) = OnTheNamingBidPage(50);
+            for (int attempt = 0; attempt < 2; attempt++)
+            {
+                string mark;
+                lock (Plugin.Toast.CrossToastPopUp.Shown)
+                    mark = Plugin.Toast.CrossToastPopUp.Shown.LastOrDefault();
+                SignedIn.Pause();
+                phone.Tap("支付");
+                phone.Tap("确认支付");
+                WaitFor(phone, "选择支付方式");
+                phone.Tap("支付宝支付");
+                WaitFor(phone, "page: NamingBidPage");
+                lock (Plugin.Toast.CrossToastPopUp.Shown)
+                {
+                    var shown = Plugin.Toast.CrossToastPopUp.Shown;
+                    Assert.Equal(new[] { "toast error (Short): 支付失败，请重新尝试" }, shown.Skip(shown.FindIndex(t => ReferenceEquals(t, mark)) + 1));
+                }
+            }
+        }
+
         // Another user, a fan of the signed-in user, opened from the fans list: 冠名 → 日冠 (100 coins) → 下一步.
         (Phone, User, User) OnTheNamingBidPage(decimal balance)
         {
