@@ -93,11 +93,11 @@ namespace Voice.ViewsWPF
                             break;
                         case "3"://支付宝
                                 IAlipay alipay = DependencyService.Get<IAlipay> ();
-                                alipay.pay(payData);
-                                // The handler is attached after pay starts and never removed, so
-                                // repeated attempts on the same service instance add duplicate
-                                // PayResult calls.
+                                // The handler is attached before pay starts and removed when the
+                                // result arrives.
+                                alipay.payResult -= PayResult;
                                 alipay.payResult += PayResult;
+                                alipay.pay(payData);
                             break;
                         case "5"://IAP内支付
                                 // In-app purchase only runs on iOS; elsewhere a successful bill
@@ -105,8 +105,9 @@ namespace Voice.ViewsWPF
                                 if (DeviceInfo.Platform == DevicePlatform.iOS)
                                 {
                                     IIAP iap = DependencyService.Get<IIAP>();
-                                    iap.pay(payData);
+                                    iap.OnTransactionStatus -= Iiap_OnTransactionStatus;
                                     iap.OnTransactionStatus += Iiap_OnTransactionStatus;
+                                    iap.pay(payData);
                                 }
                             break;
                     }
@@ -124,6 +125,9 @@ namespace Voice.ViewsWPF
 
         private void PayResult(bool obj)
         {
+            IAlipay alipay = DependencyService.Get<IAlipay>();
+            if (alipay != null)
+                alipay.payResult -= PayResult;
             if (obj)
             {
                 var alert = new AlertPopPage("MessageBox_OK", "", "支付成功");
@@ -143,6 +147,7 @@ namespace Voice.ViewsWPF
         }
 
         void Iiap_OnTransactionStatus(bool status, string payContent, String receiptData){
+            DependencyService.Get<IIAP>().OnTransactionStatus -= Iiap_OnTransactionStatus;
             if(status == true){
                 var iap_content = JsonConvert.DeserializeObject<IAPContent>(payContent);
                 
