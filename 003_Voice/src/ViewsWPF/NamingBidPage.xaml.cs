@@ -166,14 +166,11 @@ namespace Voice.ViewsWPF
                             break;
                         case "3":
                             IAlipay aliPayInterface = DependencyService.Get<IAlipay>();
+                            // The handler is attached before pay() is called and removed when the
+                            // result arrives.
+                            aliPayInterface.payResult -= PayResult;
+                            aliPayInterface.payResult += PayResult;
                             aliPayInterface.pay(billmsg);
-
-                            // The handler is attached after pay() is called, so a result raised
-                            // synchronously inside pay() would not reach PayResult.
-                            aliPayInterface.payResult += (arg1) =>
-                            {
-                                PayResult(arg1);
-                            };
 
                             break;
                         case "2":
@@ -199,6 +196,9 @@ namespace Voice.ViewsWPF
         }
         private void PayResult(bool obj)
         {
+            IAlipay aliPayInterface = DependencyService.Get<IAlipay>();
+            if (aliPayInterface != null)
+                aliPayInterface.payResult -= PayResult;
             if (obj)
             {
                 AlertPopPage noticeIsRead = new AlertPopPage("MessageBox_OK", "", "支付成功");
