@@ -198,6 +198,9 @@ namespace Voice.Tests
             TapLater(phone, "账号安全");
             TapLater(phone, "手机号");
             WaitFor(phone, "page: UpdateBindPhonePage");
+            // Confirming with the password and the code still empty shows the app's message.
+            TapLater(phone, "确定");
+            Assert.NotNull(WaitForToast("您输入的验证码或密码错误"));
             phone.Type("lb_NewMobile", mobile);
             TapLater(phone, "获取验证码");
             Until(() => fixture.Store.SmsCodes.ContainsKey(mobile));
