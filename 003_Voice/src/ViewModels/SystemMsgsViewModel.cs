@@ -556,8 +556,8 @@ namespace Voice.ViewModels
                                 NewGroup.Add(MessageGroup);
 
                                 // Example: if the newest older group is at index 3, the new group
-                                // is inserted at 2. At index 0 it goes to 0.
-                                SysListViewSourceGroup.Insert(TimeItemIndex > 0 ? --TimeItemIndex : 0, NewGroup);
+                                // is inserted at 3, just before it. At index 0 it goes to 0.
+                                SysListViewSourceGroup.Insert(TimeItemIndex > 0 ? TimeItemIndex : 0, NewGroup);
                                 HasFound = true;
                                 break;
                             }
