@@ -228,6 +228,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
+                MessagingCenter.Send(this, "refundno", "error");
             }
             finally
             {
