@@ -134,6 +134,7 @@ namespace Voice.ViewModels
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex);
+                MessagingCenter.Send(new TextAccountPage(), "refundno", "error");
             }
             finally
             {
