@@ -276,6 +276,37 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void AnOlderInteractionNoticePulledLaterGoesBelowTheNewerOne()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var fan = AnotherUser("评论者");
+            ChatMessage Notice(int time, string text) => new ChatMessage { user_id = fan.user_id, to_user_id = me.user_id, msg_type = MessageService.MESSAGE_TYPE_INTERACTION, create_time = time, content = new MessageContent { title = "评论", content = text } };
+            var newest = Now();
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Notices.Add(Notice(newest, "第三条评论"));
+                fixture.Store.Notices.Add(Notice(newest - 100, "第一条评论"));
+            }
+            try
+            {
+                OpenFromTheMessageTab(phone, "互动消息", "page: InteractPage");
+                SignedIn.WaitFor(phone, "第一条评论");
+
+                lock (fixture.Store.Gate)
+                    fixture.Store.Notices.Add(Notice(newest - 50, "第二条评论"));
+                phone.Pull("InteractListView");
+                var screen = SignedIn.WaitFor(phone, "第二条评论");
+                Assert.True(screen.IndexOf("第三条评论") < screen.IndexOf("第二条评论") && screen.IndexOf("第二条评论") < screen.IndexOf("第一条评论"), screen);
+            }
+            finally
+            {
+                // The class's other tests count the notices the server holds.
+                lock (fixture.Store.Gate)
+                    fixture.Store.Notices.RemoveAll(n => n.to_user_id == me.user_id);
+            }
+        }
+
+        [Fact]
         public void AnOrderPushArrivesAsAMessageAndShowsInOrderPushPage()
         {
             var (phone, me) = SignedInOnTheMessageTab();
