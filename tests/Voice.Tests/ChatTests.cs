@@ -262,6 +262,36 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void AnOlderSystemMessagePulledLaterGoesBelowTheNewerOne()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            ChatMessage Notice(int time, string text) => new ChatMessage { user_id = 0, to_user_id = me.user_id, msg_type = 1, create_time = time, content = new MessageContent { title = "通知", content = text } };
+            var newest = Now();
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Notices.Add(Notice(newest, "第三条通知"));
+                fixture.Store.Notices.Add(Notice(newest - 100, "第一条通知"));
+            }
+            try
+            {
+                OpenFromTheMessageTab(phone, "系统消息", "page: SystemMsgsPage");
+                SignedIn.WaitFor(phone, "第一条通知");
+
+                lock (fixture.Store.Gate)
+                    fixture.Store.Notices.Add(Notice(newest - 50, "第二条通知"));
+                phone.Pull("SysListView");
+                var screen = SignedIn.WaitFor(phone, "第二条通知");
+                Assert.True(screen.IndexOf("第三条通知") < screen.IndexOf("第二条通知") && screen.IndexOf("第二条通知") < screen.IndexOf("第一条通知"), screen);
+            }
+            finally
+            {
+                // The class's other tests count the notices the server holds.
+                lock (fixture.Store.Gate)
+                    fixture.Store.Notices.RemoveAll(n => n.to_user_id == me.user_id);
+            }
+        }
+
+        [Fact]
         public void AnInteractionNoticeShowsInInteractPage()
         {
             var (phone, me) = SignedInOnTheMessageTab();
