@@ -804,6 +804,7 @@ namespace Voice.Views
 
         private void PayResult(bool obj)
         {
+            DependencyService.Get<IAlipay>().payResult -= PayResult;
             if (obj)
             {
                 Device.BeginInvokeOnMainThread(() =>
