@@ -312,6 +312,7 @@ namespace Voice.ViewsWPF
                             // the start of the handler, so each click receives exactly one result.
                             // The subscription is queued, so a reply sent synchronously by
                             // RobSystemOrderCommand could arrive before it exists.
+                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER");
                             MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER", async (sender1, arg) =>
                             {
                                 MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER");
@@ -369,6 +370,7 @@ namespace Voice.ViewsWPF
                         {
                             // Same one-shot subscribe/unsubscribe pattern as the system-order
                             // branch, but under a separate message key.
+                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER");
                             MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_ORDER", (sender1, arg) =>
                             {
                                 MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER");
@@ -537,7 +539,7 @@ namespace Voice.ViewsWPF
                     // Waits 100 ms so the checkboxes made visible by CheckBoxVisibility exist
                     // before they are checked. Each check raises CheckedChanged, which increments
                     // the counter and enables delete mode.
-                    Task.Delay(100).ContinueWith((t) => {
+                    Task.Delay(100).ContinueWith((t) => Device.BeginInvokeOnMainThread(() => {
                         foreach (var group in InfoPage.ViewModel.OrderPushListGroup)
                         {
                             foreach (var groupMessage in group)
@@ -545,7 +547,7 @@ namespace Voice.ViewsWPF
                                 groupMessage.IsChecked = true;
                             }
                         }
-                    });
+                    }));
                 }
             }
             catch (Exception)
