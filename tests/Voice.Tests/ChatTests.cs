@@ -357,6 +357,40 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void ACompanionInAPremiumRoomGrabsThatRoomsOrder()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var boss = AnotherUser("老板庚");
+            lock (fixture.Store.Gate)
+                fixture.Store.OrderRooms[boss.user_id] = new OrderRoom { room_id = boss.user_id, BossId = boss.user_id };
+            Deliver(boss, me, "再来一局", MessageService.MESSAGE_TYPE_ORDER_PUSH, "王者荣耀陪玩", "BODY_TYPE_ACCOMPANY", extra: boss.user_id.ToString(), displayTime: 600);
+            // The companion is in that premium room already: its own order is still theirs to take.
+            UiThread.Run(() => Voice.Helpers.Settings.HasEnjoyRoom = boss.user_id);
+            try
+            {
+                SignedIn.WaitFor(phone, "订单推送");
+                SignedIn.Pause();
+                phone.Tap("订单推送");
+                SignedIn.WaitFor(phone, "我要抢单");
+                SignedIn.Pause();
+                phone.Tap("我要抢单");
+                SignedIn.WaitFor(phone, "page: BossOrdersPage");
+                lock (fixture.Store.Gate)
+                    Assert.Contains(fixture.Store.OrderRooms[boss.user_id].Queue, q => q.user_id == me.user_id);
+                // Left as a user leaves it: the page no longer answers another room's creation.
+                SignedIn.Pause();
+                phone.Tap("更多");
+                phone.Tap("离开房间");
+                phone.Tap("确定");
+                SignedIn.WaitFor(phone, "tabs:");
+            }
+            finally
+            {
+                UiThread.Run(() => Voice.Helpers.Settings.HasEnjoyRoom = 0);
+            }
+        }
+
+        [Fact]
         public async Task AFollowAndAPaidOrderReachTheOpenMessageTabAtOnce()
         {
             var (phone, me) = SignedInOnTheMessageTab();
@@ -505,14 +539,14 @@ namespace Voice.Tests
         static int Now() => lastTime = Math.Max(lastTime + 1, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 
         // A chat line as the other user's app sends it: base64 JSON of the message, to the peer.
-        static void Deliver(User from, User to, string text, int? msgType = null, string title = "", string type = "", string link = "", string extra = "")
+        static void Deliver(User from, User to, string text, int? msgType = null, string title = "", string type = "", string link = "", string extra = "", int displayTime = 0)
         {
             var message = new MessageData
             {
                 User_id = from.user_id, User_name = from.nick_name, User_avatar_url = from.avatar_url,
                 To_user_id = to.user_id, To_user_name = to.nick_name, To_user_avatar_url = to.avatar_url,
                 Msg_type = msgType ?? MessageService.MESSAGE_TYPE_CHAT, Room = MessageService.GetMessageRoom(from.user_id, to.user_id),
-                Create_time = Now(),
+                Create_time = Now(), Display_time = displayTime,
                 Content = new MessageBody { Content = text, Title = title, Type = type, Link = link, Fragment = "", Extra = extra },
             };
             var payload = Helper.EncodeBase64(JsonConvert.SerializeObject(message), "utf-8");

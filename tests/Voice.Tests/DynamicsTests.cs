@@ -89,6 +89,12 @@ namespace Voice.Tests
                 fixture.Store.Balances[me.user_id] = 100;
 
             OpenDynamics(phone, me, author);
+            // 打赏 in the popup before a gift is picked sends nothing.
+            TapLater(phone, "打赏");
+            WaitFor(phone, "page: RewardPopPage");
+            phone.Tap("打赏");
+            phone.Back();
+            WaitFor(phone, "page: AboutMePage");
             Reward(phone);
             Assert.Equal("toast message (Short): SENDGIFT_SUCCESS", Toasts().Last());
             lock (fixture.Store.Gate)

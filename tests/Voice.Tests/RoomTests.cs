@@ -476,6 +476,38 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void ASystemOrdersPlayButtonPlaysTheSeatedCompanionsVoice()
+        {
+            var god = AnotherUser("陪玩小声");
+            var voice = fixture.Url + "oss/voice43.mp3";
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Games.Add(new Game { index = 3, hb_id = "43", hb_name = "QQ飞车", hb_type = "手游", hb_search_range = { new PriceRange { range_name = "3-6币", min = 3, max = 6 } } });
+                fixture.Store.Skills.Add(new Skill { user_id = god.user_id, hobby_id = 43, hobby_name = "QQ飞车", hobby_price = 4, hobby_unit = "局", isaudit = 1, hobby_voice = voice });
+            }
+            var (phone, _) = SignedIn.NewUser(fixture, "老板己");
+            SendASystemOrder(phone, "QQ飞车", "3-6币");
+            SignedIn.WaitFor(phone, "派单成功");
+            phone.Tap("OK");
+            SignedIn.WaitFor(phone, "陪玩小声");
+
+            // 播放声音 plays the seated companion's voice sample (the player says what it plays).
+            var console = Console.Out;
+            var speaker = new System.IO.StringWriter();
+            Console.SetOut(System.IO.TextWriter.Synchronized(speaker));
+            try
+            {
+                SignedIn.Pause();
+                phone.Tap("播放声音");
+                SignedIn.WaitUntil(() => speaker.ToString().Contains("[player] playing " + voice));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+        }
+
+        [Fact]
         public void ASystemOrderThatNoCompanionFitsSaysSo()
         {
             lock (fixture.Store.Gate)

@@ -57,6 +57,12 @@ namespace Voice.Tests
             phone.Type("lbAccoutName", "张三");
             phone.Type("lbAccount", "13800000000");
             phone.Type("lbConfirmAccount", "13800000000\\n");
+            // An amount above the balance typed last, with no return key: 下一步 checks it as leaving the field does.
+            phone.Type("lbMoney", "100");
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            Assert.Equal("toast message (Short): 退款金额不可大于账户余额", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            phone.Type("lbMoney", "50\\n");
             SignedIn.Pause();
             phone.Tap("下一步");
             WaitFor(phone, "page: WithdrawDepositSliderPage");
@@ -106,6 +112,21 @@ namespace Voice.Tests
             Assert.Contains("wechat mini program pay?order_id=" + order.order_id, Voice.Droid.Services.DeviceLog.Calls);
             phone.Back();
             Assert.Contains("label: 5", WaitFor(phone, "page: MyWalletPage"));
+
+            // Again from a new top-up page: one answer shows one message, the first page no longer listens.
+            SignedIn.Pause();
+            phone.Tap("充值");
+            WaitFor(phone, "page: TopUpPage");
+            phone.Tap("30.00");
+            SignedIn.Pause();
+            lock (Plugin.Toast.CrossToastPopUp.Shown)
+                Plugin.Toast.CrossToastPopUp.Shown.Clear();
+            phone.Tap("支付");
+            for (int i = 0; i < 50 && phone.Show().Contains("支付中"); i++)
+                Thread.Sleep(100);
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+            lock (Plugin.Toast.CrossToastPopUp.Shown)
+                Assert.Single(Plugin.Toast.CrossToastPopUp.Shown, t => t.Contains("支付失败"));
         }
 
         [Fact]
