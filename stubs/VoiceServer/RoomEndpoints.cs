@@ -1,5 +1,5 @@
 // lobby/... (entering a chat room, its seats, wait queues and members), the room chat
-// (message/sendlobbychat, message/getmessagehistory) and gifts (room/getgifts, bill/sendgiftbylobby).
+// (message/sendlobbychat, message/getmessagehistory) and gifts (room/getgifts, room/getgiftsbyparent, bill/sendgiftbylobby).
 // A room's live state is kept in Store.Lobbies from its first entry on. room/...: the premium order
 // rooms and system-recommended rooms (Store.OrderRooms), their chat (message/sendbossorderchat).
 using System;
@@ -106,11 +106,18 @@ namespace VoiceServer
 
             MapHostControls(app);
 
-            // The gifts of a type (ProductData).
+            // The gifts of a type (ProductData), a lottery box's own gifts aside.
             app.MapGet("/room/getgifts/product_type/{product_type:int}/ver/{ver}", (int product_type, string ver, Store store) =>
             {
                 lock (store.Gate)
-                    return Results.Json(Store.Reply(store.Gifts.Where(g => g.product_type == product_type).ToList()));
+                    return Results.Json(Store.Reply(store.Gifts.Where(g => g.product_type == product_type && g.parent_id == 0).ToList()));
+            });
+
+            // The gifts a lottery box (抽奖, product_type 10) may give (ProductData).
+            app.MapGet("/room/getgiftsbyparent/parent_id/{parent_id:int}/product_type/{product_type:int}", (int parent_id, int product_type, Store store) =>
+            {
+                lock (store.Gate)
+                    return Results.Json(Store.Reply(store.Gifts.Where(g => g.product_type == product_type && g.parent_id == parent_id).ToList()));
             });
 
             // A gift to users in the room: each costs product_cost times the count, from the
@@ -762,5 +769,10 @@ namespace VoiceServer
         public string product_count { get; set; }
         /// <summary>The gift's animation (GiftShowPage plays it).</summary>
         public string product_swf { get; set; }
+        /// <summary>A lottery box's picture when opened (LobbyLotteryPopPage).</summary>
+        public string product_name_sub { get; set; }
+        /// <summary>The lottery box a gift comes out of (0: none); the app shows its product_cost times product_rate.</summary>
+        public int parent_id { get; set; }
+        public decimal product_rate { get; set; }
     }
 }
