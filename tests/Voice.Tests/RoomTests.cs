@@ -38,6 +38,8 @@ namespace Voice.Tests
                 fixture.Store.Lobbies[room.lobby_id].Owners = me.user_id.ToString();
                 fixture.Store.Balances[me.user_id] = 50;
                 fixture.Store.Gifts.Add(new Gift { product_id = 901, product_name = "棒棒糖", product_type = 7, product_cost = 2, product_count = "[1,10]" });
+                fixture.Store.Gifts.Add(new Gift { product_id = 904, product_name = "幸运宝箱", product_type = 10, product_cost = 5, product_count = "[1]" });
+                fixture.Store.Gifts.Add(new Gift { product_id = 905, product_name = "草莓慕斯", product_type = 10, parent_id = 904, product_cost = 5, product_rate = 2 });
             }
 
             // The chat-room list, then the room from the home tab.
@@ -80,6 +82,18 @@ namespace Voice.Tests
                 Assert.Equal(2, fixture.Store.Incomes[host.user_id]);
                 Assert.Single(fixture.Store.Lobbies[room.lobby_id].Chat);
             }
+
+            // The lottery: the 抽奖 tab's box shows what it may give (可能开出); its page, what each is worth.
+            SignedIn.Pause();
+            phone.Tap("抽奖");
+            SignedIn.WaitFor(phone, "幸运宝箱");
+            Assert.DoesNotContain("草莓慕斯", phone.Show());
+            phone.Tap("幸运宝箱");
+            SignedIn.WaitFor(phone, "可能开出");
+            SignedIn.Pause();
+            phone.Tap("可能开出");
+            Assert.Contains("label: 10币\n  label: 草莓慕斯", SignedIn.WaitFor(phone, "草莓慕斯").Replace("\r", ""));
+            phone.Back();
             phone.Back();
 
             // The owner locks the room's chat (锁屏禁言): the server keeps it.
