@@ -34,6 +34,8 @@ namespace Voice.Tests
             // The other user's line arrives through RTM: a row on the 消息 tab and the tab's badge.
             Deliver(other, me, "在吗");
             Assert.Contains("在吗", phone.Show());
+            // Its time is read on the phone's own clock, whatever its zone.
+            Assert.Contains($" {DateTimeOffset.FromUnixTimeSeconds(lastTime).LocalDateTime:HH:mm} |", phone.Show());
             Assert.Equal("1", Badge());
 
             SignedIn.Pause();
@@ -260,6 +262,36 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void AnOlderSystemMessagePulledLaterGoesBelowTheNewerOne()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            ChatMessage Notice(int time, string text) => new ChatMessage { user_id = 0, to_user_id = me.user_id, msg_type = 1, create_time = time, content = new MessageContent { title = "通知", content = text } };
+            var newest = Now();
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Notices.Add(Notice(newest, "第三条通知"));
+                fixture.Store.Notices.Add(Notice(newest - 100, "第一条通知"));
+            }
+            try
+            {
+                OpenFromTheMessageTab(phone, "系统消息", "page: SystemMsgsPage");
+                SignedIn.WaitFor(phone, "第一条通知");
+
+                lock (fixture.Store.Gate)
+                    fixture.Store.Notices.Add(Notice(newest - 50, "第二条通知"));
+                phone.Pull("SysListView");
+                var screen = SignedIn.WaitFor(phone, "第二条通知");
+                Assert.True(screen.IndexOf("第三条通知") < screen.IndexOf("第二条通知") && screen.IndexOf("第二条通知") < screen.IndexOf("第一条通知"), screen);
+            }
+            finally
+            {
+                // The class's other tests count the notices the server holds.
+                lock (fixture.Store.Gate)
+                    fixture.Store.Notices.RemoveAll(n => n.to_user_id == me.user_id);
+            }
+        }
+
+        [Fact]
         public void AnInteractionNoticeShowsInInteractPage()
         {
             var (phone, me) = SignedInOnTheMessageTab();
@@ -271,6 +303,37 @@ namespace Voice.Tests
             Assert.Contains("点赞者", SignedIn.WaitFor(phone, "赞了你的动态"));
             lock (fixture.Store.Gate)
                 Assert.NotEmpty(fixture.Store.Notices.Single(n => n.to_user_id == me.user_id).FedBackBy);
+        }
+
+        [Fact]
+        public void AnOlderInteractionNoticePulledLaterGoesBelowTheNewerOne()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var fan = AnotherUser("评论者");
+            ChatMessage Notice(int time, string text) => new ChatMessage { user_id = fan.user_id, to_user_id = me.user_id, msg_type = MessageService.MESSAGE_TYPE_INTERACTION, create_time = time, content = new MessageContent { title = "评论", content = text } };
+            var newest = Now();
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Notices.Add(Notice(newest, "第三条评论"));
+                fixture.Store.Notices.Add(Notice(newest - 100, "第一条评论"));
+            }
+            try
+            {
+                OpenFromTheMessageTab(phone, "互动消息", "page: InteractPage");
+                SignedIn.WaitFor(phone, "第一条评论");
+
+                lock (fixture.Store.Gate)
+                    fixture.Store.Notices.Add(Notice(newest - 50, "第二条评论"));
+                phone.Pull("InteractListView");
+                var screen = SignedIn.WaitFor(phone, "第二条评论");
+                Assert.True(screen.IndexOf("第三条评论") < screen.IndexOf("第二条评论") && screen.IndexOf("第二条评论") < screen.IndexOf("第一条评论"), screen);
+            }
+            finally
+            {
+                // The class's other tests count the notices the server holds.
+                lock (fixture.Store.Gate)
+                    fixture.Store.Notices.RemoveAll(n => n.to_user_id == me.user_id);
+            }
         }
 
         [Fact]
@@ -291,6 +354,40 @@ namespace Voice.Tests
             phone.Back();
             SignedIn.WaitFor(phone, "tabs:");
             WaitUntil(() => string.IsNullOrEmpty(Badge()));
+        }
+
+        [Fact]
+        public void ACompanionInAPremiumRoomGrabsThatRoomsOrder()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var boss = AnotherUser("老板庚");
+            lock (fixture.Store.Gate)
+                fixture.Store.OrderRooms[boss.user_id] = new OrderRoom { room_id = boss.user_id, BossId = boss.user_id };
+            Deliver(boss, me, "再来一局", MessageService.MESSAGE_TYPE_ORDER_PUSH, "王者荣耀陪玩", "BODY_TYPE_ACCOMPANY", extra: boss.user_id.ToString(), displayTime: 600);
+            // The companion is in that premium room already: its own order is still theirs to take.
+            UiThread.Run(() => Voice.Helpers.Settings.HasEnjoyRoom = boss.user_id);
+            try
+            {
+                SignedIn.WaitFor(phone, "订单推送");
+                SignedIn.Pause();
+                phone.Tap("订单推送");
+                SignedIn.WaitFor(phone, "我要抢单");
+                SignedIn.Pause();
+                phone.Tap("我要抢单");
+                SignedIn.WaitFor(phone, "page: BossOrdersPage");
+                lock (fixture.Store.Gate)
+                    Assert.Contains(fixture.Store.OrderRooms[boss.user_id].Queue, q => q.user_id == me.user_id);
+                // Left as a user leaves it: the page no longer answers another room's creation.
+                SignedIn.Pause();
+                phone.Tap("更多");
+                phone.Tap("离开房间");
+                phone.Tap("确定");
+                SignedIn.WaitFor(phone, "tabs:");
+            }
+            finally
+            {
+                UiThread.Run(() => Voice.Helpers.Settings.HasEnjoyRoom = 0);
+            }
         }
 
         [Fact]
@@ -442,14 +539,14 @@ namespace Voice.Tests
         static int Now() => lastTime = Math.Max(lastTime + 1, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 
         // A chat line as the other user's app sends it: base64 JSON of the message, to the peer.
-        static void Deliver(User from, User to, string text, int? msgType = null, string title = "", string type = "", string link = "", string extra = "")
+        static void Deliver(User from, User to, string text, int? msgType = null, string title = "", string type = "", string link = "", string extra = "", int displayTime = 0)
         {
             var message = new MessageData
             {
                 User_id = from.user_id, User_name = from.nick_name, User_avatar_url = from.avatar_url,
                 To_user_id = to.user_id, To_user_name = to.nick_name, To_user_avatar_url = to.avatar_url,
                 Msg_type = msgType ?? MessageService.MESSAGE_TYPE_CHAT, Room = MessageService.GetMessageRoom(from.user_id, to.user_id),
-                Create_time = Now(),
+                Create_time = Now(), Display_time = displayTime,
                 Content = new MessageBody { Content = text, Title = title, Type = type, Link = link, Fragment = "", Extra = extra },
             };
             var payload = Helper.EncodeBase64(JsonConvert.SerializeObject(message), "utf-8");

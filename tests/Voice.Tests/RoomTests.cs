@@ -38,6 +38,8 @@ namespace Voice.Tests
                 fixture.Store.Lobbies[room.lobby_id].Owners = me.user_id.ToString();
                 fixture.Store.Balances[me.user_id] = 50;
                 fixture.Store.Gifts.Add(new Gift { product_id = 901, product_name = "棒棒糖", product_type = 7, product_cost = 2, product_count = "[1,10]" });
+                fixture.Store.Gifts.Add(new Gift { product_id = 904, product_name = "幸运宝箱", product_type = 10, product_cost = 5, product_count = "[1]" });
+                fixture.Store.Gifts.Add(new Gift { product_id = 905, product_name = "草莓慕斯", product_type = 10, parent_id = 904, product_cost = 5, product_rate = 2 });
             }
 
             // The chat-room list, then the room from the home tab.
@@ -80,6 +82,18 @@ namespace Voice.Tests
                 Assert.Equal(2, fixture.Store.Incomes[host.user_id]);
                 Assert.Single(fixture.Store.Lobbies[room.lobby_id].Chat);
             }
+
+            // The lottery: the 抽奖 tab's box shows what it may give (可能开出); its page, what each is worth.
+            SignedIn.Pause();
+            phone.Tap("抽奖");
+            SignedIn.WaitFor(phone, "幸运宝箱");
+            Assert.DoesNotContain("草莓慕斯", phone.Show());
+            phone.Tap("幸运宝箱");
+            SignedIn.WaitFor(phone, "可能开出");
+            SignedIn.Pause();
+            phone.Tap("可能开出");
+            Assert.Contains("label: 10币\n  label: 草莓慕斯", SignedIn.WaitFor(phone, "草莓慕斯").Replace("\r", ""));
+            phone.Back();
             phone.Back();
 
             // The owner locks the room's chat (锁屏禁言): the server keeps it.
@@ -256,6 +270,29 @@ namespace Voice.Tests
             UiThread.Run(() => Voice.Helpers.Settings.HasEnjoyRoom = 12);
             TapTheFloatingButton(phone);
             SignedIn.WaitFor(phone, "page: BossOrdersPage");
+        }
+
+        [Fact]
+        public void TheQueueMarksOnlyAGodsRowWithTheHallBadge()
+        {
+            var room = ARoom("午夜电台", AnotherUser("主持阿兰"));
+            var (phone, me) = SignedIn.NewUser(fixture, "排队阿伟");
+            lock (fixture.Store.Gate)
+                fixture.Store.Lobbies[room.lobby_id].Owners = me.user_id.ToString();
+            SignedIn.WaitFor(phone, "午夜电台");
+            SignedIn.Pause();
+            phone.Tap("午夜电台");
+            SignedIn.WaitFor(phone, "主持阿兰");
+            SignedIn.Pause();
+            phone.Tap("上麦");
+            phone.Tap("我是老板");
+            phone.Tap("上麦确认");
+            // The hall's list holds every queued user: the owner, queued as a boss, is no god.
+            SignedIn.WaitFor(phone, "老板(1)");
+            phone.Tap("大厅(1)");
+            var queue = phone.Show();
+            Assert.Contains("label: 排队阿伟", queue);
+            Assert.DoesNotContain("label: 厅", queue);
         }
 
         [Fact]
@@ -450,6 +487,38 @@ namespace Voice.Tests
             phone.Tap("换一批");
             screen = SignedIn.WaitFor(phone, "陪玩候补8");
             Assert.DoesNotContain("陪玩小鹿", screen);
+        }
+
+        [Fact]
+        public void ASystemOrdersPlayButtonPlaysTheSeatedCompanionsVoice()
+        {
+            var god = AnotherUser("陪玩小声");
+            var voice = fixture.Url + "oss/voice43.mp3";
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.Games.Add(new Game { index = 3, hb_id = "43", hb_name = "QQ飞车", hb_type = "手游", hb_search_range = { new PriceRange { range_name = "3-6币", min = 3, max = 6 } } });
+                fixture.Store.Skills.Add(new Skill { user_id = god.user_id, hobby_id = 43, hobby_name = "QQ飞车", hobby_price = 4, hobby_unit = "局", isaudit = 1, hobby_voice = voice });
+            }
+            var (phone, _) = SignedIn.NewUser(fixture, "老板己");
+            SendASystemOrder(phone, "QQ飞车", "3-6币");
+            SignedIn.WaitFor(phone, "派单成功");
+            phone.Tap("OK");
+            SignedIn.WaitFor(phone, "陪玩小声");
+
+            // 播放声音 plays the seated companion's voice sample (the player says what it plays).
+            var console = Console.Out;
+            var speaker = new System.IO.StringWriter();
+            Console.SetOut(System.IO.TextWriter.Synchronized(speaker));
+            try
+            {
+                SignedIn.Pause();
+                phone.Tap("播放声音");
+                SignedIn.WaitUntil(() => speaker.ToString().Contains("[player] playing " + voice));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
         }
 
         [Fact]

@@ -123,6 +123,26 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void APasswordWithSymbolsReachesTheServerAsTyped()
+        {
+            var (phone, me) = SignedIn.OnMyTab(fixture);
+            TapLater(phone, "修改密码");
+            WaitFor(phone, "page: PasswordChangePage");
+            phone.Type("entry_pwd", "new&pass+1");
+            phone.Type("entry_pwd2", "new&pass+1");
+            TapLater(phone, "获取验证码");
+            string code;
+            lock (fixture.Store.Gate)
+                code = fixture.Store.SmsCodes[me.user_name];
+            phone.Type("entry_code", code);
+            TapLater(phone, "确定");
+
+            WaitFor(phone, "page: SettingPage");
+            lock (fixture.Store.Gate)
+                Assert.Equal("new&pass+1", me.password);
+        }
+
+        [Fact]
         public void AShareCommandOnTheClipboardAtStartOpensThePageItNames()
         {
             User shared;
@@ -178,6 +198,9 @@ namespace Voice.Tests
             TapLater(phone, "账号安全");
             TapLater(phone, "手机号");
             WaitFor(phone, "page: UpdateBindPhonePage");
+            // Confirming with the password and the code still empty shows the app's message.
+            TapLater(phone, "确定");
+            Assert.NotNull(WaitForToast("您输入的验证码或密码错误"));
             phone.Type("lb_NewMobile", mobile);
             TapLater(phone, "获取验证码");
             Until(() => fixture.Store.SmsCodes.ContainsKey(mobile));

@@ -57,6 +57,12 @@ namespace Voice.Tests
             phone.Type("lbAccoutName", "张三");
             phone.Type("lbAccount", "13800000000");
             phone.Type("lbConfirmAccount", "13800000000\\n");
+            // An amount above the balance typed last, with no return key: 下一步 checks it as leaving the field does.
+            phone.Type("lbMoney", "100");
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            Assert.Equal("toast message (Short): 退款金额不可大于账户余额", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            phone.Type("lbMoney", "50\\n");
             SignedIn.Pause();
             phone.Tap("下一步");
             WaitFor(phone, "page: WithdrawDepositSliderPage");
@@ -106,6 +112,21 @@ namespace Voice.Tests
             Assert.Contains("wechat mini program pay?order_id=" + order.order_id, Voice.Droid.Services.DeviceLog.Calls);
             phone.Back();
             Assert.Contains("label: 5", WaitFor(phone, "page: MyWalletPage"));
+
+            // Again from a new top-up page: one answer shows one message, the first page no longer listens.
+            SignedIn.Pause();
+            phone.Tap("充值");
+            WaitFor(phone, "page: TopUpPage");
+            phone.Tap("30.00");
+            SignedIn.Pause();
+            lock (Plugin.Toast.CrossToastPopUp.Shown)
+                Plugin.Toast.CrossToastPopUp.Shown.Clear();
+            phone.Tap("支付");
+            for (int i = 0; i < 50 && phone.Show().Contains("支付中"); i++)
+                Thread.Sleep(100);
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+            lock (Plugin.Toast.CrossToastPopUp.Shown)
+                Assert.Single(Plugin.Toast.CrossToastPopUp.Shown, t => t.Contains("支付失败"));
         }
 
         [Fact]
@@ -149,6 +170,58 @@ namespace Voice.Tests
             phone.Tap(bill.order_id);
             WaitFor(phone, "page: WithdrawDepositSliderPage");
             Assert.Equal(bill.order_id, UiThread.Run(() => ((WithdrawDepositSliderPage)OnTop()).orderId));
+
+            // Back on the bills, the page shows its 全部 list again, and that list alone.
+            phone.Back();
+            WaitFor(phone, "page: EarningsPage");
+            SignedIn.WaitUntil(() => !phone.Show().Contains("row: 提现 | -300"));
+        }
+
+        [Fact]
+        public void TheIdSentForTheCheckIsShownWhenTheWithdrawAccountIsSetUp()
+        {
+            var (phone, me) = SignedIn.OnMyTab(fixture);
+            lock (fixture.Store.Gate)
+                fixture.Store.Incomes[me.user_id] = 300;
+            phone.Tap("我的钱包");
+            WaitFor(phone, "button: 提现");
+            SignedIn.Pause();
+            phone.Tap("提现");
+            WaitFor(phone, "page: IDAuthPage");
+            phone.Type("lbIdName0", "张三");
+            phone.Type("lbIdNo0", "110101199003077777");
+            foreach (var photo in new[] { "IDFront1.png", "IDReverse1.png" })
+            {
+                phone.Tap(photo);
+                WaitFor(phone, "dialog: 请选择 [相机] [相册]");
+                phone.Tap("相册");
+            }
+            SignedIn.WaitUntil(() => phone.Show().Split("SampleCropImage").Length == 3);
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            WaitFor(phone, "page: AddBankCardPage");
+            phone.Back();
+
+            // The withdraw asks for an account: after the phone check, the ID page shows the ID waiting for its check.
+            WaitFor(phone, "page: MyWalletPage");
+            SignedIn.Pause();
+            phone.Tap("提现");
+            WaitFor(phone, "请先设置提现账号");
+            SignedIn.Pause();
+            phone.Tap("去设置");
+            WaitFor(phone, "page: PhoneVerifyWithdrawPage");
+            SignedIn.Pause();
+            phone.Tap("获取验证码");
+            SignedIn.WaitForToast("验证码已发送");
+            phone.Type("lbCode", SignedIn.CodeSentTo(fixture, me.user_name));
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            WaitFor(phone, "page: AccountSelectPage");
+            SignedIn.Pause();
+            phone.Tap("下一步");
+            var id = WaitFor(phone, "label: 张三");
+            Assert.Contains("page: IDAuthPage", id);
+            Assert.Contains("110101199003077777", id);
         }
 
         [Fact]
@@ -170,6 +243,34 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void AWithdrawTakesTheAmountShownAndClearsTextThatIsNoNumber()
+        {
+            var (phone, me) = WithIncomeOnTheWithdrawPage(300);
+
+            WaitFor(phone, "工商银行（2222)");
+            phone.Type("pickerAccount", "工商银行（2222)");
+            phone.Type("lbAmount", "1..2\\n");
+            Assert.NotNull(SignedIn.WaitForToast("请输入整数"));
+            Assert.Equal("", UiThread.Run(() => OnTop().FindByName<Entry>("lbAmount").Text));
+
+            phone.Tap("获取验证码");
+            phone.Type("lbCode", SignedIn.CodeSentTo(fixture, me.user_name));
+            SignedIn.Pause();
+            // 全部提现, then a smaller amount typed while the amount keeps the focus.
+            phone.Tap("全部提现");
+            phone.Type("lbAmount", "200");
+            phone.Tap("立即提现");
+            WaitFor(phone, "确认提现至 银行卡?");
+            phone.Tap("确定");
+            WaitFor(phone, "您的提现请求已经提交");
+            lock (fixture.Store.Gate)
+            {
+                Assert.Equal(200m, fixture.Store.Withdrawals.Single(w => w.user_id == me.user_id).amount);
+                Assert.Equal(100m, fixture.Store.Incomes[me.user_id]);
+            }
+        }
+
+        [Fact]
         public void MyVipPageShowsTheUsersVipData()
         {
             var (phone, me) = SignedIn.OnMyTab(fixture);
@@ -181,6 +282,24 @@ namespace Voice.Tests
             Assert.Contains("page: MyVipPage", screen);
             Assert.Contains("label: VIP2", screen);
             Assert.Contains(me.nick_name, screen);
+        }
+
+        [Fact]
+        public void AHeadFrameChosenByAUserWithoutOneShowsOnMyPage()
+        {
+            var (phone, me) = SignedIn.OnMyTab(fixture);
+            const string moon = "https://res.dressup.example/img/moon.png";
+            lock (fixture.Store.Gate)
+                fixture.Store.Frames.Add(new DressUpFrame { group = "headvip", product_id = 5, product_name = "月影", product_img = moon, product_desc = "VIP0可用", product_vip = 0 });
+
+            phone.Tap("我的装扮");
+            WaitFor(phone, "page: MyDressUpPage");
+            phone.Tap("VIP");
+            WaitFor(phone, "月影");
+            phone.Tap("月影");
+            SignedIn.Pause();
+            phone.Tap("保存");
+            Assert.Contains("image: " + moon, WaitFor(phone, "page: MyPage"));
         }
 
         [Fact]
@@ -308,6 +427,29 @@ namespace Voice.Tests
                 Assert.False(fixture.Store.NamingBids.Single(b => b.user_id == me.user_id).paid);
                 // An unpaid bid names no one.
                 Assert.DoesNotContain(fixture.Store.Namings, n => n.naming_user_id == named.user_id);
+            }
+        }
+
+        [Fact]
+        public void ASecondAlipayAttemptForANamingBidIsAnsweredOnce()
+        {
+            var (phone, me, named) = OnTheNamingBidPage(50);
+            for (int attempt = 0; attempt < 2; attempt++)
+            {
+                string mark;
+                lock (Plugin.Toast.CrossToastPopUp.Shown)
+                    mark = Plugin.Toast.CrossToastPopUp.Shown.LastOrDefault();
+                SignedIn.Pause();
+                phone.Tap("支付");
+                phone.Tap("确认支付");
+                WaitFor(phone, "选择支付方式");
+                phone.Tap("支付宝支付");
+                WaitFor(phone, "page: NamingBidPage");
+                lock (Plugin.Toast.CrossToastPopUp.Shown)
+                {
+                    var shown = Plugin.Toast.CrossToastPopUp.Shown;
+                    Assert.Equal(new[] { "toast error (Short): 支付失败，请重新尝试" }, shown.Skip(shown.FindIndex(t => ReferenceEquals(t, mark)) + 1));
+                }
             }
         }
 
