@@ -103,8 +103,8 @@ namespace Voice.Tests
             var (phone, me) = SignedIn.OnMyTab(fixture);
             TapLater(phone, "修改密码");
             WaitFor(phone, "page: PasswordChangePage");
-            phone.Type("entry_pwd", "newpass1");
-            phone.Type("entry_pwd2", "newpass1");
+            phone.Type("entry_pwd", "new&pass+1");
+            phone.Type("entry_pwd2", "new&pass+1");
             TapLater(phone, "获取验证码");
             string code;
             lock (fixture.Store.Gate)
@@ -114,26 +114,6 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
                 Assert.Null(me.password);
 
-            phone.Type("entry_code", code);
-            TapLater(phone, "确定");
-
-            WaitFor(phone, "page: SettingPage");
-            lock (fixture.Store.Gate)
-                Assert.Equal("newpass1", me.password);
-        }
-
-        [Fact]
-        public void APasswordWithSymbolsReachesTheServerAsTyped()
-        {
-            var (phone, me) = SignedIn.OnMyTab(fixture);
-            TapLater(phone, "修改密码");
-            WaitFor(phone, "page: PasswordChangePage");
-            phone.Type("entry_pwd", "new&pass+1");
-            phone.Type("entry_pwd2", "new&pass+1");
-            TapLater(phone, "获取验证码");
-            string code;
-            lock (fixture.Store.Gate)
-                code = fixture.Store.SmsCodes[me.user_name];
             phone.Type("entry_code", code);
             TapLater(phone, "确定");
 
