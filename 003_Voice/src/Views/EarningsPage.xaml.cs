@@ -28,20 +28,11 @@ namespace Voice.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            allDel.IsVisible = true;
-            orderDel.IsVisible = false;
-            giftsDel.IsVisible = false;
-            withdrawDel.IsVisible = false;
-            all.Children[1].IsVisible = true;
-            order.Children[1].IsVisible = false;
-            gifts.Children[1].IsVisible = false;
-            withdraw.Children[1].IsVisible = false;
             // The view model receives the page so it can reach the page, such as the HaveMoreList
             // flags.
             _viewModel.page = this;
-            // Loads the all-bills list on every appearance, matching the all tab that is reset to
-            // visible just above.
-            _viewModel.GetPayCommand.Execute(null);
+            // Shows the all tab and loads its bills on every appearance, as a tap on it does.
+            All_Tapped(this, System.EventArgs.Empty);
             // The withdrawals tab is only ever made visible here, for users whose isgod is 1; it
             // is never hidden again in this page.
             if (_viewModel.User!=null && _viewModel.User.isgod == 1)

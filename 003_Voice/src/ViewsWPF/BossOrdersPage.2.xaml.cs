@@ -331,21 +331,7 @@ namespace Voice.ViewsWPF
         }
         void ChatEntry_Completed(object sender, System.EventArgs e)
 		{
-			if (Helper.IsFastClick(400))
-			{
-				return;
-			}
-			if (this.ChatEntry.GetTextBefore() != null && this.ChatEntry.GetTextBefore().Length>0)
-			{
-				List<string> list = check.FindSensitiveWords(this.ChatEntry.GetTextBefore().Trim());
-				if (list != null && list.Count > 0)
-				{
-					ChatEntry.Text=check.SensitiveWordsReplace(this.ChatEntry.GetTextBefore(), '*');
-				}
-				this.viewModel.OutGoingText = this.ChatEntry.GetTextBefore().Trim();
-				this.viewModel.SendCommand.Execute(null);
-				initChatView();
-			}
+			ChatEntry_Click(sender, e);
         }
 
         void QueueClicked(object sender, EventArgs e)
