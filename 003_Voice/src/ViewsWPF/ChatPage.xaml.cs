@@ -68,7 +68,7 @@ namespace Voice.ViewsWPF
             NavigationPage.SetHasNavigationBar(this, false);
 
             // With no message the page pops itself and returns early, leaving RawMessage and
-            // ViewModel null; OnAppearing and OnDisappearing dereference both.
+            // ViewModel null; OnAppearing and OnDisappearing check for this.
             if (Message == null)
             {
                 Navigation.PopAsync();
@@ -422,6 +422,10 @@ namespace Voice.ViewsWPF
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            if (ViewModel == null)
+            {
+                return;
+            }
             ViewModel.LoadChatHobbyDetailFromServerCommand.Execute(null);
             // The setup runs 200 ms after appearing, on a continuation rather than inline, so
             // OnAppearing returns before messages and subscriptions are loaded.
@@ -517,6 +521,11 @@ namespace Voice.ViewsWPF
         /// </summary>
         protected override void OnDisappearing()
         {
+            if (ViewModel == null)
+            {
+                base.OnDisappearing();
+                return;
+            }
             ViewModel.ClearPrivateChatMessageStatusCommand.Execute(null);
             var Topic = MessageService.MESSAGE_CHAT + ":" + Math.Min(RawMessage.User_id, RawMessage.To_user_id) + ":" + Math.Max(RawMessage.User_id, RawMessage.To_user_id);
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, Topic);
