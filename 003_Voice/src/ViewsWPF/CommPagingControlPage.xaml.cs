@@ -88,9 +88,9 @@ namespace Voice.ViewsWPF
             if (CurrPageIndex % 5 == 0)
             {
                 pagenumber = CurrPageIndex + 1;
-                if ((TotalCount - CurrPageIndex) % 5 != 0)
+                if ((TotalCount - CurrPageIndex) < 5)
                 {
-                    number = ((TotalCount - CurrPageIndex) % 5) + CurrPageIndex;
+                    number = TotalCount;
                 }
             }
             bool Is = false;
