@@ -94,9 +94,9 @@ namespace Voice.ViewsWPF
             var listView = ((IList)this.lwBills.ItemsSource);
             if (HaveMoreList_lwBills && e.ItemIndex == listView.Count - 1)
             {
-
+                _viewModel.type = 0;
                 //加载更多
-                _viewModel.GetPayTypeCommand.Execute(null);
+                _viewModel.GetPayCommand.Execute(null);
             }
         }
 
