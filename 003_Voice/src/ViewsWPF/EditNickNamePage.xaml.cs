@@ -25,8 +25,8 @@ namespace Voice.ViewsWPF
             SqlDB s = new SqlDB();
             udb = s.GetUserInfo();
             lb_NickName.Text = udb.nick_name;
-            // Subscribed again on every appearance and never unsubscribed, so returning to this
-            // page adds another handler. The sender type must be EditNickNamePage and the message
+            // Subscribed on every appearance and unsubscribed in OnDisappearing, so only one
+            // handler is active at a time. The sender type must be EditNickNamePage and the message
             // "setresult" to match what the save path sends.
             MessagingCenter.Subscribe<EditNickNamePage, string>(this, "setresult", (sender, arg) =>
             {
@@ -47,6 +47,12 @@ namespace Voice.ViewsWPF
             });
         }
 
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<EditNickNamePage, string>(this, "setresult");
+        }
 
         public void TopBarBack(System.Object sender, System.EventArgs e)
         {
