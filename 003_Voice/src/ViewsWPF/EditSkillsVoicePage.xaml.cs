@@ -131,9 +131,9 @@ namespace Voice.ViewsWPF
         {
             try
             {
-                // Plays the recorder's own file, not the URL from the "sound" message. A null path
-                // plays nothing.
-                filePath = recorder.FilePath;
+                // Plays the URL from the "sound" message, or the recorder's own file if none has
+                // arrived. A null path plays nothing.
+                filePath = applyData != null ? applyData.hobby_voiceurl : recorder.FilePath;
 
                 if (filePath != null)
                 {
@@ -150,7 +150,7 @@ namespace Voice.ViewsWPF
         {
             try
             {
-                filePath = recorder.FilePath;
+                filePath = applyData != null ? applyData.hobby_voiceurl : recorder.FilePath;
 
                 if (filePath != null)
                 {
