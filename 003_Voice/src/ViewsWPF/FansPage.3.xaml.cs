@@ -122,10 +122,10 @@ namespace Voice.ViewsWPF
             };
             // Picks the badge icon for naming_type 1 to 4. Any other value matches no trigger, so
             // the image has no source.
-            namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "userInfo.naming_type", BindingMode.TwoWay, "1", Image.SourceProperty, ImageSource.FromFile("Assets/Naming_Day02.png")));
-            namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "userInfo.naming_type", BindingMode.TwoWay, "2", Image.SourceProperty, ImageSource.FromFile("Assets/Naming_Week02.png")));
-            namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "userInfo.naming_type", BindingMode.TwoWay, "3", Image.SourceProperty, ImageSource.FromFile("Assets/Naming_Month02.png")));
-            namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "userInfo.naming_type", BindingMode.TwoWay, "4", Image.SourceProperty, ImageSource.FromFile("Assets/Naming_Year02.png")));
+            namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "naming_type", BindingMode.TwoWay, "1", Image.SourceProperty, ImageSource.FromFile("Assets/Naming_Day02.png")));
+            namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "naming_type", BindingMode.TwoWay, "2", Image.SourceProperty, ImageSource.FromFile("Assets/Naming_Week02.png")));
+            namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "naming_type", BindingMode.TwoWay, "3", Image.SourceProperty, ImageSource.FromFile("Assets/Naming_Month02.png")));
+            namingIcon.Triggers.Add(CreateTrigger(typeof(Image), "naming_type", BindingMode.TwoWay, "4", Image.SourceProperty, ImageSource.FromFile("Assets/Naming_Year02.png")));
             ((ICollection<View>)naming.Children).Add(namingIcon);
             nameRow.Children.Add(naming);
 
@@ -179,8 +179,8 @@ namespace Voice.ViewsWPF
                 HeightRequest = 11,
                 Aspect = Aspect.AspectFit
             };
-            sexIcon.Triggers.Add(CreateTrigger(typeof(Image), "sexuality", BindingMode.Default, "0", Image.SourceProperty, ImageSource.FromFile("sexWIcon.png")));
-            sexIcon.Triggers.Add(CreateTrigger(typeof(Image), "sexuality", BindingMode.Default, "1", Image.SourceProperty, ImageSource.FromFile("sexMIcon.png")));
+            sexIcon.Triggers.Add(CreateTrigger(typeof(Image), "sexuality", BindingMode.Default, "0", Image.SourceProperty, ImageSource.FromFile("Assets/sexWIcon.png")));
+            sexIcon.Triggers.Add(CreateTrigger(typeof(Image), "sexuality", BindingMode.Default, "1", Image.SourceProperty, ImageSource.FromFile("Assets/sexMIcon.png")));
             sexContent.Children.Add(sexIcon);
 
             var age = new Label
