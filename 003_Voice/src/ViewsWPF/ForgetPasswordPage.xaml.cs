@@ -33,6 +33,11 @@ namespace Voice.ViewsWPF
             InitializeComponent();
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, true);
             this.BindingContext = viewModel = new PasswordChangeViewModel();
+            SubscribeMessages();
+        }
+
+        private void SubscribeMessages()
+        {
             // Unsubscribing before subscribing keeps a single handler per key on this instance, so
             // a message is never handled twice.
             MessagingCenter.Unsubscribe<ForgetPasswordPage>(this, "send_success");
@@ -88,9 +93,14 @@ namespace Voice.ViewsWPF
                 }
             });
         }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            SubscribeMessages();
+        }
         /// <summary>
-        /// Subscriptions are dropped when the page leaves the screen, but they are only added in
-        /// the constructor, so a page shown again will no longer react to results.
+        /// Subscriptions are dropped when the page leaves the screen and added again each time
+        /// it is shown.
         /// </summary>
         protected override void OnDisappearing()
         {
