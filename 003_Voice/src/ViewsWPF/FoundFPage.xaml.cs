@@ -16,6 +16,7 @@ namespace Voice.ViewsWPF
     public partial class FoundFPage : ContentPage
     {
         private FoundViewModel viewModel;//viewModel变量
+        private bool inLoadBand;
 
         /// <summary>
         /// 发现视图
@@ -116,14 +117,22 @@ namespace Voice.ViewsWPF
         {
             var scrollView = (ScrollView)sender;
             // Loads the next page once the scroll offset is within 600 units of the total content
-            // height. Example: content 3000 high, so ScrollY above 2400 triggers. Nothing here
-            // stops repeat triggers, so each scroll event inside that zone bumps pageindex again.
+            // height. Example: content 3000 high, so ScrollY above 2400 triggers. Only the first
+            // scroll event after entering that zone loads; leaving it allows the next load.
             if (scrollView.ScrollY > scrollView.ContentSize.Height - 600)
             {
-                // The page index has to be advanced before FoundCommand runs, so the command reads
-                // the new value.
-                viewModel.pageindex += 1;
-                viewModel.FoundCommand.Execute(null);
+                if (!inLoadBand)
+                {
+                    inLoadBand = true;
+                    // The page index has to be advanced before FoundCommand runs, so the command
+                    // reads the new value.
+                    viewModel.pageindex += 1;
+                    viewModel.FoundCommand.Execute(null);
+                }
+            }
+            else
+            {
+                inLoadBand = false;
             }
 
         }
