@@ -86,11 +86,11 @@ namespace Voice.ViewsWPF
                 // DataTrigger compares the bound value with the string "0" or "1", so sexuality
                 // must arrive as a value that matches those; any other value keeps the image
                 // source set above.
-                sexIcon.Triggers.Add(CreateTrigger(typeof(Image), new Binding("sexuality"), "0", Image.SourceProperty, ImageSource.FromFile("sexWIcon.png")));
+                sexIcon.Triggers.Add(CreateTrigger(typeof(Image), new Binding("sexuality"), "0", Image.SourceProperty, ImageSource.FromFile("Assets/sexWIcon.png")));
                 // When the trigger stops matching, the source goes back to the initial
-                // "Assets/sexWIcon.png", which is a different path from the "sexWIcon.png" set by
+                // "Assets/sexWIcon.png", which is the same path as the one set by
                 // the "0" trigger.
-                sexIcon.Triggers.Add(CreateTrigger(typeof(Image), new Binding("sexuality"), "1", Image.SourceProperty, ImageSource.FromFile("sexMIcon.png")));
+                sexIcon.Triggers.Add(CreateTrigger(typeof(Image), new Binding("sexuality"), "1", Image.SourceProperty, ImageSource.FromFile("Assets/sexMIcon.png")));
 
                 var ageLabel = new Label
                 {
