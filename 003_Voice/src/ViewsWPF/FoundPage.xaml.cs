@@ -25,7 +25,8 @@ namespace Voice.ViewsWPF
         {
             base.OnAppearing();
             // Requests the first page of posts on every appearance, before the subscription below
-            // is in place; the scroll handlers issue the same command for later pages.
+            // is in place; the scroll handlers issue it, or SubFoundCommand on the second tab, for
+            // later pages.
             viewModel.FoundCommand.Execute(null);
             // Unsubscribe first because OnAppearing runs each time the page comes back into view;
             // without it, each return would add another handler and one message would show several
@@ -58,6 +59,7 @@ namespace Voice.ViewsWPF
             fansDel.IsVisible = false;
             pullfollower.IsVisible = true;
             pullfans.IsVisible = false;
+            current_page = "found";
         }
 
         private void Fans_Tapped(object sender, EventArgs e)
@@ -137,7 +139,7 @@ namespace Voice.ViewsWPF
                 }
                 else
                 {
-                    viewModel.FoundCommand.Execute(null);
+                    viewModel.SubFoundCommand.Execute(null);
                 }
             }
         }
