@@ -45,7 +45,7 @@ namespace Voice.ViewsWPF
 
         private void Avatar_Tapped(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new TaPageWPF(User_id));
+            Navigation.PushAsync(new TaPageWPF(((HomePageModel)((BindableObject)sender).BindingContext).user_id));
         }
 
         private async void MenuItemChatPage_Clicked(object sender, EventArgs e)
@@ -153,17 +153,17 @@ namespace Voice.ViewsWPF
                 // The chat action is shown destructive at first; it is turned off when clicked.
                 var chatItem = new MenuItem { Text = "发送消息", IsDestructive = true, IconImageSource = null };
                 chatItem.Clicked += root.MenuItemChatPage_Clicked;
-                chatItem.SetBinding(MenuItem.CommandParameterProperty, "user_id");
+                chatItem.SetBinding(MenuItem.CommandParameterProperty, ".");
                 cell.ContextActions.Add(chatItem);
 
                 var aboutItem = new MenuItem { Text = "查看资料" };
                 aboutItem.Clicked += root.MenuItemAboutMe_Clicked;
-                aboutItem.SetBinding(MenuItem.CommandParameterProperty, "user_id");
+                aboutItem.SetBinding(MenuItem.CommandParameterProperty, ".");
                 cell.ContextActions.Add(aboutItem);
 
                 var skillsItem = new MenuItem { Text = "查看大神技能" };
                 skillsItem.Clicked += root.MenuItemSkillsSpecifications_Clicked;
-                skillsItem.SetBinding(MenuItem.CommandParameterProperty, "user_id");
+                skillsItem.SetBinding(MenuItem.CommandParameterProperty, ".");
                 cell.ContextActions.Add(skillsItem);
 
                 // Right padding of 14 keeps the follower count off the row edge; the white
