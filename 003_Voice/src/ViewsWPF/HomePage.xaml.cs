@@ -208,10 +208,13 @@ namespace Voice.ViewsWPF
                 viewModel.SetMarqueeCommand.Execute(arg);
             });
 
-            // A new list view is appended to Bottom on every appearing; the tab-tap handler finds
-            // its lists by Name and casts every child of Bottom to LoadMoreListView.
-            LoadMoreListView NewlayoutMessagesHobby = CreateLoadMoreList(0);
-            Bottom.Children.Add(NewlayoutMessagesHobby);
+            // The first list view is appended to Bottom only while Bottom is empty; the tab-tap
+            // handler finds its lists by Name and casts every child of Bottom to LoadMoreListView.
+            if (Bottom.Children.Count == 0)
+            {
+                LoadMoreListView NewlayoutMessagesHobby = CreateLoadMoreList(0);
+                Bottom.Children.Add(NewlayoutMessagesHobby);
+            }
 
 
 
