@@ -35,13 +35,13 @@ namespace Voice.ViewsWPF
             // handler; otherwise a single "setresult" message would push TextAccountPage once per
             // appearance.
             MessagingCenter.Unsubscribe<IDAuthenticationPage, string>(this, "setresult");
-            MessagingCenter.Subscribe<IDAuthenticationPage, string>(this, "setresult", (sender, arg) => {
+            MessagingCenter.Subscribe<IDAuthenticationPage, string>(this, "setresult", async (sender, arg) => {
                 if (arg == "success")
                 {
-                    // The new page is pushed before this one is popped, so the user lands on
-                    // account setup and Back skips the ID page.
-                    Navigation.PushAsync(new TextAccountPage());
-                    Navigation.PopAsync();
+                    // The new page is pushed before this one is removed from the stack, so the user
+                    // lands on account setup and Back skips the ID page.
+                    await Navigation.PushAsync(new TextAccountPage());
+                    Navigation.RemovePage(this);
                 }
                 else
                 {
