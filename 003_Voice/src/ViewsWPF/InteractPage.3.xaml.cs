@@ -405,8 +405,8 @@ namespace Voice.ViewsWPF
 
         /// <summary>
         /// Runs for every row checkbox whose checked state changes, whether from a tap or from the
-        /// IsChecked binding. It finds the row whose MessageData is the same object as the
-        /// checkbox's binding context.
+        /// IsChecked binding. It finds the row that is the same object as the checkbox's binding
+        /// context.
         /// </summary>
         private void ICheckBox_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
@@ -414,22 +414,23 @@ namespace Voice.ViewsWPF
             foreach (var o in this.interactList.ItemsSource)
             {
                 var temp = (MessageViewModel)o;
-                if (temp.MessageData == tempSender.BindingContext)
+                if (temp == tempSender.BindingContext)
                 {
                     // Flips the row's own flag. The handler keeps its own toggle instead of
                     // reading e.Value.
                     temp.IsChecked = !temp.IsChecked;
                     // IndividualList holds at most one "CommunityP" entry per author that this
-                    // handler creates. A matching entry is unchecked rather than removed, and the
-                    // counter drops only if that entry was still checked.
+                    // handler creates. A matching entry takes the row's new state rather than being
+                    // removed, and the counter moves only if that entry's state changes.
                     foreach (var tempIL in this.svm.IndividualList)
                     {
-                        if (tempIL.AuthorID == (tempSender.BindingContext as CircleMessagesModel).User_id && tempIL.Kind == "CommunityP")
+                        if (tempIL.AuthorID == temp.DatumUser.User_id && tempIL.Kind == "CommunityP")
                         {
-                            if (tempIL.IsChecked == true) { this.MultipleChoice_Valid_Num -= 1; }
-                            tempIL.IsChecked = false;
+                            if (tempIL.IsChecked == true && temp.IsChecked == false) { this.MultipleChoice_Valid_Num -= 1; }
+                            if (tempIL.IsChecked == false && temp.IsChecked == true) { this.MultipleChoice_Valid_Num += 1; }
+                            tempIL.IsChecked = temp.IsChecked;
                             // Returning here means a second toggle for an author already in the
-                            // list never adds a duplicate entry and never raises the counter.
+                            // list never adds a duplicate entry.
                             return;
                         }
                     }
