@@ -214,7 +214,9 @@ namespace Voice.ViewsWPF
                 {
                     // Long-press selection checks the item, then enters selection mode with delete
                     // already enabled.
+                    var checkedCount = CheckedReference;
                     CheckBoxVisibility = CanDelete = true;
+                    CheckedReference = checkedCount;
                 });
             }
         }
