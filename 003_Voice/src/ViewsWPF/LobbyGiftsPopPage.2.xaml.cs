@@ -426,6 +426,8 @@ namespace Voice.ViewsWPF
         void Gifts_Tapped(object sender, EventArgs e)
         {
             recreat();
+            mygiftsDel.IsVisible = true;
+            lotteryDel.IsVisible = false;
 
             var selected = Gifts.SelectedIndex;
 
@@ -695,6 +697,11 @@ namespace Voice.ViewsWPF
 
                 types.Children[0].IsVisible = true;
                 viewmodel.Queue.QueueSelect = false;
+                if (types == lottery)
+                {
+                    lotteryDel.IsVisible = true;
+                    mygiftsDel.IsVisible = false;
+                }
             }
         }
         #endregion
