@@ -34,7 +34,7 @@ namespace Voice.ViewsWPF
             page = new LobbyGiftsAboutPopPage(viewModel);
 
             // The user passed in is added before the queue users, so they come first in the list.
-            // If they also appear in orders, they are added a second time.
+            // If they also appear in RoomQueueData orders, they are added a second time.
             if (cs != null && cs.user_id > 0)
             {
                 var user = new Models.LobbyQueueData();
@@ -69,7 +69,7 @@ namespace Voice.ViewsWPF
 		                    {
 		                        user_id = page.user_id,
 		                        avatar_url = page.avatar_url,
-		                        nick_name = page.avatar_url,
+		                        nick_name = page.nick_name,
 		                        sexuality = page.sexuality,
 		                        role = page.role,
 		                        position = page.position,
@@ -90,7 +90,7 @@ namespace Voice.ViewsWPF
 	                {
 	                    // page.user must not be null for any seat, otherwise reading user_id
 	                    // throws.
-	                    if(page.user.user_id != viewModel.ClientUserData.user_id) {
+	                    if(page.user.user_id != viewModel.ClientUserData.user_id && !viewModel.Gift_Users.Any(u => u.user_id > 0 && u.user_id == page.user.user_id)) {
 		                    viewModel.Gift_Users.Add(page.user);
 	                    }
 	                }
