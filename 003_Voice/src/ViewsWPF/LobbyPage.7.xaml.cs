@@ -71,7 +71,7 @@ namespace Voice.ViewsWPF
                 // touch phase.
                 if (args.Type == Controls.Touch.TouchActionType.Released)
                 {
-                    MessagePublish(int.Parse(((sender as View).GestureRecognizers[0] as TapGestureRecognizer).CommandParameter.ToString()), "");
+                    MessagePublish(-1, ((sender as StackLayout).Children[0].GestureRecognizers[0] as TapGestureRecognizer).CommandParameter.ToString());
                 }
             }
             catch (Exception ex)
