@@ -222,8 +222,9 @@ namespace Voice.ViewsWPF
                 });
 
 
-                // This subscription has no matching Unsubscribe before it, unlike the others, so
-                // each OnAppearing adds one more notice handler until OnDisappearing removes them.
+                // Like the others, this subscription is preceded by a matching Unsubscribe, and
+                // OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_NOTICE);
                 MessagingCenter.Subscribe<MessageService, MessageData>(this, MessageService.MESSAGE_NOTICE, (sender, arg) =>
                 {
                     viewModel.SetMarqueeCommand.Execute(arg);
@@ -291,6 +292,7 @@ namespace Voice.ViewsWPF
             MessagingCenter.Unsubscribe<MessageService, object>(this, "BODY_TYPE_GIFT_SHOW_MESSAGE_FLOAT_CLICK");
             MessagingCenter.Unsubscribe<MessageService, string>(this, "BODY_TYPE_GIFT_SHOW_MESSAGE_OVER_EFFECT");
             MessagingCenter.Unsubscribe<MessageService, int>(this, "RECONNECTION_STATUS_HOME");
+            MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_NOTICE);
         }
 
 
