@@ -15,7 +15,7 @@ namespace Voice.ViewsWPF
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class LobbyQueueWPFPage : ContentPage
 	{
-        LanguageResources languageResources;
+        LanguageResources languageResources = new LanguageResources();
         public LobbyQueueWPFPage()
         {
 			InitializeComponent();
