@@ -31,7 +31,7 @@ namespace Voice.ViewsWPF
 
             // Normal users start on the play tab, with the lobby and boss lists and their tab
             // markers hidden.
-            if (viewModel.User_Type == (int)UserType.NORMAL) {
+            if (viewModel != null && viewModel.User_Type == (int)UserType.NORMAL) {
                 this.play.Children[1].IsVisible = true;
                 this.play.IsVisible = true;
                 this.playdel.IsVisible = true;
