@@ -92,7 +92,9 @@ namespace Voice.ViewsWPF
 
                 var success = await viewModel.ExecuteLoadLobbyListCommand(dic);
 
-                if (success)
+                // A second request for the same category may finish after the first one has
+                // already added its grid, so it adds nothing.
+                if (success && !viewModel.CurrentLobbyPageIndex.ContainsKey(category))
                 {
                     // Dictionary.Add throws on a duplicate key, so this line must be reached at
                     // most once per category.
