@@ -48,7 +48,15 @@ namespace Voice.ViewsWPF
                 return;
             }
             // Waits up to 10 seconds for a fix; a null position leaves the list unloaded.
-            Position position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
+            Position position = null;
+            try
+            {
+                position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
+            }
+            catch (Exception)
+            {
+                return;
+            }
 
             if (position == null)
             {
