@@ -22,6 +22,7 @@ namespace Voice.ViewsWPF
         public string curImgUrlcardvip;
         public string curImgUrlcardgod;
         public string FrameType;
+        Action<MyDressUpPage, string> setResultHandler;
         public MyDressUpPage()
         {
             InitializeComponent();
@@ -32,7 +33,7 @@ namespace Voice.ViewsWPF
             MessagingCenter.Unsubscribe<MyDressUpPage, string>(this, "setresult");
             // The message only carries "success"; FrameType, set by the save button just before
             // the command runs, decides which stored URL is returned.
-            MessagingCenter.Subscribe<MyDressUpPage, string>(this, "setresult", (sender, arg) =>
+            setResultHandler = (sender, arg) =>
             {
                 if (arg == "success")
                 {
@@ -49,7 +50,8 @@ namespace Voice.ViewsWPF
                         Navigation.PopAsync();
                     }
                 }
-            });
+            };
+            MessagingCenter.Subscribe<MyDressUpPage, string>(this, "setresult", setResultHandler);
             // The VIP level and avatar are read once from the local database when the page is
             // built, not again when it reappears.
             UserInfoDB userInfo = new SqlDB().GetUserInfo();
@@ -59,6 +61,8 @@ namespace Voice.ViewsWPF
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Unsubscribe<MyDressUpPage, string>(this, "setresult");
+            MessagingCenter.Subscribe<MyDressUpPage, string>(this, "setresult", setResultHandler);
             // The frame lists are requested every time the page appears, so unlock data loaded by
             // the view model is refreshed on return.
             _viewModel.GetFrameCommand.Execute(null);
