@@ -51,6 +51,7 @@ namespace Voice.ViewsWPF
                 else
                 {
                     imgHeadFrame.Source = userinfodb.head_frame;
+                    imgHeadFrame.IsVisible = true;
                 }
                 try
                 {
@@ -133,12 +134,10 @@ namespace Voice.ViewsWPF
             }
             else
             {
-                Navigation.PushAsync(new SkillsSpecificationsPage());
+                SkillsSpecificationsPage page = new SkillsSpecificationsPage();
+                page.user_id = user_id;
+                Navigation.PushAsync(page);
             }
-            SkillsSpecificationsPage page = new SkillsSpecificationsPage();
-            page.user_id = user_id;
-            Navigation.PushAsync(page);
-            _viewModel.HasHobbyCommand.Execute(null);
         }
 
         private void CsOrder(object sender, EventArgs e)
@@ -254,6 +253,7 @@ namespace Voice.ViewsWPF
             myDressUp.Value += (sender1, e1) =>
             {
                 imgHeadFrame.Source = e1;
+                imgHeadFrame.IsVisible = true;
             };
             Navigation.PushAsync(myDressUp);
 
