@@ -268,8 +268,12 @@ namespace Voice.ViewsWPF
                 return;
             }
             string newdesc = checkBlockWord.SensitiveWordsReplace(desc);
-            // hb is set only when a skill is tapped in step two; if none was tapped, this line
-            // throws outside the try block.
+            // hb is set only when a skill is tapped in step two; without one there is nothing to submit.
+            if (hb == null)
+            {
+                Navigation.PushModalAsync(new AlertPopPage("MSG_CONFIRM", "", "请选择技能"));
+                return;
+            }
             applyData.hb_id = int.Parse(hb.hb_id);
             applyData.hb_name = hb.hb_name;
             applyData.hobby_desc = newdesc;
@@ -407,10 +411,11 @@ namespace Voice.ViewsWPF
                 // original extension is kept so the type stays visible.
                 var remotepath = await Upload.PutFile(DateTime.Now.ToString("yyyyMM") + "/"
                     + DateTime.Now.ToFileTimeUtc().ToString() + r.Next().ToString() + file_type, filePath);
-                // A null path means the upload failed; the guard flag stays set here, so further
-                // taps are ignored for the rest of the page's life.
+                // A null path means the upload failed; the guard flag is released so the user can
+                // try again.
                 if (remotepath == null)
                 {
+                    IsFirstSelectImg = false;
                     Navigation.PushModalAsync(new AlertPopPage("MSG_CONFIRM", "", "技能图上传失败"));
                     return;
                 }
@@ -433,6 +438,8 @@ namespace Voice.ViewsWPF
             catch (Exception ex)
             {
                 Console.WriteLine("Exception choosing file: " + ex.ToString());
+                IsFirstSelectImg = false;
+                Navigation.PushModalAsync(new AlertPopPage("MSG_CONFIRM", "", "技能图上传失败"));
             }
         }
         #endregion
