@@ -291,10 +291,12 @@ namespace Voice.ViewsWPF
                 }
                 else
                 {
-                    // In both branches the file is played afterwards. This branch only ends the
-                    // animation.
+                    // This branch ends the animation and stops playback instead of playing the
+                    // file again.
                     animationView.PlaybackFinished();
                     Animation = null;
+                    PcRecorder.Stop();
+                    return;
                 }
                 PcRecorder.PlayFile<MySkillsPage>(data);
             }
