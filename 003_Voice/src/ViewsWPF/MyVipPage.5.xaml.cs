@@ -166,21 +166,19 @@ namespace Voice.ViewsWPF
         }
 
         /// <summary>
-        /// The tap handler finds labels by walking parents and child indexes, so reordering
+        /// The tap handler finds labels by walking the card's child indexes, so reordering
         /// children in CreateVipItemTemplate changes which label it reads.
         /// </summary>
         async void User2IconList_Tapped(object sender, EventArgs e)
         {
-            var bill = ((((((sender as StackLayout).Parent as Xamarin.Forms.StackLayout)
-             .Parent as Xamarin.Forms.StackLayout).Parent as Xamarin.Forms.Frame).Children[0] as Xamarin.Forms.StackLayout).Children[2] as Xamarin.Forms.Label).Text;
-            var data = ((((sender as StackLayout).Parent as Xamarin.Forms.StackLayout)
-             .Parent as Xamarin.Forms.StackLayout).Parent as Xamarin.Forms.Frame).BindingContext;
+            var texts = ((sender as Xamarin.Forms.Frame).Content as Xamarin.Forms.StackLayout).Children[1] as Xamarin.Forms.StackLayout;
+            var bill = (texts.Children[2] as Xamarin.Forms.Label).Text;
+            var data = (sender as Xamarin.Forms.Frame).BindingContext;
 
-            var countbill = ((sender as StackLayout).Parent as Xamarin.Forms.StackLayout)
+            var countbill = (sender as Xamarin.Forms.Frame)
             .FindByName<Label>("billcount").Text;
 
-            var reputation = (((((sender as StackLayout).Parent as Xamarin.Forms.StackLayout).Parent as Xamarin.Forms.StackLayout)
-                .Parent as Xamarin.Forms.Frame).Children[0] as Xamarin.Forms.StackLayout).Children[4] as Xamarin.Forms.Label;
+            var reputation = texts.Children.Count > 4 ? texts.Children[4] as Xamarin.Forms.Label : null;
             // Only navigates when the label text equals "会员"; taps on any other card do nothing.
             if (bill=="会员")
             {
@@ -191,7 +189,7 @@ namespace Voice.ViewsWPF
                     phone = (data as dynamic).PhoneNo,
                     nickName = (data as dynamic).UName,
                     portrait = (data as dynamic).UImage,
-                    reputation = int.Parse(reputation.Text)
+                    reputation = reputation != null ? int.Parse(reputation.Text) : default(int)
                 };
                 await Navigation.PushAsync(new Voice.Services.PersonalPages(p));
             }
