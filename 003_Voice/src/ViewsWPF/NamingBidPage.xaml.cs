@@ -234,9 +234,9 @@ namespace Voice.ViewsWPF
             // gives a total of 110. With a balance of 40 the outstanding amount becomes 70; with a
             // balance of 150 it becomes 0.
             viewModel.SelectedMoneySum = viewModel.SelectedMoney + valoremGST;
-            // This reads MoneySum before the line below recomputes it, so the balance share shown
-            // lags one selection behind the picker change.
-            viewModel.UseBalanceMoney = viewModel.UserData.balance >= viewModel.MoneySum ? viewModel.MoneySum : viewModel.UserData.balance;
+            // This reads the new total set above, so the balance share shown follows the picker
+            // change.
+            viewModel.UseBalanceMoney = viewModel.UserData.balance >= viewModel.SelectedMoneySum ? viewModel.SelectedMoneySum : viewModel.UserData.balance;
             // Strictly greater: a balance exactly equal to the total still leaves 0 outstanding
             // through the subtraction branch, so both branches agree at equality.
             viewModel.MoneySum = viewModel.UserData.balance > viewModel.SelectedMoneySum ? 0 : viewModel.SelectedMoneySum - viewModel.UserData.balance;
