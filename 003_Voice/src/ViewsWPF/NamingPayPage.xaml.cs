@@ -29,6 +29,8 @@ namespace Voice.ViewsWPF
 
         public NamingPayPage(string nick_name = "", int naming_user_id = 0, string naming_nick_name = "", int naming_type = 1, decimal money = 0, int credit_type = 1, int anonymous = 1)
         {
+            InitializeComponent();
+
             viewModel = new NamingBidViewModel();
 
             Nick_Name = nick_name;
