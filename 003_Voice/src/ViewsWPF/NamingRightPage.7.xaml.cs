@@ -258,7 +258,8 @@ namespace Voice.ViewsWPF
                     Margin = new Thickness(16, 0, 0, 0),
                     BackgroundColor = Color.White,
                     Padding = new Thickness(0),
-                    IsClippedToBounds = true
+                    IsClippedToBounds = true,
+                    IsVisible = false
                 };
                 var namingTap = new TapGestureRecognizer();
                 namingTap.Tapped += root.NamingSelect_Tapped;
