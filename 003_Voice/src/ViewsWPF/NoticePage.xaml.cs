@@ -22,10 +22,11 @@ namespace Voice.ViewsWPF
         {
             base.OnAppearing();
 
-            // The source is set each time the page appears, so the address reloads on every
+            // The source is set each time the page appears with an address, so the address reloads on every
             // return. Url must be an absolute address, because System.Uri rejects relative or
             // empty text.
-            viewQRcode.Source = new System.Uri(Url);
+            if (!string.IsNullOrEmpty(Url))
+                viewQRcode.Source = new System.Uri(Url);
            
         }
         protected override void OnDisappearing()
