@@ -60,9 +60,8 @@ namespace Voice.ViewsWPF
             lwBills_CustomPicker.SelectedItem = "近一周订单";
             lwUnconfirmBills_CustomPicker.SelectedItem = "近一周订单";
             lwServiceDoneBills_CustomPicker.SelectedItem = "近一周订单";
-            // On each appearance the list reloads with status "-1", the "all" filter, whatever tab
-            // was selected before.
-            b_status = "-1";
+            // On each appearance the list reloads with the status of the tab selected before.
+            b_status = curPage;
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("status", b_status);
             dic.Add("type", b_type);
@@ -71,7 +70,7 @@ namespace Voice.ViewsWPF
             // The load command takes four string keys: status, type, duration and ppltype. Every
             // tab handler builds the same set, changing only status.
             viewModel.LoadBossBillsTypeCommand.Execute(dic);
-            allDetal.IsVisible = true;
+            allDetal.IsVisible = b_status == "-1";
             // The page reference is handed to the view model only after the load command has been
             // started, so any code in that command that uses it during the first load sees the
             // previous value.
@@ -320,8 +319,7 @@ namespace Voice.ViewsWPF
             ((StackLayout)confirm).Children[1].IsVisible = false;
             ((StackLayout)nullcomment).Children[1].IsVisible = false;
             ((StackLayout)cancel).Children[1].IsVisible = false;
-            // Unlike the other tabs, this handler greys every tab label, including its own, and
-            // leaves no detail panel visible.
+            // This handler greys every other tab label and shows the confirmed panel.
             alltext.TextColor = Color.FromHex("#97979f");
             nullpaytext.TextColor = Color.FromHex("#97979f");
             nullconfirmtext.TextColor = Color.FromHex("#97979f");
@@ -332,14 +330,14 @@ namespace Voice.ViewsWPF
             allDetal.IsVisible = false;
             nullpayDetal.IsVisible = false;
             nullconfirmDetal.IsVisible = false;
-            confirmDetal.IsVisible = false;
+            confirmDetal.IsVisible = true;
             nullcommentDetal.IsVisible = false;
             cancelDetal.IsVisible = false;
             ((StackLayout)servicedone).Children[1].IsVisible = false;
             servicedonetext.TextColor = Color.FromHex("#97979f");
             serviceDoneDetal.IsVisible = false;
             // Going sends status "2", the same value as Confirm, so both tabs load the same
-            // orders; only the visible panel differs, and here every detail panel is hidden.
+            // orders, and the confirmed panel, whose list they fill, is shown.
             curPage = b_status = "2";
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("status", b_status);
