@@ -30,6 +30,7 @@ namespace Voice.ViewsWPF
         public string b_type = "boss";//查询类型
         public string b_duration = "month";//回话时长查询
         public string b_ppltype ="3";//回话类型查询
+        private bool firstAppearing = true;
         /// <summary>
         /// Sets up the navigation bar and binds the page to a fresh view model, so each page
         /// instance keeps its own bill lists.
@@ -48,9 +49,10 @@ namespace Voice.ViewsWPF
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // The page opens on the "all" tab, so the status filter is reset to -1 each time it
-            // appears, overriding whatever tab was last chosen.
-            b_status = "-1";//订单状态查询
+            // The page opens on the "all" tab, so the status filter is set to -1 on the first
+            // appearance; later appearances keep whatever tab was last chosen.
+            if (firstAppearing)
+                b_status = "-1";//订单状态查询
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("status", b_status);
             dic.Add("type", b_type);
@@ -60,9 +62,13 @@ namespace Voice.ViewsWPF
             // page, so the list is refetched each time.
             viewModel.LoadBossBillsTypeCommand.Execute(dic);
          
-            // Only the "all" panel is shown here; the other tabs' detail panels keep whatever
-            // visibility they had before.
-            allDetal.IsVisible = true;
+            // Only the "all" panel is shown on the first appearance; the other tabs' detail panels
+            // keep whatever visibility they had before.
+            if (firstAppearing)
+            {
+                allDetal.IsVisible = true;
+                firstAppearing = false;
+            }
         }
 
         private void WaitButton_Clicked(object sender, EventArgs e)
