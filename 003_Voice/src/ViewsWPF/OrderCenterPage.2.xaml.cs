@@ -567,23 +567,26 @@ namespace Voice.ViewsWPF
         }
 
         /// <summary>
-        /// This only hides the frame; a running PayTimer keeps polling.
+        /// Hiding the frame makes a running PayTimer stop on its next tick.
         /// </summary>
         private void PayCodeFrame_Tapped(object sender, EventArgs e)
         {
             PayCodeFrame.IsVisible = false;
         }
 
+        private int payTimerGeneration;
+
         /// <summary>
         /// Polls the payment status every 6 seconds for one order. An empty order id stops the
-        /// timer on its first tick. Otherwise it keeps running until Pay_Success is true; hiding
-        /// the QR frame does not stop it, and each pay tap starts another timer of its own.
+        /// timer on its first tick. Otherwise it keeps running until Pay_Success is true, the QR
+        /// frame is hidden, or a later pay tap starts a newer timer.
         /// </summary>
         void PayTimer(string Order_Id)
         {
+            var generation = ++payTimerGeneration;
             Device.StartTimer(TimeSpan.FromSeconds(6), () =>
             {
-                if (Order_Id.Length <= 0)
+                if (Order_Id.Length <= 0 || generation != payTimerGeneration || !PayCodeFrame.IsVisible)
                 {
                     return false; // True = Repeat again, False = Stop the timer
                 }
