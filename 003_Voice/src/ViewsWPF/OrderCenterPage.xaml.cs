@@ -99,19 +99,8 @@ namespace Voice.ViewsWPF
             durationPicker_nullcommentDetal.SelectedItem = "近一周订单";
             durationPicker_nullconfirmDetal.SelectedItem = "近一周订单";
             durationPicker_nullpayDetal.SelectedItem = "近一周订单";
-            // Each appearance loads the "all" list (-1). curPage is not updated here.
-            b_status = "-1";
-            // A fresh dictionary on every load. Dictionary.Add throws on a duplicate key, so one
-            // instance cannot be reused with Add.
-            var param = new Dictionary<string, string>();
-
-            param.Add("status", b_status);
-            param.Add("type", b_type);
-            param.Add("duration", b_duration);
-            param.Add("ppltype", b_ppltype);
-            viewModel.LoadBossBillsTypeCommand.Execute(param);
-            // Shows the "all" panel to match the list just requested.
-            allDetal.IsVisible = true;
+            // Each appearance selects the "all" tab and loads its list (-1), as a tap on it does.
+            ALL_Tapped(all, null);
             // Gives the view model a back reference to this page.
             viewModel.orderCenterPage = this;
             // Unsubscribe comes first because OnAppearing can run many times. Without it, each
@@ -349,11 +338,11 @@ namespace Voice.ViewsWPF
             nullcommenttext.TextColor = Color.FromHex("#97979f");
             canceltext.TextColor = Color.FromHex("#97979f");
 
-            // All six detail panels are set hidden here, including cancelDetal.
+            // Only the confirmed panel is shown here, since this list shares status "2" with it.
             allDetal.IsVisible = false;
             nullpayDetal.IsVisible = false;
             nullconfirmDetal.IsVisible = false;
-            confirmDetal.IsVisible = false;
+            confirmDetal.IsVisible = true;
             nullcommentDetal.IsVisible = false;
             cancelDetal.IsVisible = false;
 
