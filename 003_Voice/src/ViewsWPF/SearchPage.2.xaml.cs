@@ -73,8 +73,9 @@ namespace Voice.ViewsWPF
                 HideMask();
                 return;
             }
-            // The results are appended to the page-level store rather than replacing it, and that
-            // same store becomes the list's item source.
+            // The results replace the page-level store's earlier ones, and that store becomes the
+            // list's item source.
+            users = new UserStore();
             users.AddRange(((HomeWindow)Application.Current.MainPage).SearchViewModel.Users);
             hblist.FlowItemsSource = users;
             // The three bindings are set on each search so the list takes its total count, its
