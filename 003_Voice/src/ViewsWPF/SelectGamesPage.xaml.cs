@@ -25,6 +25,8 @@ namespace Voice.ViewsWPF
 
         SelectGamesViewModel viewModel;
         public string jumptype;
+        // The jumptype the page was opened with, kept so a category change can return to it.
+        private string baseJumptype;
         protected override void OnAppearing()
         {
             base.OnAppearing();
@@ -191,17 +193,23 @@ namespace Voice.ViewsWPF
             ((Frame)sender).BackgroundColor = Color.FromHex("FFC582");
             ((Label)((Frame)sender).Children[0]).TextColor = Color.FromHex("ffffff");
 
-            // The tap parameter is the category key; jumptype is set to "game" only for "游戏" and
-            // is never reset here, so later category taps keep the earlier value.
+            // The tap parameter is the category key; jumptype is set to "game" only for "游戏" (an
+            // application keeps "applygod") and otherwise returns to the value the page was opened
+            // with.
             string selectText = ((TappedEventArgs)e).Parameter.ToString();
 
             IEnumerable<HobbyData> array = null;
+            if (baseJumptype == null)
+            {
+                baseJumptype = jumptype;
+            }
+            jumptype = baseJumptype;
 
             foreach (IGrouping<string, HobbyData> item in viewModel.Games)
             {
                 if (item.Key.Equals(selectText))
                 {
-                    if (selectText.Equals("游戏"))
+                    if (selectText.Equals("游戏") && jumptype != "applygod")
                     {
                         jumptype = "game";
                     }
@@ -221,6 +229,11 @@ namespace Voice.ViewsWPF
                 return;
             }
             IList<View> layouts = Select_Name.Children;
+            if (baseJumptype == null)
+            {
+                baseJumptype = jumptype;
+            }
+            jumptype = baseJumptype;
             // i tracks the position in layouts alongside the foreach so the matching Frame can be
             // restyled through the list index.
             int i = -1;
@@ -230,7 +243,7 @@ namespace Voice.ViewsWPF
                 // last one would be shown.
                 if (item.Key.Equals(HobbyData.hb_type))
                 {
-                    if (HobbyData.hb_type.Equals("游戏"))
+                    if (HobbyData.hb_type.Equals("游戏") && jumptype != "applygod")
                     {
                         jumptype = "game";
                     }
