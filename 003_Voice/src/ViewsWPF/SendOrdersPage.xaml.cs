@@ -15,6 +15,7 @@ namespace Voice.ViewsWPF
     public partial class SendOrdersPage : ContentPage
     {
         private SendOrdersPageViewModel viewModel;
+        private int showDataVersion;
         public RoomData Room;
         public bool IsEnjoyment;
         public int ROOM_ID;
@@ -90,6 +91,7 @@ namespace Voice.ViewsWPF
         private async void ShowData(HobbyData hobby)
         {
             //先清空
+            var version = ++showDataVersion;
             layoutHB.Children.Clear();
 
             // layoutHB has already been cleared at this point, so rows from the previously shown
@@ -99,7 +101,7 @@ namespace Voice.ViewsWPF
             {
                 //取得游戏细节数据
                 var res = await viewModel.ExecuteGetHobbyDetailDataCommand(hobby.hb_id);
-                if (res)
+                if (res && version == showDataVersion)
                 {
                     foreach (var data in viewModel.HobbyDetail)
                     {
@@ -369,8 +371,8 @@ namespace Voice.ViewsWPF
                             var selectedvalue = ((SelectionView)controls).SelectedItem;
                             // Every single-choice row with no selection stops the send with the
                             // price-range message, including requirement rows built with
-                            // selection_type 1. A selected item that is not an HbSearchRange adds
-                            // nothing to orderPara.
+                            // selection_type 1. A selected HobbyDetailDataItem is added to
+                            // Hdps.
                             if (selectedvalue == null)
                             {
                                 Navigation.PushModalAsync(new AlertPopPage("MessageBox_OK", "", "请您选择报价区间"));
@@ -385,6 +387,10 @@ namespace Voice.ViewsWPF
                                 // throws if a second HbSearchRange row ever adds the same key.
                                 orderPara.Add("SerarchRange_Max", item.max.ToString());
                                 orderPara.Add("SerarchRange_Min", item.min.ToString());
+                            }
+                            else if (selectedvalue is HobbyDetailDataItem)
+                            {
+                                except_choices.Add(int.Parse(((HobbyDetailDataItem)selectedvalue).hpd_id));
                             }
                         }
                     }
