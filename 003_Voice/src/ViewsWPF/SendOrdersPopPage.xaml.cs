@@ -174,8 +174,7 @@ namespace Voice.ViewsWPF
 
                         // selection_type 1 gives single choice; any other value allows several
                         // choices. In the submit handler, single-choice rows are read like the
-                        // price row, and only a HbSearchRange item adds data, so a single-choice
-                        // detail row's value is not sent.
+                        // price row, and a single-choice detail row's value is added to "Hdps".
                         if (item.selection_type == 1)
                         {
                             sv.SelectionType = SelectionType.RadioButton;
@@ -330,6 +329,10 @@ namespace Voice.ViewsWPF
                             orderPara.Add("SerarchRange_Max", searchrange.max.ToString());
                             orderPara.Add("SerarchRange_Min", searchrange.min.ToString());
                         }
+                        else if (searchitem is HobbyDetailDataItem)
+                        {
+                            hbdps.Add(int.Parse((searchitem as HobbyDetailDataItem).hpd_id));
+                        }
                     }
                 }
             }
@@ -348,7 +351,7 @@ namespace Voice.ViewsWPF
 
 
             orderPara.Add("Hbid", viewModel.Hobby_ID.ToString());
-            // With no multiple-choice selections, Hdps is sent as an empty string.
+            // With no detail selections, Hdps is sent as an empty string.
             orderPara.Add("Hdps", string.Join(",", hbdps.ToArray()));
             // Text may be null when the note was never edited.
             orderPara.Add("Desc", txtdesc.Text);
