@@ -38,6 +38,7 @@ namespace Voice.ViewsWPF
                 {
                     // Replaces this page with a fresh instance, so the list reloads from an empty
                     // view model instead of appending to the old rows.
+                    MessagingCenter.Unsubscribe<SetBlacklistPage, string>(this, "setresult");
                     Navigation.PopAsync();
                     Navigation.PushAsync(new SetBlacklistPage());
                 }
