@@ -28,6 +28,7 @@ namespace Voice.ViewsWPF
         public UserHobbyAllData current_hobby;
         AudioPlayer player;
         AnimationView Animation;
+        private View _pageContent;
         
         protected override void OnDisappearing()
         {
@@ -39,8 +40,9 @@ namespace Voice.ViewsWPF
             MessagingCenter.Unsubscribe<SkillsSpecificationsViewModel, int>(this, "setfocus");//设置关注事件结果通知
             MessagingCenter.Unsubscribe<SkillsSpecificationsViewModel, UserHobbyAllData>(this, "gethobby");
 
-            // Clearing BindingContext and Content after unsubscribing releases the view model and
-            // visual tree when the page leaves the screen.
+            // Clearing BindingContext and Content after unsubscribing detaches the view model and
+            // visual tree while the page is off screen; OnAppearing puts them back.
+            _pageContent = Content;
             BindingContext = null;
             Content = null;
         }
@@ -93,6 +95,11 @@ namespace Voice.ViewsWPF
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            if (Content == null && _pageContent != null)
+            {
+                Content = _pageContent;
+                BindingContext = _viewModel;
+            }
             // The handler is attached here and removed in OnDisappearing, so each appear/disappear
             // pair must stay balanced; PcRecorder must already be assigned before the page
             // appears, since it is dereferenced without a check.
