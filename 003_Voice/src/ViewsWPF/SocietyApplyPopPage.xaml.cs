@@ -99,11 +99,22 @@ namespace Voice.ViewsWPF
             }
         }
         
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<SocietyViewModel, bool>(this, "joinres");
+            MessagingCenter.Unsubscribe<SocietyViewModel, bool>(this, "hasguild");
+            MessagingCenter.Unsubscribe<SocietyViewModel, GuildData>(this, "guildinfo");
+        }
+
+        private bool _counting;
+
         private void btn_getcode_Clicked(object sender, EventArgs e)
         {
             // Taps within 400 ms of the previous one are ignored, so a double tap does not request
             // two codes.
-            if (Helper.IsFastClick(400)) return;
+            if (Helper.IsFastClick(400) || _counting) return;
+            _counting = true;
            
             _viewModel.mobile = userPhone;
             _viewModel.SendCommand.Execute(null);
@@ -132,6 +143,7 @@ namespace Voice.ViewsWPF
                     int integer = i;
                     i = integer - 1;
                 }
+                _counting = false;
             });
          
         }
@@ -163,7 +175,7 @@ namespace Voice.ViewsWPF
         }
         private void btnComplete_Clicked(object sender, EventArgs e)
         {
-              Navigation.PopAsync();
+              Navigation.PopModalAsync();
         }
 
         private void OffButton_Clicked(object sender, EventArgs e)
