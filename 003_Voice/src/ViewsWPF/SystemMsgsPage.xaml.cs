@@ -59,10 +59,11 @@ namespace Voice.ViewsWPF
             var list = (sender as ListView).ItemsSource as System.Collections.IList;
             if (!EndLoaded)
             {
-                // Older messages load only when the last entry of ItemsSource appears, and never
-                // after EndLoading has set EndLoaded. ItemsSource holds the groups, so this count
-                // is a number of groups.
-                if (e.ItemIndex == list.Count - 1)
+                // Older messages load only when the last item of the last group of ItemsSource
+                // appears, and never after EndLoading has set EndLoaded. ItemsSource holds the
+                // groups, and e.ItemIndex counts their headers too, so the item is compared instead.
+                var lastGroup = list.Count > 0 ? list[list.Count - 1] as System.Collections.IList : null;
+                if (lastGroup != null && lastGroup.Count > 0 && Equals(e.Item, lastGroup[lastGroup.Count - 1]))
                 {
                     ViewModel.LoadMessageCommand.Execute(null);
                 }
