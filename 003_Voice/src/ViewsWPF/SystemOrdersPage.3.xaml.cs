@@ -64,6 +64,7 @@ namespace Voice.ViewsWPF
                         MessagingCenter.Send<CustomerPage>(new CustomerPage(), "DeleteCustomerMsg");
                         NavUtils.PushAsync(new ViewsWPF.SystemOrdersPage(), "system_order_list");
                     }
+                    return;
                 }
                 //没有通话 且有客户在咨询
                 MessagingCenter.Send<CustomerPage>(new CustomerPage(), "DeleteCustomerMsg");
