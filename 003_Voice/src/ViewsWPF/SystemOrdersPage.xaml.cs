@@ -165,6 +165,14 @@ namespace Voice.ViewsWPF
 
             // Polls the room queue every 5 seconds. Returning is_in_home stops the timer once
             // OnDisappearing clears the flag.
+            StartQueueTimer();
+        }
+
+        bool queueTimerRunning;
+
+        private void StartQueueTimer()
+        {
+            queueTimerRunning = true;
             Device.StartTimer(TimeSpan.FromMilliseconds(5000), () => {
                 if (is_in_home)
                 {
@@ -173,6 +181,7 @@ namespace Voice.ViewsWPF
                     });
                 }
                 System.Console.WriteLine("<---1111getRoomQueueCommand1111----->");
+                queueTimerRunning = is_in_home;
                 return is_in_home;
             });
         }
@@ -186,6 +195,11 @@ namespace Voice.ViewsWPF
         {
             base.OnAppearing();
 
+            is_in_home = true;
+            if (!queueTimerRunning)
+            {
+                StartQueueTimer();
+            }
 
             this.viewModel.getRoomQueueCommand.Execute(false);
             this.viewModel.Subcriber(viewModel.UserData.user_id, viewModel.UserData.user_id);
@@ -462,7 +476,7 @@ namespace Voice.ViewsWPF
         {
             // The text is trimmed before sending. Afterwards the gift and emoji panels are closed
             // and focus returns to the entry.
-            viewModel.OutGoingText = ChatEntry.Text.Trim();
+            viewModel.OutGoingText = (ChatEntry.Text ?? "").Trim();
             viewModel.SendCommand.Execute(null);
             initChatView();
         }
@@ -474,7 +488,7 @@ namespace Voice.ViewsWPF
         }
         private void ChatEntry_Click(object sender, EventArgs e)
         {
-            viewModel.OutGoingText = ChatEntry.Text.Trim();
+            viewModel.OutGoingText = (ChatEntry.Text ?? "").Trim();
             viewModel.SendCommand.Execute(null);
             initChatView();
         }
