@@ -138,26 +138,22 @@ namespace Voice.ViewsWPF
         }
 
         /// <summary>
-        /// Only whole numbers pass, so an entry like "150.5" is treated as non-numeric and skips
-        /// both the fee update and the minimum check.
+        /// Whole and fractional numbers pass, so an entry like "150.5" gets both the fee update and
+        /// the minimum check.
         /// </summary>
         public static bool IsNumberic(string strnum)
         {
-            int number = 0;
-            return int.TryParse(strnum, out number);
+            decimal number = 0;
+            return decimal.TryParse(strnum, out number);
         }
 
         private void btnNext_Clicked(object sender, EventArgs e)
         {
-            // The 100 minimum applies only when the entry parses as a whole number; other text
-            // goes on to the form check.
-            if (lbMoney.Text != null && IsNumberic(lbMoney.Text))
+            // An entry that is not a number or is under the 100 minimum keeps focus on the field.
+            if (!IsNumberic(lbMoney.Text) || Convert.ToDecimal(lbMoney.Text) < 100)
             {
-                if (Convert.ToDecimal(lbMoney.Text) < 100)
-                {
-                    lbMoney.Focus();
-                    return;
-                }
+                lbMoney.Focus();
+                return;
             }
 
             // The picker's first item is the online payment option and any other index shows the
