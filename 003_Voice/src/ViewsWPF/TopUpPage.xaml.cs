@@ -174,9 +174,12 @@ namespace Voice.ViewsWPF
 
         private void MyEntry_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // decimal.Parse throws on empty or non-numeric text; zero and negative values are
+            // Empty or non-numeric text is ignored; zero and negative values are
             // raised to 1.
-            decimal num = decimal.Parse(e.NewTextValue);
+            if (!decimal.TryParse(e.NewTextValue, out decimal num))
+            {
+                return;
+            }
             if (num <= 0)
             {
                 num = 1;
