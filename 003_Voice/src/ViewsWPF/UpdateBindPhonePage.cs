@@ -19,8 +19,15 @@ namespace Voice.ViewsWPF {
 
 			BindingContext = viewModel = new UpdateBindPhoneViewModel();
 			us = new UserService();
-			// Unsubscribing first keeps a repeat construction from registering the same handler
-			// twice and showing the popup twice.
+			SubscribeMessages();
+
+			lb_OldMobile.Text = us.userinfo.user_name;
+		}
+
+		void SubscribeMessages()
+		{
+			// Unsubscribing first keeps a repeat call from registering the same handler twice and
+			// showing the popup twice.
 			MessagingCenter.Unsubscribe<UserService, string>(this, "send_upbindphone");
 			MessagingCenter.Subscribe<UserService, string>(this, "send_upbindphone", (sender, arg) =>
 			{
@@ -39,19 +46,23 @@ namespace Voice.ViewsWPF {
 					Navigation.PushModalAsync(new AlertPopPage(  "MessageBox_OK", "", "设置失败" ));
 				}
 			});
-
-			lb_OldMobile.Text = us.userinfo.user_name;
 		}
 
 		/// <summary>
-		/// Both subscriptions are dropped here, so results sent after the page is hidden show no
-		/// popup.
+		/// Both subscriptions are dropped here, so results sent while the page is hidden show no
+		/// popup; OnAppearing adds them again.
 		/// </summary>
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
 			MessagingCenter.Unsubscribe<UserService, string>(this, "changemobile_upbindphone");
 			MessagingCenter.Unsubscribe<UserService, string>(this, "send_upbindphone");
+		}
+
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+			SubscribeMessages();
 		}
 
 		public void TopBarBack(object sender, EventArgs e)
