@@ -21,7 +21,8 @@ namespace Voice.Droid.ControlRenderers
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // The base method is not called here, and the lookup result is discarded.
+            base.OnElementPropertyChanged(sender, e);
+            // The lookup result is discarded.
             this.FindViewById(Resource.Id.itemTitle);
         }
 
