@@ -575,6 +575,10 @@ namespace Voice.ViewsWPF
                 newItem.Copy(arg);
                 newItem.Enter_frame = newItem.Enter_frame.Replace(".png", ".json");
                 //EnterEffect
+                if (string.IsNullOrEmpty(newItem.Enter_frame))
+                {
+                    return;
+                }
                 enterEffectArr.Add(newItem);
                 if (!isEffectShowing)
                 {
