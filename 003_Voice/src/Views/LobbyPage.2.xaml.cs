@@ -389,6 +389,10 @@ namespace Voice.Views
                 // The effect plays the animation file with the same name as the frame image, for
                 // example "car.png" becomes "car.json".
                 item.Enter_frame = item.Enter_frame.Replace(".png", ".json");
+                if (string.IsNullOrEmpty(item.Enter_frame))
+                {
+                    return;
+                }
                 enterEffectArr.Add(item);
                 if (isEffectShowing == false)
                 {
@@ -460,8 +464,8 @@ namespace Voice.Views
         void EnterShowEffect(MessageData data)
         {
             Console.WriteLine($"----------------EnterShowEffect-----count:{enterEffectArr.Count()}------------------");
-            // An empty Enter_frame gets no effect, and isEffectShowing stays as it was, so the
-            // item remains at the head of enterEffectArr.
+            // An empty Enter_frame gets no effect, and isEffectShowing stays as it was; such an
+            // entry is not queued.
             if (data != null && !string.IsNullOrEmpty(data.Enter_frame))
             {
                 isEffectShowing = true;
