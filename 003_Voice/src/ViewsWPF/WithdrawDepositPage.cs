@@ -221,9 +221,9 @@ namespace Voice.ViewsWPF
 				return;
 			}
 
-			// An empty entry, a negative value, or a value above the available amount clears the
-			// field.
-			if (lbAmount.Text == null || decimal.Parse(lbAmount.Text) < 0 || decimal.Parse(lbAmount.Text) > decimal.Parse(lbAccountAviliable.Text))
+			// An empty or non-numeric entry, a negative value, or a value above the available amount
+			// clears the field.
+			if (lbAmount.Text == null || !decimal.TryParse(lbAmount.Text, out decimal enteredAmount) || enteredAmount < 0 || enteredAmount > decimal.Parse(lbAccountAviliable.Text))
 			{
 				Navigation.PushModalAsync(new AlertPopPage("MessageBox_OK", "", "请填写正确数值"));
 				lbAmount.Text = "";
