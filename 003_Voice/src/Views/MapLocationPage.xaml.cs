@@ -31,7 +31,15 @@ namespace Voice.Views
             }
             //获取当前地址
 
-            Plugin.Geolocator.Abstractions.Position position = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
+            Plugin.Geolocator.Abstractions.Position position = null;
+            try
+            {
+                position = await Plugin.Geolocator.CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
+            }
+            catch (Exception)
+            {
+                return;
+            }
             if (position == null)
             {
                 return;
