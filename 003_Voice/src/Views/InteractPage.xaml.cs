@@ -188,9 +188,11 @@ namespace Voice.Views
 				item.IsChecked = true;
 				Device.BeginInvokeOnMainThread(() =>
 				{
-					// CanDelete becomes true before check mode turns on, so the button shows
-					// delete even though the visibility setter resets the count.
+					// CanDelete becomes true before check mode turns on, and the count of the item
+					// just checked is kept across the visibility setter's reset.
+					var checkedCount = CheckedReference;
 					CheckBoxVisibility = CanDelete = true;
+					CheckedReference = checkedCount;
 				});
 			}
 		}
