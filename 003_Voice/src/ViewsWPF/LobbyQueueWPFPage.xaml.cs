@@ -59,7 +59,7 @@ namespace Voice.ViewsWPF
 
             // The ward/teacher branch is checked first, so a WARD show type wins even for an
             // assistant. When neither branch matches, the tabs stay as the constructor left them.
-            if(Show_Type == (int)QueueType.WARD || viewModel.User_Type == (int)UserType.TEACHER)
+            if(Show_Type == (int)QueueType.WARD || viewModel?.User_Type == (int)UserType.TEACHER)
             {
                 // This reuses the tab handler with null arguments, then recolours the active tab
                 // blue, overriding the orange it sets.
@@ -70,7 +70,7 @@ namespace Voice.ViewsWPF
                 bossdel.IsVisible = false;
                 boss.IsVisible = false;
             }
-            else if (Show_Type == (int)QueueType.Boss || viewModel.User_Type == (int)UserType.ASSISTANT) {
+            else if (Show_Type == (int)QueueType.Boss || viewModel?.User_Type == (int)UserType.ASSISTANT) {
                 // Same pattern as the ward branch: select the boss tab, then recolour it blue.
                 // Hiding the lobby and play tabs leaves boss as the only queue shown.
                 boss_Tapped(null, null);
