@@ -81,8 +81,8 @@ namespace Voice.Views
 
 
             // An extra user passed in as cs is put at the head of the recipient list. Position -1
-            // keeps it apart from the queue or seat entries, and the current user is still
-            // excluded.
+            // keeps it apart from the queue or seat entries; the current user is still excluded,
+            // and so is a cs already among those entries.
             if (cs != null && cs.user_id > 0)
             {
                 LobbyQueueData lobby = new LobbyQueueData();
@@ -93,7 +93,7 @@ namespace Voice.Views
                 lobby.position = -1;
                 lobby.selected_position = 0;
                 lobby.role = 1;
-                if (lobby.user_id != viewModel.ClientUserData.user_id)
+                if (lobby.user_id != viewModel.ClientUserData.user_id && !viewModel.Gift_Users.Any(u => u.user_id == lobby.user_id))
                 {
                     viewModel.Gift_Users.Insert(0, lobby);
                 }
