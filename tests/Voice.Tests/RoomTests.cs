@@ -767,6 +767,24 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void TheListRoomsGiftPanelListsAHostWhoAlsoSitsOnASeatOnce()
+        {
+            var host = AnotherUser("主持小溪");
+            var room = ARoom("溪边小屋", host);
+            lock (fixture.Store.Gate)
+                fixture.Store.Lobbies[room.lobby_id].BossSeats[0] = host.user_id;
+            var (phone, _) = InAListRoom(room, "主持小溪", "小川", new Gift { product_id = 906, product_name = "小月亮", product_type = 7, product_cost = 2, product_count = "[1]" });
+
+            // The host on the boss seat too: the receivers between 全麦 and the 礼物 tab show them once.
+            SignedIn.Pause();
+            phone.Tap("送礼");
+            var screen = SignedIn.WaitFor(phone, "label: 小月亮").Replace("\r", "");
+            var receivers = screen.Substring(screen.IndexOf("label: 全麦"));
+            receivers = receivers.Substring(0, receivers.IndexOf("label: 礼物"));
+            Assert.Single(receivers.Split('\n'), line => line.Trim() == "label: 主持小溪");
+        }
+
+        [Fact]
         public void TheListRoomsRankingsShowWhoGaveAndWhoReceivedItsGifts()
         {
             var (phone, me) = InAListRoom(ARoom("花园小屋", AnotherUser("主持丹丹")), "主持丹丹", "小岚", new Gift { product_id = 903, product_name = "小太阳", product_type = 7, product_cost = 5, product_count = "[1]" });
