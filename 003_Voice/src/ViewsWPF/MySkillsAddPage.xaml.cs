@@ -522,7 +522,7 @@ namespace Voice.ViewsWPF
                 // A length of "0" means there is no usable recording, so tapping does nothing.
                 if (!lbWavLength.Text.Trim().Equals("0"))
                 {
-                    // A tap toggles the animation, but the file is played on every tap either way.
+                    // A tap plays the file with its animation; a tap while it plays stops both.
                     if (!animationView.IsPlaying)
                     {
                         Animation = animationView;
@@ -532,6 +532,8 @@ namespace Voice.ViewsWPF
                     {
                         animationView.PlaybackFinished();
                         Animation = null;
+                        PcRecorder.Stop();
+                        return;
                     }
                     PcRecorder.PlayFile<MySkillsAddPage>(applyData.hobby_voiceurl);
                 }
