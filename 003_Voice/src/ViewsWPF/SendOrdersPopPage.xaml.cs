@@ -18,6 +18,7 @@ namespace Voice.ViewsWPF
     public partial class SendOrdersPopPage : PopupPage
     {
         private SendOrdersPageViewModel viewModel;
+        private int showDataVersion;
         public RoomData Room;
         public Boolean IsEnjoyment;
         public int ROOM_ID;
@@ -117,10 +118,11 @@ namespace Voice.ViewsWPF
         {
             // Old rows are cleared before the await, so if the detail fetch fails, the area stays
             // empty rather than showing the previous game's options.
+            var version = ++showDataVersion;
             layoutHB.Children.Clear();
             if (hobby != null)
             {
-                if (await viewModel.ExecuteGetHobbyDetailDataCommand(hobby.hb_id))
+                if (await viewModel.ExecuteGetHobbyDetailDataCommand(hobby.hb_id) && version == showDataVersion)
                 {
                     foreach (HobbyDetailData item in viewModel.HobbyDetail)
                     {
