@@ -15,6 +15,7 @@ namespace Voice.Views
     public partial class SendOrdersPage : ContentPage
     {
         Voice.ViewModels.SendOrdersPageViewModel viewModel;
+        int showDataVersion;
         // 派对房间对象
         public RoomData Room;
         public bool IsEnjoyment = true;
@@ -75,6 +76,7 @@ namespace Voice.Views
         {
             // Clearing first stops options from a previously chosen hobby from staying on screen.
             // If hobby is null or the detail load fails, the area stays empty.
+            var version = ++showDataVersion;
             layoutHB.Children.Clear();
 
             if(hobby != null)
@@ -84,7 +86,7 @@ namespace Voice.Views
                 // success.
                 var result = await viewModel.ExecuteGetHobbyDetailDataCommand(hobby.hb_id);
 
-                if(result)
+                if(result && version == showDataVersion)
                 {
                     foreach (var itemDetail in viewModel.HobbyDetail)
                     {
