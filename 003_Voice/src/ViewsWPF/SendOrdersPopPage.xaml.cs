@@ -18,6 +18,7 @@ namespace Voice.ViewsWPF
     public partial class SendOrdersPopPage : PopupPage
     {
         private SendOrdersPageViewModel viewModel;
+        private int showDataVersion;
         public RoomData Room;
         public Boolean IsEnjoyment;
         public int ROOM_ID;
@@ -117,10 +118,11 @@ namespace Voice.ViewsWPF
         {
             // Old rows are cleared before the await, so if the detail fetch fails, the area stays
             // empty rather than showing the previous game's options.
+            var version = ++showDataVersion;
             layoutHB.Children.Clear();
             if (hobby != null)
             {
-                if (await viewModel.ExecuteGetHobbyDetailDataCommand(hobby.hb_id))
+                if (await viewModel.ExecuteGetHobbyDetailDataCommand(hobby.hb_id) && version == showDataVersion)
                 {
                     foreach (HobbyDetailData item in viewModel.HobbyDetail)
                     {
@@ -174,8 +176,7 @@ namespace Voice.ViewsWPF
 
                         // selection_type 1 gives single choice; any other value allows several
                         // choices. In the submit handler, single-choice rows are read like the
-                        // price row, and only a HbSearchRange item adds data, so a single-choice
-                        // detail row's value is not sent.
+                        // price row, and a single-choice detail row's value is added to "Hdps".
                         if (item.selection_type == 1)
                         {
                             sv.SelectionType = SelectionType.RadioButton;
@@ -330,6 +331,10 @@ namespace Voice.ViewsWPF
                             orderPara.Add("SerarchRange_Max", searchrange.max.ToString());
                             orderPara.Add("SerarchRange_Min", searchrange.min.ToString());
                         }
+                        else if (searchitem is HobbyDetailDataItem)
+                        {
+                            hbdps.Add(int.Parse((searchitem as HobbyDetailDataItem).hpd_id));
+                        }
                     }
                 }
             }
@@ -348,7 +353,7 @@ namespace Voice.ViewsWPF
 
 
             orderPara.Add("Hbid", viewModel.Hobby_ID.ToString());
-            // With no multiple-choice selections, Hdps is sent as an empty string.
+            // With no detail selections, Hdps is sent as an empty string.
             orderPara.Add("Hdps", string.Join(",", hbdps.ToArray()));
             // Text may be null when the note was never edited.
             orderPara.Add("Desc", txtdesc.Text);
