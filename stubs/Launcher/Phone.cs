@@ -154,7 +154,7 @@ namespace Launcher
         /// The finger in the field moves the focus to it: the field focused before loses it (Unfocused).
         /// A text that ends with the two characters \n then presses the keyboard's return key: as Android's done action,
         /// the entry loses focus (Unfocused) and sends Completed (search, send, done); the chat's ChatEntryView sends
-        /// through its KeyBoardReturnKeyAction, as 004's ChatEntryViewRenderer does; a new line in an editor.</summary>
+        /// through its KeyBoardReturnKeyAction, as Voice.Droid's ChatEntryViewRenderer does; a new line in an editor.</summary>
         public void Type(string name, string text) => Act(() =>
         {
             var page = TopPage(out _);
@@ -334,7 +334,7 @@ namespace Launcher
         }
 
         // A view's taps (its tap gesture recognizers), or null. The finger first goes down and up on the view's touch
-        // effect, as 004's TouchEffectRenderer reports it: Pressed, then Released when it captures.
+        // effect, as Voice.Droid's TouchEffectRenderer reports it: Pressed, then Released when it captures.
         static Action Gestures(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
             ? () =>
             {

@@ -1,5 +1,5 @@
 // Stand-in for Voice's backend: the HTTP API the app calls (relative paths under App.ApiBackendUrl),
-// answering in the JSON shapes of 003_Voice/src/Models from the in-memory Store. Binds 127.0.0.1
+// answering in the JSON shapes of Voice/Models from the in-memory Store. Binds 127.0.0.1
 // only, on the port of --urls or VOICE_API_URL (default 5080). Each group of endpoints is a file.
 using System;
 using System.Linq;

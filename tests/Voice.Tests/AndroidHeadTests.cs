@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // The Android head (004): the services the app reaches through DependencyService and the
+    // The Android head (Voice.Droid): the services the app reaches through DependencyService and the
     // renderers it exports, as the app started through MainActivity uses them.
     public class AndroidHeadTests : IClassFixture<ServerFixture>
     {

@@ -1,5 +1,5 @@
 // Stand-in for the Java side of the floating-button library com.norletia.floatingview (the jar
-// that 001's binding wraps), written as Java-side classes of the stand-in VM: the FloatingView
+// that the Com.Norletia.Floatingview binding wraps), written as Java-side classes of the stand-in VM: the FloatingView
 // singleton keeps what it is told (container, layout, listener, icon) and shows or removes its
 // FloatingMagnetView; a tap on that view (performClick) calls the listener's onClick. Also the
 // managed wrapper of FloatingMagnetView, which the binding generator would have made.

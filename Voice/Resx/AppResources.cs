@@ -9,7 +9,7 @@ namespace Voice.Resx
         static ResourceManager resourceManager;
 
         public static ResourceManager ResourceManager =>
-            resourceManager ?? (resourceManager = new ResourceManager("Voice.src.Resx.AppResources", typeof(AppResources).Assembly));
+            resourceManager ?? (resourceManager = new ResourceManager("Voice.Resx.AppResources", typeof(AppResources).Assembly));
 
         public static CultureInfo Culture { get; set; }
 
