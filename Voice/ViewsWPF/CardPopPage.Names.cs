@@ -4,7 +4,7 @@ using Rg.Plugins.Popup.Pages;
 namespace Voice.ViewsWPF
 {
     /// <summary>
-    /// The named elements of the page, which CardPopPage.2.xaml.cs builds in code (its InitializeComponent)
+    /// The named elements of the page, which CardPopPage.Layout.cs builds in code (its InitializeComponent)
     /// and the code-behind uses; the first commit has no XAML to declare them.
     /// </summary>
     public partial class CardPopPage : PopupPage
