@@ -349,11 +349,11 @@ namespace Voice.ViewsWPF
         }
         void TapGestureRecognizer_Min(object sender, EventArgs e)
         {
-            DependencyService.Get<IWPF>().Mini((string)this.Title, this, true, false);
+            DependencyService.Get<IWPF>().Mini(this.Title, this, true, false);
         }
         void TapGestureRecognizer_Close(object sender, EventArgs e)
         {
-            DependencyService.Get<IWPF>().Close((string)this.Title, this, true, false);
+            DependencyService.Get<IWPF>().Close(this.Title, this, true, false);
         }
         void Gift_Tapped(object sender, EventArgs e)
         {
@@ -401,7 +401,7 @@ namespace Voice.ViewsWPF
         /// </summary>
         void ChatEntry_Click(object sender, EventArgs e)
         {
-            string valueBefor = (string)this.ChatEntry.GetTextBefore();
+            string valueBefor = this.ChatEntry.GetTextBefore();
 
             if (GetBlackListItem())
             {
@@ -571,7 +571,7 @@ namespace Voice.ViewsWPF
         void Emoji_Tapped(System.Object sender, System.EventArgs e)
         {
             // Appends the emoji to the current text rather than inserting it at the cursor.
-            this.ChatEntry.Text = (string)this.ChatEntry.GetTextBefore() + (e as TappedEventArgs).Parameter.ToString();
+            this.ChatEntry.Text = this.ChatEntry.GetTextBefore() + (e as TappedEventArgs).Parameter.ToString();
             initChatView();
         }
         private void InputFocused(object sender, EventArgs args)
