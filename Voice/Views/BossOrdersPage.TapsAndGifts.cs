@@ -33,15 +33,15 @@ namespace Voice.Views
                 boss.Opacity = 0.4;
                 // Every child of optional and play is cast to AbsoluteLayout, so each seat view
                 // must be one or the cast throws.
-                foreach (View aa in optional.Children)
+                foreach (View seatView in optional.Children)
                 {
-                    AbsoluteLayout o_bj = (AbsoluteLayout)aa;
-                    o_bj.Opacity = 0.4;
+                    AbsoluteLayout seat = (AbsoluteLayout)seatView;
+                    seat.Opacity = 0.4;
                 }
-                foreach (View aa in play.Children)
+                foreach (View seatView in play.Children)
                 {
-                    AbsoluteLayout o_bj = (AbsoluteLayout)aa;
-                    o_bj.Opacity = 0.4;
+                    AbsoluteLayout seat = (AbsoluteLayout)seatView;
+                    seat.Opacity = 0.4;
                 }
 
             }
@@ -52,15 +52,15 @@ namespace Voice.Views
                 boss.Opacity = 1;
                 optional.Opacity = 1;
 
-                foreach (View aa in play.Children)
+                foreach (View seatView in play.Children)
                 {
-                    AbsoluteLayout o_bj = (AbsoluteLayout)aa;
-                    o_bj.Opacity = 1;
+                    AbsoluteLayout seat = (AbsoluteLayout)seatView;
+                    seat.Opacity = 1;
                 }
-                foreach (View aa in optional.Children)
+                foreach (View seatView in optional.Children)
                 {
-                    AbsoluteLayout o_bj = (AbsoluteLayout)aa;
-                    o_bj.Opacity = 1;
+                    AbsoluteLayout seat = (AbsoluteLayout)seatView;
+                    seat.Opacity = 1;
                 }
             }
         }
@@ -78,22 +78,21 @@ namespace Voice.Views
                 Layout tappedsender = (Layout)sender;
                 // Relies on the seat layout: child 1 is a Grid whose first child is the mute icon
                 // Image.
-                Grid GGG = (Grid)tappedsender.Children[1];
-                var aa = GGG.Children[0];
+                Grid iconGrid = (Grid)tappedsender.Children[1];
                 
-                Image M_uteIcon = (Image)aa;
+                Image seatMuteIcon = (Image)iconGrid.Children[0];
                 // The icon's visibility stands for the current mute state, so the tap sends the
                 // opposite state: 0 unmutes and 1 mutes.
-                if (M_uteIcon.IsVisible)
+                if (seatMuteIcon.IsVisible)
                 {
                     tappedsender.Opacity = 1;
-                    M_uteIcon.IsVisible = false;
+                    seatMuteIcon.IsVisible = false;
                     MuteType = 0;
                 }
                 else
                 {
                     tappedsender.Opacity = 0.4;
-                    M_uteIcon.IsVisible = true;
+                    seatMuteIcon.IsVisible = true;
                     MuteType = 1;
                 }
 
@@ -213,19 +212,19 @@ namespace Voice.Views
             if (action == i18l.GetValue("LeaveRoom"))
             {
 
-                var aa = true;
+                var confirmed = true;
                 // The customer-service user closes the room on leaving; everyone else only leaves,
                 // so each gets a different confirmation text.
                 if (viewModel.CsInfo != null && viewModel.UserData != null && viewModel.CsInfo.user_id == viewModel.UserData.user_id)
                 {
-                    aa = await DisplayAlert("", "您是本房间客服,您确定要关闭房间吗?", "确定", "取消");
+                    confirmed = await DisplayAlert("", "您是本房间客服,您确定要关闭房间吗?", "确定", "取消");
                 }
                else
                 {
-                    aa = await DisplayAlert("", "离开后将无法回到此房间，您确定要离开吗？", "确定", "取消");
+                    confirmed = await DisplayAlert("", "离开后将无法回到此房间，您确定要离开吗？", "确定", "取消");
 
                 }
-                if (aa)
+                if (confirmed)
                 {
                     // Leave runs before the page stack is popped.
                     leaveHome();
@@ -806,12 +805,12 @@ namespace Voice.Views
                     animationView.OnClick += animationView_OnClick;
                     animationView.Play();
                     // A 10-unit spacer is added under the animation inside layoutshow.
-                    StackLayout sss = new StackLayout();
-                    sss.HeightRequest = 10;
-                    sss.HorizontalOptions = LayoutOptions.FillAndExpand;
-                    sss.InputTransparent = true;
+                    StackLayout spacer = new StackLayout();
+                    spacer.HeightRequest = 10;
+                    spacer.HorizontalOptions = LayoutOptions.FillAndExpand;
+                    spacer.InputTransparent = true;
                     layoutshow.Children.Add(animationView);
-                    layoutshow.Children.Add(sss);
+                    layoutshow.Children.Add(spacer);
                     playgift.IsVisible = true;
                 }
                 catch (Exception sdf)
