@@ -22,10 +22,10 @@ namespace Voice.ViewsWPF
 			{
 				return;
 			}
-			var tgs = ((TappedEventArgs)e).Parameter;
+			var seatUserId = ((TappedEventArgs)e).Parameter;
 			// In mute-control mode, a tap on a seat with a positive user id toggles that user's
 			// mute instead of opening the card.
-			if (this.control.Text == "控麦中" && tgs != null &&int.Parse(tgs.ToString()) > 0)
+			if (this.control.Text == "控麦中" && seatUserId != null &&int.Parse(seatUserId.ToString()) > 0)
             {
 				int mutetype=1;
 				// The visible mute icon is the only record of the seat's current state: visible
@@ -43,7 +43,7 @@ namespace Voice.ViewsWPF
 					mutetype = 1;
 				}
 				Dictionary<string, int> postArgs = new Dictionary<string, int>();
-				postArgs.Add("user_id", int.Parse(tgs.ToString()));
+				postArgs.Add("user_id", int.Parse(seatUserId.ToString()));
 				// user_type 1 is sent from this seat handler; TapGestureRecognizer_Tapped sends 2
 				// for its seats.
 				postArgs.Add("user_type", 1);
@@ -51,10 +51,10 @@ namespace Voice.ViewsWPF
 				viewModel.setAudioMuteCommand.Execute(postArgs);
 				return;
 			}
-			else if(tgs != null && int.Parse(tgs.ToString()) > 1000)
+			else if(seatUserId != null && int.Parse(seatUserId.ToString()) > 1000)
             {
 				// Profile cards open only for ids above 1000.
-				PopupNavigation.Instance.PushAsync(new CardPopPage(int.Parse(tgs.ToString()), viewModel), true);
+				PopupNavigation.Instance.PushAsync(new CardPopPage(int.Parse(seatUserId.ToString()), viewModel), true);
 			}
 		}
 		void TapGestureRecognizer_Tapped_CS(object sender, System.EventArgs e)
@@ -63,10 +63,10 @@ namespace Voice.ViewsWPF
 			{
 				return;
 			}
-			var tgs = ((TappedEventArgs)e).Parameter;
-			if (tgs != null && int.Parse(tgs.ToString()) > 1000)
+			var seatUserId = ((TappedEventArgs)e).Parameter;
+			if (seatUserId != null && int.Parse(seatUserId.ToString()) > 1000)
 			{
-				PopupNavigation.Instance.PushAsync(new CardPopPage(int.Parse(tgs.ToString()), viewModel), true);
+				PopupNavigation.Instance.PushAsync(new CardPopPage(int.Parse(seatUserId.ToString()), viewModel), true);
 			}
 		}
 		void TapGestureRecognizer_Tapped(object sender, System.EventArgs e)
@@ -75,8 +75,8 @@ namespace Voice.ViewsWPF
 			{
 				return;
 			}
-			var tgs = ((TappedEventArgs)e).Parameter;
-			if (this.control.Text == "控麦中" && tgs != null && int.Parse(tgs.ToString()) > 0)
+			var seatUserId = ((TappedEventArgs)e).Parameter;
+			if (this.control.Text == "控麦中" && seatUserId != null && int.Parse(seatUserId.ToString()) > 0)
 			{
 				int mutetype = 1;
 				if (((Image)((Layout)sender).FindByName("muteIcon")).IsVisible)
@@ -92,15 +92,15 @@ namespace Voice.ViewsWPF
 					mutetype = 1;
 				}
 				Dictionary<string, int> postArgs = new Dictionary<string, int>();
-				postArgs.Add("user_id", int.Parse(tgs.ToString()));
+				postArgs.Add("user_id", int.Parse(seatUserId.ToString()));
 				postArgs.Add("user_type", 2);
 				postArgs.Add("MuteType", mutetype);
 				viewModel.setAudioMuteCommand.Execute(postArgs);
 				return;
 			}
-			else if (tgs != null && int.Parse(tgs.ToString()) > 1000)
+			else if (seatUserId != null && int.Parse(seatUserId.ToString()) > 1000)
 			{
-				PopupNavigation.Instance.PushAsync(new CardPopPage(int.Parse(tgs.ToString()), viewModel), true);
+				PopupNavigation.Instance.PushAsync(new CardPopPage(int.Parse(seatUserId.ToString()), viewModel), true);
 			}
 		}
         private void BtnCsOrder_Clicked(object sender, EventArgs e)
