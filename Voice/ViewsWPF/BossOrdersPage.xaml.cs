@@ -385,26 +385,22 @@ namespace Voice.ViewsWPF
 
         private void InitRoomData()
         {
-            StackLayout sL_cs = new StackLayout();
-            sL_cs = layout_cs;
-            sL_cs.IsVisible = true;
-            StackLayout sL_boss = new StackLayout();
-            sL_boss = layout_boss;
-            sL_boss.IsVisible = true;
+            layout_cs.IsVisible = true;
+            layout_boss.IsVisible = true;
             // The agent sees controls and order tools, and the agent's own card is placed first in
             // the header. Other users get the boss card first.
             if (viewModel.CsInfo != null && viewModel.CsInfo.user_id == viewModel.UserData.user_id)
             {
                 control.IsVisible = true;
-                layout_header.Children.Add(sL_cs);
-                layout_header.Children.Add(sL_boss);
+                layout_header.Children.Add(layout_cs);
+                layout_header.Children.Add(layout_boss);
                 control_order.IsVisible = true;
                 btnOneOrder.IsVisible = false;
             }
             else
             {
-                layout_header.Children.Add(sL_boss);
-                layout_header.Children.Add(sL_cs);
+                layout_header.Children.Add(layout_boss);
+                layout_header.Children.Add(layout_cs);
             }
             // The one-order button is shown only to the boss of this room.
             if (viewModel.BossInfo != null && viewModel.BossInfo.user_id == viewModel.UserData.user_id)
