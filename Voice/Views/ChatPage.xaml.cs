@@ -519,9 +519,9 @@ namespace Voice.Views
                 // whichever side sent the message, e.g. users 42 and 7 give the key suffix
                 // ":7:42"; OnDisappearing must build the same key or the handler stays registered
                 // after the page is gone.
-                int aus = Math.Min(RawMessage.User_id, RawMessage.To_user_id);
-                int bus = Math.Max(RawMessage.User_id, RawMessage.To_user_id);
-                MessagingCenter.Subscribe<MessageService, MessageData>(this, MessageService.MESSAGE_CHAT + ":" + aus.ToString() + ":" + bus.ToString(), (sender, arg) =>
+                int lowerUserId = Math.Min(RawMessage.User_id, RawMessage.To_user_id);
+                int higherUserId = Math.Max(RawMessage.User_id, RawMessage.To_user_id);
+                MessagingCenter.Subscribe<MessageService, MessageData>(this, MessageService.MESSAGE_CHAT + ":" + lowerUserId.ToString() + ":" + higherUserId.ToString(), (sender, arg) =>
                 {
                     ViewModel.ReceiveLatestChatMessageCommand.Execute(arg);
                 });
@@ -604,9 +604,9 @@ namespace Voice.Views
             }
             // This must rebuild exactly the key used in OnAppearing, with the smaller id first; a
             // different order or separator would leave the chat subscription in place.
-            int aus = Math.Min(RawMessage.User_id, RawMessage.To_user_id);
-            int bus = Math.Max(RawMessage.User_id, RawMessage.To_user_id);
-            MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_CHAT + ":" + aus.ToString() + ":" + bus.ToString());
+            int lowerUserId = Math.Min(RawMessage.User_id, RawMessage.To_user_id);
+            int higherUserId = Math.Max(RawMessage.User_id, RawMessage.To_user_id);
+            MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_CHAT + ":" + lowerUserId.ToString() + ":" + higherUserId.ToString());
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_UPDATE_PRIVATE_CHAT_LATEST);
             MessagingCenter.Unsubscribe<MessageService, bool>(this, "PlayComplete");
             InputUnfocused(null, null);
