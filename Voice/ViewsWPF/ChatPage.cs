@@ -14,13 +14,13 @@ namespace Voice.ViewsWPF
 	{
 		private void FindCSCreateOrder_Clicked(object sender, EventArgs e)
 		{
-			var a = Settings.HasEnjoyRoom;
-			var a1 = Settings.HasSystemRoom;
-			var a2 = Settings.HasLobbyRoom;
-			var a3 = Settings.HasCSRoom;
+			var HasEnjoyRoom = Settings.HasEnjoyRoom;
+			var HasSystemRoom = Settings.HasSystemRoom;
+			var HasLobbyRoom = Settings.HasLobbyRoom;
+			var HasCSRoom = Settings.HasCSRoom;
 			var message = "";
 			// Any nonzero room flag switches the prompt to the leave-room wording.
-			if ( a > 0 || a1 > 0 || a2 > 0 || a3 > 0)
+			if ( HasEnjoyRoom > 0 || HasSystemRoom > 0 || HasLobbyRoom > 0 || HasCSRoom > 0)
 			{
 				message = "退出当前房间找ta点单";
 			}
@@ -137,12 +137,12 @@ namespace Voice.ViewsWPF
 					if (roomID > 0)
 					{
 						CellRoom_ID = roomID;
-						var a = Settings.HasEnjoyRoom;
-						var a1 = Settings.HasSystemRoom;
-						var a2 = Settings.HasLobbyRoom;
-						var a3 = Settings.HasCSRoom;
+						var HasEnjoyRoom = Settings.HasEnjoyRoom;
+						var HasSystemRoom = Settings.HasSystemRoom;
+						var HasLobbyRoom = Settings.HasLobbyRoom;
+						var HasCSRoom = Settings.HasCSRoom;
 
-						if (a > 0 || a1 > 0 || a2 > 0 || a3 > 0)
+						if (HasEnjoyRoom > 0 || HasSystemRoom > 0 || HasLobbyRoom > 0 || HasCSRoom > 0)
 						{
 							// Removing before adding keeps exactly one HasOtherRoomIDAlertResult
 							// attached when the alert is shown again.
@@ -205,10 +205,10 @@ namespace Voice.ViewsWPF
 
 		async Task QuitAllOtherRoomDeal()
 		{
-			var a = Settings.HasEnjoyRoom;
-			var a1 = Settings.HasSystemRoom;
-			var a2 = Settings.HasLobbyRoom;
-			var a3 = Settings.HasCSRoom;
+			var HasEnjoyRoom = Settings.HasEnjoyRoom;
+			var HasSystemRoom = Settings.HasSystemRoom;
+			var HasLobbyRoom = Settings.HasLobbyRoom;
+			var HasCSRoom = Settings.HasCSRoom;
 		}
 
 		async Task CsAgreeAppointCSOrderDeal()
