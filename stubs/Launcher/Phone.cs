@@ -88,7 +88,7 @@ namespace Launcher
             return string.IsNullOrEmpty(badge) ? tab.Title : $"{tab.Title}({badge})";
         }
 
-        // The floating button that the Android head puts on the activity's window (J15), while it shows.
+        // The floating button that the Android head puts on the activity's window, while it shows.
         static Android.Views.View FloatingButton() => Com.Norletia.Floatingview.FloatingView.Get()?.View;
 
         /// <summary>Taps the dialog button, tab, floating button, button, gesture or list row that shows the text,

@@ -244,7 +244,7 @@ namespace VoiceServer
             }));
 
             // BaseString: uses a prize (fragments are combined once there are fragment_total of them); the text tells what happened.
-            // With to_reward_id, the dress-up page exchanges fragments for that frame (J31).
+            // With to_reward_id, the dress-up page exchanges fragments for that frame.
             app.MapGet("/video/use/reward_id/{reward_id:int}/to_reward_id/{to_reward_id:int}", (int reward_id, int to_reward_id, HttpRequest request, Store store) => Signed(request, store, me =>
             {
                 if (to_reward_id != 0)

@@ -182,8 +182,8 @@ namespace VoiceServer
             MapOrderRooms(app);
         }
 
-        // The premium order room (J10: room/createroom ... and its chat) and the system-recommended
-        // room (J11: room/systemorder ...), kept in Store.OrderRooms.
+        // The premium order room (room/createroom ... and its chat) and the system-recommended
+        // room (room/systemorder ...), kept in Store.OrderRooms.
         static void MapOrderRooms(WebApplication app)
         {
             // The boss's premium room: their open one, else a new one with no host yet.

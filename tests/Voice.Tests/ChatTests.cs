@@ -18,7 +18,7 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J16-J19: private chat, the 消息 tab with its badge and notices, the fans list.
+    // Private chat, the 消息 tab with its badge and notices, the fans list.
     public class ChatTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture fixture;

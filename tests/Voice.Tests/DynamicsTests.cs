@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J7, J8: a user's dynamics on the profile (comments, likes, gifts) and a companion's skill page;
+    // A user's dynamics on the profile (comments, likes, gifts) and a companion's skill page;
     // the generic AlertPopPage's cancel path.
     public class DynamicsTests : IClassFixture<ServerFixture>
     {
@@ -155,7 +155,7 @@ namespace Voice.Tests
                 Assert.Contains(fixture.Store.Visits, v => v.user_id == me.user_id && v.to_user_id == god.user_id);
         }
 
-        // AlertPopPage, the app's generic popup, as the withdraw (J26) shows it before anything is sent:
+        // AlertPopPage, the app's generic popup, as the withdraw shows it before anything is sent:
         // 取消 closes it and nothing is withdrawn (its 确定 path runs in WalletTests).
         [Fact]
         public void CancellingTheWithdrawConfirmationWithdrawsNothing()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J27-J29, J32, J34, J35: tournaments, their group chat and earnings; reward videos and the backpack; guilds; invitations.
+    // Tournaments, their group chat and earnings; reward videos and the backpack; guilds; invitations.
     public class MatchTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture fixture;

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J6, J9, J20-J23: another user's profile and following, ordering a companion's skill and paying
+    // Another user's profile and following, ordering a companion's skill and paying
     // (balance, Alipay), the order center, editing one's own nickname and signature, applying to
     // become a companion and editing one's own skill.
     public class OrderTests : IClassFixture<ServerFixture>

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J10-J15: the chat-room lobby (seats, chat, gifts, another phone's changes shown at once), the premium order room, the
+    // The chat-room lobby (seats, chat, gifts, another phone's changes shown at once), the premium order room, the
     // system-recommended order, the customer-service room and the floating button back to the active room.
     public class RoomTests : IClassFixture<ServerFixture>, IDisposable
     {

@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J36 share command, J37 help, J38 account security (password, phone number, cancelling), J39 settings
-    // (blacklist, message alerts, logout), J40 real-name ID, J41 adolescent mode.
+    // The share command, help, account security (password, phone number, cancelling), settings
+    // (blacklist, message alerts, logout), the real-name ID, adolescent mode.
     public class SettingsTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture fixture;

@@ -10,8 +10,8 @@ using static Voice.Tests.SignedIn;
 
 namespace Voice.Tests
 {
-    // Sign-in part (J1 sign in, J2 first profile, J3 home tab, J4 search, J5 leaderboards,
-    // J42 session upkeep): Voice started as Android starts it, against the server stand-in.
+    // Sign-in part (sign in, first profile, home tab, search, leaderboards,
+    // session upkeep): Voice started as Android starts it, against the server stand-in.
     public class SignInTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture fixture;

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Voice.Tests
 {
-    // J24-J35: wallet and bills, top-up, withdraw, VIP, dress-up, naming rights.
+    // Wallet and bills, top-up, withdraw, VIP, dress-up, naming rights.
     public class WalletTests : IClassFixture<ServerFixture>
     {
         readonly ServerFixture fixture;
