@@ -32,7 +32,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J1J2_ANewUserSignsInWithTheSmsCodeFillsTheProfileAndOpensTheTabs()
+        public void ANewUserSignsInWithTheSmsCodeFillsTheProfileAndOpensTheTabs()
         {
             var (phone, me) = NewUser(fixture, "小明同学");
 
@@ -49,7 +49,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J1_AWrongCodeShowsTheAppsMessageAndSignsNobodyIn()
+        public void AWrongCodeShowsTheAppsMessageAndSignsNobodyIn()
         {
             var phone = OnTheSignInPage("13711112222");
             phone.Tap("获取验证码");
@@ -66,7 +66,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J1_ACodeTypedBeforeTheNumberLeavesTheSignInGoingOn()
+        public void ACodeTypedBeforeTheNumberLeavesTheSignInGoingOn()
         {
             var phone = SignedIn.SignedOut();
             phone.Tap("消息");
@@ -80,7 +80,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J1_AForgottenPasswordIsSetWithTheSmsCodeAndThenSignsIn()
+        public void AForgottenPasswordIsSetWithTheSmsCodeAndThenSignsIn()
         {
             var (_, me) = NewUser(fixture);
             var phone = OnTheSignInPage(me.user_name);
@@ -110,7 +110,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J3_TheHomeTabShowsTheServersHotRooms()
+        public void TheHomeTabShowsTheServersHotRooms()
         {
             lock (fixture.Store.Gate)
                 fixture.Store.Rooms.Add(new VoiceServer.Room { lobby_id = 501, lobby_name = "夜聊电台", category = "电台", is_hot = 1, hot = 99, state = "1" });
@@ -121,7 +121,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J4_SearchFindsAUserByPartOfTheNickname()
+        public void SearchFindsAUserByPartOfTheNickname()
         {
             lock (fixture.Store.Gate)
                 fixture.Store.Users.Add(new VoiceServer.User { user_id = 20501, user_name = "13500000501", nick_name = "王者小飞侠" });
@@ -135,7 +135,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J4_AGamesPageListsTheUsersWhoLikeThatGame()
+        public void AGamesPageListsTheUsersWhoLikeThatGame()
         {
             lock (fixture.Store.Gate)
             {
@@ -153,7 +153,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J5_TheLeaderboardRanksTheCompanionsByTheirPaidOrdersThisWeekAndLastWeek()
+        public void TheLeaderboardRanksTheCompanionsByTheirPaidOrdersThisWeekAndLastWeek()
         {
             var (phone, me) = NewUser(fixture);
             // The server's pay_time: Beijing time, as text.
@@ -184,7 +184,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J42_TheLoginIsRestoredFromSqliteOnTheNextStart()
+        public void TheLoginIsRestoredFromSqliteOnTheNextStart()
         {
             var (phone, me) = NewUser(fixture, "回来了");
             phone.Tap("我的");
@@ -197,7 +197,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J42_ALoginOlderThan30DaysIsDroppedAtStart()
+        public void ALoginOlderThan30DaysIsDroppedAtStart()
         {
             var (_, me) = NewUser(fixture);
             var db = new SqlDB();
@@ -213,7 +213,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void J42_AReplyWithCodeMinusOneSignsOut()
+        public void AReplyWithCodeMinusOneSignsOut()
         {
             var (phone, me) = NewUser(fixture);
             // The server no longer knows the session (signed in elsewhere).
