@@ -47,10 +47,7 @@ namespace Plugin.AudioRecorder
                 timeout = new CancellationTokenSource();
                 Console.WriteLine("[recorder] recording");
                 if (StopRecordingAfterTimeout)
-                {
-                    var token = timeout.Token;
-                    Task.Delay(TotalAudioTimeout, token).ContinueWith(t => { if (!t.IsCanceled) StopRecording(); });
-                }
+                    Task.Delay(TotalAudioTimeout, timeout.Token).ContinueWith(t => { if (!t.IsCanceled) StopRecording(); });
                 return Task.FromResult(recording.Task);
             }
         }
