@@ -54,12 +54,12 @@ namespace Acr.UserDialogs
         public IDisposable Toast(string message)
         {
             Print("[toast] " + message);
-            return new Progress();
+            return new ShownToast();
         }
 
         public IDisposable Toast(ToastConfig config) => Toast(config.Message);
 
-        class Progress : IDisposable
+        class ShownToast : IDisposable
         {
             public void Dispose() { }
         }
