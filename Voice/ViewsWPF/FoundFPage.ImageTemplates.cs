@@ -43,30 +43,30 @@ namespace Voice.ViewsWPF
         {
             return new DataTemplate(() =>
             {
-                var Frame = new Frame();
-                Frame.VerticalOptions = LayoutOptions.Center;
-                Frame.HeightRequest = 300;
-                Frame.HorizontalOptions = LayoutOptions.Center;
+                var frame = new Frame();
+                frame.VerticalOptions = LayoutOptions.Center;
+                frame.HeightRequest = 300;
+                frame.HorizontalOptions = LayoutOptions.Center;
                 // Zero padding lets the image reach the frame's edges, so the pink background
                 // shows only where the image does not cover.
-                Frame.Padding = 0;
-                Frame.BackgroundColor = Color.Pink;
-                Frame.HasShadow = false;
+                frame.Padding = 0;
+                frame.BackgroundColor = Color.Pink;
+                frame.HasShadow = false;
                 // Clipping keeps the Fill-stretched image inside the frame's bounds.
-                Frame.IsClippedToBounds = true;
+                frame.IsClippedToBounds = true;
 
-                var Frompage = new Image
+                var image = new Image
                 {
                     Aspect = Aspect.Fill
                 };
                 // The path "Image" is resolved against each item's BindingContext, so the item
                 // type must expose a property with that name.
-                Frompage.SetBinding(Image.SourceProperty, new Binding("Image"));
-                Frame.Content = Frompage;
+                image.SetBinding(Image.SourceProperty, new Binding("Image"));
+                frame.Content = image;
 
-                var Contentbutt = new ContentView();
-                Contentbutt.Content = Frame;
-                return Contentbutt;
+                var content = new ContentView();
+                content.Content = frame;
+                return content;
             });
         }
     }
