@@ -47,9 +47,9 @@ namespace Voice.ViewsWPF
         {
             this.followerDel.IsVisible = true;
             followerText.TextColor = Color.FromHex("#2C9EFF");
-            (follower.Children[1] as Xamarin.Forms.VisualElement).IsVisible = true;
+            follower.Children[1].IsVisible = true;
             FansText.TextColor = Color.FromHex("#97979f");
-            (fans.Children[1] as Xamarin.Forms.VisualElement).IsVisible = false;
+            fans.Children[1].IsVisible = false;
             this.fansDel.IsVisible = false;
         }
 
@@ -60,9 +60,9 @@ namespace Voice.ViewsWPF
         {
             this.fansDel.IsVisible = true;
             FansText.TextColor = Color.FromHex("#2C9EFF");
-            (fans.Children[1] as Xamarin.Forms.VisualElement).IsVisible = true;
+            fans.Children[1].IsVisible = true;
             followerText.TextColor = Color.FromHex("#97979f");
-            (follower.Children[1] as Xamarin.Forms.VisualElement).IsVisible = false;
+            follower.Children[1].IsVisible = false;
             this.followerDel.IsVisible = false;
             // The fans tab runs SubFoundCommand and then LoadDynamic, in that order, each time it
             // is tapped.
