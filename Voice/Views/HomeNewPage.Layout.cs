@@ -389,7 +389,7 @@ namespace Voice.Views {
 			Game1.SelectionMode = global::Xamarin.Forms.ListViewSelectionMode.None;
 			Game1.SetBinding(global::Xamarin.Forms.ListView.ItemsSourceProperty, "ListViewSource");
 			Game1.IsPullToRefreshEnabled = true;
-			global::Xamarin.Forms.DataTemplate game1Template = new global::Xamarin.Forms.DataTemplate(new md().LoadDataTemplate);
+			global::Xamarin.Forms.DataTemplate game1Template = new global::Xamarin.Forms.DataTemplate(new ItemCellTemplate().LoadDataTemplate);
 			Game1.ItemTemplate = game1Template;
 			Bottom.Children.Add(Game1);
 
@@ -399,7 +399,7 @@ namespace Voice.Views {
 			Game2.SelectionMode = global::Xamarin.Forms.ListViewSelectionMode.None;
 			Game2.SetBinding(global::Xamarin.Forms.ListView.ItemsSourceProperty, "ListViewSource");
 			Game2.IsPullToRefreshEnabled = true;
-			global::Xamarin.Forms.DataTemplate game2Template = new global::Xamarin.Forms.DataTemplate(new md().LoadDataTemplate);
+			global::Xamarin.Forms.DataTemplate game2Template = new global::Xamarin.Forms.DataTemplate(new ItemCellTemplate().LoadDataTemplate);
 			Game2.ItemTemplate = game2Template;
 			Bottom.Children.Add(Game2);
 			contentStack.Children.Add(Bottom);

@@ -5,7 +5,7 @@ namespace Voice.Views
 {
 	public partial class HomeNewPage : ContentPage
 	{
-		private sealed partial class md
+		private sealed partial class ItemCellTemplate
 		{
 			/// <summary>
 			/// Builds a fresh cell tree on every call, so it can serve as the factory of a
