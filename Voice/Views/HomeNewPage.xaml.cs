@@ -62,8 +62,7 @@ namespace Voice.Views
                 {
                     // A positive HasEnjoyRoom is the id of the open room, and it is passed through
                     // so the page reopens that room.
-                    BossOrdersPage m_pp = new BossOrdersPage(Settings.HasEnjoyRoom, "boss");
-                    Navigation.PushAsync(m_pp);
+                    Navigation.PushAsync(new BossOrdersPage(Settings.HasEnjoyRoom, "boss"));
                 }
                 else
                 {
@@ -89,8 +88,8 @@ namespace Voice.Views
                 {
                     // The saved room parameters are stored as a JSON string-to-string map and
                     // handed back to the page so the same match reopens.
-                    Dictionary<string, string> m_pp = JsonConvert.DeserializeObject<Dictionary<string, string>>(Settings.HasSystemRoomPara);
-                    Navigation.PushAsync(new SystemOrdersPage(m_pp, false));
+                    Dictionary<string, string> roomParameters = JsonConvert.DeserializeObject<Dictionary<string, string>>(Settings.HasSystemRoomPara);
+                    Navigation.PushAsync(new SystemOrdersPage(roomParameters, false));
                 }
                 else
                 {
@@ -156,11 +155,10 @@ namespace Voice.Views
         {
             if (Settings.HasEnjoyRoom > 0)
             {
-                BossOrdersPage m_pp = new BossOrdersPage(Settings.HasEnjoyRoom, "boss");
-                Navigation.PushAsync(m_pp);
+                Navigation.PushAsync(new BossOrdersPage(Settings.HasEnjoyRoom, "boss"));
             }else if (Settings.HasSystemRoom > 0) {
-                 Dictionary<string, string> m_pp = JsonConvert.DeserializeObject<Dictionary<string, string>>(Settings.HasSystemRoomPara);
-                 Navigation.PushAsync(new SystemOrdersPage(m_pp, false));
+                 Dictionary<string, string> roomParameters = JsonConvert.DeserializeObject<Dictionary<string, string>>(Settings.HasSystemRoomPara);
+                 Navigation.PushAsync(new SystemOrdersPage(roomParameters, false));
             }
             // Hides the button when neither room exists, so a tap with no room leaves it gone.
             if (Settings.HasEnjoyRoom <= 0 && Settings.HasSystemRoom <= 0)
