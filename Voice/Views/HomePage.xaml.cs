@@ -88,8 +88,7 @@ namespace Voice.Views
 			// HasEnjoyRoom holds the current premium room id; 0 opens a new order.
 			if (Settings.HasEnjoyRoom > 0)
 			{
-				BossOrdersPage bossOrdersPage = new BossOrdersPage(Settings.HasEnjoyRoom, "boss");
-				Navigation.PushAsync(bossOrdersPage);
+				Navigation.PushAsync(new BossOrdersPage(Settings.HasEnjoyRoom, "boss"));
 			}
 			else
 			{ 
@@ -125,8 +124,7 @@ namespace Voice.Views
 				// HasSystemRoomPara holds the JSON game parameters saved for the active system
 				// room and is reopened with them.
 				var gameInfo = JsonConvert.DeserializeObject<Dictionary<string, string>>(Settings.HasSystemRoomPara);
-				var page = new SystemOrdersPage(gameInfo, false);
-				Navigation.PushAsync(page);
+				Navigation.PushAsync(new SystemOrdersPage(gameInfo, false));
 			}
 			else
 			{

@@ -118,8 +118,7 @@ namespace Voice.ViewsWPF
         private void loadGames(HobbyData hobby, int selected_index)
         {
             // 加載遊戲資料
-            LoadMoreListView AdCarousel = CreateLoadMoreList(selected_index);
-            Bottom.Children.Add(AdCarousel);
+            Bottom.Children.Add(CreateLoadMoreList(selected_index));
 
             Dictionary<string, int> parameters = new Dictionary<string, int>();
             parameters.Add("pageindex", 0);
