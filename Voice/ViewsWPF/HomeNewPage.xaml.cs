@@ -157,8 +157,7 @@ namespace Voice.ViewsWPF
                 // Reopens the running system order from the parameters saved in settings instead
                 // of going through game selection again.
                 Dictionary<string, string> para = JsonConvert.DeserializeObject<Dictionary<string, string>>(Helpers.Settings.HasSystemRoomPara);
-                var SystemOrders = new SystemOrdersPage(para, false);
-                Navigation.PushAsync(SystemOrders);
+                Navigation.PushAsync(new SystemOrdersPage(para, false));
             }
             else
             {
@@ -207,8 +206,7 @@ namespace Voice.ViewsWPF
                 // because it is read back into a Dictionary<string, string> before reopening the
                 // system order page.
                 Dictionary<string, string> para = JsonConvert.DeserializeObject<Dictionary<string, string>>(Helpers.Settings.HasSystemRoomPara);
-                var SystemOrders = new SystemOrdersPage(para, false);
-                Navigation.PushAsync(SystemOrders);
+                Navigation.PushAsync(new SystemOrdersPage(para, false));
             }
             // This check runs after the push, so the button is hidden only when neither room id is
             // positive.
