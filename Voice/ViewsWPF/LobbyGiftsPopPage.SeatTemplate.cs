@@ -5,7 +5,7 @@ namespace Voice.ViewsWPF
 {
 	public partial class LobbyGiftsPopPage
 	{
-		private sealed partial class alf
+		private sealed partial class SeatCellTemplate
 		{
 			internal LobbyGiftsPopPage root;
 
