@@ -20,11 +20,11 @@ namespace Voice.Views
                 ((Button)(((AbsoluteLayout)tmp).Children[4])).IsVisible = false;
             }
             ((Button)(((AbsoluteLayout)sender).Children[4])).IsVisible = true;
-            approachBImg.Source = (((AbsoluteLayout)ss).Children[1] as CachedImage).Source;
+            approachBImg.Source = (ss.Children[1] as CachedImage).Source;
             // Unlock rule: the level label (third child of the item's StackLayout) must parse as
             // an int no greater than bill_count, so a level of 5 with bill_count 5 unlocks. A
             // non-numeric label throws FormatException.
-            if (int.Parse((((StackLayout)((AbsoluteLayout)ss).Children[3]).Children[2] as Label).Text) <= bill_count)
+            if (int.Parse((((StackLayout)ss.Children[3]).Children[2] as Label).Text) <= bill_count)
             {
                 btnApproachGod.IsEnabled = true;
                 btnApproachGod.Text = "保存";

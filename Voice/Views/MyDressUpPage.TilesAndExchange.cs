@@ -434,8 +434,8 @@ namespace Voice.Views
             godchatpopDel.IsVisible = false;
             vipchatpop.BackgroundColor = Color.FromHex("#2C9EFF");
             godchatpop.BackgroundColor = Color.FromHex("#f4f6fa");
-            ((Label)((Layout)vipchatpop).Children[0]).TextColor = Color.FromHex("#ffffff");
-            ((Label)((Layout)godchatpop).Children[0]).TextColor = Color.FromHex("#2C9EFF");
+            ((Label)vipchatpop.Children[0]).TextColor = Color.FromHex("#ffffff");
+            ((Label)godchatpop.Children[0]).TextColor = Color.FromHex("#2C9EFF");
         }
         void GodChatPop_Tapped(object sender, EventArgs e)
         {
@@ -443,8 +443,8 @@ namespace Voice.Views
             godchatpopDel.IsVisible = true;
             vipchatpop.BackgroundColor = Color.FromHex("#f4f6fa");
             godchatpop.BackgroundColor = Color.FromHex("#2C9EFF");
-            ((Label)((Layout)vipchatpop).Children[0]).TextColor = Color.FromHex("#2C9EFF");
-            ((Label)((Layout)godchatpop).Children[0]).TextColor = Color.FromHex("#ffffff");
+            ((Label)vipchatpop.Children[0]).TextColor = Color.FromHex("#2C9EFF");
+            ((Label)godchatpop.Children[0]).TextColor = Color.FromHex("#ffffff");
         }
         
         /// <summary>
@@ -541,8 +541,8 @@ namespace Voice.Views
             godapproachDel.IsVisible = false;
             vipapproach.BackgroundColor = Color.FromHex("#2C9EFF");
             godapproach.BackgroundColor = Color.FromHex("#f4f6fa");
-            ((Label)((Layout)vipapproach).Children[0]).TextColor = Color.FromHex("#ffffff");
-            ((Label)((Layout)godapproach).Children[0]).TextColor = Color.FromHex("#2C9EFF");
+            ((Label)vipapproach.Children[0]).TextColor = Color.FromHex("#ffffff");
+            ((Label)godapproach.Children[0]).TextColor = Color.FromHex("#2C9EFF");
            
         }
         void GodApproach_Tapped(object sender, EventArgs e)
@@ -551,8 +551,8 @@ namespace Voice.Views
             godapproachDel.IsVisible = true;
             vipapproach.BackgroundColor = Color.FromHex("#f4f6fa");
             godapproach.BackgroundColor = Color.FromHex("#2C9EFF");
-            ((Label)((Layout)vipapproach).Children[0]).TextColor = Color.FromHex("#2C9EFF");
-            ((Label)((Layout)godapproach).Children[0]).TextColor = Color.FromHex("#ffffff");
+            ((Label)vipapproach.Children[0]).TextColor = Color.FromHex("#2C9EFF");
+            ((Label)godapproach.Children[0]).TextColor = Color.FromHex("#ffffff");
            
         }
         
