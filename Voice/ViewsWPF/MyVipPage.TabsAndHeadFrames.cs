@@ -31,11 +31,11 @@ namespace Voice.ViewsWPF
             regulationtext.TextColor = Color.FromHex("#97979f");
 
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
-            ((Image)((StackLayout)userhead).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userID).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)approach).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)chatpop).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)regulation).Children[1]).IsVisible = false;
+            ((Image)userhead.Children[1]).IsVisible = false;
+            ((Image)userID.Children[1]).IsVisible = false;
+            ((Image)approach.Children[1]).IsVisible = false;
+            ((Image)chatpop.Children[1]).IsVisible = false;
+            ((Image)regulation.Children[1]).IsVisible = false;
         }
 
         // 展示个人头像框
@@ -58,11 +58,11 @@ namespace Voice.ViewsWPF
             regulationtext.TextColor = Color.FromHex("#97979f");
 
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
-            ((Image)((StackLayout)vipnum).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userID).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)approach).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)chatpop).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)regulation).Children[1]).IsVisible = false;
+            ((Image)vipnum.Children[1]).IsVisible = false;
+            ((Image)userID.Children[1]).IsVisible = false;
+            ((Image)approach.Children[1]).IsVisible = false;
+            ((Image)chatpop.Children[1]).IsVisible = false;
+            ((Image)regulation.Children[1]).IsVisible = false;
         }
 
         // 直接跳转头像框
@@ -84,12 +84,12 @@ namespace Voice.ViewsWPF
             chatpoptext.TextColor = Color.FromHex("#97979f");
             regulationtext.TextColor = Color.FromHex("#97979f");
 
-            ((Image)((StackLayout)userhead).Children[1]).IsVisible = true;
-            ((Image)((StackLayout)vipnum).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userID).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)approach).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)chatpop).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)regulation).Children[1]).IsVisible = false;
+            ((Image)userhead.Children[1]).IsVisible = true;
+            ((Image)vipnum.Children[1]).IsVisible = false;
+            ((Image)userID.Children[1]).IsVisible = false;
+            ((Image)approach.Children[1]).IsVisible = false;
+            ((Image)chatpop.Children[1]).IsVisible = false;
+            ((Image)regulation.Children[1]).IsVisible = false;
         }
 
         // 展示ID名片框
@@ -110,11 +110,11 @@ namespace Voice.ViewsWPF
             regulationtext.TextColor = Color.FromHex("#97979f");
 
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
-            ((Image)((StackLayout)vipnum).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userhead).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)approach).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)chatpop).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)regulation).Children[1]).IsVisible = false;
+            ((Image)vipnum.Children[1]).IsVisible = false;
+            ((Image)userhead.Children[1]).IsVisible = false;
+            ((Image)approach.Children[1]).IsVisible = false;
+            ((Image)chatpop.Children[1]).IsVisible = false;
+            ((Image)regulation.Children[1]).IsVisible = false;
         }
 
         // 直接跳转名片框
@@ -136,12 +136,12 @@ namespace Voice.ViewsWPF
             chatpoptext.TextColor = Color.FromHex("#97979f");
             regulationtext.TextColor = Color.FromHex("#97979f");
 
-            ((Image)((StackLayout)userID).Children[1]).IsVisible = true;
-            ((Image)((StackLayout)vipnum).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userhead).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)approach).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)chatpop).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)regulation).Children[1]).IsVisible = false;
+            ((Image)userID.Children[1]).IsVisible = true;
+            ((Image)vipnum.Children[1]).IsVisible = false;
+            ((Image)userhead.Children[1]).IsVisible = false;
+            ((Image)approach.Children[1]).IsVisible = false;
+            ((Image)chatpop.Children[1]).IsVisible = false;
+            ((Image)regulation.Children[1]).IsVisible = false;
         }
 
         // 展示入场特效
@@ -162,11 +162,11 @@ namespace Voice.ViewsWPF
             regulationtext.TextColor = Color.FromHex("#97979f");
 
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
-            ((Image)((StackLayout)vipnum).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userhead).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userID).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)chatpop).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)regulation).Children[1]).IsVisible = false;
+            ((Image)vipnum.Children[1]).IsVisible = false;
+            ((Image)userhead.Children[1]).IsVisible = false;
+            ((Image)userID.Children[1]).IsVisible = false;
+            ((Image)chatpop.Children[1]).IsVisible = false;
+            ((Image)regulation.Children[1]).IsVisible = false;
         }
 
         // 展示聊天气泡
@@ -187,11 +187,11 @@ namespace Voice.ViewsWPF
             regulationtext.TextColor = Color.FromHex("#97979f");
 
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
-            ((Image)((StackLayout)vipnum).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userhead).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userID).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)approach).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)regulation).Children[1]).IsVisible = false;
+            ((Image)vipnum.Children[1]).IsVisible = false;
+            ((Image)userhead.Children[1]).IsVisible = false;
+            ((Image)userID.Children[1]).IsVisible = false;
+            ((Image)approach.Children[1]).IsVisible = false;
+            ((Image)regulation.Children[1]).IsVisible = false;
         }
 
         // 展示会员规则
@@ -212,11 +212,11 @@ namespace Voice.ViewsWPF
             regulationtext.TextColor = Color.FromHex("#141418");
 
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
-            ((Image)((StackLayout)vipnum).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userhead).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)userID).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)approach).Children[1]).IsVisible = false;
-            ((Image)((StackLayout)chatpop).Children[1]).IsVisible = false;
+            ((Image)vipnum.Children[1]).IsVisible = false;
+            ((Image)userhead.Children[1]).IsVisible = false;
+            ((Image)userID.Children[1]).IsVisible = false;
+            ((Image)approach.Children[1]).IsVisible = false;
+            ((Image)chatpop.Children[1]).IsVisible = false;
         }
 
 
@@ -260,8 +260,8 @@ namespace Voice.ViewsWPF
             // against the button background.
             vip.BackgroundColor = Color.FromHex("#7863FF");
             god.BackgroundColor = Color.FromHex("#f4f6fa");
-            ((Label)((Layout)vip).Children[0]).TextColor = Color.FromHex("#ffffff");
-            ((Label)((Layout)god).Children[0]).TextColor = Color.FromHex("#7863FF");
+            ((Label)vip.Children[0]).TextColor = Color.FromHex("#ffffff");
+            ((Label)god.Children[0]).TextColor = Color.FromHex("#7863FF");
 
         }
 
@@ -271,8 +271,8 @@ namespace Voice.ViewsWPF
             godDel.IsVisible = true;
             vip.BackgroundColor = Color.FromHex("#f4f6fa");
             god.BackgroundColor = Color.FromHex("#7863FF");
-            ((Label)((Layout)vip).Children[0]).TextColor = Color.FromHex("#7863FF");
-            ((Label)((Layout)god).Children[0]).TextColor = Color.FromHex("#ffffff");
+            ((Label)vip.Children[0]).TextColor = Color.FromHex("#7863FF");
+            ((Label)god.Children[0]).TextColor = Color.FromHex("#ffffff");
         }
 
 
@@ -290,8 +290,8 @@ namespace Voice.ViewsWPF
             foreach (Frame item in UserIconList.Children)
             {
                 item.BorderColor = Color.White;
-                ((Label)((StackLayout)((StackLayout)((Frame)item).Children[0]).Children[1]).Children[1]).IsVisible = true;
-                ((Label)((StackLayout)((StackLayout)((Frame)item).Children[0]).Children[1]).Children[2]).IsVisible = false;
+                ((Label)((StackLayout)((StackLayout)item.Children[0]).Children[1]).Children[1]).IsVisible = true;
+                ((Label)((StackLayout)((StackLayout)item.Children[0]).Children[1]).Children[2]).IsVisible = false;
             }
             // This is set after the loop so the tapped frame keeps the selection border.
             Fram.BorderColor = Color.FromHex("#818DFF");
@@ -356,8 +356,8 @@ namespace Voice.ViewsWPF
             {
                 item.BorderColor = Color.White;
 
-                ((Label)((StackLayout)((StackLayout)((Frame)item).Children[0]).Children[1]).Children[1]).IsVisible = true;
-                ((Label)((StackLayout)((StackLayout)((Frame)item).Children[0]).Children[1]).Children[2]).IsVisible = false;
+                ((Label)((StackLayout)((StackLayout)item.Children[0]).Children[1]).Children[1]).IsVisible = true;
+                ((Label)((StackLayout)((StackLayout)item.Children[0]).Children[1]).Children[2]).IsVisible = false;
             }
             Fram.BorderColor = Color.FromHex("#818DFF");
             headframeurl = image.Source.ToString().Replace("Uri: ", "");
@@ -406,8 +406,8 @@ namespace Voice.ViewsWPF
             foreach (Frame item in UserIconList.Children)
             {
                 item.BorderColor = Color.White;
-                ((Label)((StackLayout)((StackLayout)((Frame)item).Children[0]).Children[1]).Children[1]).IsVisible = true;
-                ((Label)((StackLayout)((StackLayout)((Frame)item).Children[0]).Children[1]).Children[2]).IsVisible = false;
+                ((Label)((StackLayout)((StackLayout)item.Children[0]).Children[1]).Children[1]).IsVisible = true;
+                ((Label)((StackLayout)((StackLayout)item.Children[0]).Children[1]).Children[2]).IsVisible = false;
             }
             // Label 1 is hidden and label 2 is shown only on the tapped item. The loop above has
             // just restored every other item to label 1.
@@ -429,8 +429,8 @@ namespace Voice.ViewsWPF
             godcardDel.IsVisible = false;
             vipcard.BackgroundColor = Color.FromHex("#7863FF");
             godcard.BackgroundColor = Color.FromHex("#f4f6fa");
-            ((Label)((Layout)vipcard).Children[0]).TextColor = Color.FromHex("#ffffff");
-            ((Label)((Layout)godcard).Children[0]).TextColor = Color.FromHex("#7863FF");
+            ((Label)vipcard.Children[0]).TextColor = Color.FromHex("#ffffff");
+            ((Label)godcard.Children[0]).TextColor = Color.FromHex("#7863FF");
         }
 
         private void GodCard_Tapped(object sender, EventArgs e)
@@ -439,8 +439,8 @@ namespace Voice.ViewsWPF
             godcardDel.IsVisible = true;
             vipcard.BackgroundColor = Color.FromHex("#f4f6fa");
             godcard.BackgroundColor = Color.FromHex("#7863FF");
-            ((Label)((Layout)vipcard).Children[0]).TextColor = Color.FromHex("#7863FF");
-            ((Label)((Layout)godcard).Children[0]).TextColor = Color.FromHex("#ffffff");
+            ((Label)vipcard.Children[0]).TextColor = Color.FromHex("#7863FF");
+            ((Label)godcard.Children[0]).TextColor = Color.FromHex("#ffffff");
         }
 
         /// <summary>
@@ -453,8 +453,8 @@ namespace Voice.ViewsWPF
             godchatpopDel.IsVisible = false;
             vipchatpop.BackgroundColor = Color.FromHex("#7863FF");
             godchatpop.BackgroundColor = Color.FromHex("#f4f6fa");
-            ((Label)((Layout)vipchatpop).Children[0]).TextColor = Color.FromHex("#ffffff");
-            ((Label)((Layout)godchatpop).Children[0]).TextColor = Color.FromHex("#7863FF");
+            ((Label)vipchatpop.Children[0]).TextColor = Color.FromHex("#ffffff");
+            ((Label)godchatpop.Children[0]).TextColor = Color.FromHex("#7863FF");
         }
 
         #endregion
