@@ -53,7 +53,7 @@ namespace Voice.ViewsWPF
             recorder = new AudioRecorderService
             {
                 StopRecordingAfterTimeout = true,
-                TotalAudioTimeout = TimeSpan.FromSeconds(15),
+                TotalAudioTimeout = TimeSpan.FromSeconds(VOICE_AUDIO_TIMEOUT_SECOND),
                 AudioSilenceTimeout = TimeSpan.FromSeconds(5)
             };
 
