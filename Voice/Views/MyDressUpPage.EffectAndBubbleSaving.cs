@@ -12,7 +12,7 @@ namespace Voice.Views
         void ApproachIconList2_Tapped(System.Object sender, System.EventArgs e)
         {
             MyDressUpModel DataModel2 = (MyDressUpModel)((TappedEventArgs)e).Parameter;
-            AbsoluteLayout ss = (AbsoluteLayout)sender;
+            AbsoluteLayout tile = (AbsoluteLayout)sender;
             // Each item keeps its selection marker as child 4. All markers are hidden first, so
             // exactly one item, the tapped one, shows as selected.
             foreach (var tmp in ApproachIconList2.Children)
@@ -20,11 +20,11 @@ namespace Voice.Views
                 ((Button)(((AbsoluteLayout)tmp).Children[4])).IsVisible = false;
             }
             ((Button)(((AbsoluteLayout)sender).Children[4])).IsVisible = true;
-            approachBImg.Source = (ss.Children[1] as CachedImage).Source;
+            approachBImg.Source = (tile.Children[1] as CachedImage).Source;
             // Unlock rule: the level label (third child of the item's StackLayout) must parse as
             // an int no greater than bill_count, so a level of 5 with bill_count 5 unlocks. A
             // non-numeric label throws FormatException.
-            if (int.Parse((((StackLayout)ss.Children[3]).Children[2] as Label).Text) <= bill_count)
+            if (int.Parse((((StackLayout)tile.Children[3]).Children[2] as Label).Text) <= bill_count)
             {
                 btnApproachGod.IsEnabled = true;
                 btnApproachGod.Text = "保存";

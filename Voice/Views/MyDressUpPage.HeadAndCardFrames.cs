@@ -27,11 +27,11 @@ namespace Voice.Views
             ReadOnlyCollection<Element> f = UserIconList.LogicalChildren;
             // A current selection must exist. If it is cleared, FirstOrDefault gives null, IndexOf
             // returns -1, and the indexer below throws.
-            int beadId = MyDressUpTitle.IndexOf(((MyDressUpModel)e.CurrentSelection.FirstOrDefault()));
+            int selectedIndex = MyDressUpTitle.IndexOf(((MyDressUpModel)e.CurrentSelection.FirstOrDefault()));
             // The item template layout is fixed: Children[1] is the frame CachedImage, Children[3]
             // is a StackLayout whose third child is the required level Label, and Children[4] is
             // the tick Button. Reordering the template breaks every handler in this page.
-            AbsoluteLayout b = (AbsoluteLayout)f[beadId];
+            AbsoluteLayout b = (AbsoluteLayout)f[selectedIndex];
             ((Button)b.Children[4]).IsVisible = true;
             // The preview image shares the ImageSource of the list cell, so the preview shows
             // exactly what the user picked.
@@ -39,11 +39,11 @@ namespace Voice.Views
             
             // int.Parse throws if the level Label holds anything other than an integer, so the
             // template must always bind a number there.
-            int userVippand = int.Parse(((Label)((StackLayout)b.Children[3]).Children[2]).Text);
+            int requiredLevel = int.Parse(((Label)((StackLayout)b.Children[3]).Children[2]).Text);
             // The frame is unlocked when the required level does not exceed the user's own. For
             // example, required 3 with userVip 3 enables Save, while required 4 shows the locked
             // state.
-            if (userVippand <= userVip)
+            if (requiredLevel <= userVip)
             {
                 btnHeadVip.IsEnabled = true;
                 btnHeadVip.Text = "保存";
@@ -58,8 +58,8 @@ namespace Voice.Views
             // cell, so only one tick stays visible.
             if (e.PreviousSelection.Count > 0)
             {
-                int beadIds = MyDressUpTitle.IndexOf(((MyDressUpModel)e.PreviousSelection.FirstOrDefault()));
-                AbsoluteLayout be = (AbsoluteLayout)f[beadIds];
+                int previousIndex = MyDressUpTitle.IndexOf(((MyDressUpModel)e.PreviousSelection.FirstOrDefault()));
+                AbsoluteLayout be = (AbsoluteLayout)f[previousIndex];
                 ((Button)be.Children[4]).IsVisible = false;
             }
             Console.WriteLine(userBImg.Source);
@@ -80,14 +80,14 @@ namespace Voice.Views
                 MyDressUpTitle.Add((MyDressUpModel)item);
             }
             ReadOnlyCollection<Element> f = User2IconList.LogicalChildren;
-            int beadId = MyDressUpTitle.IndexOf(((MyDressUpModel)e.CurrentSelection.FirstOrDefault()));
-            AbsoluteLayout b = (AbsoluteLayout)f[beadId];
+            int selectedIndex = MyDressUpTitle.IndexOf(((MyDressUpModel)e.CurrentSelection.FirstOrDefault()));
+            AbsoluteLayout b = (AbsoluteLayout)f[selectedIndex];
             ((Button)b.Children[4]).IsVisible = true;
             userBImg.Source = ((CachedImage)b.Children[1]).Source;
 
             // Same level rule as before, but compared against bill_count. Equal values unlock.
-            int userVippand = int.Parse(((Label)((StackLayout)b.Children[3]).Children[2]).Text);
-            if (userVippand <= bill_count)
+            int requiredLevel = int.Parse(((Label)((StackLayout)b.Children[3]).Children[2]).Text);
+            if (requiredLevel <= bill_count)
             {
                 btnHeadGod.IsEnabled = true;
                 btnHeadGod.Text = "保存";
@@ -101,8 +101,8 @@ namespace Voice.Views
             }
             if (e.PreviousSelection.Count > 0)
             {
-                int beadIds = MyDressUpTitle.IndexOf(((MyDressUpModel)e.PreviousSelection.FirstOrDefault()));
-                AbsoluteLayout be = (AbsoluteLayout)f[beadIds];
+                int previousIndex = MyDressUpTitle.IndexOf(((MyDressUpModel)e.PreviousSelection.FirstOrDefault()));
+                AbsoluteLayout be = (AbsoluteLayout)f[previousIndex];
                 ((Button)be.Children[4]).IsVisible = false;
             }
             curImgUrlgod = userBImg.Source.ToString().Replace("Uri: ", "");
@@ -120,15 +120,15 @@ namespace Voice.Views
                 MyCard.Add((MyDressUpModel)item);
             }
             ReadOnlyCollection<Element> f = CardIconList.LogicalChildren;
-            int beadId = MyCard.IndexOf(((MyDressUpModel)e.CurrentSelection.FirstOrDefault()));
-            AbsoluteLayout b = (AbsoluteLayout)f[beadId];
+            int selectedIndex = MyCard.IndexOf(((MyDressUpModel)e.CurrentSelection.FirstOrDefault()));
+            AbsoluteLayout b = (AbsoluteLayout)f[selectedIndex];
             ((Button)b.Children[4]).IsVisible = true;
             cordBImg.Source = ((CachedImage)b.Children[1]).Source;
 
-            int userVippand = int.Parse(((Label)((StackLayout)b.Children[3]).Children[2]).Text);
+            int requiredLevel = int.Parse(((Label)((StackLayout)b.Children[3]).Children[2]).Text);
             // Card frames here use the same userVip rule and the same btnHeadVip button as the
             // head frames.
-            if (userVippand <= userVip)
+            if (requiredLevel <= userVip)
             {
                 btnHeadVip.IsEnabled = true;
                 btnHeadVip.Text = "保存";
@@ -142,8 +142,8 @@ namespace Voice.Views
             }
             if (e.PreviousSelection.Count > 0)
             {
-                int beadIds = MyCard.IndexOf(((MyDressUpModel)e.PreviousSelection.FirstOrDefault()));
-                AbsoluteLayout be = (AbsoluteLayout)f[beadIds];
+                int previousIndex = MyCard.IndexOf(((MyDressUpModel)e.PreviousSelection.FirstOrDefault()));
+                AbsoluteLayout be = (AbsoluteLayout)f[previousIndex];
                 ((Button)be.Children[4]).IsVisible = false;
             }
             curImgUrlcardvip = cordBImg.Source.ToString().Replace("Uri: ", "");
@@ -161,15 +161,15 @@ namespace Voice.Views
                 MyCard.Add((MyDressUpModel)item);
             }
             ReadOnlyCollection<Element> f = CardIconList2.LogicalChildren;
-            int beadId = MyCard.IndexOf(((MyDressUpModel)e.CurrentSelection.FirstOrDefault()));
-            AbsoluteLayout b = (AbsoluteLayout)f[beadId];
+            int selectedIndex = MyCard.IndexOf(((MyDressUpModel)e.CurrentSelection.FirstOrDefault()));
+            AbsoluteLayout b = (AbsoluteLayout)f[selectedIndex];
             ((Button)b.Children[4]).IsVisible = true;
             cordBImg.Source = ((CachedImage)b.Children[1]).Source;
 
             if (e.PreviousSelection.Count > 0)
             {
-                int beadIds = MyCard.IndexOf(((MyDressUpModel)e.PreviousSelection.FirstOrDefault()));
-                AbsoluteLayout be = (AbsoluteLayout)f[beadIds];
+                int previousIndex = MyCard.IndexOf(((MyDressUpModel)e.PreviousSelection.FirstOrDefault()));
+                AbsoluteLayout be = (AbsoluteLayout)f[previousIndex];
                 ((Button)be.Children[4]).IsVisible = false;
             }
             curImgUrlcardgod = cordBImg.Source.ToString().Replace("Uri: ", "");

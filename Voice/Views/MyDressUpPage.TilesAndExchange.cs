@@ -34,7 +34,7 @@ namespace Voice.Views
             // image, 3 is a StackLayout whose child 2 is the label holding the required level, 4
             // is the selection button. Reordering the tile template breaks every cast below.
             MyDressUpModel item = (MyDressUpModel)((TappedEventArgs)e).Parameter;
-            AbsoluteLayout Phonetic = (AbsoluteLayout)sender;
+            AbsoluteLayout tile = (AbsoluteLayout)sender;
 
             // Hide every tile's selection button first, then show only the tapped one, so exactly
             // one tile in this list looks selected.
@@ -44,10 +44,10 @@ namespace Voice.Views
             }
             ((Button)((AbsoluteLayout)(sender)).Children[4]).IsVisible = true;
 
-            cordBImg.Source = ((CachedImage)Phonetic.Children[1]).Source;
+            cordBImg.Source = ((CachedImage)tile.Children[1]).Source;
             // The unlock threshold is read back from the label text, not from the model, so the
             // label must hold a plain integer.
-            string needvip = ((Label)((StackLayout)Phonetic.Children[3]).Children[2]).Text;
+            string needvip = ((Label)((StackLayout)tile.Children[3]).Children[2]).Text;
             // int.Parse throws on empty or non-numeric text. Equal levels unlock: a required level
             // of 3 with userVip 3 enables saving.
             if (int.Parse(needvip) <= userVip)
@@ -82,7 +82,7 @@ namespace Voice.Views
         private void CardIconList2_Tapped(object sender, EventArgs e)
         {
             MyDressUpModel item = (MyDressUpModel)((TappedEventArgs)e).Parameter;
-            AbsoluteLayout Phonetic = (AbsoluteLayout)sender;
+            AbsoluteLayout tile = (AbsoluteLayout)sender;
 
             foreach (View view in CardIconList2.Children)
             {
@@ -90,8 +90,8 @@ namespace Voice.Views
             }
             ((Button)((AbsoluteLayout)(sender)).Children[4]).IsVisible = true;
 
-            cordBImg.Source = ((CachedImage)Phonetic.Children[1]).Source;
-            string needvip = ((Label)((StackLayout)Phonetic.Children[3]).Children[2]).Text;
+            cordBImg.Source = ((CachedImage)tile.Children[1]).Source;
+            string needvip = ((Label)((StackLayout)tile.Children[3]).Children[2]).Text;
             // This list is gated by bill_count rather than userVip, even though it shares the card
             // preview image with the VIP list.
             if (int.Parse(needvip) <= bill_count)
@@ -126,7 +126,7 @@ namespace Voice.Views
         private void FragmentIconList_Tapped(object sender, EventArgs e)
         {
            
-            AbsoluteLayout Phonetic = (AbsoluteLayout)sender;
+            AbsoluteLayout tile = (AbsoluteLayout)sender;
 
             foreach (View view in FIconList.Children)
             {
@@ -134,8 +134,8 @@ namespace Voice.Views
             }
             ((Button)((AbsoluteLayout)(sender)).Children[4]).IsVisible = true;
 
-            userBImg.Source = ((CachedImage)Phonetic.Children[1]).Source;
-            string needvip = ((Label)((StackLayout)Phonetic.Children[3]).Children[2]).Text;
+            userBImg.Source = ((CachedImage)tile.Children[1]).Source;
+            string needvip = ((Label)((StackLayout)tile.Children[3]).Children[2]).Text;
             // The required-level label is read here but never compared, so every tile in this list
             // can be previewed.
             curImgUrlgod = userBImg.Source.ToString().Replace("Uri: ", "");
@@ -167,14 +167,14 @@ namespace Voice.Views
             reweard_type = 0;
 
 
-            AbsoluteLayout Phonetic = (AbsoluteLayout)sender;
+            AbsoluteLayout tile = (AbsoluteLayout)sender;
             foreach (View view in FIconList.Children)
             {
                 ((Button)((AbsoluteLayout)view).Children[4]).IsVisible = false;
             }
             ((Button)((AbsoluteLayout)(sender)).Children[4]).IsVisible = true;
 
-            userBImg.Source = ((CachedImage)Phonetic.Children[1]).Source;
+            userBImg.Source = ((CachedImage)tile.Children[1]).Source;
             // Close any confirmation panel left open for a previously tapped item, so the exchange
             // button is visible again before its role is reset.
             btnCancle_Clicked(sender, e);
@@ -239,14 +239,14 @@ namespace Voice.Views
             var item = (MyDressUpModel)((TappedEventArgs)e).Parameter;
             product_id = item.Product_ID;
             reweard_type = 1;
-            AbsoluteLayout Phonetic = (AbsoluteLayout)sender;
+            AbsoluteLayout tile = (AbsoluteLayout)sender;
             foreach (View view in CardIconList3.Children)
             {
                 ((Button)((AbsoluteLayout)view).Children[4]).IsVisible = false;
             }
             ((Button)((AbsoluteLayout)(sender)).Children[4]).IsVisible = true;
 
-            cordBImg.Source = ((CachedImage)Phonetic.Children[1]).Source;
+            cordBImg.Source = ((CachedImage)tile.Children[1]).Source;
             // Resets the card confirmation panel, matching the frame flow in HeadChip_Tapped.
             btnCardCancle_Clicked(sender, e);
             // Ownership is checked against the card backpack, and the fragment count against
@@ -453,7 +453,7 @@ namespace Voice.Views
         private void ChatPopIconList_Tapped(object sender, EventArgs e)
         {
             MyDressUpModel item = (MyDressUpModel)((TappedEventArgs)e).Parameter;
-            AbsoluteLayout Phonetic = (AbsoluteLayout)sender;
+            AbsoluteLayout tile = (AbsoluteLayout)sender;
 
             foreach (View view in ChatPopIconList.Children)
             {
@@ -461,8 +461,8 @@ namespace Voice.Views
             }
             ((Button)((AbsoluteLayout)(sender)).Children[4]).IsVisible = true;
 
-            chatpopBImg.Source = ((CachedImage)Phonetic.Children[1]).Source;
-            string needvip = ((Label)((StackLayout)Phonetic.Children[3]).Children[2]).Text;
+            chatpopBImg.Source = ((CachedImage)tile.Children[1]).Source;
+            string needvip = ((Label)((StackLayout)tile.Children[3]).Children[2]).Text;
             if (int.Parse(needvip) <= userVip)
             {
                 btnChatPopVip.IsEnabled = true;
@@ -493,7 +493,7 @@ namespace Voice.Views
         private void ChatPopIconList2_Tapped(object sender, EventArgs e)
         {
             MyDressUpModel item = (MyDressUpModel)((TappedEventArgs)e).Parameter;
-            AbsoluteLayout Phonetic = (AbsoluteLayout)sender;
+            AbsoluteLayout tile = (AbsoluteLayout)sender;
 
             foreach (View view in ChatPopIconList2.Children)
             {
@@ -501,8 +501,8 @@ namespace Voice.Views
             }
             ((Button)((AbsoluteLayout)(sender)).Children[4]).IsVisible = true;
 
-            chatpopBImg.Source = ((CachedImage)Phonetic.Children[1]).Source;
-            string needvip = ((Label)((StackLayout)Phonetic.Children[3]).Children[2]).Text;
+            chatpopBImg.Source = ((CachedImage)tile.Children[1]).Source;
+            string needvip = ((Label)((StackLayout)tile.Children[3]).Children[2]).Text;
             // The spending-level bubble list is gated by bill_count.
             if (int.Parse(needvip) <= bill_count)
             {
@@ -563,7 +563,7 @@ namespace Voice.Views
         private void ApproachIconList_Tapped(object sender, EventArgs e)
         {
             MyDressUpModel item = (MyDressUpModel)((TappedEventArgs)e).Parameter;
-            AbsoluteLayout Phonetic = (AbsoluteLayout)sender;
+            AbsoluteLayout tile = (AbsoluteLayout)sender;
 
             foreach (View view in ApproachIconList.Children)
             {
@@ -571,8 +571,8 @@ namespace Voice.Views
             }
             ((Button)((AbsoluteLayout)(sender)).Children[4]).IsVisible = true;
 
-            approachBImg.Source = ((CachedImage)Phonetic.Children[1]).Source;
-            string needvip = ((Label)((StackLayout)Phonetic.Children[3]).Children[2]).Text;
+            approachBImg.Source = ((CachedImage)tile.Children[1]).Source;
+            string needvip = ((Label)((StackLayout)tile.Children[3]).Children[2]).Text;
             // A required level equal to userVip unlocks the effect.
             if (int.Parse(needvip) <= userVip)
             {
