@@ -263,7 +263,7 @@ namespace Voice.ViewsWPF
 
             // The progress bar's width is taken straight from progress_bar. A value of 0.4 gives a
             // width of 0.4, interpreted by whatever layout flags vipNums carries.
-            double numstars = (double)(double)vipdata.progress_bar;
+            double numstars = (double)vipdata.progress_bar;
             this.spSpend.Text = vipdata.consume_total.ToString();
 
             this.spNextneed.Text = vipdata.next_level_need.ToString();
