@@ -67,7 +67,7 @@ namespace Voice.ViewsWPF
             NavigationPage.SetHasNavigationBar(this, false);
             Title = dataItem.lobby_name;
             InitializeComponent();
-            // The boss seats (LobbyPage.4) and the emoji panels' items (LobbyPage.8) are built in code;
+            // The boss seats (LobbyPage.BossSeat.cs) and the emoji panels' items (LobbyPage.Templates.cs) are built in code;
             // the keyboard's send key completes the entry, as Enter does on the desktop.
             BindableLayout.SetItemTemplate(boss, new DataTemplate(CreateBossSeatView));
             BindableLayout.SetItemTemplate(emoji_apple, CreateEmojiTemplate());
