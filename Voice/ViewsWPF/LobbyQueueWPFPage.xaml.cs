@@ -18,7 +18,7 @@ namespace Voice.ViewsWPF
         public LobbyQueueWPFPage(object bindingContext = null, int show_type = -1)
         {
             InitializeComponent();
-            // The companions' queue takes its rows from the .5 piece.
+            // The companions' queue takes its rows from LobbyQueueWPFPage.RowTemplate.cs.
             playdel.ItemTemplate = new DataTemplate(() => new ViewCell { View = (View)LoadDataTemplate() });
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             // Any other kind of binding context is ignored, and viewModel stays unset.
