@@ -3,7 +3,7 @@ using Xamarin.Forms;
 namespace Voice.ViewsWPF
 {
     /// <summary>
-    /// The named elements of the page, which MyPage.2.xaml.cs builds in code (its InitializeComponent)
+    /// The named elements of the page, which MyPage.Layout.cs builds in code (its InitializeComponent)
     /// and the code-behind uses; the first commit has no XAML to declare them.
     /// </summary>
     public partial class MyPage : ContentPage
