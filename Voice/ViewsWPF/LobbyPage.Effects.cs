@@ -470,8 +470,7 @@ namespace Voice.ViewsWPF
                                             WindowsParameter.IsWinLeft = true;
                                             WindowsParameter.WinFlags = WinFlagsEnum.LobbyPage;
 
-                                            IWPF interface1 = DependencyService.Get<IWPF>();
-                                            interface1.OpenWindows(new LobbyPage(new_lobby), 1002, 682, 0, 1, 0, -1, -1, false, "-1", true, false, false);
+                                            DependencyService.Get<IWPF>().OpenWindows(new LobbyPage(new_lobby), 1002, 682, 0, 1, 0, -1, -1, false, "-1", true, false, false);
                                         });
 
                                     });
@@ -488,8 +487,7 @@ namespace Voice.ViewsWPF
 
                                         WindowsParameter.IsWinLeft = true;
                                         WindowsParameter.WinFlags = WinFlagsEnum.LobbyPage;
-                                        IWPF interface1 = DependencyService.Get<IWPF>();
-                                        interface1.OpenWindows(new LobbyPage(new_lobby), 1002, 682, 0, 1, 0, -1, -1, false, "-1", true, false, false);
+                                        DependencyService.Get<IWPF>().OpenWindows(new LobbyPage(new_lobby), 1002, 682, 0, 1, 0, -1, -1, false, "-1", true, false, false);
 
                                     });
                                 }
@@ -520,8 +518,7 @@ namespace Voice.ViewsWPF
                             WindowsParameter.IsWinLeft = true;
                             WindowsParameter.WinFlags = WinFlagsEnum.LobbyPage;
 
-                            IWPF interface1 = DependencyService.Get<IWPF>();
-                            interface1.OpenWindows(new LobbyPage(new_lobby), 1002, 682, 0, 1, 0, -1, -1, false, "-1", true, false, false);
+                            DependencyService.Get<IWPF>().OpenWindows(new LobbyPage(new_lobby), 1002, 682, 0, 1, 0, -1, -1, false, "-1", true, false, false);
                         });
 
                     });
@@ -537,8 +534,7 @@ namespace Voice.ViewsWPF
 
                     WindowsParameter.IsWinLeft = true;
                     WindowsParameter.WinFlags = WinFlagsEnum.LobbyPage;
-                    IWPF interface1 = DependencyService.Get<IWPF>();
-                    interface1.OpenWindows(new LobbyPage(new_lobby), 1002, 682, 0, 1, 0, -1, -1, false, "-1", true, false, false);
+                    DependencyService.Get<IWPF>().OpenWindows(new LobbyPage(new_lobby), 1002, 682, 0, 1, 0, -1, -1, false, "-1", true, false, false);
 
                 });
 
@@ -877,8 +873,7 @@ namespace Voice.ViewsWPF
 
         private void PK_Tapped(object sender, EventArgs e)
         {
-            IWPF interface1 = DependencyService.Get<IWPF>();
-            interface1.OpenWindows(new LobbyPKListPage(), 422, 682, 0, 3, 0, -1, -1,false,"-1",true, false, false);
+            DependencyService.Get<IWPF>().OpenWindows(new LobbyPKListPage(), 422, 682, 0, 3, 0, -1, -1,false,"-1",true, false, false);
         }
     }
 }
