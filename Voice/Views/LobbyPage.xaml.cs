@@ -462,7 +462,7 @@ namespace Voice.Views
                 foreach (View obj in play.Children)
                 {
                     StackLayout tempStack = (StackLayout)obj;
-                    if (tempStack.TabIndex >= 1000 && ((Image)(((Grid)((AbsoluteLayout)(((StackLayout)tempStack).Children[0])).Children[1]).Children[0])).IsVisible)
+                    if (tempStack.TabIndex >= 1000 && ((Image)(((Grid)((AbsoluteLayout)(tempStack.Children[0])).Children[1]).Children[0])).IsVisible)
                     {
                         tempStack.Opacity = 0.4;
                     }

@@ -21,7 +21,7 @@ namespace Voice.ViewsWPF
             NavigationPage.SetHasNavigationBar(this, false);
             BackgroundColor = headerColor;
             IconImageSource = "Mytab1.png";
-            Title = (string)((IMarkupExtension)new TranslateExtension { Text = "MyTab" }).ProvideValue(null);
+            Title = (string)new TranslateExtension { Text = "MyTab" }.ProvideValue(null);
             ToolbarItems.Add(new ToolbarItem { IconImageSource = "InterestIcon2.png" });
 
             void AddTap(View view, EventHandler handler)
