@@ -7,7 +7,7 @@ namespace Voice.Views
     public partial class LobbyTopPage : ContentPage
     {
 		
-        private sealed partial class px
+        private sealed partial class ContributionItemTemplate
         {
             /// <summary>
             /// Builds the ranking row; all bindings resolve against the item's index, avatar_url,
