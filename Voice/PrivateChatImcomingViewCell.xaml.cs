@@ -107,7 +107,7 @@ namespace Voice
 
                 // Deletion happens only on Android and iOS; on other platforms the command returns
                 // without touching storage or the list.
-                bool IsDelete = new SqlDB().DeletePrivateChatMessage((Message)messageModel.MessageData);
+                bool IsDelete = new SqlDB().DeletePrivateChatMessage(messageModel.MessageData);
 
                 if (IsDelete)
                 {

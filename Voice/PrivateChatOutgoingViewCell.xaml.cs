@@ -111,9 +111,9 @@ namespace Voice
             {
                 // Assumes the cell sits exactly four parents below its ChatPage. If the list is
                 // moved or wrapped differently, this cast throws.
-                var Page = (ChatPage)((Element)this.Parent).Parent.Parent.Parent;
+                var Page = (ChatPage)this.Parent.Parent.Parent.Parent;
                 SqlDB TalkDB = new SqlDB();
-                var DB = TalkDB.DeletePrivateChatMessage((Message)SMsg.MessageData);
+                var DB = TalkDB.DeletePrivateChatMessage(SMsg.MessageData);
                 // The row leaves the on-screen list only after the store delete reports success,
                 // so the list and the store stay in step.
                 if (DB)

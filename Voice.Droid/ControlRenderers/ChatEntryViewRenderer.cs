@@ -49,7 +49,7 @@ namespace Voice.Droid.ControlRenderers
                     {
                         // A placeholder of exactly "." is used as a marker to focus the field as
                         // soon as it is created.
-                        if (((InputView)e.NewElement).Placeholder != null && ((InputView)e.NewElement).Placeholder.Equals("."))
+                        if (e.NewElement.Placeholder != null && e.NewElement.Placeholder.Equals("."))
                         {
                             nativeControl.FindFocus();
                             nativeControl.RequestFocus();

@@ -758,7 +758,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
         public bool IsThereAnAppToTakePictures()
         {
             Intent intent = new Intent(Android.Provider.MediaStore.ActionImageCapture);
-            global::System.Collections.Generic.IList<Android.Content.PM.ResolveInfo> availableActivities = ((Context)CrossCurrentActivity.Current.Activity).PackageManager.QueryIntentActivities(intent, Android.Content.PM.PackageInfoFlags.MatchDefaultOnly);
+            global::System.Collections.Generic.IList<Android.Content.PM.ResolveInfo> availableActivities = CrossCurrentActivity.Current.Activity.PackageManager.QueryIntentActivities(intent, Android.Content.PM.PackageInfoFlags.MatchDefaultOnly);
             return availableActivities != null && availableActivities.Count > 0;
         }
     }

@@ -276,7 +276,7 @@ namespace Voice.ViewModels
                 // listeners see the fresh data.
                 if (IsFirst)
                 {
-                    MessagingCenter.Send(new UserInfoViewCell() as UserInfoViewCell, "send_successs");
+                    MessagingCenter.Send(new UserInfoViewCell(), "send_successs");
                 }
 
             }

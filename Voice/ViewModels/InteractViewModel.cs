@@ -226,7 +226,7 @@ namespace Voice.ViewModels
                     {
                         // The message is shown and fed back only when the insert succeeds. A
                         // message that is already stored is not added twice.
-                        if (sqlDB.InsertSystemTypeLatestMessage((Voice.Models.Message)Message))
+                        if (sqlDB.InsertSystemTypeLatestMessage(Message))
                         {
                             IList<Voice.Models.Message> List = new List<Voice.Models.Message>();
                             List.Add(Message);

@@ -555,7 +555,7 @@ namespace Voice.ViewModels
                 {
                     // A room id of 0 tells ROB_SYSTEM_ORDER subscribers that the queue request
                     // returned no room. An exception sends nothing.
-                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER", (int)RoomData.room_id);
+                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER", RoomData.room_id);
                 }
                 else
                     MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER", 0);
@@ -579,7 +579,7 @@ namespace Voice.ViewModels
                 var RoomData = await RoomService.InRoomQueueAsync(room_id, true);
                 if (RoomData != null)
                 {
-                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_ORDER", (int)RoomData.room_id);
+                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_ORDER", RoomData.room_id);
                 }
                 else
                     MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_ORDER", 0);
