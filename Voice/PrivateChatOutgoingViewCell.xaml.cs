@@ -111,14 +111,14 @@ namespace Voice
             {
                 // Assumes the cell sits exactly four parents below its ChatPage. If the list is
                 // moved or wrapped differently, this cast throws.
-                var Page = (ChatPage)this.Parent.Parent.Parent.Parent;
+                var chatPage = (ChatPage)this.Parent.Parent.Parent.Parent;
                 SqlDB TalkDB = new SqlDB();
-                var DB = TalkDB.DeletePrivateChatMessage(SMsg.MessageData);
+                var IsDelete = TalkDB.DeletePrivateChatMessage(SMsg.MessageData);
                 // The row leaves the on-screen list only after the store delete reports success,
                 // so the list and the store stay in step.
-                if (DB)
+                if (IsDelete)
                 {
-                    Page.ViewModel.ChatListViewSource.Remove(SMsg);
+                    chatPage.ViewModel.ChatListViewSource.Remove(SMsg);
                 }
             }
         }

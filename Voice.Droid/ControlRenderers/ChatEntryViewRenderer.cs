@@ -58,7 +58,7 @@ namespace Voice.Droid.ControlRenderers
 
                     Control.SetTextCursorDrawable(Resource.Drawable.PlaceholderEditText_CursorColor);
                 }
-                catch (Exception eee)
+                catch (Exception ex)
                 {
                 }
 

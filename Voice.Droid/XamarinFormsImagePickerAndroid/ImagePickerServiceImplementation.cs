@@ -361,7 +361,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
     /// </summary>
     public class ImagePickerServiceActivity : Android.App.Activity
     {
-        public System.Action ceshi;
+        public System.Action BeforeResult;
         /// <summary>
         /// This is static so the static SetResult knows which source the latest request used.
         /// </summary>
@@ -716,13 +716,13 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
         }
 
         /// <summary>
-        /// ceshi is called before the result is checked, so it must be assigned before any result
-        /// arrives.
+        /// BeforeResult is called before the result is checked, so it must be assigned before any
+        /// result arrives.
         /// </summary>
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            ceshi();
+            BeforeResult();
             if (resultCode == Result.Ok)
             {
                 if (data != null)

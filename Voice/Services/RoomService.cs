@@ -432,15 +432,15 @@ namespace Voice.Services
         public async Task<string> SendGift(string to_users, int product_id, int product_count, int room_id, long fromdynamic = 0, bool forceRefresh = false)
         {
             var items = new BaseString();
-            var ddd = "";
+            var result = "";
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync(string.Format("bill/sendgift/to_users/{0}/product_id/{1}/product_count/{2}/room_id/{3}/dynamic_id/{4}", to_users, product_id, product_count, room_id, fromdynamic));
                 items = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
             if (items.code == 1)
-                ddd = items.data;
-            return ddd;
+                result = items.data;
+            return result;
         }
         /// <summary>
         /// 发起大神推荐

@@ -641,9 +641,9 @@ namespace Voice.Services
 			if (datas.code == 1)
 			{
 				SqlDB db = new SqlDB();
-				var dbb = db.GetUserInfo();
-				dbb.nick_name = nickname;
-				sqldb.SetUserInfoDB(dbb);
+				var user = db.GetUserInfo();
+				user.nick_name = nickname;
+				sqldb.SetUserInfoDB(user);
 
 				MessagingCenter.Send<UserService, string>(this, "setuserinfo_information", "success");
 				return true;
@@ -1313,14 +1313,14 @@ namespace Voice.Services
 			{
 
 				SqlDB db = new SqlDB();
-				var dbb = db.GetUserInfo();
-				dbb.nick_name = nickname;
-				db.SetUserInfoDB(dbb);
+				var user = db.GetUserInfo();
+				user.nick_name = nickname;
+				db.SetUserInfoDB(user);
 				db.InsertOrUpdateUserNameAvatar(new UserNameAvatar()
 				{
-					avatar = dbb.avatar_url,
-					id = dbb.user_id,
-					name = dbb.nick_name
+					avatar = user.avatar_url,
+					id = user.user_id,
+					name = user.nick_name
 				});
 				MessagingCenter.Send<UserService, string>(this, "setresult_nick", "success");
 				return true;

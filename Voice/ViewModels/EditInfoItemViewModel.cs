@@ -446,12 +446,12 @@ namespace Voice.ViewModels
                 MessagingCenter.Send(new EditInfoPage(), "AddImage", file.Path);
                 img_path = file.Path;
                 Random rd = new Random();
-                string wh = Path.GetExtension(file.Path) ?? string.Empty;
+                string extension = Path.GetExtension(file.Path) ?? string.Empty;
                 // The key is "yyyyMM/" plus the UTC file time in 100-ns ticks, a non-negative
                 // random int, and the extension with its dot. For "a.jpg" the key ends ".jpg";
                 // with no extension, nothing is appended. DateTime.Now is read twice, so the
                 // folder and ticks come from separate reads.
-                await Upload.PutFile(DateTime.Now.ToString("yyyyMM") +"/"+ DateTime.Now.ToFileTimeUtc().ToString() + rd.Next().ToString() + wh, file.Path);
+                await Upload.PutFile(DateTime.Now.ToString("yyyyMM") +"/"+ DateTime.Now.ToFileTimeUtc().ToString() + rd.Next().ToString() + extension, file.Path);
 
                 // Runs only after PutFile completes. If the upload throws, nothing here catches it
                 // and the avatar save is skipped. The save posts img_path, the local file path,

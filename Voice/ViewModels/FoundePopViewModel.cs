@@ -272,9 +272,9 @@ namespace Voice.ViewModels
             {
                 // The service toggles the like; a negative result means the like was removed, zero
                 // or above means it was added.
-                var bb = await DataStore.SaveDynamicPraiseBoolAsync(dynamic_id, true);
+                var praiseResult = await DataStore.SaveDynamicPraiseBoolAsync(dynamic_id, true);
 
-                if(bb < 0)
+                if(praiseResult < 0)
                 {
                     MessagingCenter.Send(new FoundVideoPage(), "praiseres", "delsuccess");
                 }
