@@ -26,8 +26,7 @@ namespace Voice.Droid.Helper
             int WidthPixels = resources.DisplayMetrics.WidthPixels;
             int heightPixels = resources.DisplayMetrics.HeightPixels;
             float density = resources.DisplayMetrics.Density;
-            int screenDensity = (int)(WidthPixels / density);
-            return screenDensity;
+            return (int)(WidthPixels / density);
         }
         public static int GetAndroidHeightPixels()
         {

@@ -252,8 +252,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
             {
                 string state = Android.OS.Environment.ExternalStorageState;
                 Java.Text.SimpleDateFormat dateFormat = new Java.Text.SimpleDateFormat("yyyyMMdd_HHmmss", Java.Util.Locale.China);
-                long currentTimeMillis = System.DateTime.Now.ToFileTime();
-                string str = dateFormat.Format(new Java.Util.Date(currentTimeMillis));
+                string str = dateFormat.Format(new Java.Util.Date(System.DateTime.Now.ToFileTime()));
                 string externalCacheStr;
                 // The storage root is used when external storage is mounted, and the app's
                 // external cache directory otherwise.

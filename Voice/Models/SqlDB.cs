@@ -1024,8 +1024,7 @@ namespace Voice.Models
                 lock (objLock)
                 {
                     var PrivateDB = new UserSystemMessageDB(Message);
-                    bool bSuccess = sqliteConn.Execute("delete from UserPrivateChatDB where msg_type=? and create_time=? and user_id=? and to_user_id=? and content=?", PrivateDB.msg_type, PrivateDB.create_time, PrivateDB.user_id, PrivateDB.to_user_id, PrivateDB.content) > 0;
-                    return bSuccess;
+                    return sqliteConn.Execute("delete from UserPrivateChatDB where msg_type=? and create_time=? and user_id=? and to_user_id=? and content=?", PrivateDB.msg_type, PrivateDB.create_time, PrivateDB.user_id, PrivateDB.to_user_id, PrivateDB.content) > 0;
                 }
             }
             return false;
@@ -1364,8 +1363,7 @@ namespace Voice.Models
                 lock (objLock)
                 {
                     var SysMsg = new UserSystemMessageDB(Message);
-                    bool bSuccess = sqliteConn.Execute("delete from UserSystemMessageDB where msg_type=? and create_time=? and user_id=? and to_user_id=? and content=?", SysMsg.msg_type, SysMsg.create_time, SysMsg.user_id, SysMsg.to_user_id, SysMsg.content) > 0;
-                    return bSuccess;
+                    return sqliteConn.Execute("delete from UserSystemMessageDB where msg_type=? and create_time=? and user_id=? and to_user_id=? and content=?", SysMsg.msg_type, SysMsg.create_time, SysMsg.user_id, SysMsg.to_user_id, SysMsg.content) > 0;
                 }
             }
             return false;
@@ -1592,8 +1590,7 @@ namespace Voice.Models
                 lock (objLock)
                 {
                     var SysMsg = new UserSystemMessageDB(Data);
-                    bool bSuccess = sqliteConn.Execute("update UserSystemMessageDB set execute = ?, execute_result = ? where user_id = ? and to_user_id = ? and msg_type = ? and create_time = ? and content = ?", Data.Execute, Data.Execute_result ?? "", SysMsg.user_id, SysMsg.to_user_id, SysMsg.msg_type, SysMsg.create_time, SysMsg.content) > 0;
-                    return bSuccess;
+                    return sqliteConn.Execute("update UserSystemMessageDB set execute = ?, execute_result = ? where user_id = ? and to_user_id = ? and msg_type = ? and create_time = ? and content = ?", Data.Execute, Data.Execute_result ?? "", SysMsg.user_id, SysMsg.to_user_id, SysMsg.msg_type, SysMsg.create_time, SysMsg.content) > 0;
                 }
             }
             return false;
@@ -1726,8 +1723,7 @@ namespace Voice.Models
                 {
                     sqliteConn.CreateTable<DynamicDB>();
                 }
-                var list = sqliteConn.Table<DynamicDB>().OrderByDescending(item => item.create_time).Take(pagesize).ToList();
-                return list;
+                return sqliteConn.Table<DynamicDB>().OrderByDescending(item => item.create_time).Take(pagesize).ToList();
             }
         }
 

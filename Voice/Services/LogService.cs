@@ -88,8 +88,7 @@ namespace Voice.Services
 
 				var content = await response.Content.ReadAsStringAsync();
 
-				var json = content;
-				cs = await Task.Run(() => JsonConvert.DeserializeObject<Base>(json));
+				cs = await Task.Run(() => JsonConvert.DeserializeObject<Base>(content));
 				
 			}
 			if (cs.code == 1)

@@ -725,8 +725,7 @@ namespace Voice.Services
 
                 try
                 {
-                    var _RawMessage = XG_PUSH_TEXT_MESSAGE;
-                    var _MsgTypeMessage = _RawMessage + ":" + messageData.Msg_type;
+                    var _MsgTypeMessage = XG_PUSH_TEXT_MESSAGE + ":" + messageData.Msg_type;
                     Console.WriteLine(string.Format("----------------------XGMessageReceiver-----------------send--------->>>{0} ; {1}; {2}",
                         messageData.Create_time,
                         messageData.Content.TotalMilliseconds,

@@ -67,8 +67,7 @@ namespace Voice.Services
                 //剪切板处理
                 if (!string.IsNullOrEmpty(arg) && string.IsNullOrEmpty(Settings.OpenPageID))
                 {
-                    string l_share_command = arg;
-                    var clipPage = await new UserService().GetDynamicShareBackContentByCommand(l_share_command, true);
+                    var clipPage = await new UserService().GetDynamicShareBackContentByCommand(arg, true);
                     if (clipPage == null)
                     {
                         return;

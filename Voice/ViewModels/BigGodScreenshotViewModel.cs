@@ -265,8 +265,7 @@ namespace Voice.ViewModels
                 }
                 else
                 {
-                    ImageSource bb = await ImagePickerService();
-                    MessagingCenter.Send(this, "AddImageF", bb);
+                    MessagingCenter.Send(this, "AddImageF", await ImagePickerService());
                 }
 
             }

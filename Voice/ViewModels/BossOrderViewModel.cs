@@ -1246,8 +1246,7 @@ namespace Voice.ViewModels
             {
             if (message != null)
                 {
-                var NewMessage = new OrderChatMessageViewModel(MyRoomQueueData.user_id) { MessageData = (MessageData)message };
-                return NewMessage;
+                return new OrderChatMessageViewModel(MyRoomQueueData.user_id) { MessageData = (MessageData)message };
                 }
             return null;
             }

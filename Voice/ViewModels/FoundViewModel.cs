@@ -163,8 +163,7 @@ namespace Voice.ViewModels
             });
             // OnlineAsync is not awaited, so the constructor returns before the server call
             // completes.
-            var tmp = new BaseService();
-            tmp.OnlineAsync();//服务器登记自己在线;
+            new BaseService().OnlineAsync();//服务器登记自己在线;
         }
 
 
