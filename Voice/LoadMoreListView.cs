@@ -105,7 +105,7 @@ namespace Voice
 			};
 
 			// On WPF the footer container is 1 unit high instead of 50.
-			if (Device.RuntimePlatform == "WPF")
+			if (Device.RuntimePlatform == Device.WPF)
 			{
 				layout = new StackLayout
 				{

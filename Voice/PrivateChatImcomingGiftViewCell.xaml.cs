@@ -23,7 +23,7 @@ namespace Voice
             InitializeComponent();
 
             // The delete context action is added only when running on WPF.
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 MenuItem Delete = new MenuItem { Text = "删除", Command = this.MenuItemToChatDeleteCommand };
                 Delete.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));

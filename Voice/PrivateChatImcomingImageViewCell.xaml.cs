@@ -16,7 +16,7 @@ namespace Voice
         {
             InitializeComponent();
             // Only the WPF desktop build gets the delete context action.
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 MenuItem mi4 = new MenuItem()
                 {

@@ -19,7 +19,7 @@ namespace Voice
             InitializeComponent();
 
             // Only WPF gets the right-click delete menu; other platforms add no context actions.
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 //右键菜单
                 var menu = new MenuItem() { Text = "删除", Command = this.MenuItemToChatDeleteCommand };

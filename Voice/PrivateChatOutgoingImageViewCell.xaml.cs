@@ -14,7 +14,7 @@ namespace Voice
         {
             InitializeComponent();
             // The delete entry is added only when the runtime platform is "WPF".
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 var MenuItemToChatDelete = new MenuItem()
                 {

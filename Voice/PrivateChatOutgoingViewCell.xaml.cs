@@ -107,7 +107,7 @@ namespace Voice
             }
             // Deletion runs only on Android and iOS. On any other platform the command does
             // nothing.
-            if (Device.RuntimePlatform == "Android"|| Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.Android|| Device.RuntimePlatform == Device.iOS)
             {
                 // Assumes the cell sits exactly four parents below its ChatPage. If the list is
                 // moved or wrapped differently, this cast throws.

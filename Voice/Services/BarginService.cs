@@ -59,7 +59,7 @@ namespace Voice.Services
             bool result = false;
             // On WPF, Essentials connectivity is not used and reachability is checked through the
             // client instead.
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 result = Helper.CheckNetWorkStatus(client);
             }

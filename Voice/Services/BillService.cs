@@ -63,7 +63,7 @@ namespace Voice.Services
 
             // On WPF the check goes through the helper using this client; on other platforms it
             // relies on Xamarin.Essentials reporting full internet access.
-            if(Device.RuntimePlatform == "WPF")
+            if(Device.RuntimePlatform == Device.WPF)
             {
                 isConnected = Helper.CheckNetWorkStatus(client);
             }

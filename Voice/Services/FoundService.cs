@@ -65,7 +65,7 @@ namespace Voice.Services
             bool isnetwork = false;
             // On WPF the check goes through the helper with this client. Other platforms use the
             // Xamarin.Essentials connectivity state.
-            if(Device.RuntimePlatform == "WPF")
+            if(Device.RuntimePlatform == Device.WPF)
             {
                 isnetwork = Helper.CheckNetWorkStatus(client);
             } else

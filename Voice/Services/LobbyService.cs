@@ -59,7 +59,7 @@ namespace Voice.Services
             var is_Connected = false;
             // On WPF, where Xamarin.Essentials connectivity is not used, a helper probes with this
             // client instead.
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                is_Connected = Voice.Helpers.Helper.CheckNetWorkStatus(client);
             }

@@ -53,7 +53,7 @@ namespace Voice.Services
         public bool IsConnectedNetwork()
         {
             var is_Connected = false;
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 is_Connected = Voice.Helpers.Helper.CheckNetWorkStatus(client);
             }

@@ -61,7 +61,7 @@ namespace Voice.Services
             bool bConnected = false;
             // The WPF platform is always treated as connected because Connectivity is not queried
             // there.
-            if (Xamarin.Forms.Device.RuntimePlatform == "WPF")
+            if (Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.WPF)
             {
                 bConnected = true;
             }

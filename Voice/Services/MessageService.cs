@@ -93,7 +93,7 @@ namespace Voice.Services
             bool isOnline = false;
             // WPF checks reachability through the HTTP client. Other platforms use the
             // Xamarin.Essentials connectivity state and count only full internet access as online.
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 isOnline = Helper.CheckNetWorkStatus(client);
             }

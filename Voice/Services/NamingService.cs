@@ -59,7 +59,7 @@ namespace Voice.Services
 			bool Connect = false;
 			// On WPF the reachability check goes through the HTTP client itself; on other
 			// platforms it only asks the OS whether internet access is reported.
-			if (Device.RuntimePlatform == "WPF")
+			if (Device.RuntimePlatform == Device.WPF)
 			{
 				Connect = Helper.CheckNetWorkStatus(client);
 			}

@@ -50,7 +50,7 @@ namespace Voice.Services
             bool isnetwork = false;
             // On WPF, connectivity is probed through the client itself. Other platforms ask
             // Xamarin.Essentials and count only full Internet access.
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 isnetwork = Helper.CheckNetWorkStatus(client);
             }

@@ -44,7 +44,7 @@ namespace Voice.Services
         public bool IsConnectedNetwork()
         {
             bool isnetwork = false;
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 isnetwork = Helper.CheckNetWorkStatus(client);
             }

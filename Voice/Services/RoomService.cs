@@ -69,7 +69,7 @@ namespace Voice.Services
         public bool IsConnectedNetwork()
         {
             bool isconnected = false;
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 isconnected = Helper.CheckNetWorkStatus(client);
             }

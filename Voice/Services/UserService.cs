@@ -222,7 +222,7 @@ namespace Voice.Services
 		public bool IsConnectedNetwork()
 		{
 			var IsConnected = false;
-			if (Device.RuntimePlatform == "WPF")
+			if (Device.RuntimePlatform == Device.WPF)
 			{
 				IsConnected = Helper.CheckNetWorkStatus(client);
 			}

@@ -462,7 +462,7 @@ namespace Voice.ViewModels
             {
                 await Application.Current.MainPage.DisplayAlert("没有权限", "没有权限访问照片库", "OK");
                 // Only iOS is sent to the settings screen. Other platforms just show the alert.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     CrossPermissions.Current.OpenAppSettings(); //IOS平台可以跳转到权限设置界面
                 }
@@ -509,7 +509,7 @@ namespace Voice.ViewModels
             {
                 await Application.Current.MainPage.DisplayAlert("没有权限", "没有权限访问摄像头或进行文件存储", "OK");
 
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     CrossPermissions.Current.OpenAppSettings();
                 }

@@ -304,7 +304,7 @@ namespace Voice.ViewModels
             {
                 await Application.Current.MainPage.DisplayAlert("没有权限", "没有权限访问照片库", "OK");
                 // Only iOS is sent to the settings screen after a denial.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     CrossPermissions.Current.OpenAppSettings();
                 }
@@ -383,7 +383,7 @@ namespace Voice.ViewModels
             {
 
                 await Application.Current.MainPage.DisplayAlert("没有权限", "没有权限访问摄像头或进行文件存储", "OK");
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     CrossPermissions.Current.OpenAppSettings();
                 }

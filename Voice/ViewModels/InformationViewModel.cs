@@ -191,7 +191,7 @@ namespace Voice.ViewModels
             {
                 await Application.Current.MainPage.DisplayAlert("没有权限", "没有权限访问照片库", "OK");
                 // Only iOS is sent to the app settings screen after a refusal.
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     CrossPermissions.Current.OpenAppSettings();
                 }
@@ -257,7 +257,7 @@ namespace Voice.ViewModels
             else
             {
                 await Application.Current.MainPage.DisplayAlert("没有权限", "没有权限访问摄像头或进行文件存储", "OK");
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     CrossPermissions.Current.OpenAppSettings();
                 }

@@ -337,7 +337,7 @@ namespace Voice.ViewModels
                         
                         
 
-                    if (Device.RuntimePlatform == "Android" || Device.RuntimePlatform == "iOS")
+                    if (Device.RuntimePlatform == Device.Android || Device.RuntimePlatform == Device.iOS)
                     {
                         PageIndexRecommend++;
                     }
