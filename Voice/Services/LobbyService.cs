@@ -75,7 +75,7 @@ namespace Voice.Services
         public async Task<LobbyData> InitLobbyQueueAsync(int lobby_id,int room_type=0)
         {
             LobbyData items = new LobbyData();
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             // Unlike most calls here, this one has no forceRefresh gate and runs whenever the
             // network check passes.
             if (IsConnected)
@@ -84,17 +84,17 @@ namespace Voice.Services
 
                 // Parsing runs on the thread pool to keep large JSON bodies off the calling
                 // thread.
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }         
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                items = cs.data;
+                items = datas.data;
 
             }
             // A code of -1 returns null instead of an empty object, so callers can tell this case
             // apart from a plain failure, which returns an empty LobbyData.
-            if (cs.code == -1)//有CS了变成客户
+            if (datas.code == -1)//有CS了变成客户
             {
                items = null;
 
@@ -104,19 +104,19 @@ namespace Voice.Services
         public async Task<LobbyData> GetLobbyAsync(int lobby_id,bool forceRefresh = false)
         {
             LobbyData items = new LobbyData();
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             // Data is fetched only when forceRefresh is true; a call with the default false always
             // returns an empty LobbyData without touching the network.
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/getlobby/lobby_id/{lobby_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                items = cs.data;
+                items = datas.data;
 
             }
             return items;
@@ -126,20 +126,20 @@ namespace Voice.Services
         //得到游戏队列
         public async Task<LobbyQueue> GetLobbyQueueListAsync(int lobby_id, bool forceRefresh = false,int pageIndex=0,int pageSize=10)
         {
-            LobbyQueue cs = new LobbyQueue();
+            LobbyQueue datas = new LobbyQueue();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/getlobbyqueuelist/lobby_id/{lobby_id}/pageindex/{pageIndex}/pagesize/{pageSize}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
             }
 
             // Every result other than code 1, including no network or forceRefresh false, returns
             // null rather than an empty queue.
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
                 
-                return cs;
+                return datas;
 
             }
             return null;
@@ -150,17 +150,17 @@ namespace Voice.Services
         public async Task<LobbyData> SelectedAsync(int lobby_id,int user_id, bool forceRefresh = false)
         {
             LobbyData items = new LobbyData();
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/selected/lobby_id/{lobby_id}/user_id/{user_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                items = cs.data;
+                items = datas.data;
 
             }
             return items;
@@ -171,7 +171,7 @@ namespace Voice.Services
         public async Task<bool> LeaveLobbyQueueAsync(int lobby_id,int user_id=0,int is_kick=0,int room_type=0)
         {
             LobbyData items = new LobbyData();
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
 
             if (IsConnected)
             {
@@ -186,11 +186,11 @@ namespace Voice.Services
                 {
                     json = await client.GetStringAsync($"lobby/leavelobby/lobby_id/{lobby_id}");
                 }
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
             
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
                 return true;
 
@@ -203,15 +203,15 @@ namespace Voice.Services
         //客服上麦
         public async Task<bool> GodInSeatAsync(int lobby_id, int user_id, bool forceRefresh = false)
         {
-            BaseString cs = new BaseString();
+            BaseString datas = new BaseString();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/inseatgod/lobby_id/{lobby_id}/user_id/{user_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {              
                 return true;
 
@@ -222,15 +222,15 @@ namespace Voice.Services
         //老板上麦
         public async Task<bool> BossInSeatAsync(int lobby_id, int user_id, bool forceRefresh = false)
         {
-            BaseString cs = new BaseString();
+            BaseString datas = new BaseString();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/inseatboss/lobby_id/{lobby_id}/user_id/{user_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {              
                 return true;
 
@@ -244,17 +244,17 @@ namespace Voice.Services
         public async Task<LobbyData> CSInLobbyAsync(int lobby_id, bool forceRefresh = false)
         {
             LobbyData items = new LobbyData();
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/inlobbycs/lobby_id/{lobby_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                items = cs.data;
+                items = datas.data;
 
             }
             return items;
@@ -263,18 +263,18 @@ namespace Voice.Services
         //老板上麦快捷键
         public async Task<LobbyQueue> BossInLobbyAsync(int lobby_id, bool forceRefresh = false)
         {
-            LobbyQueue cs = new LobbyQueue();
+            LobbyQueue datas = new LobbyQueue();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/bossinlobbyqueue/lobby_id/{lobby_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
             }
 
             // Anything other than code 1 returns null.
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                return cs;
+                return datas;
 
             }
             return null;
@@ -283,18 +283,18 @@ namespace Voice.Services
         //客服上麦快捷键
         public async Task<LobbyQueue> GodInLobbyAsync(int lobby_id, bool forceRefresh = false)
         {
-            LobbyQueue cs = new LobbyQueue();
+            LobbyQueue datas = new LobbyQueue();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/godinlobbyqueue/lobby_id/{lobby_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
             }
 
             // Anything other than code 1 returns null.
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                return cs;
+                return datas;
 
             }
             return null;
@@ -304,15 +304,15 @@ namespace Voice.Services
         //设置本人音频静音
         public async Task<bool> SetAudioMuteAsync(int lobby_id,int user_id,int user_type,int mute, bool forceRefresh = false)
         {
-            BaseString cs = new BaseString();
+            BaseString datas = new BaseString();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/setaudiomute/lobby_id/{lobby_id}/user_id/{user_id}/user_type/{user_type}/mute/{mute}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {              
                 return true;
 
@@ -323,7 +323,7 @@ namespace Voice.Services
         //设置本人公聊禁用
         public async Task<bool> SetChatEnableAsync(int lobby_id, int chat_enable, bool forceRefresh = false)
         {
-            BaseString cs = new BaseString();
+            BaseString datas = new BaseString();
             if (forceRefresh && IsConnected)
             {
                 string json = "";
@@ -335,10 +335,10 @@ namespace Voice.Services
                 // When lobby_id is 0 or less no request is made and json stays empty;
                 // deserializing an empty string gives null, which the null-conditional check below
                 // turns into false.
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
 
-            if (cs?.code == 1)
+            if (datas?.code == 1)
             {
                 return true;
 
@@ -350,17 +350,17 @@ namespace Voice.Services
         //发给CS订单
         public async Task<bool> SendOrderAsync(int lobby_id, int hb_id, string hpd_ids,int price_min, int price_max, int sex, string friends,string desc, bool forceRefresh = false)
         {
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             if (forceRefresh && IsConnected)
             {
                 // hpd_ids and friends are placed into the path without escaping, so a slash
                 // or other reserved character in them changes the route the server sees.
                 var json = await client.GetStringAsync($"lobby/sendorder/lobby_id/{lobby_id}/hb_id/{hb_id}/hpd_ids/{hpd_ids}/price_min/{price_min}/price_max/{price_max}/sex/{sex}/friends/{friends}/desc/{Uri.EscapeDataString(desc ?? "")}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
                 return true;
 
@@ -372,7 +372,7 @@ namespace Voice.Services
         //系统CS订单列表
         public async Task<LobbyData> SendSystemOrderAsync(int lobby_id, string hb_id, string hpd_ids,int price_min, int price_max, int sex,string refresh, string desc, bool forceRefresh = false)
         {
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             LobbyData cs_data;
             if (forceRefresh && IsConnected)
             {
@@ -380,12 +380,12 @@ namespace Voice.Services
                 // string arguments go into the path without escaping.
                 var json = await client.GetStringAsync($"lobby/systemorder/hb_id/{hb_id}/hpd_ids/{hpd_ids}/price_min/{price_min}/price_max/{price_max}/sex/{sex}/desc/{Uri.EscapeDataString(desc ?? "")}/refresh/{refresh}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
             cs_data = new LobbyData();
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                cs_data = cs.data;
+                cs_data = datas.data;
             }
             return cs_data;
 
@@ -393,23 +393,23 @@ namespace Voice.Services
         //cs发送普通malou大厅
         public async Task<LobbyData> GetSystemLobbyAsync( bool forceRefresh = false)
         {
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             LobbyData cs_data;
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/systemorder");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
             cs_data = new LobbyData();
-            if (cs.code == 1)//有cs在队列了不走这里走queue
+            if (datas.code == 1)//有cs在队列了不走这里走queue
             {
                 // A code of 1 returns the lobby data. A code of 0 also posts
                 // CSINQUEUE_NO_CREATELOBBY so subscribers can show their prompt, and an empty
                 // LobbyData is still returned.
-                cs_data = cs.data;
+                cs_data = datas.data;
             }
-            if (cs.code == 0)//没有cs在队列了有第二个cs提示
+            if (datas.code == 0)//没有cs在队列了有第二个cs提示
             {
                 MessagingCenter.Send(this, "CSINQUEUE_NO_CREATELOBBY");
             }
@@ -421,17 +421,17 @@ namespace Voice.Services
         public async Task<LobbyData> GetSystemLobbyQueueAsync( bool forceRefresh = false)
         {
             LobbyData items = new LobbyData();
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/getsystemlobbyqueue");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                items = cs.data;//有cs在队列了不走这里走queue
+                items = datas.data;//有cs在队列了不走这里走queue
 
             }
             return items;
@@ -441,18 +441,18 @@ namespace Voice.Services
         //得到礼物列表
         public async Task<IEnumerable<ProductData>> GetGifts(bool forceRefresh = false)
         {
-            Product cs = new Product();
+            Product datas = new Product();
             IEnumerable<ProductData> items = new List<ProductData>();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/getgifts");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Product>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Product>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                items = cs.data;
+                items = datas.data;
 
             }
             return items;
@@ -461,7 +461,7 @@ namespace Voice.Services
         //发送礼物
         public async Task<string> SendGifts(string to_users, int product_id, int product_count, int Lobby_id, bool forceRefresh = false,int send_type=0)
         {
-            BaseString cs = new BaseString();
+            BaseString datas = new BaseString();
             string result = "";
             if (forceRefresh && IsConnected)
             {
@@ -472,14 +472,14 @@ namespace Voice.Services
                 // same endpoint.
                 var json = await client.GetStringAsync($"bill/sendgift/to_users/{to_users}/product_id/{product_id}/product_count/{product_count}/Lobby_id/{Lobby_id}/send_type/{send_type}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
                 // The server's data string is returned on success; any failure returns an empty
                 // string.
-                result = cs.data; ;
+                result = datas.data; ;
 
             }
             return result;
@@ -489,7 +489,7 @@ namespace Voice.Services
 		//发送礼物
 		public async Task<string> SendGift(string to_users, int product_id, int product_count, int Lobby_id,long fromdynamic=0, bool forceRefresh = false)
         {
-            BaseString cs = new BaseString();
+            BaseString datas = new BaseString();
             string result = "";
 
             if (forceRefresh && IsConnected)
@@ -498,12 +498,12 @@ namespace Voice.Services
                 // fromdynamic defaults to 0 and is always included as the dynamic_id segment.
                 var json = await client.GetStringAsync($"bill/sendgift/to_users/{to_users}/product_id/{product_id}/product_count/{product_count}/Lobby_id/{Lobby_id}/dynamic_id/{fromdynamic}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                result = cs.data;
+                result = datas.data;
             }
             return result;
         }
@@ -514,17 +514,17 @@ namespace Voice.Services
             // This one starts as null rather than an empty object, so anything but code 1,
             // including no network, returns null.
             LobbyData items = null;
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/bossinqueue/lobby_id/{lobby_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                items = cs.data;
+                items = datas.data;
 
             }
             return items;
@@ -535,7 +535,7 @@ namespace Voice.Services
         public async Task<bool> OutLobbyQueueAsync(int lobby_id,int user_id=0, bool forceRefresh = false)
         {
             LobbyData items = new LobbyData();
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             if (forceRefresh && IsConnected)
             {
                 string json = "";
@@ -548,10 +548,10 @@ namespace Voice.Services
                 {
                     json = await client.GetStringAsync($"lobby/outlobby/lobby_id/{lobby_id}");
                 }
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
                 return true;
 
@@ -564,7 +564,7 @@ namespace Voice.Services
         public async Task<bool> NoticeAddAsync(int lobby_id,int user_id,string notice,int send=1)
         {
             LobbyData items = new LobbyData();
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
 
             if (IsConnected)
             {
@@ -573,11 +573,11 @@ namespace Voice.Services
                 // escaped; a null notice is sent as an empty value.
                 json = await client.GetStringAsync($"lobby/noticeadd?lobby_id={lobby_id}&user_id={user_id}&notice={Uri.EscapeDataString(notice ?? "")}&send={send}");
                 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
             
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
                 return true;
 
@@ -590,7 +590,7 @@ namespace Voice.Services
         public async Task<IEnumerable<LobbyTopData>> getLobbyTop(int type, int lobby_id, bool forceRefresh = false)
         {
             IEnumerable<LobbyTopData> items = new List<LobbyTopData>();
-            LobbyTop cs = new LobbyTop();
+            LobbyTop datas = new LobbyTop();
 
             // A non-short-circuit & is used, so the network check runs even when forceRefresh is
             // false; the outcome is the same as with &&.
@@ -598,12 +598,12 @@ namespace Voice.Services
             {
                 var json = await client.GetStringAsync($"bill/lobbytops/type/{type}/lobby_id/{lobby_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<LobbyTop>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<LobbyTop>(json));
 
             }
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                items = cs.data;
+                items = datas.data;
 
             }
             return items;
@@ -613,7 +613,7 @@ namespace Voice.Services
         //游戏大厅推荐
         public async Task<Lobbys> getLobbys(int is_host, string category, int pageindex, int pagesize,int room_type=0)
         {
-            Lobbys cs = new Lobbys();
+            Lobbys datas = new Lobbys();
 
             // No forceRefresh gate and no code check: the deserialized object is returned whatever
             // its code, or the initial object when offline.
@@ -623,10 +623,10 @@ namespace Voice.Services
                 // the route.
                 var json = await client.GetStringAsync($"lobby/getlobbys/is_host/{is_host}/category/{category}/pageindex/{pageindex}/pagesize/{pagesize}/room_type/{room_type}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobbys>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobbys>(json));
             }          
 
-            return cs;
+            return datas;
             
         }
 
@@ -634,19 +634,19 @@ namespace Voice.Services
         public async Task<IEnumerable<string>> getLobbyCategory(bool forceRefresh=false)
         {
             IEnumerable<string> items = new List<string>();
-            LobbysCategory cs = new LobbysCategory();
+            LobbysCategory datas = new LobbysCategory();
 
             // Both sides of & are evaluated, so the connectivity check always runs; the request is
             // made only when both are true.
             if (IsConnected & forceRefresh)
             {
                 var json = await client.GetStringAsync($"lobby/getlobbycategory");
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<LobbysCategory>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<LobbysCategory>(json));
 
             }
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                items = cs.data;
+                items = datas.data;
 
             }
             return items;
@@ -656,19 +656,19 @@ namespace Voice.Services
         //老板等待列表
         public async Task<LobbyQueue> GetLobbyBossWaitAsync(int lobby_id, bool forceRefresh = false)
         {
-            LobbyQueue cs = new LobbyQueue();
+            LobbyQueue datas = new LobbyQueue();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/getlobbybosswait/lobby_id/{lobby_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
             }
 
             // Anything other than code 1 returns null.
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
 
-                return cs;
+                return datas;
 
             }
             return null;
@@ -678,18 +678,18 @@ namespace Voice.Services
         //客服等待列表
         public async Task<LobbyQueue> GetLobbyGodWaitAsync(int lobby_id, bool forceRefresh = false)
         {
-            LobbyQueue cs = new LobbyQueue();
+            LobbyQueue datas = new LobbyQueue();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/getlobbygodwait/lobby_id/{lobby_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<LobbyQueue>(json));
             }
 
             // Anything other than code 1 returns null.
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
-                return cs;
+                return datas;
 
             }
             return null;
@@ -700,15 +700,15 @@ namespace Voice.Services
         public async Task<bool> OutLobbyWaitQueueAsync(int lobby_id, bool forceRefresh = false)
         {
             LobbyData items = new LobbyData();
-            Lobby cs = new Lobby();
+            Lobby datas = new Lobby();
             if (forceRefresh && IsConnected)
             {
                 var json = await client.GetStringAsync($"lobby/outlobbywait/lobby_id/{lobby_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<Lobby>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
                 return true;
 
@@ -720,7 +720,7 @@ namespace Voice.Services
         //清空公屏
         public async Task<bool> SetChatClearAsync(int lobby_id)
         {
-            BaseString cs = new BaseString();
+            BaseString datas = new BaseString();
             if (IsConnected)
             {
                 string json = "";
@@ -731,10 +731,10 @@ namespace Voice.Services
 
                 // Same rule as the chat-enable call: a lobby_id of 0 or less skips the request,
                 // the empty string deserializes to null, and the call returns false.
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
 
-            if (cs?.code == 1)
+            if (datas?.code == 1)
             {
                 return true;
 
@@ -746,7 +746,7 @@ namespace Voice.Services
         //撤回指定时间内公屏
         public async Task<bool> SetChatRevokeAsync(int lobby_id,string totalmilliseconds)
         {
-            BaseString cs = new BaseString();
+            BaseString datas = new BaseString();
             if (IsConnected)
             {
                 string json = "";
@@ -757,10 +757,10 @@ namespace Voice.Services
 
                 // A lobby_id of 0 or less sends nothing; the null result from the empty string
                 // makes this return false.
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
 
-            if (cs?.code == 1)
+            if (datas?.code == 1)
             {
                 return true;
 
@@ -772,7 +772,7 @@ namespace Voice.Services
         //用户禁言
         public async Task<bool> SetChatDisableAsync(int lobby_id,int to_user_id,int time)
         {
-            BaseString cs = new BaseString();
+            BaseString datas = new BaseString();
             if (IsConnected)
             {
                 string json = "";
@@ -783,10 +783,10 @@ namespace Voice.Services
 
                 // A lobby_id of 0 or less sends nothing and the call returns false through the
                 // null check.
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseString>(json));
             }
 
-            if (cs?.code == 1)
+            if (datas?.code == 1)
             {
                 return true;
 
@@ -798,20 +798,20 @@ namespace Voice.Services
         //用户是否被禁言
         public async Task<bool> IsChatDisableAsync(int lobby_id,int user_id)
         {
-            BaseInt cs = new BaseInt();
+            BaseInt datas = new BaseInt();
             if (IsConnected)
             {
                 // Only the target user id is sent; lobby_id is accepted but not part of the query.
                 var json = await client.GetStringAsync($"lobby/getuserchatdisable?to_user_id={user_id}");
 
-                cs = await Task.Run(() => JsonConvert.DeserializeObject<BaseInt>(json));
+                datas = await Task.Run(() => JsonConvert.DeserializeObject<BaseInt>(json));
             }
 
-            if (cs.code == 1)
+            if (datas.code == 1)
             {
                 // Only a data value of exactly 1 counts as disabled. Any other value, an error
                 // code or no network all return false.
-                if (cs.data == 1)
+                if (datas.data == 1)
                 {
                     return true;
                 }

@@ -69,9 +69,9 @@ namespace Voice.Services
 
         public async Task<bool> SaveVoiceAsync(List<UserVisitDB> visitLog,  bool forceRefresh = false)
 		{
-			Base cs = new Base();
+			Base datas = new Base();
 			// Nothing is sent unless forceRefresh is true and the network check passes; otherwise
-			// cs keeps its initial value and the result depends only on that object's code.
+			// datas keeps its initial value and the result depends only on that object's code.
 			if (forceRefresh && IsConnected)
 			{
 				MultipartFormDataContent form = new MultipartFormDataContent();
@@ -88,10 +88,10 @@ namespace Voice.Services
 
 				var content = await response.Content.ReadAsStringAsync();
 
-				cs = await Task.Run(() => JsonConvert.DeserializeObject<Base>(content));
+				datas = await Task.Run(() => JsonConvert.DeserializeObject<Base>(content));
 				
 			}
-			if (cs.code == 1)
+			if (datas.code == 1)
 			{
 				return true;
 

@@ -82,8 +82,8 @@ namespace Voice.ViewModels
 
             try
             {
-                string maxNum = await DataStore.WithdrawDescAsync(1);
-                MessagingCenter.Send(this, "withdrawdesc", maxNum);
+                string desc = await DataStore.WithdrawDescAsync(1);
+                MessagingCenter.Send(this, "withdrawdesc", desc);
             }
             catch (Exception ex)
             {
