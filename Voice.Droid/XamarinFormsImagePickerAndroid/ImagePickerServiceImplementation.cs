@@ -252,8 +252,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
             {
                 string state = Android.OS.Environment.ExternalStorageState;
                 Java.Text.SimpleDateFormat dateFormat = new Java.Text.SimpleDateFormat("yyyyMMdd_HHmmss", Java.Util.Locale.China);
-                long currentTimeMillis = System.DateTime.Now.ToFileTime();
-                string str = dateFormat.Format(new Java.Util.Date(currentTimeMillis));
+                string str = dateFormat.Format(new Java.Util.Date(System.DateTime.Now.ToFileTime()));
                 string externalCacheStr;
                 // The storage root is used when external storage is mounted, and the app's
                 // external cache directory otherwise.
@@ -361,7 +360,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
     /// </summary>
     public class ImagePickerServiceActivity : Android.App.Activity
     {
-        public System.Action ceshi;
+        public System.Action BeforeResult;
         /// <summary>
         /// This is static so the static SetResult knows which source the latest request used.
         /// </summary>
@@ -716,13 +715,13 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
         }
 
         /// <summary>
-        /// ceshi is called before the result is checked, so it must be assigned before any result
-        /// arrives.
+        /// BeforeResult is called before the result is checked, so it must be assigned before any
+        /// result arrives.
         /// </summary>
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            ceshi();
+            BeforeResult();
             if (resultCode == Result.Ok)
             {
                 if (data != null)
@@ -758,7 +757,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
         public bool IsThereAnAppToTakePictures()
         {
             Intent intent = new Intent(Android.Provider.MediaStore.ActionImageCapture);
-            global::System.Collections.Generic.IList<Android.Content.PM.ResolveInfo> availableActivities = ((Context)CrossCurrentActivity.Current.Activity).PackageManager.QueryIntentActivities(intent, Android.Content.PM.PackageInfoFlags.MatchDefaultOnly);
+            global::System.Collections.Generic.IList<Android.Content.PM.ResolveInfo> availableActivities = CrossCurrentActivity.Current.Activity.PackageManager.QueryIntentActivities(intent, Android.Content.PM.PackageInfoFlags.MatchDefaultOnly);
             return availableActivities != null && availableActivities.Count > 0;
         }
     }
