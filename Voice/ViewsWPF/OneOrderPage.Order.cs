@@ -230,7 +230,7 @@ namespace Voice.ViewsWPF
             public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => throw new NotSupportedException();
         }
 
-        /// <summary>A chosen player above the totals: the candidate cell of OneOrderPage.3.</summary>
+        /// <summary>A chosen player above the totals: the candidate cell of OneOrderPage.CandidateCell.cs.</summary>
         private class OrderItemTemplate
         {
             public OneOrderPage root;
