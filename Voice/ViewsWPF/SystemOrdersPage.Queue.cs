@@ -110,7 +110,7 @@ namespace Voice.ViewsWPF
             return item;
         }
 
-        bool jgh()
+        bool QueueTimerTick()
         {
             if (is_in_home)
             {
