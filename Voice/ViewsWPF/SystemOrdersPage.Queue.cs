@@ -47,39 +47,39 @@ namespace Voice.ViewsWPF
                 img.Aspect = Aspect.AspectFill;
                 frame.Content = img;
 
-                var f = new Frame(); //备选框
-                f.HasShadow = false;
+                var badgeFrame = new Frame(); //备选框
+                badgeFrame.HasShadow = false;
                 // Y of 1 with proportional position pins the 32 by 20 badge to the bottom edge,
                 // overlapping the avatar's lower rim by 0 to 20 points.
-                f.SetValue(AbsoluteLayout.LayoutBoundsProperty, new Rectangle(0.5, 1, 32, 20));
+                badgeFrame.SetValue(AbsoluteLayout.LayoutBoundsProperty, new Rectangle(0.5, 1, 32, 20));
 
-                f.SetValue(AbsoluteLayout.LayoutFlagsProperty, AbsoluteLayoutFlags.PositionProportional);
+                badgeFrame.SetValue(AbsoluteLayout.LayoutFlagsProperty, AbsoluteLayoutFlags.PositionProportional);
 
-                f.WidthRequest = 32;
-                f.HeightRequest = 20;
+                badgeFrame.WidthRequest = 32;
+                badgeFrame.HeightRequest = 20;
                 // Radius 10 is half the badge height, giving rounded pill ends.
-                f.CornerRadius = 10;
-                f.BackgroundColor = new Color(255 / 255.0, 111 / 255.0, 172 / 255.0, 255 / 255.0);
-                f.Padding = new Thickness(0, 0, 0, 0);
-                f.VerticalOptions = LayoutOptions.Center;
-                f.IsClippedToBounds = true;
-                var l = new Label { Text = "备选", TextColor = Color.White, FontSize = 12, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center,VerticalOptions = LayoutOptions.Center};
+                badgeFrame.CornerRadius = 10;
+                badgeFrame.BackgroundColor = new Color(255 / 255.0, 111 / 255.0, 172 / 255.0, 255 / 255.0);
+                badgeFrame.Padding = new Thickness(0, 0, 0, 0);
+                badgeFrame.VerticalOptions = LayoutOptions.Center;
+                badgeFrame.IsClippedToBounds = true;
+                var badgeLabel = new Label { Text = "备选", TextColor = Color.White, FontSize = 12, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center,VerticalOptions = LayoutOptions.Center};
 
-                f.Content = l;
-                var ab = new AbsoluteLayout { HeightRequest = 80, HorizontalOptions = LayoutOptions.Center };
+                badgeFrame.Content = badgeLabel;
+                var avatarLayout = new AbsoluteLayout { HeightRequest = 80, HorizontalOptions = LayoutOptions.Center };
                 // The badge is added after the avatar frame so it draws on top.
-                ab.Children.Add(frame);
-                ab.Children.Add(f);
-                var st = new StackLayout { Spacing = 0, WidthRequest = 110,
+                avatarLayout.Children.Add(frame);
+                avatarLayout.Children.Add(badgeFrame);
+                var itemLayout = new StackLayout { Spacing = 0, WidthRequest = 110,
                     HeightRequest = 130,
                     HorizontalOptions = LayoutOptions.Center,
                     VerticalOptions = LayoutOptions.Center,
                     Children =
                     {
-                        ab
+                        avatarLayout
                     }
                 };
-                var g = new Grid
+                var nameGrid = new Grid
                 {
                     RowSpacing = 0,
                     ColumnSpacing = 0,
@@ -103,9 +103,9 @@ namespace Voice.ViewsWPF
                     }
 
                 };
-                st.Children.Add(g);
+                itemLayout.Children.Add(nameGrid);
 
-                return st;
+                return itemLayout;
             });
             return item;
         }
