@@ -421,9 +421,9 @@ namespace Voice.ViewsWPF
             {
                 // The popup page is built only to borrow its content and binding context, which
                 // are shown inline in RoomGiftFrame.
-                var vv = new LobbyGiftsPopPage(viewModel.Orders, null,viewModel.Room.room_id);
-                RoomGiftFrame.BindingContext = vv.BindingContext;
-                RoomGiftFrame.Content = vv.Content;
+                var giftsPage = new LobbyGiftsPopPage(viewModel.Orders, null,viewModel.Room.room_id);
+                RoomGiftFrame.BindingContext = giftsPage.BindingContext;
+                RoomGiftFrame.Content = giftsPage.Content;
                 RoomGiftFrame.IsVisible = true;
                 RoomGiftFrame.Focus();
             }
