@@ -98,7 +98,7 @@ namespace Voice.ViewsWPF
 
         private void BtnSubmit_Clicked(object sender, EventArgs e)
         {
-            String xxx = ((Entry)((AbsoluteLayout)((StackLayout)((Label)sender).Parent.Parent).Children[0]).Children[0]).Text;
+            String strReason = ((Entry)((AbsoluteLayout)((StackLayout)((Label)sender).Parent.Parent).Children[0]).Children[0]).Text;
         }
 
         public void EndLoadingLwBillsAsync()

@@ -26,8 +26,8 @@ namespace Voice.ViewsWPF
             // Finds the entry by walking the visual tree: the label's grandparent StackLayout, its
             // first child AbsoluteLayout, then that layout's first child. Reordering those
             // children breaks the casts.
-            var countrycode = (((sender as Label).Parent.Parent as StackLayout).Children[0] as AbsoluteLayout).Children[0] as Xamarin.Forms.Entry;
-            var SelectedCountryCode = countrycode.Text;
+            var reasonEntry = (((sender as Label).Parent.Parent as StackLayout).Children[0] as AbsoluteLayout).Children[0] as Xamarin.Forms.Entry;
+            var strReason = reasonEntry.Text;
         }
 
         private void BtnClose(object sender, EventArgs e)
