@@ -71,19 +71,19 @@ namespace Voice.Views
             // The sender Frame sits five levels below the StackLayout that holds the review panel,
             // so the cast chain depends on the exact nesting in the item template. Adding or
             // removing a wrapper layout in the XAML breaks this cast at runtime.
-            var t = (StackLayout)((Frame)sender).Parent.Parent.Parent.Parent.Parent;
+            var card = (StackLayout)((Frame)sender).Parent.Parent.Parent.Parent.Parent;
             // The cell's own height is fixed, so it has to be raised before the second Frame, the
             // review panel, can be shown inside it; with the old height the panel has no room to
             // render.
-            var vc = (ViewCell)t.Parent;
+            var vc = (ViewCell)card.Parent;
             //高度不够无法生成第二个frame
             vc.Height = 314;
             // ForceUpdateSize makes the list re-measure this one cell now. Without it the new
             // height of 314 is not applied to a cell that is already on screen, and the panel is
             // clipped.
             vc.ForceUpdateSize();
-            ((Frame)t.Children[1]).IsVisible = true;
-            t.HeightRequest = 314;
+            ((Frame)card.Children[1]).IsVisible = true;
+            card.HeightRequest = 314;
 
             // The order id comes from the tap gesture's CommandParameter, so the handler only
             // works when it is raised by a TapGestureRecognizer, and e must be TappedEventArgs.
@@ -96,9 +96,9 @@ namespace Voice.Views
         {
             // CommandParameter is bound to the order id in the item template. If it is null,
             // ToString throws before any request is built.
-            var t = ((Button)sender).CommandParameter.ToString();
+            var orderId = ((Button)sender).CommandParameter.ToString();
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add("order_id", t);
+            dictionary.Add("order_id", orderId);
             // The "boss" type and the "PayComplete" operation tell UpdateBillStateCommand which
             // state change to apply to this order.
             dictionary.Add("type", "boss");
@@ -398,9 +398,9 @@ namespace Voice.Views
 
         private async void BtnBossRoom2_Clicked(object sender, EventArgs e)
         {
-            var t = ((Button)sender).CommandParameter.ToString();
+            var orderId = ((Button)sender).CommandParameter.ToString();
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add("order_id", t);
+            dictionary.Add("order_id", orderId);
             dictionary.Add("type", "member");
             dictionary.Add("ppltype", b_ppltype);
         }

@@ -118,20 +118,20 @@ namespace Voice.ViewsWPF
             }
             // Walks five levels up from the tapped Frame to reach the card's StackLayout; changing
             // the card's nesting in the XAML breaks this cast with an InvalidCastException.
-            var a = (StackLayout)((Frame)sender).Parent.Parent.Parent.Parent.Parent;
+            var card = (StackLayout)((Frame)sender).Parent.Parent.Parent.Parent.Parent;
 
             // The card's StackLayout must sit directly inside a ViewCell, because the list row has
             // to be resized through the cell rather than through the layout.
-            var viewcell = (ViewCell)a.Parent;
+            var viewcell = (ViewCell)card.Parent;
             viewcell.Height = 314;
             // Setting Height alone does not re-measure a row that is already shown, so
             // ForceUpdateSize makes the list apply the new 314 height.
             viewcell.ForceUpdateSize();
 
-            ((Frame)a.Children[1]).IsVisible = true;
+            ((Frame)card.Children[1]).IsVisible = true;
             // HeightRequest is kept equal to the cell height so the layout fills the enlarged row
             // instead of keeping its collapsed size.
-            a.HeightRequest = 314;
+            card.HeightRequest = 314;
             // This cast only succeeds when the handler is raised by a TapGestureRecognizer; a
             // plain Button click passes ordinary EventArgs and would throw here.
             var parameter = ((TappedEventArgs)e).Parameter;
