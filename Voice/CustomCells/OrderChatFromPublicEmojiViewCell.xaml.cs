@@ -30,8 +30,7 @@ namespace Voice.CustomCells
                 // Ids of 1000 or below never open a card.
                 if (user_id > 1000)
                 {
-                    CardPopPage cardPage = new CardPopPage(int.Parse(user_id.ToString()), this);
-                    cardPage.PopUserCard();
+                    new CardPopPage(user_id, this).PopUserCard();
                 }
             }
 

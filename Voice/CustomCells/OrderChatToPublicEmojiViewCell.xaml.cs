@@ -25,7 +25,7 @@ namespace Voice.CustomCells
                 // card.
                 if (messageData.User_id > 1000)
                 {
-                    new CardPopPage(int.Parse(messageData.User_id.ToString()), this).PopUserCard();
+                    new CardPopPage(messageData.User_id, this).PopUserCard();
                 }
 
             }
