@@ -340,8 +340,7 @@ namespace Voice.Views
         public async Task<int> GetImageAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
-            int seconds = i;
-            return seconds;
+            return i;
 
 
         }
