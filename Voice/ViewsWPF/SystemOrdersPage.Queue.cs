@@ -20,7 +20,7 @@ namespace Voice.ViewsWPF
     {
         private static DataTemplate CreateItemTemplate()
         {
-            var item = new DataTemplate(() =>
+            return new DataTemplate(() =>
             {
                 var frame = new Frame(); //背景框
                 frame.HasShadow = false;
@@ -107,7 +107,6 @@ namespace Voice.ViewsWPF
 
                 return itemLayout;
             });
-            return item;
         }
 
         bool QueueTimerTick()
