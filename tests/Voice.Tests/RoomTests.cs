@@ -557,7 +557,7 @@ namespace Voice.Tests
             }
         }
 
-        // The home tab's premium-order and system-order entries are built hidden in the first commit (HomePage.3's
+        // The home tab's premium-order and system-order entries are built hidden in the first commit (HomePage.Layout's
         // game tabs, whose hb_id -3 tab calls Enjoy_Orders; no view calls System_Order): open them as their handlers do.
         static void OpenFromTheHomeTab(Phone phone, string handler)
         {
