@@ -119,7 +119,7 @@ namespace Voice.Views
 				// one second and the send button returns after about 61 seconds.
 				for (int i = 60; i >= 0; i--)
 				{
-					var j = await GetImageAsync(i).ConfigureAwait(false);
+					var j = await WaitOneSecondAsync(i).ConfigureAwait(false);
 					// A fresh local per iteration gives each queued UI callback its own value.
 					var displayint = j;
 					// The loop runs on a pool thread because of ConfigureAwait(false), so view
@@ -143,7 +143,7 @@ namespace Voice.Views
 			});
 		}
 
-		public async Task<int> GetImageAsync(int i)
+		public async Task<int> WaitOneSecondAsync(int i)
 		{
 			await Task.Delay(TimeSpan.FromMilliseconds(1000));
 			return i;

@@ -158,7 +158,7 @@ namespace Voice.Views
                 {
                     // Each pass waits 1000 ms and returns the same number. With 60 passes, the
                     // label shows 60 down to 1 over about 60 seconds.
-                    int displayint = await GetImageAsync(sum);
+                    int displayint = await WaitOneSecondAsync(sum);
 
                     Device.BeginInvokeOnMainThread(new Action(() =>
                     {
@@ -181,7 +181,7 @@ namespace Voice.Views
         /// <summary>
         /// This only delays for one second and echoes its argument. It loads no image.
         /// </summary>
-        public async System.Threading.Tasks.Task<int> GetImageAsync(int i)
+        public async System.Threading.Tasks.Task<int> WaitOneSecondAsync(int i)
         {
             await System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

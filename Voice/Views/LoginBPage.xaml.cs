@@ -186,7 +186,7 @@ namespace Voice.Views
             {
                 for (int i = leftsecond; i >= 1; i--)
                 {
-                    var tb = await GetImageAsync(i);
+                    var tb = await WaitOneSecondAsync(i);
                     var displayint = tb;
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -211,7 +211,7 @@ namespace Voice.Views
         /// Waits one second and returns its argument unchanged. This sets the pace of the
         /// countdown.
         /// </summary>
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

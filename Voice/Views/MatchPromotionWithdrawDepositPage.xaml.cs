@@ -362,10 +362,10 @@ namespace Voice.Views
                     //   Loop is started
                     //   and call Method to
                     //    update the values dynamically.
-                    var image = await GetImageAsync(i);
+                    var remaining = await WaitOneSecondAsync(i);
                     // The value is copied to a local on each pass, so every posted update shows
                     // its own second.
-                    var displayint = image;
+                    var displayint = remaining;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         if (displayint >= 1)
@@ -382,7 +382,7 @@ namespace Voice.Views
             });
         }
 
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
 

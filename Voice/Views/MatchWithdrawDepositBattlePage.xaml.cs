@@ -364,7 +364,7 @@ namespace Voice.Views
             {
                 for (int i = 60; i >= 1; i--)
                 {
-                    var res = await GetImageAsync(i);
+                    var res = await WaitOneSecondAsync(i);
                     var displayint = res;
                     // Control updates must run on the main thread, so each tick is marshalled back
                     // to it.
@@ -387,7 +387,7 @@ namespace Voice.Views
 
             });
         }
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

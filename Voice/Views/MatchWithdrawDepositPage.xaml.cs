@@ -371,13 +371,13 @@ namespace Voice.Views
             _viewModel.mobile = this.mobile;
             _viewModel.PayCodeCommand.Execute(null);
             this.btn_GetCode.IsEnabled = false;
-            // The countdown shows 60 down to 1, one step per GetImageAsync delay. The label is
+            // The countdown shows 60 down to 1, one step per WaitOneSecondAsync delay. The label is
             // updated on the main thread because the loop runs on a worker thread.
             Task.Run(async () =>
             {
                 for (int i = 60; i >= 1; i--)
                 {
-                    int a = await GetImageAsync(i);
+                    int a = await WaitOneSecondAsync(i);
                     // displayint copies the value for this iteration, so each queued UI update
                     // shows the number it was created with.
                     int displayint = a;
@@ -401,7 +401,7 @@ namespace Voice.Views
         /// 刷新验证码显示
         /// </summary>
         /// <returns>The image async.</returns>
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             // The delay is 1000 ms, so each countdown step lasts about one second.
             await Task.Delay(TimeSpan.FromMilliseconds((400 + 600)));

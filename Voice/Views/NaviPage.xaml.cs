@@ -131,7 +131,7 @@ namespace Voice.Views
                     // displayint is declared inside the loop, so each posted lambda captures its
                     // own copy. With i, a lambda could run after the decrement and show a later
                     // number.
-                    var displayint = await GetImageAsync(i);
+                    var displayint = await WaitOneSecondAsync(i);
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -153,7 +153,7 @@ namespace Voice.Views
         /// This is the one-second tick for the countdown. It returns the value passed in,
         /// unchanged, after the delay.
         /// </summary>
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

@@ -138,7 +138,7 @@ namespace Voice.Views
                     int djs = 60;
                     while (djs >= 1)
                     {
-                        int num = await GetImageAsync(djs);
+                        int num = await WaitOneSecondAsync(djs);
                         // Copied before djs is decremented below, so the label shows this tick's
                         // value: the first update, after one second, reads "剩余60秒".
                         int displayint = num;
@@ -168,7 +168,7 @@ namespace Voice.Views
             }
         }
 
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             // The only purpose is the one-second delay; the argument comes back unchanged.
             await Task.Delay(TimeSpan.FromMilliseconds(1000));

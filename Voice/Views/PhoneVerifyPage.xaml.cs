@@ -113,9 +113,9 @@ namespace Voice.Views
                 // last tick restores the button.
                 for (int i = 60; i >= 0; --i)
                 {
-                    var image = await GetImageAsync(i);
+                    var remaining = await WaitOneSecondAsync(i);
                     // Copying into a local gives each queued UI callback its own value.
-                    int displayint = image;
+                    int displayint = remaining;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         if (displayint >= 1)
@@ -138,7 +138,7 @@ namespace Voice.Views
         /// <summary>
         /// Waits one second and then returns its argument unchanged. It paces the countdown.
         /// </summary>
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

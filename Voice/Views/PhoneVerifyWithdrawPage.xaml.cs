@@ -164,7 +164,7 @@ namespace Voice.Views
                 {
                     // Each call waits one second and returns its argument. The label shows 60 down
                     // to 1, about 60 seconds in all.
-                    int displayint = await GetImageAsync(i);
+                    int displayint = await WaitOneSecondAsync(i);
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -199,7 +199,7 @@ namespace Voice.Views
         /// <summary>
         /// Used only as a one-second delay. The value returned is the value passed in.
         /// </summary>
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

@@ -115,7 +115,7 @@ namespace Voice.Views
             {
                 for (int i = 60; i >= 1; i--)
                 {
-                    int displayint = await GetImageAsync(i);
+                    int displayint = await WaitOneSecondAsync(i);
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         if (displayint >= 1)
@@ -137,7 +137,7 @@ namespace Voice.Views
         /// </summary>
         /// <param name="i"></param>
         /// <returns></returns>
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

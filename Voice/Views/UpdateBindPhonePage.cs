@@ -123,7 +123,7 @@ namespace Voice.Views
                 // then at 0 the button is re-enabled and reset.
                 for (int _i = 60; _i >= 0; _i--)
                 {
-                    var resutl = await GetImageAsync(_i);
+                    var resutl = await WaitOneSecondAsync(_i);
                     var displayint = resutl;
                     // Control properties are set on the main thread because this loop runs on a
                     // pool thread.
@@ -146,7 +146,7 @@ namespace Voice.Views
             });
         }
 
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             // Each call waits one second before returning its argument, which sets the pace of the
             // countdown.

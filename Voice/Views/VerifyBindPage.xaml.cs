@@ -475,13 +475,13 @@ namespace Voice.Views
 			lbRegetCode.IsEnabled = false;
 
             // The loop runs off the UI thread, and each step waits about a second in
-            // GetImageAsync. Label changes are marshalled back through BeginInvokeOnMainThread, so
+            // WaitOneSecondAsync. Label changes are marshalled back through BeginInvokeOnMainThread, so
             // 60 steps take roughly a minute.
             Task.Run(async () =>
             {
                 for (int i = 60; i >= 0; i--)
                 {
-                    int displayint = await GetImageAsync(i);
+                    int displayint = await WaitOneSecondAsync(i);
                     Device.BeginInvokeOnMainThread(() => {
                         if (displayint >= 1)
                         {
@@ -499,7 +499,7 @@ namespace Voice.Views
                 }
             });
         }
-		public async Task<int> GetImageAsync(int i)
+		public async Task<int> WaitOneSecondAsync(int i)
 		{
 			await Task.Delay(TimeSpan.FromMilliseconds(1000));
 			return i;

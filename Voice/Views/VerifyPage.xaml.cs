@@ -322,7 +322,7 @@ namespace Voice.Views
                 // and 1 after the sixtieth, and the link is enabled again one second later.
                 for (int i = 60; i >= 0; i--)
                 {
-                    var tmp = await GetImageAsync(i);
+                    var tmp = await WaitOneSecondAsync(i);
                     int displayint = tmp;
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -355,7 +355,7 @@ namespace Voice.Views
 
                 for (int i = 60; i >= 1; i--)
                 {
-                    var tmp = await GetImageAsync(i);
+                    var tmp = await WaitOneSecondAsync(i);
                     int displayint = tmp;
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -381,7 +381,7 @@ namespace Voice.Views
         /// This waits one second and hands back its argument unchanged. It is the per-step delay of
         /// the countdown.
         /// </summary>
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

@@ -599,7 +599,7 @@ namespace Voice.Views
                 // appears after one second, and the label is enabled again after about 61 seconds.
                 for (int i = 60; i >= 0; i = i - 1)
                 {
-                    var displayint = await GetImageAsync(i);
+                    var displayint = await WaitOneSecondAsync(i);
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -633,7 +633,7 @@ namespace Voice.Views
                 // again at 0.
                 for (int i = 60; i >= 0; i = i - 1)
                 {
-                    var displayint = await GetImageAsync(i);
+                    var displayint = await WaitOneSecondAsync(i);
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -653,7 +653,7 @@ namespace Voice.Views
             });       
         }
 
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             // Each call waits one second and returns its argument unchanged. The countdown uses
             // this to pace itself.

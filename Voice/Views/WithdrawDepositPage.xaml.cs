@@ -312,7 +312,7 @@ namespace Voice.Views
                 int i = 60;
                 while (i >= 1) //倒计时
                 {
-                    int countDown = await GetImageAsync(i);
+                    int countDown = await WaitOneSecondAsync(i);
                     int displayint = countDown;
 
                     Device.BeginInvokeOnMainThread(() =>
@@ -337,7 +337,7 @@ namespace Voice.Views
         /// Waits one second and returns its argument unchanged. It serves only as the tick delay
         /// for the countdown.
         /// </summary>
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

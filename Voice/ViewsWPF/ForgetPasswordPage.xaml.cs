@@ -184,7 +184,7 @@ namespace Voice.ViewsWPF
                 for (int i = 60; i >= 0; i--)
                 {
 
-                    int displayint = await GetImageAsync(i);
+                    int displayint = await WaitOneSecondAsync(i);
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -205,7 +205,7 @@ namespace Voice.ViewsWPF
         }
 
 
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

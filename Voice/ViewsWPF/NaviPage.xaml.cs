@@ -153,7 +153,7 @@ namespace Voice.ViewsWPF
                     {
                         // This awaits a one-second delay and returns i unchanged, so result always
                         // equals i.
-                        int result = await GetImageAsync(i);
+                        int result = await WaitOneSecondAsync(i);
                         // The value is copied into a variable local to this pass. The posted
                         // lambda then keeps this pass's number even if it runs after i has been
                         // decremented.
@@ -191,7 +191,7 @@ namespace Voice.ViewsWPF
         /// This only delays: it waits 1000 ms and hands back its argument. The countdown loop uses
         /// it as its one-second tick.
         /// </summary>
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

@@ -191,7 +191,7 @@ namespace Voice.ViewsWPF
             ConfirmRecord.IsVisible = true;
         }
 
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

@@ -124,7 +124,7 @@ namespace Voice.ViewsWPF
                 int i = 60;
                 while (i >= 1)     //循环60次
                 {
-                    var res = await GetImageAsync(i);
+                    var res = await WaitOneSecondAsync(i);
                     // The awaited value is copied here so the queued UI update shows this tick's
                     // number, because i keeps changing after the update is posted.
                     var displayint = res;
@@ -148,7 +148,7 @@ namespace Voice.ViewsWPF
          
         }
 
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;

@@ -99,7 +99,7 @@ namespace Voice.ViewsWPF {
                 // and tick 0 restores the button, so the button is off for about 11 seconds.
                 for (int i = 10; i >= 0; i--)
                 {
-					int displayint = await GetImageAsync(i);
+					int displayint = await WaitOneSecondAsync(i);
 					// Button properties may only be set on the UI thread, so each tick is
 					// marshalled back from the pool thread.
 					Device.BeginInvokeOnMainThread(() => {
@@ -117,7 +117,7 @@ namespace Voice.ViewsWPF {
                 }
 			});
         }
-		public async Task<int> GetImageAsync(int i)
+		public async Task<int> WaitOneSecondAsync(int i)
 		{
 			await Task.Delay(TimeSpan.FromMilliseconds(1000));
 			return i;

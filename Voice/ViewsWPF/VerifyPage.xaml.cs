@@ -187,7 +187,7 @@ namespace Voice.ViewsWPF
                 int i = 60;
                 while (i >= 1)
                 {
-                    int displayint = await GetImageAsync(i);
+                    int displayint = await WaitOneSecondAsync(i);
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         if (displayint >= 1)
@@ -209,7 +209,7 @@ namespace Voice.ViewsWPF
 
         }
 
-        public async Task<int> GetImageAsync(int i)
+        public async Task<int> WaitOneSecondAsync(int i)
         {
             // Each step waits 1000 ms, so the 60 steps take about 60 seconds.
             await Task.Delay(TimeSpan.FromMilliseconds(1000));

@@ -229,8 +229,8 @@ namespace Voice.ViewsWPF
             // label stays disabled until 0, which blocks a second countdown.
             Task.Run(async () => {
                 for (int i = 60; i >= 0; i--){
-                    int image =await GetImageAsync(i);
-                    int displayint = image;
+                    int remaining =await WaitOneSecondAsync(i);
+                    int displayint = remaining;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         if (displayint >= 1)
@@ -247,7 +247,7 @@ namespace Voice.ViewsWPF
             });
         }
 
-        public async Task<int> GetImageAsync(int i) {
+        public async Task<int> WaitOneSecondAsync(int i) {
             await Task.Delay(TimeSpan.FromMilliseconds(1000));
             return i;
         }

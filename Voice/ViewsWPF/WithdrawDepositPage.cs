@@ -167,7 +167,7 @@ namespace Voice.ViewsWPF
 				int i = 60;
 				while (i >= 1)
 				{
-					var displayint = await GetImageAsync(i); ;
+					var displayint = await WaitOneSecondAsync(i); ;
 					// Button properties may only be changed on the main thread, so each tick is
 					// posted there.
 					Device.BeginInvokeOnMainThread(() =>
@@ -193,7 +193,7 @@ namespace Voice.ViewsWPF
 
 		}
 
-		public async Task<int> GetImageAsync(int i)
+		public async Task<int> WaitOneSecondAsync(int i)
 		{
 			await Task.Delay(TimeSpan.FromMilliseconds(1000));
 
