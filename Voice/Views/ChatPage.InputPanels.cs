@@ -484,7 +484,7 @@ namespace Voice.Views
             if (Voice_detail.IsVisible)
             {
                 details.IsVisible = false;
-                ((Image)((Layout<View>)Voice_Icon).Children[0]).Source = "tabVoiceIcon.png";
+                ((Image)Voice_Icon.Children[0]).Source = "tabVoiceIcon.png";
                 Voice_detail.IsVisible = false;
             }
             else
@@ -492,13 +492,13 @@ namespace Voice.Views
                 details.IsVisible = true;
 
                 Voice_detail.IsVisible = true;
-                ((Image)((Layout<View>)Voice_Icon).Children[0]).Source = "tabVoiceIconS.png";
-                ((Image)((Layout<View>)Image_Icon).Children[0]).Source = "tabPhotoIcon.png";
-                ((Image)((Layout<View>)Phone_Icon).Children[0]).Source = "tabCameraIcon.png";
-                ((Image)((Layout<View>)Gifts_Icon).Children[0]).Source = "tabGiftsIcon.png";
-                ((Image)((Layout<View>)Emoji_Icon).Children[0]).Source = "tabEmojiIcon.png";
-                ((Image)((Layout<View>)Zhan_Icon).Children[0]).Source = "tabBPIcon.png";
-                ((Image)((Layout<View>)More_Icon).Children[0]).Source = "tabMoreIcon.png";
+                ((Image)Voice_Icon.Children[0]).Source = "tabVoiceIconS.png";
+                ((Image)Image_Icon.Children[0]).Source = "tabPhotoIcon.png";
+                ((Image)Phone_Icon.Children[0]).Source = "tabCameraIcon.png";
+                ((Image)Gifts_Icon.Children[0]).Source = "tabGiftsIcon.png";
+                ((Image)Emoji_Icon.Children[0]).Source = "tabEmojiIcon.png";
+                ((Image)Zhan_Icon.Children[0]).Source = "tabBPIcon.png";
+                ((Image)More_Icon.Children[0]).Source = "tabMoreIcon.png";
 
                 Image_detail.IsVisible = false;
                 Phone_detail.IsVisible = false;
@@ -684,7 +684,7 @@ namespace Voice.Views
             if (Gifts_detail.IsVisible)
             {
                 details.IsVisible = false;
-                ((Image)((Layout<View>)Gifts_Icon).Children[0]).Source = "tabGiftsIcon.png";
+                ((Image)Gifts_Icon.Children[0]).Source = "tabGiftsIcon.png";
                 Gifts_detail.IsVisible = false;
                 // Restores the chat height once the gift panel closes. The open state subtracts
                 // 220 more for the panel itself.
@@ -697,13 +697,13 @@ namespace Voice.Views
                 details.IsVisible = true;
 
                 Gifts_detail.IsVisible = true;
-                ((Image)((Layout<View>)Voice_Icon).Children[0]).Source = "tabVoiceIcon.png";
-                ((Image)((Layout<View>)Image_Icon).Children[0]).Source = "tabPhotoIcon.png";
-                ((Image)((Layout<View>)Phone_Icon).Children[0]).Source = "tabCameraIcon.png";
-                ((Image)((Layout<View>)Gifts_Icon).Children[0]).Source = "tabGiftsIconS.png";
-                ((Image)((Layout<View>)Emoji_Icon).Children[0]).Source = "tabEmojiIcon.png";
-                ((Image)((Layout<View>)More_Icon).Children[0]).Source = "tabMoreIcon.png";
-                ((Image)((Layout<View>)Zhan_Icon).Children[0]).Source = "tabBPIcon.png";
+                ((Image)Voice_Icon.Children[0]).Source = "tabVoiceIcon.png";
+                ((Image)Image_Icon.Children[0]).Source = "tabPhotoIcon.png";
+                ((Image)Phone_Icon.Children[0]).Source = "tabCameraIcon.png";
+                ((Image)Gifts_Icon.Children[0]).Source = "tabGiftsIconS.png";
+                ((Image)Emoji_Icon.Children[0]).Source = "tabEmojiIcon.png";
+                ((Image)More_Icon.Children[0]).Source = "tabMoreIcon.png";
+                ((Image)Zhan_Icon.Children[0]).Source = "tabBPIcon.png";
 
                 Zhan_detail.IsVisible = false;
                 Voice_detail.IsVisible = false;
@@ -726,7 +726,7 @@ namespace Voice.Views
             if (Emoji_detail.IsVisible)
             {
                 details.IsVisible = false;
-                ((Image)((Layout<View>)Emoji_Icon).Children[0]).Source = "tabEmojiIcon.png";
+                ((Image)Emoji_Icon.Children[0]).Source = "tabEmojiIcon.png";
                 Emoji_detail.IsVisible = false;
                 scrollView.HeightRequest = nowContentHeight - chaHeight;
             }
@@ -735,13 +735,13 @@ namespace Voice.Views
                 details.IsVisible = true;
 
                 Emoji_detail.IsVisible = true;
-                ((Image)((Layout<View>)Voice_Icon).Children[0]).Source = "tabVoiceIcon.png";
-                ((Image)((Layout<View>)Image_Icon).Children[0]).Source = "tabPhotoIcon.png";
-                ((Image)((Layout<View>)Phone_Icon).Children[0]).Source = "tabCameraIcon.png";
-                ((Image)((Layout<View>)Gifts_Icon).Children[0]).Source = "tabGiftsIcon.png";
-                ((Image)((Layout<View>)Emoji_Icon).Children[0]).Source = "tabEmojiIconS.png";
-                ((Image)((Layout<View>)More_Icon).Children[0]).Source = "tabMoreIcon.png";
-                ((Image)((Layout<View>)Zhan_Icon).Children[0]).Source = "tabBPIcon.png";
+                ((Image)Voice_Icon.Children[0]).Source = "tabVoiceIcon.png";
+                ((Image)Image_Icon.Children[0]).Source = "tabPhotoIcon.png";
+                ((Image)Phone_Icon.Children[0]).Source = "tabCameraIcon.png";
+                ((Image)Gifts_Icon.Children[0]).Source = "tabGiftsIcon.png";
+                ((Image)Emoji_Icon.Children[0]).Source = "tabEmojiIconS.png";
+                ((Image)More_Icon.Children[0]).Source = "tabMoreIcon.png";
+                ((Image)Zhan_Icon.Children[0]).Source = "tabBPIcon.png";
 
                 Zhan_detail.IsVisible = false;
                 Voice_detail.IsVisible = false;
