@@ -238,7 +238,7 @@ namespace Voice.Views
                 return;
             }
             ImbImage.Source = filePath;
-            report_img = (string)filePath;
+            report_img = filePath;
         }
         public async Task<string> Common(ImageSource imageSource1)
         {
