@@ -513,7 +513,7 @@ namespace Voice.Views
                             Device.BeginInvokeOnMainThread(() =>
                             {
 
-                                Navigation.PushAsync((Page)matchChatPage);
+                                Navigation.PushAsync(matchChatPage);
                             });
                         }
                         catch (Exception)
