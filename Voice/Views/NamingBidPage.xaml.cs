@@ -141,12 +141,12 @@ namespace Voice.Views
         void ITitle_SelectionChanged(object sender, EventArgs e)
         {
             ////所有样式显示恢复默认
-            foreach (View view in ((StackLayout)(TitleBid)).Children)
+            foreach (View view in TitleBid.Children)
             {
                 ((Button)((AbsoluteLayout)view).Children[0]).IsVisible = false;
             }
             ////当前样式突出显示
-            ((Button)((AbsoluteLayout)(AbsoluteLayout)sender).Children[0]).IsVisible = true;
+            ((Button)((AbsoluteLayout)sender).Children[0]).IsVisible = true;
 
             // The tapped view passes its ProductData as the gesture parameter; the tier's owntype
             // becomes Naming_Type and its cost becomes the base price for the markup maths below.
