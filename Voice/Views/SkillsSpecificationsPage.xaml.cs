@@ -652,7 +652,7 @@ namespace Voice.Views
                 MainTabbedPage.ShowFloatButton(true);
 
                 string channel = "";
-                foreach (var item in ((StackLayout)slHobby).Children)
+                foreach (var item in slHobby.Children)
                 {
                     // The skill with a visible underline is the selected one, and its name goes
                     // into the share title.
