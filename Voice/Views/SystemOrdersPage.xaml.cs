@@ -69,8 +69,8 @@ namespace Voice.Views
                         // A seat laid out as an AbsoluteLayout holds an AbsoluteLayout with the
                         // AnimationView at index 0; the XAML's seat template (a MyContentView) has
                         // no animation and is skipped.
-                        var abLayout = (AbsoluteLayout)((AbsoluteLayout)layout).Children[0];
-                        var av = (AnimationView)((AbsoluteLayout)abLayout).Children[0];
+                        var abLayout = (AbsoluteLayout)layout.Children[0];
+                        var av = (AnimationView)abLayout.Children[0];
                         av.IsVisible = false;
                         av.IsPlaying = false;
                         av.Loop = false;
@@ -103,8 +103,8 @@ namespace Voice.Views
                     if (layout != null) {
 
                         Device.BeginInvokeOnMainThread(() => {
-                            var abLayout = (AbsoluteLayout)((AbsoluteLayout)layout).Children[0];
-                            var av = (AnimationView)((AbsoluteLayout)abLayout).Children[0];
+                            var abLayout = (AbsoluteLayout)layout.Children[0];
+                            var av = (AnimationView)abLayout.Children[0];
                             av.IsVisible = true;
                             av.IsPlaying = true;
                             av.Loop = true;
