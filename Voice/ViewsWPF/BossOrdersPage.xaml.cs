@@ -438,7 +438,7 @@ namespace Voice.ViewsWPF
                 control.BackgroundColor = Color.FromHex("e32330");
                 // A seat is dimmed to 0.4 when its TabIndex is below 1000 or its mute icon is
                 // visible. Otherwise it stays fully opaque.
-                if (((StackLayout)((Layout<View>)boss).Children[0]).TabIndex < 1000 || ((Image)((Element)boss).FindByName("muteIcon")).IsVisible)
+                if (((StackLayout)boss.Children[0]).TabIndex < 1000 || ((Image)boss.FindByName("muteIcon")).IsVisible)
                 {
                     boss.Opacity = 0.4;
                 }
@@ -446,9 +446,9 @@ namespace Voice.ViewsWPF
                 {
                     boss.Opacity = 1.0;
                 }
-                foreach (View child in ((Layout<View>)optional).Children)
+                foreach (View child in optional.Children)
                 {
-                    if (((StackLayout)child).TabIndex < 1000 || ((Image)((Element)optional).FindByName("muteIcon")).IsVisible)
+                    if (((StackLayout)child).TabIndex < 1000 || ((Image)optional.FindByName("muteIcon")).IsVisible)
                     {
                         ((StackLayout)child).Opacity = 0.4;
                     }
@@ -457,9 +457,9 @@ namespace Voice.ViewsWPF
                         ((StackLayout)child).Opacity = 1.0;
                     }
                 }
-                foreach (View child2 in ((Layout<View>)play).Children)
+                foreach (View child2 in play.Children)
                 {
-                    if (((StackLayout)child2).TabIndex < 1000 || ((Image)((Element)boss).FindByName("muteIcon")).IsVisible)
+                    if (((StackLayout)child2).TabIndex < 1000 || ((Image)boss.FindByName("muteIcon")).IsVisible)
                     {
                         ((StackLayout)child2).Opacity = 0.4;
                     }
@@ -475,11 +475,11 @@ namespace Voice.ViewsWPF
             control.BackgroundColor = Color.FromHex("36c67d");
             boss.Opacity = 1.0;
             optional.Opacity = 1.0;
-            foreach (View child3 in ((Layout<View>)play).Children)
+            foreach (View child3 in play.Children)
             {
                 ((StackLayout)child3).Opacity = 1.0;
             }
-            foreach (View child4 in ((Layout<View>)optional).Children)
+            foreach (View child4 in optional.Children)
             {
                 ((StackLayout)child4).Opacity = 1.0;
             }
