@@ -214,7 +214,7 @@ namespace Voice.ViewsWPF
 		private void PricePicker_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			var picker = (Picker)sender;
-			lbPrice.Text = ((object)picker.SelectedItem).ToString();
+			lbPrice.Text = picker.SelectedItem.ToString();
 		}
 
 		private void GodInfo_Tapped(object sender, EventArgs e)
