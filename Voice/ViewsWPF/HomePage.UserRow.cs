@@ -752,7 +752,7 @@ namespace Voice.ViewsWPF
             VStack.Children.Add(BaseInfoStack2);
             LayoutRoot.Children.Add(VStack);
 
-            ((ViewCell)cell).View = LayoutRoot;
+            cell.View = LayoutRoot;
             return cell;
         });
     }
