@@ -69,7 +69,7 @@ namespace Voice.ViewsWPF
             LobbyHeartBeatHelper.Instant().HeartBeatTicketRestart();
             foreach (var child in ((sender as Xamarin.Forms.StackLayout).Parent as Xamarin.Forms.StackLayout).Children)
             {
-                (child as View).BackgroundColor = Xamarin.Forms.Color.FromHex("#202024");
+                child.BackgroundColor = Xamarin.Forms.Color.FromHex("#202024");
             }
             (sender as StackLayout).BackgroundColor = Xamarin.Forms.Color.FromHex("#2b2c30");
             emoji_custom_inter.IsVisible = true;
@@ -83,7 +83,7 @@ namespace Voice.ViewsWPF
             LobbyHeartBeatHelper.Instant().HeartBeatTicketRestart();
             foreach (var child in ((sender as Xamarin.Forms.StackLayout).Parent as Xamarin.Forms.StackLayout).Children)
             {
-                (child as View).BackgroundColor = Xamarin.Forms.Color.FromHex("#202024");
+                child.BackgroundColor = Xamarin.Forms.Color.FromHex("#202024");
             }
             (sender as StackLayout).BackgroundColor = Xamarin.Forms.Color.FromHex("#2b2c30");
             emoji_custom_inter.IsVisible = false;
@@ -97,7 +97,7 @@ namespace Voice.ViewsWPF
             LobbyHeartBeatHelper.Instant().HeartBeatTicketRestart();
             foreach (var child in ((sender as  Xamarin.Forms.StackLayout).Parent as Xamarin.Forms.StackLayout).Children)
             {
-                (child as View).BackgroundColor = Xamarin.Forms.Color.FromHex("#202024");
+                child.BackgroundColor = Xamarin.Forms.Color.FromHex("#202024");
             }
             (sender as StackLayout).BackgroundColor = Xamarin.Forms.Color.FromHex("#2b2c30");
             emoji_custom_inter.IsVisible = false;
@@ -111,7 +111,7 @@ namespace Voice.ViewsWPF
             LobbyHeartBeatHelper.Instant().HeartBeatTicketRestart();
             foreach (var child in ((sender as Xamarin.Forms.StackLayout).Parent as Xamarin.Forms.StackLayout).Children)
             {
-                (child as View).BackgroundColor = Xamarin.Forms.Color.FromHex("#202024");
+                child.BackgroundColor = Xamarin.Forms.Color.FromHex("#202024");
             }
             (sender as StackLayout).BackgroundColor = Xamarin.Forms.Color.FromHex("#2b2c30");
             emoji_custom_inter.IsVisible = false;
@@ -154,7 +154,7 @@ namespace Voice.ViewsWPF
             LobbyHeartBeatHelper.Instant().HeartBeatTicketRestart();
             foreach (var child in ((sender as Xamarin.Forms.StackLayout).Parent as Xamarin.Forms.FlexLayout).Children)
             {
-                ((child as View) as StackLayout).BackgroundColor = Xamarin.Forms.Color.Transparent;
+                (child as StackLayout).BackgroundColor = Xamarin.Forms.Color.Transparent;
             }
             (sender as StackLayout).BackgroundColor = Xamarin.Forms.Color.FromHex("#38E7EAF0");
         }
