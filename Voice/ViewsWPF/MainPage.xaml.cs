@@ -111,7 +111,7 @@ namespace Voice.ViewsWPF
             if (pType != null)
             {
 
-                foreach (var O in ((StackLayout)((StackLayout)sLayout).Children[0]).Children)
+                foreach (var O in ((StackLayout)sLayout.Children[0]).Children)
                 {
                     ((Frame)((AbsoluteLayout)O).Children[0]).IsVisible = false;
                     ((Label)((StackLayout)((AbsoluteLayout)O).Children[1]).Children[0]).TextColor = Color.FromHex("#7a69bf");
