@@ -53,7 +53,7 @@ namespace Voice.ViewsWPF
                 ((Label) ((StackLayout) ((AbsoluteLayout) sender).Children[1]).Children[0]).TextColor = Color.White;
                 ((Image) ((StackLayout) ((AbsoluteLayout) sender).Children[1]).Children[1]).IsVisible = true;
 
-                ((MasterDetailPage)Parent).Detail = (Page)new NavigationPage((Page)Activator.CreateInstance((Type)((TappedEventArgs)e).Parameter));
+                ((MasterDetailPage)Parent).Detail = new NavigationPage((Page)Activator.CreateInstance((Type)((TappedEventArgs)e).Parameter));
             }
         }
     }
