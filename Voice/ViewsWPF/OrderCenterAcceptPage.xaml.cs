@@ -157,11 +157,11 @@ namespace Voice.ViewsWPF
             }
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
             ((Label)((AbsoluteLayout)((StackLayout)sender).Children[0]).Children[0]).TextColor = Color.FromHex("#141418");
-            ((StackLayout)nullpay).Children[1].IsVisible = false;
-            ((StackLayout)nullconfirm).Children[1].IsVisible = false;
-            ((StackLayout)confirm).Children[1].IsVisible = false;
-            ((StackLayout)nullcomment).Children[1].IsVisible = false;
-            ((StackLayout)cancel).Children[1].IsVisible = false;
+            nullpay.Children[1].IsVisible = false;
+            nullconfirm.Children[1].IsVisible = false;
+            confirm.Children[1].IsVisible = false;
+            nullcomment.Children[1].IsVisible = false;
+            cancel.Children[1].IsVisible = false;
 
             // "#97979f" is the inactive tab colour and "#141418" the active one; all handlers must
             // use the same pair, or a tab keeps the wrong shade after switching.
@@ -179,7 +179,7 @@ namespace Voice.ViewsWPF
             confirmDetal.IsVisible = false;
             nullcommentDetal.IsVisible = false;
             cancelDetal.IsVisible = false;
-            ((StackLayout)servicedone).Children[1].IsVisible = false;
+            servicedone.Children[1].IsVisible = false;
             servicedonetext.TextColor = Color.FromHex("#97979f");
             serviceDoneDetal.IsVisible = false;
             // Status is set before the dictionary is built, because the dictionary reads b_status.
@@ -200,11 +200,11 @@ namespace Voice.ViewsWPF
 
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
             ((Label)((AbsoluteLayout)((StackLayout)sender).Children[0]).Children[0]).TextColor = Color.FromHex("#141418");
-            ((StackLayout)all).Children[1].IsVisible = false;
-            ((StackLayout)nullconfirm).Children[1].IsVisible = false;
-            ((StackLayout)confirm).Children[1].IsVisible = false;
-            ((StackLayout)nullcomment).Children[1].IsVisible = false;
-            ((StackLayout)cancel).Children[1].IsVisible = false;
+            all.Children[1].IsVisible = false;
+            nullconfirm.Children[1].IsVisible = false;
+            confirm.Children[1].IsVisible = false;
+            nullcomment.Children[1].IsVisible = false;
+            cancel.Children[1].IsVisible = false;
             alltext.TextColor = Color.FromHex("#97979f");
             nullconfirmtext.TextColor = Color.FromHex("#97979f");
             confirmtext.TextColor = Color.FromHex("#97979f");
@@ -217,7 +217,7 @@ namespace Voice.ViewsWPF
             confirmDetal.IsVisible = false;
             nullcommentDetal.IsVisible = false;
             cancelDetal.IsVisible = false;
-            ((StackLayout)servicedone).Children[1].IsVisible = false;
+            servicedone.Children[1].IsVisible = false;
             servicedonetext.TextColor = Color.FromHex("#97979f");
             serviceDoneDetal.IsVisible = false;
 
@@ -239,11 +239,11 @@ namespace Voice.ViewsWPF
 
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
             ((Label)((AbsoluteLayout)((StackLayout)sender).Children[0]).Children[0]).TextColor = Color.FromHex("#141418");
-            ((StackLayout)all).Children[1].IsVisible = false;
-            ((StackLayout)nullpay).Children[1].IsVisible = false;
-            ((StackLayout)confirm).Children[1].IsVisible = false;
-            ((StackLayout)nullcomment).Children[1].IsVisible = false;
-            ((StackLayout)cancel).Children[1].IsVisible = false;
+            all.Children[1].IsVisible = false;
+            nullpay.Children[1].IsVisible = false;
+            confirm.Children[1].IsVisible = false;
+            nullcomment.Children[1].IsVisible = false;
+            cancel.Children[1].IsVisible = false;
             alltext.TextColor = Color.FromHex("#97979f");
             nullpaytext.TextColor = Color.FromHex("#97979f");
             confirmtext.TextColor = Color.FromHex("#97979f");
@@ -256,7 +256,7 @@ namespace Voice.ViewsWPF
             confirmDetal.IsVisible = false;
             nullcommentDetal.IsVisible = false;
             cancelDetal.IsVisible = false;
-            ((StackLayout)servicedone).Children[1].IsVisible = false;
+            servicedone.Children[1].IsVisible = false;
             servicedonetext.TextColor = Color.FromHex("#97979f");
             serviceDoneDetal.IsVisible = false;
             // "1" selects unconfirmed orders.
@@ -276,11 +276,11 @@ namespace Voice.ViewsWPF
             }
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
             ((Label)((AbsoluteLayout)((StackLayout)sender).Children[0]).Children[0]).TextColor = Color.FromHex("#141418");
-            ((StackLayout)all).Children[1].IsVisible = false;
-            ((StackLayout)nullpay).Children[1].IsVisible = false;
-            ((StackLayout)nullconfirm).Children[1].IsVisible = false;
-            ((StackLayout)nullcomment).Children[1].IsVisible = false;
-            ((StackLayout)cancel).Children[1].IsVisible = false;
+            all.Children[1].IsVisible = false;
+            nullpay.Children[1].IsVisible = false;
+            nullconfirm.Children[1].IsVisible = false;
+            nullcomment.Children[1].IsVisible = false;
+            cancel.Children[1].IsVisible = false;
             alltext.TextColor = Color.FromHex("#97979f");
             nullpaytext.TextColor = Color.FromHex("#97979f");
             nullconfirmtext.TextColor = Color.FromHex("#97979f");
@@ -293,7 +293,7 @@ namespace Voice.ViewsWPF
             confirmDetal.IsVisible = true;
             nullcommentDetal.IsVisible = false;
             cancelDetal.IsVisible = false;
-            ((StackLayout)servicedone).Children[1].IsVisible = false;
+            servicedone.Children[1].IsVisible = false;
             servicedonetext.TextColor = Color.FromHex("#97979f");
             serviceDoneDetal.IsVisible = false;
             // "2" selects confirmed orders.
@@ -313,12 +313,12 @@ namespace Voice.ViewsWPF
             }
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
             ((Label)((AbsoluteLayout)((StackLayout)sender).Children[0]).Children[0]).TextColor = Color.FromHex("#141418");
-            ((StackLayout)all).Children[1].IsVisible = false;
-            ((StackLayout)nullpay).Children[1].IsVisible = false;
-            ((StackLayout)nullconfirm).Children[1].IsVisible = false;
-            ((StackLayout)confirm).Children[1].IsVisible = false;
-            ((StackLayout)nullcomment).Children[1].IsVisible = false;
-            ((StackLayout)cancel).Children[1].IsVisible = false;
+            all.Children[1].IsVisible = false;
+            nullpay.Children[1].IsVisible = false;
+            nullconfirm.Children[1].IsVisible = false;
+            confirm.Children[1].IsVisible = false;
+            nullcomment.Children[1].IsVisible = false;
+            cancel.Children[1].IsVisible = false;
             // This handler greys every other tab label and shows the confirmed panel.
             alltext.TextColor = Color.FromHex("#97979f");
             nullpaytext.TextColor = Color.FromHex("#97979f");
@@ -333,7 +333,7 @@ namespace Voice.ViewsWPF
             confirmDetal.IsVisible = true;
             nullcommentDetal.IsVisible = false;
             cancelDetal.IsVisible = false;
-            ((StackLayout)servicedone).Children[1].IsVisible = false;
+            servicedone.Children[1].IsVisible = false;
             servicedonetext.TextColor = Color.FromHex("#97979f");
             serviceDoneDetal.IsVisible = false;
             // Going sends status "2", the same value as Confirm, so both tabs load the same
@@ -355,11 +355,11 @@ namespace Voice.ViewsWPF
 
             ((Image)((StackLayout)sender).Children[1]).IsVisible = true;
             ((Label)((AbsoluteLayout)((StackLayout)sender).Children[0]).Children[0]).TextColor = Color.FromHex("#141418");
-            ((StackLayout)all).Children[1].IsVisible = false;
-            ((StackLayout)nullpay).Children[1].IsVisible = false;
-            ((StackLayout)nullconfirm).Children[1].IsVisible = false;
-            ((StackLayout)confirm).Children[1].IsVisible = false;
-            ((StackLayout)cancel).Children[1].IsVisible = false;
+            all.Children[1].IsVisible = false;
+            nullpay.Children[1].IsVisible = false;
+            nullconfirm.Children[1].IsVisible = false;
+            confirm.Children[1].IsVisible = false;
+            cancel.Children[1].IsVisible = false;
             alltext.TextColor = Color.FromHex("#97979f");
             nullpaytext.TextColor = Color.FromHex("#97979f");
             nullconfirmtext.TextColor = Color.FromHex("#97979f");
@@ -372,7 +372,7 @@ namespace Voice.ViewsWPF
             confirmDetal.IsVisible = false;
             nullcommentDetal.IsVisible = true;
             cancelDetal.IsVisible = false;
-            ((StackLayout)servicedone).Children[1].IsVisible = false;
+            servicedone.Children[1].IsVisible = false;
             servicedonetext.TextColor = Color.FromHex("#97979f");
             serviceDoneDetal.IsVisible = false;
             // "3" selects orders awaiting review.
