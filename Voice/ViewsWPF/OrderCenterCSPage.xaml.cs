@@ -110,10 +110,10 @@ namespace Voice.ViewsWPF
             // The StackLayout is taken to be the direct View of a ViewCell, so the cell itself can
             // be resized below.
             var viewCell = (ViewCell)stack.Parent;
-            ((Cell)viewCell).Height = 314;
-            ((Cell)viewCell).ForceUpdateSize();
+            viewCell.Height = 314;
+            viewCell.ForceUpdateSize();
             ((Frame)stack.Children[1]).IsVisible = true;
-            ((VisualElement)stack).HeightRequest = 314;
+            stack.HeightRequest = 314;
 
             // The handler is expected to be raised by a tap gesture, since the order id is read
             // from TappedEventArgs.Parameter; wiring it to a plain click would make this cast
