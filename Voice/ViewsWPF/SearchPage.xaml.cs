@@ -578,24 +578,24 @@ namespace Voice.ViewsWPF
                     else
                     {
                         FrameChild.IsVisible = true;
-                        ((Label)((Frame)FrameChild).Children[0]).Text = iStart.ToString();
+                        ((Label)FrameChild.Children[0]).Text = iStart.ToString();
                     }
                     iStart++;
                 }
 
                 // Highlighting matches on label text, so it relies on the labels having been
                 // renumbered for the current window.
-                if (((Label)((Frame)FrameChild).Children[0]).Text.Equals((CurrPageIndex + 1).ToString()))
+                if (((Label)FrameChild.Children[0]).Text.Equals((CurrPageIndex + 1).ToString()))
                 {
                     FrameChild.BorderColor = Color.FromHex("#847bf8");
                     FrameChild.BackgroundColor = Color.FromHex("#847bf8");
-                    ((Label)((Frame)FrameChild).Children[0]).TextColor = Color.White;
+                    ((Label)FrameChild.Children[0]).TextColor = Color.White;
                 }
                 else
                 {
                     FrameChild.BackgroundColor = Color.White;
                     FrameChild.BorderColor = Color.FromHex("#d7d7d7");
-                    ((Label)((Frame)FrameChild).Children[0]).TextColor = Color.FromHex("#87868e");
+                    ((Label)FrameChild.Children[0]).TextColor = Color.FromHex("#87868e");
                 }
 
                 // The next button is hidden on the last page. When TotalCount is 0, both arrows
