@@ -130,7 +130,7 @@ namespace Voice.ViewsWPF
 
                 if (_title.Text.Equals(HobbyData.hb_name))
                 {
-                    tapLayout = (StackLayout)child;
+                    tapLayout = child;
                 }
             }
 
