@@ -399,13 +399,13 @@ namespace Voice.ViewsWPF
             StackLayout views = (StackLayout)sender;
             // A detail block is shown initially only when its hidden first Label holds "1", which
             // marks the skill shown by default.
-            if (((Label)((StackLayout)views).Children[0]).Text == "1")
+            if (((Label)views.Children[0]).Text == "1")
             {
-                ((StackLayout)views).IsVisible = true;
+                views.IsVisible = true;
             }
             else
             {
-                ((StackLayout)views).IsVisible = false;
+                views.IsVisible = false;
             }
         }
 
