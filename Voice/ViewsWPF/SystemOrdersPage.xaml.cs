@@ -600,7 +600,7 @@ namespace Voice.ViewsWPF
                 // The parameter must be a RoomQueueData. Any other non-null type throws on the
                 // cast.
                 viewModel.PickerSelectedItem = (RoomQueueData)((TappedEventArgs)e).Parameter;
-                ((Label)this.pickertext).Text = viewModel.PickerSelectedItem.nick_name;
+                this.pickertext.Text = viewModel.PickerSelectedItem.nick_name;
                 this.selectnum.IsVisible = false;
             }
 
