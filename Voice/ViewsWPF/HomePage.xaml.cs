@@ -64,6 +64,7 @@ namespace Voice.ViewsWPF
         private TouchEffect TouchEffect;
         private object infopage;
         private static HubConnection _connection;
+        private bool sessionEnded;
 
         private void Enjoy_Orders(object sender, EventArgs e)
         {
@@ -150,6 +151,14 @@ namespace Voice.ViewsWPF
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // OnDisappearing tore down the SignalR connection and the RTM session: coming back to
+            // the page starts them again, as the constructor did.
+            if (sessionEnded)
+            {
+                sessionEnded = false;
+                if (userinfo != null) { App.RTMInit(userinfo); }
+                SignalInit();
+            }
             // Hands the callback to the view model so it can refresh the tooltip after it loads
             // the user's signature.
             viewModel.SetAutographToolTip = SetAutographToolTip;
@@ -304,6 +313,7 @@ namespace Voice.ViewsWPF
             OnDisconnectSignal();
             var rtmService = AgoraServiceRTM.Current;
             if (rtmService != null) { rtmService.EndSession(); }
+            sessionEnded = true;
 
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_SYSTEM);
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_INTERACTION);
