@@ -236,13 +236,14 @@ namespace Voice.ViewsWPF
         }
 
         /// <summary>
-        /// Leaving the page always sends a leave request and clears the room flags before the
-        /// subscriptions are dropped.
+        /// Leaving a page that joined its room sends a leave request and clears the room flags
+        /// before the subscriptions are dropped; a page refused entry (viewModel null) leaves the
+        /// flags of the room the user is still in.
         /// </summary>
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            leaveHome();
+            if (viewModel != null) { leaveHome(); }
             MessagingCenter.Unsubscribe<BossOrderViewModel, MessageData>(this, "BODY_TYPE_GIFT_SHOW_MESSAGE_" + room_id);
             MessagingCenter.Unsubscribe<LobbyGiftsPopViewModel, int>(this, "SENDGIFT_SUCCESS");
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_ORDER_CHAT);
