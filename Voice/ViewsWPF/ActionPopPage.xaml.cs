@@ -318,8 +318,8 @@ namespace Voice.ViewsWPF
             {
                 MessagingCenter.Unsubscribe<BossOrderNullPageViewModel, int>(this, "GODINROOM_SUCCESS");
 
-                // Clears the whole modal stack before the god order window opens.
-                Navigation.PopToRootAsync();
+                // Closes this pop-up before the god order window opens.
+                Navigation.PopModalAsync();
 
                 BossOrdersPage boss = new BossOrdersPage();
                 boss.room_id = arg;
