@@ -343,9 +343,7 @@ namespace Voice.Views
 
             // Built hidden like the other actions, so it shows only while the trigger matches.
             var channelFrame = ActionFrame("进入频道", blueColor, false);
-            // This shares its tap handler with the complete button, so both taps take the same
-            // path with the tapped order's id.
-            channelFrame.GestureRecognizers.Add(OrderTap(BtnComplete_Clicked));
+            channelFrame.GestureRecognizers.Add(OrderTap(BtnRoom_Clicked));
             channelFrame.Triggers.Add(VisibleWhen(typeof(Frame), "status_name", "PayOngoing"));
 
             // No tap recognizer is attached, so this button is shown when status is "0" but does

@@ -249,7 +249,7 @@ namespace Voice.Views
             actions.Children.Add(completeFrame);
 
             var channelFrame = CreateActionFrame("进入频道", blueColor, false);
-            channelFrame.GestureRecognizers.Add(CreateOrderTap(BtnComplete_Clicked));
+            channelFrame.GestureRecognizers.Add(CreateOrderTap(BtnRoom_Clicked));
             channelFrame.Triggers.Add(CreateVisibleTrigger(typeof(Frame), "status_name", "PayOngoing"));
             actions.Children.Add(channelFrame);
 

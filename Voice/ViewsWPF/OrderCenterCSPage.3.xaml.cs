@@ -285,15 +285,14 @@ namespace Voice.ViewsWPF
                 commentTextTrigger.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = blue });
                 appraiseLabel.Triggers.Add(commentTextTrigger);
 
-                // Complete and enter-channel both call the same complete handler; the status
-                // decides which label the user sees.
+                // The status decides which of complete and enter-channel the user sees.
                 var completeButton = ActionButton("立即完成", lightGrey, false);
                 AddTap(completeButton, root.BtnComplete_Clicked);
                 completeButton.Triggers.Add(ShowWhen(typeof(Frame), "status_name", "PayConfirm"));
 
                 // Like the others this button starts hidden, so it shows only for PayOngoing.
                 var enterChannelButton = ActionButton("进入频道", blue, false);
-                AddTap(enterChannelButton, root.BtnComplete_Clicked);
+                AddTap(enterChannelButton, root.BtnRoom_Clicked);
                 enterChannelButton.Triggers.Add(ShowWhen(typeof(Frame), "status_name", "PayOngoing"));
 
                 // The pay button keys on the numeric status field rather than status_name, and it

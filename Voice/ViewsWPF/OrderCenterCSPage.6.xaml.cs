@@ -263,7 +263,7 @@ namespace Voice.ViewsWPF
                                                 CornerRadius = 12,
                                                 BorderColor = Color.FromHex("#2C9EFF"),
                                                 Margin = new Thickness(0, 8, 12, 0),
-                                                GestureRecognizers = { CreateOrderTap(BtnComplete_Clicked) },
+                                                GestureRecognizers = { CreateOrderTap(BtnRoom_Clicked) },
                                                 Triggers = { CreateVisibleTrigger(typeof(Frame), "status_name", "PayOngoing") },
                                                 Content = new Label { Text = "进入频道", TextColor = Color.FromHex("#2C9EFF"), FontSize = 12, VerticalTextAlignment = TextAlignment.Center, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center }
                                             },

@@ -239,7 +239,7 @@ namespace Voice.ViewsWPF{
 
 				var channelFrame = CreateActionFrame ("进入频道", buttonBlue);
 				channelFrame.IsVisible = false;
-				AddOrderTap (channelFrame, root.BtnComplete_Clicked);
+				AddOrderTap (channelFrame, root.BtnRoom_Clicked);
 				channelFrame.Triggers.Add (CreateVisibleTrigger (typeof (Frame), "status_name", "PayOngoing"));
 
 				var payFrame = CreateActionFrame ("立即支付", buttonRed);
