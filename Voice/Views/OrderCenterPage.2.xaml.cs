@@ -52,6 +52,7 @@ namespace Voice.Views
                     }
                 }
             };
+            myuporderDetail.GestureRecognizers.Add(panToInOrder);
 
             // 左滑滚动到中间的滑动事件
             var panToUpOrder = new PanGestureRecognizer();
@@ -66,6 +67,7 @@ namespace Voice.Views
                     }
                 }
             };
+            myinorderDetail.GestureRecognizers.Add(panToUpOrder);
 
         }
 
