@@ -37,8 +37,8 @@ namespace Voice.Views
             // page's resource keys resolve to the templates added below, not to the loader-built
             // ones.
             this.Resources = new ResourceDictionary();
-            // This is the template for one vertical image. The image URL is fixed, so every cell
-            // shows the same picture, and only the title and the spinner follow the bound item.
+            // This is the template for one vertical image. The picture, the title and the spinner
+            // follow the bound item.
             DataTemplate imageOneV = new DataTemplate(() =>
              {
                 Grid g = new Grid { BackgroundColor = Color.White };
@@ -59,9 +59,7 @@ namespace Voice.Views
 
                 var image = new Image();
                 
-                // The id is computed again each time a cell is created from this template, not
-                // once per page.
-                image.Source = new UriImageSource { Uri = new Uri("http://203.0.113.10:8081/Tiger/DownService?id="+(Decrypt.BytesConvertHexString(Decrypt.ConvertToMd5(Decrypt.hexStringConvertBytes("b9370fa89e26c959b7d9d5d355aef990004284654ce85b7efb5b4ff778b4bed9"),"Voice"))))};
+                image.SetBinding(Image.SourceProperty, "img_url");
 
                  // The spinner runs while the item's IsDownLoaded is true. Until the cell gets a
                  // binding context, the initial IsRunning = true keeps it spinning.
@@ -106,7 +104,7 @@ namespace Voice.Views
 
                  var imagefast = new ImageButton { HeightRequest = 140, Source = "allwayIcon.png",BackgroundColor=Color.Transparent,Aspect=Aspect.AspectFit,VerticalOptions= LayoutOptions.Center, HorizontalOptions= LayoutOptions.Center };
                  var image = new Image { HeightRequest = 140};
-                 image.Source = new UriImageSource { Uri = new Uri("http://203.0.113.10:8081/Tiger/DownService?id=" + (Decrypt.BytesConvertHexString(Decrypt.ConvertToMd5(Decrypt.hexStringConvertBytes("b9370fa89e26c959b7d9d5d355aef990004284654ce85b7efb5b4ff778b4bed9"), "Voice"))))};
+                 image.SetBinding(Image.SourceProperty, "img_url");
                  act.SetBinding(ActivityIndicator.IsRunningProperty, "IsDownLoaded"); 
 
                  fastbutlabel.SetBinding(Label.TextProperty, "ImgTitle");
@@ -151,7 +149,7 @@ namespace Voice.Views
 
                  //图片
                  Image image = new Image { HeightRequest = 130};
-                 image.Source = new UriImageSource { Uri = new Uri("http://203.0.113.10:8081/Tiger/DownService?id=" + (Decrypt.BytesConvertHexString(Decrypt.ConvertToMd5(Decrypt.hexStringConvertBytes("b9370fa89e26c959b7d9d5d355aef990004284654ce85b7efb5b4ff778b4bed9"), "Voice")))) };
+                 image.SetBinding(Image.SourceProperty, "img_url");
                  act.SetBinding(ActivityIndicator.IsRunningProperty, "IsDownLoaded");
 
                  //标题
@@ -188,7 +186,7 @@ namespace Voice.Views
 
                  //图片
                  Image image = new Image { HeightRequest = 100 };
-                 image.Source = new UriImageSource { Uri = new Uri("http://203.0.113.10:8081/Tiger/DownService?id=" + (Decrypt.BytesConvertHexString(Decrypt.ConvertToMd5(Decrypt.hexStringConvertBytes("b9370fa89e26c959b7d9d5d355aef990004284654ce85b7efb5b4ff778b4bed9"), "Voice")))) };
+                 image.SetBinding(Image.SourceProperty, "img_url");
                  act.SetBinding(ActivityIndicator.IsRunningProperty,"IsDownLoaded");
 
                  fastbutlabel.SetBinding(Label.TextProperty, "ImgTitle");
@@ -221,7 +219,7 @@ namespace Voice.Views
                  };
 
                  var imagefast = new Image { HeightRequest = 130, VerticalOptions = LayoutOptions.Center };
-                 imagefast.Source = new UriImageSource { Uri = new Uri("http://203.0.113.10:8081/Tiger/DownService?id=" + (Decrypt.BytesConvertHexString(Decrypt.ConvertToMd5(Decrypt.hexStringConvertBytes("b9370fa89e26c959b7d9d5d355aef990004284654ce85b7efb5b4ff778b4bed9"), "Voice")))) };
+                 imagefast.SetBinding(Image.SourceProperty, "img_url");
 
                  act.SetBinding(ActivityIndicator.IsRunningProperty, "IsDownLoaded"); 
 
@@ -254,7 +252,7 @@ namespace Voice.Views
                  };
 
                  var imagefast = new Image { HeightRequest = 130, VerticalOptions = LayoutOptions.Center };
-                 imagefast.Source = new UriImageSource { Uri = new Uri("http://203.0.113.10:8081/Tiger/DownService?id=" + (Decrypt.BytesConvertHexString(Decrypt.ConvertToMd5(Decrypt.hexStringConvertBytes("b9370fa89e26c959b7d9d5d355aef990004284654ce85b7efb5b4ff778b4bed9"), "Voice")))) };
+                 imagefast.SetBinding(Image.SourceProperty, "img_url");
                  var image = new ImageButton { HeightRequest = 130,Source="playIcon.png",VerticalOptions=LayoutOptions.Center,HorizontalOptions=LayoutOptions.Center,BackgroundColor=Color.Transparent };
                  image.SetBinding(AbsoluteLayout.IsVisibleProperty, "IsShowPlaceImg");
 
