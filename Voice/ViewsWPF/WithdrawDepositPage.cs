@@ -138,9 +138,9 @@ namespace Voice.ViewsWPF
 		public  bool CheckAmount()
 		{
 
-			// All four rules must hold. The amount must be strictly below the available balance,
-			// so with 100 available an amount of 100 is rejected and 99.99 passes.
-			if (amountAviliable > 0 && amountAviliable > amount && amountFee >= 0 && amountGet <= amountAviliable)
+			// All four rules must hold. The amount may not exceed the available balance, so with
+			// 100 available an amount of 100 (the all button) passes and 100.01 is rejected.
+			if (amountAviliable > 0 && amountAviliable >= amount && amountFee >= 0 && amountGet <= amountAviliable)
 			{
 
 				return true;
