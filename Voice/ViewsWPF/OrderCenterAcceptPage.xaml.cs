@@ -51,8 +51,9 @@ namespace Voice.ViewsWPF
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // The pickers are reset every time the page appears, so returning from another page
-            // always shows the week filter again, even though b_duration stays "month".
+            // The pickers and b_duration are reset every time the page appears, so returning from
+            // another page always shows and loads the week filter again.
+            b_duration = "week";
             durationPicker.SelectedIndex = 0;
             durationPicker.SelectedItem = "近一周订单";
             lwCommentBills_CustomPicker.SelectedItem = "近一周订单";
