@@ -69,8 +69,8 @@ namespace Voice.ViewsWPF
 
     void BtnMin(object sender, EventArgs e)
     {
-      // Minimize calls the same Close as the close button, with the same window title.
-      DependencyService.Get<IWPF>().Close("我的设置", this);
+      // Minimize passes the same window title as the close button.
+      DependencyService.Get<IWPF>().Mini("我的设置", this);
     }
 
     void BtnClose(object sender, EventArgs e)
