@@ -90,8 +90,9 @@ namespace Voice.ViewsWPF
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // Resets the duration pickers to their first choice on every appearance, so a choice
-            // made earlier does not carry over.
+            // Resets the duration pickers and b_duration to their first choice on every appearance,
+            // so a choice made earlier does not carry over and the list loads what the pickers show.
+            b_duration = "week";
             durationPicker_allDetal.SelectedIndex = 0;
             durationPicker_allDetal.SelectedItem = "近一周订单";
             durationPicker_cancelDetal.SelectedItem = "近一周订单";
