@@ -234,7 +234,7 @@ namespace Voice.ViewsWPF
         private void BtnMin(object sender, EventArgs e)
         {
             //最小化
-            DependencyService.Get<IWPF>().Close("我的设置", this, true, false);
+            DependencyService.Get<IWPF>().Mini("我的设置", this, true, false);
         }
         private void BtnClose(object sender, EventArgs e)
         {
