@@ -543,14 +543,17 @@ namespace Voice.Views
                 }
                 else
                 {
+                    // The finished view is let go of here, so the next effect below starts a view of
+                    // its own and the posted teardown closes only the finished one.
+                    var finishedView = animationEffectView;
+                    animationEffectView = null;
                     Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                     {
                         EnterEffectLayout.Children.Clear();
                         EnterEffectContent.IsVisible = false;
-                        if (animationEffectView != null)
+                        if (finishedView != null)
                         {
-                            animationEffectView.Close();
-                            animationEffectView = null;
+                            finishedView.Close();
                         }
 
                     });
@@ -561,8 +564,8 @@ namespace Voice.Views
                 Console.WriteLine("ex:" + ex.Message.ToString());
             }
 
-            // The next effect may start before a posted teardown runs; that teardown then closes
-            // and nulls the new view, since both share animationEffectView.
+            // The next effect may start before a posted teardown runs; that teardown runs first on
+            // the UI thread, before the new view is added.
             if (enterEffectArr.Count > 0)
             {
                 //继续展示后面数据

@@ -227,6 +227,53 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public async Task TwoGuestsEntryEffectsPlayInTurnWhenTheFirstEndsOffTheUIThread()
+        {
+            var room = ARoom("星河电台", AnotherUser("主持小雨"));
+            var (phone, me) = SignedIn.NewUser(fixture, "小雪");
+            SignedIn.OnTheRelay(me);
+            SignedIn.Pause();
+            phone.Tap("星河电台");
+            SignedIn.WaitFor(phone, "主持小雨");
+
+            // Two guests come in through the room's channel, each with an entry frame (car.png plays car.json).
+            foreach (var (name, frame) in new[] { ("阿远", "car.png"), ("阿琪", "boat.png") })
+            {
+                var guest = AnotherUser(name);
+                using var relay = new ClientWebSocket();
+                await relay.ConnectAsync(new Uri(fixture.Url.Replace("http", "ws") + "rtm/" + guest.user_id), default);
+                await relay.SendAsync(Encoding.UTF8.GetBytes("J " + room.lobby_id), WebSocketMessageType.Text, true, default);
+                await relay.SendAsync(Encoding.UTF8.GetBytes("C " + Helper.EncodeBase64(JsonConvert.SerializeObject(new MessageData { User_id = guest.user_id, Room = room.lobby_id.ToString(),
+                    User_name = name, Enter_frame = frame, Content = new MessageBody { Type = "BODY_TYPE_INROOM_MESSAGE" } }), "utf-8")), WebSocketMessageType.Text, true, default);
+                SignedIn.WaitFor(phone, name + " 进入了房间");
+            }
+
+            // The first effect shows; its end comes off the UI thread (the animation's own callback): the second one shows.
+            StackLayout Effects() => Application.Current.MainPage.Navigation.NavigationStack.OfType<Voice.Views.LobbyPage>().Last().FindByName<StackLayout>("EnterEffectLayout");
+            Lottie.Forms.AnimationView Showing(string animation)
+            {
+                for (int i = 0; i < 50; i++)
+                {
+                    var view = UiThread.Run(() => Effects().Children.OfType<Lottie.Forms.AnimationView>().FirstOrDefault(v => v.Animation == animation && v.IsPlaying && v.IsVisible));
+                    if (view != null)
+                        return view;
+                    Thread.Sleep(100);
+                }
+                return null;
+            }
+            var first = Showing("car.json");
+            Assert.NotNull(first);
+            await Task.Run(() => first.PlaybackFinished());
+            var second = Showing("boat.json");
+            Assert.NotNull(second);
+
+            // The second one's end empties the queue: the effect layer is hidden again.
+            UiThread.Run(() => second.PlaybackFinished());
+            UiThread.WaitIdle(TimeSpan.FromSeconds(5));
+            Assert.False(UiThread.Run(() => ((View)Effects().Parent).IsVisible));
+        }
+
+        [Fact]
         public void ARoomsShareCommandCopiedInAnotherAppOpensTheRoomWhenTheAppComesBack()
         {
             var (phone, _) = InARoom("分享电台", "主持阿秋", "小秋");
