@@ -175,5 +175,20 @@ namespace Voice.Tests
 
             Assert.Equal(new[] { TouchActionType.Pressed, TouchActionType.Released }, touches);
         }
+
+        [Fact]
+        public void AViewsTooltipChangedToAnotherTextLeavesOneTouchEffectCarryingIt()
+        {
+            StartVoice();
+            var tooltips = UiThread.Run(() =>
+            {
+                var label = new Label();
+                label.SetValue(ViewEffects.TooltipProperty, "最小化");
+                label.SetValue(ViewEffects.TooltipProperty, "关闭");
+                return label.Effects.OfType<TouchEffect>().Select(effect => effect.Tooltip).ToList();
+            });
+
+            Assert.Equal(new[] { "关闭" }, tooltips);
+        }
     }
 }

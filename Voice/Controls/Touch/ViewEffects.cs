@@ -12,8 +12,9 @@ namespace Voice.Controls.Touch
         }
 
         /// <summary>
-        /// Any value except the empty string, null included, adds another TouchEffect. Only the
-        /// empty string removes one, the first found. Bindables that are not a View are ignored.
+        /// Any value except the empty string, null included, adds a TouchEffect carrying it, in
+        /// place of the one that carried the previous text. Only the empty string removes one, the
+        /// first found. Bindables that are not a View are ignored.
         /// </summary>
         private static void OnTooltipChanged(BindableObject bindable, object oldValue, object newValue)
         {
@@ -24,6 +25,11 @@ namespace Voice.Controls.Touch
 
             if (tooltipValue != "")
             {
+                var oldEffect = view.Effects.FirstOrDefault(e => e is TouchEffect touch && touch.Tooltip == (string)oldValue);
+                if (oldEffect != null && !string.IsNullOrEmpty((string)oldValue))
+                {
+                    view.Effects.Remove(oldEffect);
+                }
                 var effect = new TouchEffect();
                 effect.Tooltip = tooltipValue;
                 view.Effects.Add(effect);
