@@ -415,8 +415,8 @@ namespace Voice.ViewModels
         }
 
         /// <summary>
-        /// Card decoration save. The local card_frame is updated only on success, but "setcard"
-        /// with "success" is sent whether or not the server accepted it.
+        /// Card decoration save. The local card_frame is updated and "setcard" with "success" is
+        /// sent only when the server accepted it.
         /// </summary>
         async Task SetUserCardFrameCommand()
         {
@@ -434,8 +434,8 @@ namespace Voice.ViewModels
                     UserInfoDB user = sqldb.GetUserInfo();
                     user.card_frame = frameUrl;
                     sqldb.SetUserInfoDB(user);
+                    MessagingCenter.Send(this, "setcard", "success");
                 }
-                MessagingCenter.Send(this, "setcard", "success");
             }
             catch (Exception ex)
             {
