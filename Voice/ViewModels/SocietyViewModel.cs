@@ -172,6 +172,7 @@ namespace Voice.ViewModels
             }
             catch (Exception)
             {
+                MessagingCenter.Send(this, "joinres", false);
                 return;
             }
             finally
