@@ -26,7 +26,7 @@ namespace Voice.ViewModels
         /// Page index for ExecuteLoadDataCommand; nothing in this class increments it.
         /// </summary>
         public int allbillspagenum = 0;
-        public readonly BillAllPage billallpage;
+        public BillAllPage billallpage;
 
         public bool isMoreAllBills = true;
         public bool isMorePayBill = true;
@@ -119,8 +119,6 @@ namespace Voice.ViewModels
                 // loading enabled.
                 if (bills.Count < 10)
                 {
-                    // billallpage is readonly and never assigned here, so this call is skipped
-                    // while it is null.
                     billallpage?.EndLoadingAsync(); ;
                 }
                 foreach (var item in bills)

@@ -20,6 +20,7 @@ namespace Voice.Views
             lwBills.ItemTemplate = lwTopupBills.ItemTemplate = lwPayBills.ItemTemplate = CreateBillItemTemplate();
             NavigationPage.SetHasNavigationBar(this, true);
             BindingContext = _viewModel = new BillAllViewModel();
+            _viewModel.billallpage = this;
             if(_viewModel.User != null)
             {
                 var status = Settings.VerStatus;
