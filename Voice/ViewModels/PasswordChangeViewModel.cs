@@ -26,7 +26,7 @@ namespace Voice.ViewModels
         public Command ChangeNewPasswordCommand { get; set; }
         public Command CancelUserAccountCommand { get; set; }
         /// <summary>
-        /// 1 on success, 0 on failure. An exception sets 0 when changing the password; elsewhere it leaves the previous value in place.
+        /// 1 on success, 0 on failure. An exception sets 0 when changing the password or cancelling the account; elsewhere it leaves the previous value in place.
         /// </summary>
         public int coderes;
         public string mobile;
@@ -152,16 +152,20 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-                // On failure, coderes is not set to 0. The failure is instead reported through the
+                // On failure, coderes is set to 0 and the failure is also reported through the
                 // "cancelresult" message.
                 if (await DataStore.CancelAccountAsync(code, true))
                     coderes = 1;
                 else
+                {
+                    coderes = 0;
                     MessagingCenter.Send<PasswordChangeViewModel, string>(this, "cancelresult", "验证码错误");
+                }
 
             }
             catch (Exception)
             {
+                coderes = 0;
             }
             finally
             {

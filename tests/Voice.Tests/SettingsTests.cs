@@ -205,6 +205,17 @@ namespace Voice.Tests
             WaitFor(phone, "page: CancelAccountPage");
             TapLater(phone, "获取验证码");
             Until(() => fixture.Store.SmsCodes.ContainsKey(me.user_name));
+            // A wrong code first: the account stays, and the cancel reads as failed (0) although
+            // the code was sent (1) before.
+            phone.Type("entry_code", SignedIn.CodeSentTo(fixture, me.user_name) == "1234" ? "4321" : "1234");
+            lock (Plugin.Toast.CrossToastPopUp.Shown)
+                Plugin.Toast.CrossToastPopUp.Shown.Clear();
+            TapLater(phone, "确定");
+            Assert.NotNull(WaitForToast("验证码错误"));
+            Assert.Equal(0, UiThread.Run(() => ((Voice.ViewModels.PasswordChangeViewModel)Xamarin.Forms.Application.Current.MainPage.Navigation.NavigationStack.Last().BindingContext).coderes));
+            lock (fixture.Store.Gate)
+                Assert.Contains(me, fixture.Store.Users);
+
             phone.Type("entry_code", SignedIn.CodeSentTo(fixture, me.user_name));
             TapLater(phone, "确定");
 
