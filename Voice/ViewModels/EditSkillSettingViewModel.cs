@@ -68,8 +68,8 @@ namespace Voice.ViewModels
         }
 
         /// <summary>
-        /// Returns false only when skipped because busy; a failed save is swallowed and still
-        /// returns true.
+        /// Returns true when the settings are saved; false when skipped because busy or when the
+        /// save fails.
         /// </summary>
         public async Task<bool> UpdateGetUserHobbyDetailDataCommand()
         {
@@ -78,7 +78,7 @@ namespace Voice.ViewModels
             IsBusy = true;
             try
             {
-              await  new UserService().UpdateUserHobbyDetailAsync( Hobby_ID, hobby_detail_ids, true);
+              return await  new UserService().UpdateUserHobbyDetailAsync( Hobby_ID, hobby_detail_ids, true);
             }
             catch (Exception ex)
             {
@@ -87,7 +87,7 @@ namespace Voice.ViewModels
             {
                 IsBusy = false;
             }
-            return true;
+            return false;
         }
 
         /// <summary>
