@@ -56,7 +56,7 @@ namespace Voice.ViewModels
         }
         /// <summary>
         /// Links the uploaded voice path and length to hobby_id. coderes holds the service result,
-        /// but it keeps its old value if the call throws.
+        /// and false if the call throws.
         /// </summary>
         async Task EditGodVoicePathUploadCommand()
         {
@@ -71,7 +71,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                coderes = false;
             }
             finally
             {
@@ -79,8 +79,7 @@ namespace Voice.ViewModels
             }
         }
         /// <summary>
-        /// coderes isn't reset before the call, so after an exception a caller sees the result of
-        /// the previous run.
+        /// coderes holds the upload's result; an exception sets it to false.
         /// </summary>
         async Task EditGodVoiceUserUploadCommand()
         {
@@ -95,7 +94,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                coderes = false;
             }
             finally
             {
