@@ -43,7 +43,7 @@ namespace Voice.Views
 				// Unsubscribing before subscribing keeps repeated page construction from stacking
 				// duplicate handlers on the same subscriber.
 				MessagingCenter.Unsubscribe<BossOrderNullPageViewModel>(this, "CSINQUEUESUCCESS");
-				// Each handler unsubscribes itself on first delivery, so only the first
+				// This handler unsubscribes itself on first delivery, so only the first
 				// queue-success message shows the alert and sets HasCSRoom to 1.
 				MessagingCenter.Subscribe<BossOrderNullPageViewModel>(this, "CSINQUEUESUCCESS", (sender) => {
 					MessagingCenter.Unsubscribe<BossOrderNullPageViewModel>(this, "CSINQUEUESUCCESS");
@@ -54,9 +54,6 @@ namespace Voice.Views
 				MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_HIDDEN + ":BODY_TYPE_ORDER_NOTIFICATION");
 				MessagingCenter.Subscribe<MessageService, MessageData>(this, MessageService.MESSAGE_HIDDEN + ":BODY_TYPE_ORDER_NOTIFICATION", (sender, arg) =>
 				{
-					// After the first order notification this page stops listening, so later
-					// orders raise no sound or popup unless the page is rebuilt.
-					MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_HIDDEN + ":BODY_TYPE_ORDER_NOTIFICATION");
 					// Extra must be numeric text; Int32.Parse throws on null or non-numeric input,
 					// and zero or negative values show no popup.
 					if (Int32.Parse(arg.Content.Extra) > 0)

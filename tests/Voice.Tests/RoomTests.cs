@@ -411,7 +411,20 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
                 Assert.Contains(me.user_id, fixture.Store.CsQueue);
 
-            // The server offers the waiting room to the first staff member in line (a hidden order notice through the RTM relay): 接单 takes it.
+            // The server offers the waiting room to the first staff member in line (a hidden order notice through the RTM relay).
+            SignedIn.WaitFor(phone, "page: ActionPopPage");
+            // Let go (back), the staff member waits on: when another boss joins the line, the offer comes again, and 接单 takes it.
+            phone.Back();
+            SignedIn.WaitFor(phone, "page: BossOrdersNullPage");
+            var secondBoss = AnotherUser("老板壬");
+            lock (fixture.Store.Gate)
+            {
+                fixture.Store.OrderRooms[roomId + 1] = new OrderRoom { room_id = roomId + 1, BossId = secondBoss.user_id };
+                fixture.Store.Sessions["second-boss-token"] = secondBoss.user_id;
+            }
+            using var secondBossPhone = new HttpClient { BaseAddress = new Uri(fixture.Url) };
+            secondBossPhone.DefaultRequestHeaders.Add("Authorization", "second-boss-token");
+            secondBossPhone.GetStringAsync("room/bossinqueue/room_id/" + (roomId + 1)).GetAwaiter().GetResult();
             SignedIn.WaitFor(phone, "page: ActionPopPage");
             SignedIn.Pause();
             phone.Tap("接单");
