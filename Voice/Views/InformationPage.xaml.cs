@@ -61,11 +61,11 @@ namespace Voice.Views {
             if (isfirst == 0) {
                 img_Avatar.Source = udb.avatar_url;
             }
+            user_id = udb.user_id;
             if (udb.nick_name != null && udb.nick_name.Length > 0) {
                 lb_NickName.Text = udb.nick_name;
             } else {
                 lb_NickName.Text = "用户" + udb.user_id.ToString();
-                user_id = udb.user_id;
             }
             // Male is preselected here, which overrides the -1 set earlier. The sex == -1 guard on
             // save depends on this default.

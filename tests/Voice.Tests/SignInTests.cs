@@ -49,6 +49,21 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void SkippingTheProfileSavesTheDefaultNicknameWithTheUsersOwnId()
+        {
+            var (phone, me) = NewUser(fixture, "已有昵称");
+            // The profile page over a user who has a nickname, as NaviPage's button opens it (NaviPage is out of the build).
+            UiThread.Run(() => Application.Current.MainPage.Navigation.PushAsync(new Voice.Views.InformationPage()));
+            WaitFor(phone, "page: InformationPage");
+            Pause();
+
+            phone.Tap("跳过");
+
+            WaitUntil(() => me.nick_name != "已有昵称");
+            Assert.Equal("用户" + me.user_id, me.nick_name);
+        }
+
+        [Fact]
         public void AWrongCodeShowsTheAppsMessageAndSignsNobodyIn()
         {
             var phone = OnTheSignInPage("13711112222");
