@@ -8,8 +8,8 @@ namespace Voice.Droid.Native
 {
     /// <summary>
     /// The chat's picture picker: ImagePickerServiceActivity asks the camera or the gallery, and
-    /// the file it hands back through its Delegate is the picture (a cancelled pick calls no
-    /// Delegate, so the pick keeps waiting).
+    /// the file it hands back through its Delegate is the picture (a cancelled pick hands back
+    /// null: no picture).
     /// </summary>
     public class ChatImagePickerService : IChatImagePickerService
     {
@@ -25,7 +25,7 @@ namespace Voice.Droid.Native
         public Task<ImageSource> PickImageAsync(bool IsCamera)
         {
             var picked = new TaskCompletionSource<ImageSource>();
-            ImagePickerServiceActivity.Delegate = path => picked.TrySetResult(ImageSource.FromFile(path));
+            ImagePickerServiceActivity.Delegate = path => picked.TrySetResult(path == null ? null : ImageSource.FromFile(path));
             new ImagePickerServiceActivity().TakeAPicture(IsCamera);
             return picked.Task;
         }

@@ -80,8 +80,8 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
         public Xamarin.Forms.ImagePicker.IImageSourceUtility ImageSourceUtility { get; }
 
         /// <summary>
-        /// Set is called only from HandleCropResult with a non-null crop output. A cancelled
-        /// chooser, camera or crop leaves the returned task waiting.
+        /// Set is called from HandleCropResult with a non-null crop output, and with no result when
+        /// the chooser, camera, gallery or crop is cancelled, so the returned task then gives null.
         /// </summary>
         public Task<ImageSource> PickImageAsync()
         {
@@ -129,7 +129,9 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
                         break;
                 }
             });
-            builder.Create().Show();
+            var dialog = builder.Create();
+            dialog.CancelEvent += (sender, e) => _waitHandle.Set();
+            dialog.Show();
         }
         /// <summary>
         /// The crop output always goes to the same cache file name, so each crop overwrites the
@@ -217,8 +219,8 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
         }
         /// <summary>
         /// A gallery result carries Data and is cropped directly. A camera result without Data is
-        /// cropped from the saved uri unless it was cancelled. A cancelled gallery pick starts
-        /// nothing.
+        /// cropped from the saved uri unless it was cancelled. A cancelled camera or gallery pick
+        /// starts nothing and ends the pick with no image.
         /// </summary>
         public void GetImageUriMethod(Intent result, Result resultCode)
         {
@@ -231,6 +233,10 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
                 if (resultCode != Result.Canceled)
                 {
                     StartCropActivity(uri, false);
+                }
+                else
+                {
+                    _waitHandle.Set();
                 }
             }
         }
@@ -271,8 +277,8 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
         }
 
         /// <summary>
-        /// Results that are not from uCrop, or that carry no data, are ignored, and the pending
-        /// pick is not released.
+        /// Results that are not from uCrop are ignored. A cancelled crop carries no data and ends
+        /// the pending pick with no image.
         /// </summary>
         public static void HandleCropRt(int requestCode, Intent data)
         {
@@ -281,6 +287,10 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
                 if (data != null)
                 {
                     HandleCropResult(data);
+                }
+                else
+                {
+                    _waitHandle.Set();
                 }
             }
         }
@@ -415,7 +425,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
 
         /// <summary>
         /// A camera path is used only for Result.Ok, and a gallery path is resolved from Data. An
-        /// empty path, from a cancel or an unresolved uri, means Delegate is not called.
+        /// empty path, from a cancel or an unresolved uri, is handed to Delegate as null.
         /// </summary>
         public static void SetResult(Intent data, Result resultCode)
         {
@@ -440,6 +450,10 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
                 {
                     Delegate(path);
                 }
+            }
+            else if (Delegate != null)
+            {
+                Delegate(null);
             }
         }
 

@@ -238,7 +238,7 @@ namespace Launcher
                 if (dialog != null)
                     dialog.Answer(null);
                 else if (native != null)
-                    native.Dismiss();
+                    native.Cancel();
                 else if (popup != null)
                 {
                     // A popup closes on back unless its own OnBackButtonPressed keeps it.

@@ -118,6 +118,20 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void BackOnThePictureChooserEndsThePickWithNoPicture()
+        {
+            var phone = StartVoice();
+            // The picker the pages await, as DependencyService gives it to them.
+            var pick = UiThread.Run(() => DependencyService.Get<IImagePickerService>().PickImageAsync());
+            SignedIn.WaitFor(phone, "dialog: 请选择 [相机] [相册]");
+
+            phone.Back();
+
+            Assert.True(pick.Wait(TimeSpan.FromSeconds(10)), "the pick still waits after the chooser was cancelled");
+            Assert.Null(pick.Result);
+        }
+
+        [Fact]
         public void TheImageHandleResolvedForTheAppHalvesAPictureFourTimesTooLarge()
         {
             // ResizeImage has no caller in the app: reached as the app would, through DependencyService.

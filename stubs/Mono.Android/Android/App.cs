@@ -352,6 +352,16 @@ namespace Android.App
         {
             lock (Showing) Showing.Remove(this);
         }
+
+        /// <summary>Raised when the user cancels the dialog (the back key), before it closes.</summary>
+        public event EventHandler CancelEvent;
+
+        /// <summary>The back key on a dialog: it tells its cancel listener and closes.</summary>
+        public void Cancel()
+        {
+            CancelEvent?.Invoke(this, EventArgs.Empty);
+            Dismiss();
+        }
     }
 
     public class DialogClickEventArgs : EventArgs
