@@ -56,11 +56,12 @@ namespace Voice.Views
             if (shareSDK == null)
             {
                 shareSDK = DependencyService.Get<IShareToFriends>();
-                // Removing the handler before adding it keeps a single subscription if this
-                // service instance was already hooked.
-                shareSDK.ShareBackEvent -= ShareBack;
-                shareSDK.ShareBackEvent += ShareBack;
             }
+            // Subscribed each time the page appears, as OnDisappearing unsubscribes. Removing the
+            // handler before adding it keeps a single subscription if this service instance was
+            // already hooked.
+            shareSDK.ShareBackEvent -= ShareBack;
+            shareSDK.ShareBackEvent += ShareBack;
         }
 
         protected override void OnDisappearing()

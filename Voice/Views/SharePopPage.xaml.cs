@@ -54,14 +54,15 @@ namespace Voice.Views
 
         protected override void OnAppearing()
         {
-            // The SDK is resolved and subscribed only the first time the page appears. Removing
-            // the handler before adding it keeps ShareBack from being attached twice.
+            // The SDK is resolved the first time the page appears and subscribed each time, as
+            // OnDisappearing unsubscribes. Removing the handler before adding it keeps ShareBack
+            // from being attached twice.
             if (shareSDK == null)
             {
                 shareSDK = DependencyService.Get<IShareToFriends>();
-                shareSDK.ShareBackEvent -= ShareBack;
-                shareSDK.ShareBackEvent += ShareBack;
             }
+            shareSDK.ShareBackEvent -= ShareBack;
+            shareSDK.ShareBackEvent += ShareBack;
         }
 
         protected override void OnDisappearing()

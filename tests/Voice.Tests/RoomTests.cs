@@ -253,6 +253,29 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void ASharePopupShownAgainStillHearsTheShareResult()
+        {
+            var phone = SignedIn.SignedOut();
+            // The share buttons refuse a tap within 1 s of the app's last one (点击太快了).
+            SignedIn.Pause();
+            int results = 0;
+            // One popup, closed with 取消 and shown again; its QQ share of an image alone asks no server.
+            var popup = UiThread.Run(() => new Voice.Views.SharePopPage { ContentType = ShareFriendHelper.ShareContentType.ImageOnly, ImageOnlyBase64 = "aGk=" });
+            popup.ShareResult += (sender, shared) => results++;
+            UiThread.Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(popup));
+            SignedIn.WaitFor(phone, "page: SharePopPage");
+            phone.Tap("取消");
+            SignedIn.WaitUntil(() => !phone.Show().Contains("page: SharePopPage"));
+            UiThread.Run(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(popup));
+            SignedIn.WaitFor(phone, "page: SharePopPage");
+
+            SignedIn.Pause();
+            phone.Tap("QQ");
+
+            SignedIn.WaitUntil(() => results == 1);
+        }
+
+        [Fact]
         public void TheFloatingButtonGoesBackToTheActiveRoom()
         {
             var (phone, _) = InARoom("晚安频道", "主持阿花", "小林");
