@@ -210,7 +210,7 @@ namespace Voice.Views
 
             MessagingCenter.Unsubscribe<AddBankCardViewModel, bool>(this, "setresult");
 
-            MessagingCenter.Unsubscribe<Services.UserService, UserDataData>(this, "UserDataData");
+            MessagingCenter.Unsubscribe<Services.UserService, UserDataData>(this, "getdata");
              DependencyService.Get<ICommonTools>().UmengOnPageEnd(this.GetType().ToString());
         }
         void WithdrawDeposit_Clicked(object sender, EventArgs e)
