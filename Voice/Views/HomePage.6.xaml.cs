@@ -302,8 +302,8 @@ namespace Voice.Views
         {
             try
             {
-                // The article id is read from the view's ClassId; a missing ClassId is still
-                // passed on to OpenArticleDetail.
+                // The article id is read from the view's ClassId, which the entry template binds
+                // to the item's hb_id.
                 string ArticleId = ((View)sender).ClassId;
 
                 // Any exception inside the Task.Run body is not caught by the surrounding try,
@@ -370,6 +370,7 @@ namespace Voice.Views
                 tap.Tapped += TapGestureRecognizer_Tapped;
                 tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
                 layout.GestureRecognizers.Add(tap);
+                layout.SetBinding(Element.ClassIdProperty, "hb_id");
 
                 CachedImage icon = new CachedImage
                 {
