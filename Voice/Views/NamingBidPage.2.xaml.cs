@@ -72,10 +72,10 @@ namespace Voice.Views
         //选择名单
         private async void ITitle_SelectionChanged(object sender, EventArgs e)
         {
-            // Hides any loading indicator still showing before the view request, then shows a new
-            // one while the list view loads.
+            // Hides any loading indicator still showing before the view request for the tapped
+            // row's product, then shows a new one while the list view loads.
             App.gop.HideLoading();
-            TaldeMex.IMe("view", 3, InbidActivity.product_id);
+            TaldeMex.IMe("view", 3, ((ProductData)((TappedEventArgs)e).Parameter).product_id);
             App.gop.ShowLoading("加载中...");
         }
 
