@@ -410,6 +410,7 @@ namespace Voice.Views
 
         private string key = "service_items";
         private string hbkey = "hb_items";
+        private string groupkey = "service_groups";
         //列表展示
         private void ArrayAddApp()
         {
@@ -528,10 +529,11 @@ namespace Voice.Views
                 }
             }
 
-            // The grouped result replaces the flat list stored under the same key. The loop that
-            // follows runs after serialization, so its changes are not saved to that key.
+            // The grouped result is stored under its own key, so the flat list stays for a later
+            // submit. The loop that follows runs after serialization, so its changes are not saved
+            // to that key.
             string can = JsonConvert.SerializeObject(_HobbyReturnData.service_item);
-            App.Current.Properties[key] = can;
+            App.Current.Properties[groupkey] = can;
             for (int i = 0; i < _HobbyReturnData.service_item.Count; i++)
             {
                 for (int s = 0; s < _HobbyReturnData.service_item[i].service_items.Count; s++)
