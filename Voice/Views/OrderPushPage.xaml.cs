@@ -313,19 +313,18 @@ namespace Voice.Views
         }
 
         /// <summary>
-        /// Grabs a pushed order. The button is disabled first so repeated taps cannot start more
-        /// grabs. The countdown re-enables it unless a reply cancels the countdown first.
+        /// Grabs a pushed order. Once the room checks pass the button is disabled so repeated taps
+        /// cannot start more grabs. The countdown re-enables it unless a reply cancels it first.
         /// </summary>
         async void CreateOrder_Clicked(object sender, EventArgs e)
         {
             var btn = (Button)sender;
-            btn.IsEnabled = false;
             if (Voice.Helpers.Helper.IsFastClick(400))
             {
                 return;
             }
             // These room checks run before the countdown starts, so a refusal here leaves the
-            // button disabled with its original text.
+            // button usable with its original text.
             var enjoyData = ((OrderPushMessageViewModel)btn.CommandParameter)?.MessageData;
             if (Settings.HasEnjoyRoom > 0 && (enjoyData == null || int.Parse(enjoyData.Content.Extra) != Settings.HasEnjoyRoom))
             {
@@ -342,6 +341,7 @@ namespace Voice.Views
                 await DisplayAlert("", "您正在聊天室，无法接单", "确定");
                 return;
             }
+            btn.IsEnabled = false;
             // The token lets either reply handler stop the countdown.
             var tokenSource = new CancellationTokenSource();
             var token = tokenSource.Token;

@@ -264,9 +264,6 @@ namespace Voice.ViewsWPF
         private void CreateOrder_Clicked(object sender, EventArgs e)
         {
             Button btn = (Button)sender;
-            // Disabled before the fast-click and room checks, so every early return below leaves
-            // the button disabled until the list re-renders the cell.
-            btn.IsEnabled = false;
             if (Helper.IsFastClick(400))
                 return;
             if (Settings.HasEnjoyRoom > 0)
@@ -284,6 +281,9 @@ namespace Voice.ViewsWPF
                 Navigation.PushModalAsync(new AlertPopPage("MessageBox_OK", "", "您正在聊天室内，无法接单"));
                 return;
             }
+            // Disabled only once the grab goes ahead, so a refused tap leaves the button usable;
+            // the countdown below re-enables it unless a reply comes first.
+            btn.IsEnabled = false;
             var tokenSource = new CancellationTokenSource();
             CancellationToken token = tokenSource.Token;
             ManualResetEvent isPauseEvent = new ManualResetEvent(true);
