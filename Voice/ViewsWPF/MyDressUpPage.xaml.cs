@@ -110,25 +110,23 @@ namespace Voice.ViewsWPF
             var currentSelection = e.CurrentSelection;
             var check = (CollectionView)sender;
             var check2 = check.ItemsSource;
-            // The list is rebuilt from the current ItemsSource on each selection change, so
-            // IndexOf reflects the order now displayed. It is shared by both avatar lists and is
-            // overwritten each time.
+            // The list is rebuilt from the current ItemsSource on each selection change. It is
+            // shared by both avatar lists and is overwritten each time.
             MyDressUpTitle.Clear();
             foreach (var item in check2)
             {
                 MyDressUpTitle.Add((MyDressUpModel)item);
             }
-            // Each item's index in ItemsSource is used as the index of its rendered AbsoluteLayout
-            // among the list's logical children, so the two must stay in the same order.
+            // The logical children are the rendered AbsoluteLayouts of the rows realized so far,
+            // reused as the list scrolls and not in item order, so a row is found by its item.
             var DollLogicalChildren = UserIconList.LogicalChildren;//属性为集合，含有的子元素不明确
 
             // FirstOrDefault is used because the CollectionView runs in single selection, so only
             // the first selected item matters.
-            int to = MyDressUpTitle.IndexOf((MyDressUpModel)currentSelection.FirstOrDefault());
             // The item template layout is fixed: Children[1] is the frame image, Children[3] is a
             // StackLayout whose Children[2] label holds the unlock threshold, and Children[4] is
             // the check-mark button. Reordering the template breaks these casts.
-            var CheckIconSelected = (AbsoluteLayout)DollLogicalChildren[to];
+            var CheckIconSelected = (AbsoluteLayout)DollLogicalChildren.First(c => c.BindingContext == currentSelection.FirstOrDefault());
             Button checkToUserIconSelected = (Button)CheckIconSelected.Children[4];
             checkToUserIconSelected.IsVisible = true;
             userBImg.Source = ((Image)CheckIconSelected.Children[1]).Source;
@@ -150,12 +148,14 @@ namespace Voice.ViewsWPF
             //取消之前选中的
             if (e.PreviousSelection.Count > 0)
             {
-                // The previous item is looked up in the rebuilt list as well, so its check mark is
-                // hidden on the row it was shown on.
-                int from = MyDressUpTitle.IndexOf((MyDressUpModel)e.PreviousSelection.FirstOrDefault());
-                var CheckIconSelected1 = (AbsoluteLayout)DollLogicalChildren[from];
-                Button checkToUserIconSelected1 = (Button)CheckIconSelected1.Children[4];
-                checkToUserIconSelected1.IsVisible = false;
+                // The previous item's row is found the same way; once it has scrolled out there is
+                // none, and no check mark is hidden.
+                var CheckIconSelected1 = (AbsoluteLayout)DollLogicalChildren.FirstOrDefault(c => c.BindingContext == e.PreviousSelection.FirstOrDefault());
+                if (CheckIconSelected1 != null)
+                {
+                    Button checkToUserIconSelected1 = (Button)CheckIconSelected1.Children[4];
+                    checkToUserIconSelected1.IsVisible = false;
+                }
             }
             // For a URI-backed source, ToString() returns text prefixed with "Uri: ". Removing
             // that prefix leaves the bare URL that is saved and later handed back to the caller.
@@ -173,8 +173,7 @@ namespace Voice.ViewsWPF
             }
             var DollLogicalChildren = User2IconList.LogicalChildren;//属性为集合，含有的子元素不明确
 
-            int to = MyDressUpTitle.IndexOf((MyDressUpModel)currentSelection.FirstOrDefault());
-            var CheckIconSelected = (AbsoluteLayout)DollLogicalChildren[to];
+            var CheckIconSelected = (AbsoluteLayout)DollLogicalChildren.First(c => c.BindingContext == currentSelection.FirstOrDefault());
             Button checkToUserIconSelected = (Button)CheckIconSelected.Children[4];
             checkToUserIconSelected.IsVisible = true;
             userBImg.Source = ((Image)CheckIconSelected.Children[1]).Source;
@@ -195,10 +194,12 @@ namespace Voice.ViewsWPF
             //取消之前选中的
             if (e.PreviousSelection.Count > 0)
             {
-                int from = MyDressUpTitle.IndexOf((MyDressUpModel)e.PreviousSelection.FirstOrDefault());
-                var CheckIconSelected1 = (AbsoluteLayout)DollLogicalChildren[from];
-                Button checkToUserIconSelected1 = (Button)CheckIconSelected1.Children[4];
-                checkToUserIconSelected1.IsVisible = false;
+                var CheckIconSelected1 = (AbsoluteLayout)DollLogicalChildren.FirstOrDefault(c => c.BindingContext == e.PreviousSelection.FirstOrDefault());
+                if (CheckIconSelected1 != null)
+                {
+                    Button checkToUserIconSelected1 = (Button)CheckIconSelected1.Children[4];
+                    checkToUserIconSelected1.IsVisible = false;
+                }
             }
             this.curImgUrlgod = this.userBImg.Source.ToString().Replace("Uri: ", "");
         }
@@ -216,8 +217,7 @@ namespace Voice.ViewsWPF
             }
             var CardLogicalChildren = CardIconList.LogicalChildren;//属性为集合，含有的子元素不明确
 
-            int to = MyCard.IndexOf((MyDressUpModel)currentSelection.FirstOrDefault());
-            var CheckIconSelected = (AbsoluteLayout)CardLogicalChildren[to];
+            var CheckIconSelected = (AbsoluteLayout)CardLogicalChildren.First(c => c.BindingContext == currentSelection.FirstOrDefault());
             Button checkToCardIconSelected = (Button)CheckIconSelected.Children[4];
             checkToCardIconSelected.IsVisible = true;
             cordBImg.Source = ((Image)CheckIconSelected.Children[1]).Source;
@@ -236,10 +236,12 @@ namespace Voice.ViewsWPF
             //取消之前选中的
             if (e.PreviousSelection.Count > 0)
             {
-                int from = MyCard.IndexOf((MyDressUpModel)e.PreviousSelection.FirstOrDefault());
-                var CheckIconSelected1 = (AbsoluteLayout)CardLogicalChildren[from];
-                Button checkToCardIconSelected1 = (Button)CheckIconSelected1.Children[4];
-                checkToCardIconSelected1.IsVisible = false;
+                var CheckIconSelected1 = (AbsoluteLayout)CardLogicalChildren.FirstOrDefault(c => c.BindingContext == e.PreviousSelection.FirstOrDefault());
+                if (CheckIconSelected1 != null)
+                {
+                    Button checkToCardIconSelected1 = (Button)CheckIconSelected1.Children[4];
+                    checkToCardIconSelected1.IsVisible = false;
+                }
             }
             this.curImgUrlcardvip = this.cordBImg.Source.ToString().Replace("Uri: ", "");
         }
@@ -255,18 +257,19 @@ namespace Voice.ViewsWPF
             }
             var CardLogicalChildren = CardIconList2.LogicalChildren;//属性为集合，含有的子元素不明确
 
-            int to = MyCard.IndexOf((MyDressUpModel)currentSelection.FirstOrDefault());
-            var CheckIconSelected = (AbsoluteLayout)CardLogicalChildren[to];
+            var CheckIconSelected = (AbsoluteLayout)CardLogicalChildren.First(c => c.BindingContext == currentSelection.FirstOrDefault());
             Button checkToCardIconSelected = (Button)CheckIconSelected.Children[4];
             checkToCardIconSelected.IsVisible = true;
             cordBImg.Source = ((Image)CheckIconSelected.Children[1]).Source;
             //取消之前选中的
             if (e.PreviousSelection.Count > 0)
             {
-                int from = MyCard.IndexOf((MyDressUpModel)e.PreviousSelection.FirstOrDefault());
-                var CheckIconSelected1 = (AbsoluteLayout)CardLogicalChildren[from];
-                Button checkToCardIconSelected1 = (Button)CheckIconSelected1.Children[4];
-                checkToCardIconSelected1.IsVisible = false;
+                var CheckIconSelected1 = (AbsoluteLayout)CardLogicalChildren.FirstOrDefault(c => c.BindingContext == e.PreviousSelection.FirstOrDefault());
+                if (CheckIconSelected1 != null)
+                {
+                    Button checkToCardIconSelected1 = (Button)CheckIconSelected1.Children[4];
+                    checkToCardIconSelected1.IsVisible = false;
+                }
             }
             this.curImgUrlcardgod = this.cordBImg.Source.ToString().Replace("Uri: ", "");
         }

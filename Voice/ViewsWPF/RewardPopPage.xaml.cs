@@ -78,25 +78,18 @@ namespace Voice.ViewsWPF
         }
         private void Gifts_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Each gift's AbsoluteLayout is found by its position in ItemsSource. This assumes
-            // LogicalChildren keeps the same order as the items.
+            // Each gift's AbsoluteLayout is found by the gift it shows: LogicalChildren holds only
+            // the cells realized so far, reused as the grid scrolls and not in item order.
             var ss = reward.LogicalChildren;
             productSelected = e.CurrentSelection[0] as ProductData;
 
-            var itemsource = reward.ItemsSource;
-            List<ProductData> lse = new List<ProductData>();
-            foreach (var item in itemsource)
-            {
-                lse.Add(item as ProductData);
-            }
-            int index = lse.IndexOf(e.CurrentSelection.FirstOrDefault() as ProductData);
-            (((AbsoluteLayout)ss[index]).Children[0] as Button).IsVisible = true;
+            (((AbsoluteLayout)ss.First(c => c.BindingContext == e.CurrentSelection[0])).Children[0] as Button).IsVisible = true;
 
-            // PreviousSelection is empty on the first pick, so there is no old border to hide.
-            if (e.PreviousSelection.Count > 0)
+            // PreviousSelection is empty on the first pick, so there is no old border to hide; nor
+            // is there once the old gift has scrolled out and has no cell.
+            if (e.PreviousSelection.Count > 0 && ss.FirstOrDefault(c => c.BindingContext == e.PreviousSelection[0]) is AbsoluteLayout old)
             {
-                int oldindex = lse.IndexOf(e.PreviousSelection.FirstOrDefault() as ProductData);
-                (((AbsoluteLayout)ss[oldindex]).Children[0] as Button).IsVisible = false;
+                (old.Children[0] as Button).IsVisible = false;
             }
         }
         private void BtnSendGift_Clicked(object sender, EventArgs e)
