@@ -273,13 +273,11 @@ namespace Voice.Views
 
         private void CSInOrder_Clicked(object sender, EventArgs e)
         {
-            // Disabled before the fast-click check, so even a rejected second tap leaves the
-            // button disabled until the result arrives.
-            CSInOrder.IsEnabled = false;
             if (Helper.IsFastClick(400))
             {
                 return;
             }
+            CSInOrder.IsEnabled = false;
             CSInOrder.Text = "抢单中...";
             viewModel.Room_ID = Room_ID;
             viewModel.csInRoomCommand.Execute(false);

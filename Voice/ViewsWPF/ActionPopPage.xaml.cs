@@ -271,15 +271,13 @@ namespace Voice.ViewsWPF
         /// </summary>
         private void CSInOrder_Clicked(object sender, System.EventArgs e)
         {
-            // The button is disabled before the fast-click check, so a rejected fast tap still
-            // leaves it disabled with the busy text.
-            CSInOrder.IsEnabled = false;
-            CSInOrder.Text = "抢单中.....";
             //快速按多次事件
             if (Helper.IsFastClick())
             {
                 return;
             }
+            CSInOrder.IsEnabled = false;
+            CSInOrder.Text = "抢单中.....";
             BossOrderNullPageViewModel viewModel = new BossOrderNullPageViewModel
             {
                 Room_ID=Room_ID
