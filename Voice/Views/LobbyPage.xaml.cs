@@ -285,10 +285,6 @@ namespace Voice.Views
                                 {
                                     MessagesListView.ScrollTo(viewModelForThread, ScrollToPosition.End, false);
                                 }
-
-                                // The count goes down only on this path. It does not when the list
-                                // is empty or an exception is thrown.
-                                iScrollCount -= 1;
                             }
                         }
                         catch (Exception e)
@@ -296,6 +292,7 @@ namespace Voice.Views
                             System.Console.WriteLine("-----------ScrollTo ex:" + e.Message.ToString() + "---------------------");
                         }
                     }
+                    iScrollCount -= 1;
                 });
             });
         }

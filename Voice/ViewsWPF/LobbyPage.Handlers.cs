@@ -239,9 +239,8 @@ namespace Voice.ViewsWPF
         /// </summary>
         public void ScrollTo()
         {
-            // At most three delayed scrolls are pending at once; the counter drops only after a
-            // scroll has run on a non-empty list, so while the list is empty the guard stays
-            // raised.
+            // At most three delayed scrolls are pending at once; the counter drops once each has
+            // run, whether the list was empty or the scroll threw.
             if (iScrollCount > 2) return;
             iScrollCount += 1;
 
@@ -275,7 +274,6 @@ namespace Voice.ViewsWPF
                                     // do not stack up visible jumps.
                                     MessagesListView.ScrollTo(lastItem, ScrollToPosition.End, false);
                                 }
-                                iScrollCount -= 1;
                             }
                         }
                         catch (Exception ex)
@@ -283,6 +281,7 @@ namespace Voice.ViewsWPF
                             System.Console.WriteLine("-----------ScrollTo ex:" + ex.Message.ToString() + "---------------------");
                         }
                     }
+                    iScrollCount -= 1;
                     Thread.Sleep(3);
                 });
             });
