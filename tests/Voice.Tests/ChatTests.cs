@@ -372,6 +372,13 @@ namespace Voice.Tests
                 SignedIn.Pause();
                 phone.Tap("订单推送");
                 SignedIn.WaitFor(phone, "我要抢单");
+                // Still in a chat room, the grab is refused; once out of it, the same button takes the order.
+                UiThread.Run(() => Voice.Helpers.Settings.HasLobbyRoom = 1);
+                SignedIn.Pause();
+                phone.Tap("我要抢单");
+                SignedIn.WaitFor(phone, "您正在聊天室，无法接单 [确定]");
+                phone.Tap("确定");
+                UiThread.Run(() => Voice.Helpers.Settings.HasLobbyRoom = 0);
                 SignedIn.Pause();
                 phone.Tap("我要抢单");
                 SignedIn.WaitFor(phone, "page: BossOrdersPage");
@@ -386,7 +393,7 @@ namespace Voice.Tests
             }
             finally
             {
-                UiThread.Run(() => Voice.Helpers.Settings.HasEnjoyRoom = 0);
+                UiThread.Run(() => { Voice.Helpers.Settings.HasEnjoyRoom = 0; Voice.Helpers.Settings.HasLobbyRoom = 0; });
             }
         }
 
