@@ -93,6 +93,9 @@ namespace Voice.ViewsWPF
                     lbName.Text = StringReplaceUtil.userNameReplaceWithStar(this.lb_Idname.Text);
                     lbCard.Text = StringReplaceUtil.userNameReplaceWithStar(this.lb_Idcard.Text);
 
+                    this.editid.IsVisible = false;
+                    this.succeedid.IsVisible = true;
+                    this.gogod.IsVisible = true;
 
                     Settings.HasIdenty = true;
                 }
@@ -162,10 +165,6 @@ namespace Voice.ViewsWPF
                 viewModel.idcard = this.lb_Idcard.Text;
                 viewModel.idname = this.lb_Idname.Text;
                 viewModel.EditIdCardCommand.Execute(null);
-
-                this.editid.IsVisible = false;
-                this.succeedid.IsVisible = true;
-                this.gogod.IsVisible = true;
             }
             else
             {
