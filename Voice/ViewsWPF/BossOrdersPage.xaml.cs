@@ -236,14 +236,23 @@ namespace Voice.ViewsWPF
         }
 
         /// <summary>
-        /// Leaving a page that joined its room sends a leave request and clears the room flags
-        /// before the subscriptions are dropped; a page refused entry (viewModel null) leaves the
-        /// flags of the room the user is still in.
+        /// A page that joined its room sends a leave request and clears the room flags when it
+        /// leaves the navigation stack, as BtnClose does before it closes the window; a page refused
+        /// entry (viewModel null) leaves the flags of the room the user is still in.
+        /// </summary>
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent == null && viewModel != null) { leaveHome(); }
+        }
+
+        /// <summary>
+        /// The page disappears under every alert or popup opened over it too, and stays in its
+        /// room then: only the subscriptions are dropped, and OnAppearing adds them again.
         /// </summary>
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            if (viewModel != null) { leaveHome(); }
             MessagingCenter.Unsubscribe<BossOrderViewModel, MessageData>(this, "BODY_TYPE_GIFT_SHOW_MESSAGE_" + room_id);
             MessagingCenter.Unsubscribe<LobbyGiftsPopViewModel, int>(this, "SENDGIFT_SUCCESS");
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_ORDER_CHAT);
@@ -266,12 +275,13 @@ namespace Voice.ViewsWPF
             // IsFastClick(400) drops repeated clicks that come within the debounce window.
             if (!Helper.IsFastClick(400))
             {
-                // The window closes only after the user confirms.
+                // The room is left and the window closes only after the user confirms.
                 AlertPopPage alertPopPage = new AlertPopPage("MSG_CONFIRM", "", "关闭房间后将不能再次返回,您确认要关闭吗？");
                 alertPopPage.Result += delegate (object sender1, bool answer)
                 {
                     if (answer)
                     {
+                        if (viewModel != null) { leaveHome(); }
                         DependencyService.Get<IWPF>().Close(base.Title, null, true, true);
                     }
                 };

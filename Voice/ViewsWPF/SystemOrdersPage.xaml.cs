@@ -266,13 +266,22 @@ namespace Voice.ViewsWPF
             });
         }
 
+        /// <summary>
+        /// Leaving the navigation stack leaves the room and resets the room flags, as BtnClose does
+        /// before it closes the window. The page disappears under every alert or popup opened over
+        /// it too, and stays in its room then.
+        /// </summary>
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent == null) leaveHome();
+        }
+
         protected override void OnDisappearing()
         {
             // Cleared first so the polling timer stops on its next tick.
             is_in_home = false;
             base.OnDisappearing();
-            // Leaving the page also leaves the room and resets the room flags.
-            leaveHome();
             this.viewModel.Unsubcriber(viewModel.UserData.user_id, viewModel.UserData.user_id);
             MessagingCenter.Unsubscribe<MessageService, MessageData>(this, MessageService.MESSAGE_NOTICE);
             // 取消订阅
@@ -436,6 +445,7 @@ namespace Voice.ViewsWPF
             {
                 if (answer)
                 {
+                    leaveHome();
                     DependencyService.Get<IWPF>().Close(this.Title, this);
                 }
 
