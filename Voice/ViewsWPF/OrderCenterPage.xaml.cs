@@ -42,8 +42,7 @@ namespace Voice.ViewsWPF
         public string b_type = "boss";
 
         /// <summary>
-        /// Sent as "duration" with every load. Setting the pickers in OnAppearing does not change
-        /// this value.
+        /// Sent as "duration" with every load. OnAppearing resets it to "week" with the pickers.
         /// </summary>
         public string b_duration = "month";
 
