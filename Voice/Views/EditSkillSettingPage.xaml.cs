@@ -216,6 +216,7 @@ namespace Voice.Views
             IList<View> all = layoutHB.Children;
 
             IList<int> itemsIds = new ObservableCollection<int>();
+            bool hasGrid = false;
             //遍历所有复选器
             foreach (View view in all)
             {
@@ -242,16 +243,17 @@ namespace Voice.Views
 
                     }
 
-                    //没有选中
-                    if (itemsIds.Count == 0)
-                    {
-
-                        CrossToastPopUp.Current.ShowToastMessage("请您选择您感兴趣的");
-
-                        return;
-                    }
-
+                    hasGrid = true;
                 }
+            }
+
+            //没有选中
+            if (hasGrid && itemsIds.Count == 0)
+            {
+
+                CrossToastPopUp.Current.ShowToastMessage("请您选择您感兴趣的");
+
+                return;
             }
 
             //选中的值

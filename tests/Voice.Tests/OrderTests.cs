@@ -371,7 +371,15 @@ namespace Voice.Tests
             WaitFor(phone, "王者");
             TapLater(phone, "保存");
             Assert.Equal("toast message (Short): 请您选择您感兴趣的", Plugin.Toast.CrossToastPopUp.Shown.Last());
-            phone.Back();
+            lock (fixture.Store.Gate)
+                Assert.DoesNotContain(fixture.Store.SkillOptions, o => o.user_id == me.user_id);
+            // An option of the second grid alone is a choice.
+            phone.Tap("打野");
+            TapLater(phone, "保存");
+            WaitFor(phone, "page: EditSkillsPage");
+            Assert.Equal("toast message (Short): 设置成功", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            lock (fixture.Store.Gate)
+                Assert.Equal(new[] { 21 }, fixture.Store.SkillOptions.Where(o => o.user_id == me.user_id).Select(o => o.hobby_detail_id));
 
             TapLater(phone, "声音设置");
             TapLater(phone, "重新录制");
@@ -381,10 +389,7 @@ namespace Voice.Tests
 
             Assert.Equal("toast message (Short): 上传语音太短，请上传超过5秒语音", Plugin.Toast.CrossToastPopUp.Shown.Last());
             lock (fixture.Store.Gate)
-            {
-                Assert.DoesNotContain(fixture.Store.SkillOptions, o => o.user_id == me.user_id);
                 Assert.Null(fixture.Store.Skills.Single(s => s.user_id == me.user_id).hobby_voice);
-            }
         }
 
         [Fact]
