@@ -126,19 +126,19 @@ namespace Voice.Views
             cordBImg.Source = ((CachedImage)b.Children[1]).Source;
 
             int requiredLevel = int.Parse(((Label)((StackLayout)b.Children[3]).Children[2]).Text);
-            // Card frames here use the same userVip rule and the same btnHeadVip button as the
-            // head frames.
+            // Card frames here use the same userVip rule as the head frames, on the card's
+            // btnCardVip.
             if (requiredLevel <= userVip)
             {
-                btnHeadVip.IsEnabled = true;
-                btnHeadVip.Text = "保存";
-                btnHeadVip.BackgroundColor = Color.FromHex("#2C9EFF");
+                btnCardVip.IsEnabled = true;
+                btnCardVip.Text = "保存";
+                btnCardVip.BackgroundColor = Color.FromHex("#2C9EFF");
             }
             else
             {
-                btnHeadVip.IsEnabled = false;
-                btnHeadVip.Text = "尚未解锁";
-                btnHeadVip.BackgroundColor = Color.FromHex("#cfd3dc");
+                btnCardVip.IsEnabled = false;
+                btnCardVip.Text = "尚未解锁";
+                btnCardVip.BackgroundColor = Color.FromHex("#cfd3dc");
             }
             if (e.PreviousSelection.Count > 0)
             {
