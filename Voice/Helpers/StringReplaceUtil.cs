@@ -50,7 +50,7 @@ namespace Voice.Helpers
             }else if(length >= 11)  {
                 // Eleven or more: keep 3 in front, 4 at the end, e.g. "13812345678" becomes
                 // "138****5678".
-                string regular = "(?<=\\d{3})\\d(?=\\d{4})";
+                string regular = "(?<=\\w{3})\\w(?=\\w{4})";
                 result = replaceAction(userName, regular);
             }
             return result;
@@ -78,7 +78,7 @@ namespace Voice.Helpers
             if (idCard == null || idCard.Length < 18) {
                 return null;
             }
-            string regular = "(?<=\\d{4})\\d(?=\\d{4})";
+            string regular = "(?<=\\w{4})\\w(?=\\w{4})";
             return replaceAction(idCard,regular);
 
         }

@@ -419,12 +419,7 @@ namespace Voice.Tests
         public void TournamentWinningsAskForTheIdFirstAndAWrongNumberIsRefused()
         {
             var (phone, me) = SignedIn.OnMyTab(fixture);
-            phone.Tap("我的钱包");
-            WaitFor(phone, "page: MyWalletPage");
-            SignedIn.Pause();
-            // MyWalletPage's btnGameMatchEXChange_Clicked, which no view of its XAML hands on: no ID yet, so BindIDPage.
-            UiThread.Run(() => typeof(Voice.Views.MyWalletPage).GetMethod("btnGameMatchEXChange_Clicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(OnTop(), new object[] { null, EventArgs.Empty }));
-            WaitFor(phone, "page: BindIDPage");
+            OnTheIdPage(phone);
 
             phone.Type("lb_Idname", "王五");
             phone.Type("lb_Idcard", "12345");
@@ -440,6 +435,22 @@ namespace Voice.Tests
                 Assert.Equal(("王五", "11010119900101123X"), fixture.Store.Identities.Where(i => i.user_id == me.user_id).Select(i => (i.identityname, i.identitycard)).Single());
             // The page shows the name masked, as the card number.
             Assert.DoesNotContain("王五", WaitFor(phone, "*五"));
+        }
+
+        [Fact]
+        public void ALongNameIsShownMaskedOnceTheIdIsBound()
+        {
+            var (phone, _) = SignedIn.OnMyTab(fixture);
+            OnTheIdPage(phone);
+
+            phone.Type("lb_Idname", "ChristinaWang");
+            phone.Type("lb_Idcard", "11010119900101123X");
+            SignedIn.Pause();
+            phone.Tap("确定");
+            WaitFor(phone, "page: BindIDsucPage");
+            // Letters are masked as digits are: 3 in front and 4 at the end of the name stay, 4 and 4 of the card number.
+            var screen = WaitFor(phone, "label: Chr******Wang");
+            Assert.Contains("label: 1101**********123X", screen);
         }
 
         // Nothing on the phone's screens hands on HomePage's GoMatch_Tapped (the home page's match entries are hidden and
@@ -490,6 +501,17 @@ namespace Voice.Tests
         }
 
         static Page OnTop() => ((NavigationPage)Application.Current.MainPage).CurrentPage;
+
+        // From 我的, the wallet's tournament exchange (MyWalletPage's btnGameMatchEXChange_Clicked, which no view of its XAML
+        // hands on): no ID yet, so BindIDPage.
+        static void OnTheIdPage(Phone phone)
+        {
+            phone.Tap("我的钱包");
+            WaitFor(phone, "page: MyWalletPage");
+            SignedIn.Pause();
+            UiThread.Run(() => typeof(Voice.Views.MyWalletPage).GetMethod("btnGameMatchEXChange_Clicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(OnTop(), new object[] { null, EventArgs.Empty }));
+            WaitFor(phone, "page: BindIDPage");
+        }
 
         static string WaitFor(Phone phone, string text) => SignedIn.WaitFor(phone, text);
 
