@@ -447,16 +447,17 @@ namespace Voice.ViewsWPF
         /// </summary>
         void SelectUsersALL(object sender, EventArgs e)
         {
-            if ((e as TappedEventArgs).Parameter is Users users)
+            // The parameter is the IsSelectAll flag: every user on the mic, and the flag, take its opposite.
+            if ((e as TappedEventArgs).Parameter is bool isSelectAll)
             {
-                if (users.IsSelect)
+                foreach (var child in QueueList.Children)
                 {
-                    users.IsSelect = false;
+                    if (child.BindingContext is Users users)
+                    {
+                        users.IsSelect = !isSelectAll;
+                    }
                 }
-                else
-                {
-                    users.IsSelect = true;
-                }
+                viewmodel.IsSelectAll = !isSelectAll;
             }
         }
         /// <summary>
