@@ -236,8 +236,8 @@ namespace Voice.Tests
             phone.Tap("星河电台");
             SignedIn.WaitFor(phone, "主持小雨");
 
-            // Two guests come in through the room's channel, each with an entry frame (car.png plays car.json).
-            foreach (var (name, frame) in new[] { ("阿远", "car.png"), ("阿琪", "boat.png") })
+            // A guest with no entry frame, then two guests with one (car.png plays car.json), come in through the room's channel.
+            foreach (var (name, frame) in new[] { ("阿空", ""), ("阿远", "car.png"), ("阿琪", "boat.png") })
             {
                 var guest = AnotherUser(name);
                 using var relay = new ClientWebSocket();
