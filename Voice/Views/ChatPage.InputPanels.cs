@@ -293,6 +293,12 @@ namespace Voice.Views
 
             if (GetBlackListItem())
             {
+                // A blocked chat sends nothing, but the recording this press started still ends.
+                if (!IsVoiceAudioStop)
+                {
+                    IsVoiceAudioStop = true;
+                    DependencyService.Get<IMediaPlayerService>().stopRecord();
+                }
                 return;
             }
 
@@ -384,6 +390,7 @@ namespace Voice.Views
 
             if (GetBlackListItem())
             {
+                DependencyService.Get<IMediaPlayerService>().stopRecord();
                 return;
             }
 
