@@ -237,9 +237,9 @@ namespace Voice.Views
                         // the send happens once even if ticks continue.
                         if (VoiceAudioTiming <= 0 && VoiceAudioTiming > -1000)
                         {
-                            // Voice_PressedComplete runs off the timer callback so the awaited
-                            // duration lookup does not hold up this tick.
-                            Task.Run(() =>
+                            // Voice_PressedComplete is queued on the main thread, as it touches
+                            // the page, so the awaited duration lookup does not hold up this tick.
+                            Device.InvokeOnMainThreadAsync(() =>
                             {
                                 try
                                 {

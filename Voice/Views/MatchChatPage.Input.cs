@@ -398,10 +398,10 @@ namespace Voice.Views
                         if (VoiceAudioTiming <= 0 && VoiceAudioTiming > -1000)
                         {
                             Console.WriteLine("----当前VoiceAudioTiming<0 begin----");
-                            // The auto-stop runs off the timer callback. IsVoiceAudioStop is set
-                            // here so a later release returns early and does not send the clip
+                            // The auto-stop is queued on the UI thread after this tick. IsVoiceAudioStop
+                            // is set here so a later release returns early and does not send the clip
                             // twice.
-                            Task.Run(() =>
+                            Device.InvokeOnMainThreadAsync(() =>
                             {
                                 try
                                 {
@@ -506,8 +506,8 @@ namespace Voice.Views
 
         /// <summary>
         /// Timeout path for a recording. It mirrors Voice_Released but skips the IsVoiceAudioStop
-        /// guard, which the timer callback sets itself. It runs off the UI thread, so toasts are
-        /// marshalled.
+        /// guard, which the timer callback sets itself. The timer queues it on the UI thread; toasts
+        /// after an await are marshalled.
         /// </summary>
         async void Voice_PressedComplete()
         {

@@ -146,6 +146,37 @@ namespace Voice.Tests
             SignedIn.WaitFor(phone, "page: ChatPage");
             phone.Tap("送给对方一个[棒棒糖]");
             Assert.Equal("gift/lollipop.json", PlayedGift(phone));
+
+            // Blocked (设置, its switch): a recording ends unsent when let go and at the time limit, whose
+            // end, as the page's own handlers, runs on the main thread (it shows the block notice).
+            phone.Back();
+            SignedIn.Pause();
+            phone.Tap("设置");
+            SignedIn.WaitFor(phone, "page: ChatSettingsPage");
+            phone.Tap("SwIson");
+            SignedIn.WaitFor(phone, "switch [on]: SwIson");
+            phone.Back();
+            SignedIn.WaitFor(phone, "page: ChatPage");
+            phone.Tap("tabVoiceIcon.png");
+            var noticeOnMainThread = new List<bool>();
+            UiThread.Run(() => OnTop<ChatPage>().ViewModel.PropertyChanged += (s, e) => { if (e.PropertyName == "OutGoingText") lock (noticeOnMainThread) noticeOnMainThread.Add(UiThread.IsCurrent); });
+            Thread.Sleep(1100);
+            phone.Hold("btn_Record", 1.2);
+            Assert.Equal("record stop", Voice.Droid.Services.DeviceLog.Calls.Last(c => c.StartsWith("record")));
+            ChatPage.VOICE_AUDIO_TIMEOUT_SECOND = 2;
+            try
+            {
+                Thread.Sleep(1100);
+                phone.Hold("btn_Record", 3);
+            }
+            finally
+            {
+                ChatPage.VOICE_AUDIO_TIMEOUT_SECOND = 60;
+            }
+            Assert.Equal("record stop", Voice.Droid.Services.DeviceLog.Calls.Last(c => c.StartsWith("record")));
+            lock (noticeOnMainThread)
+                Assert.Equal(new[] { true }, noticeOnMainThread.Distinct());
+            Assert.Equal(3, Sent(me).Count);
         }
 
         [Fact]
