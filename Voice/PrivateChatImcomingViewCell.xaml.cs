@@ -42,9 +42,8 @@ namespace Voice
                     CommandParameter = BindingContext,
                     Command = MenuItemToChatCopyCommand
                 };
-                List<SwipeItem> items = new List<SwipeItem>();
-                items.Add(deleteSwipeItem);
-                items.Add(copySwipeItem);
+                localCell.ContextActions.Add(deleteSwipeItem);
+                localCell.ContextActions.Add(copySwipeItem);
             }
         }
 

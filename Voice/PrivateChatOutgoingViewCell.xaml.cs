@@ -27,9 +27,8 @@ namespace Voice
                 {
                     SwipeItem swipeItem_Copy = new SwipeItem() { Text = "删除", BackgroundColor = Color.Red,CommandParameter = this.BindingContext ,Command = MenuItemToChatDeleteCommand };
                     SwipeItem swipeItem_ReSend = new SwipeItem() { Text = "复制", BackgroundColor = Color.Red, CommandParameter = this.BindingContext, Command = MenuItemToChatCopyCommand };
-                    System.Collections.Generic.List<SwipeItem> swipeItemsList = new System.Collections.Generic.List<SwipeItem>();
-                    swipeItemsList.Add(swipeItem_Copy);
-                    swipeItemsList.Add(swipeItem_ReSend);
+                    localCell.ContextActions.Add(swipeItem_Copy);
+                    localCell.ContextActions.Add(swipeItem_ReSend);
                 }
             }
         }
