@@ -237,9 +237,9 @@ namespace Voice.Views
                         // the send happens once even if ticks continue.
                         if (VoiceAudioTiming <= 0 && VoiceAudioTiming > -1000)
                         {
-                            // Voice_PressedComplete runs off the timer callback so the awaited
-                            // duration lookup does not hold up this tick.
-                            Task.Run(() =>
+                            // Voice_PressedComplete is queued on the main thread, as it touches
+                            // the page, so the awaited duration lookup does not hold up this tick.
+                            Device.InvokeOnMainThreadAsync(() =>
                             {
                                 try
                                 {
@@ -293,6 +293,12 @@ namespace Voice.Views
 
             if (GetBlackListItem())
             {
+                // A blocked chat sends nothing, but the recording this press started still ends.
+                if (!IsVoiceAudioStop)
+                {
+                    IsVoiceAudioStop = true;
+                    DependencyService.Get<IMediaPlayerService>().stopRecord();
+                }
                 return;
             }
 
@@ -384,6 +390,7 @@ namespace Voice.Views
 
             if (GetBlackListItem())
             {
+                DependencyService.Get<IMediaPlayerService>().stopRecord();
                 return;
             }
 
