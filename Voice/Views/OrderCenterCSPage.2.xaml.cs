@@ -203,20 +203,21 @@ namespace Voice.Views
         }
         async void BtnBossAppraise_Clicked( object sender, EventArgs e)
         {
-            // The cast assumes the sender is the TapGestureRecognizer built by OrderTap, whose
-            // CommandParameter is bound to the row's order_id.
-            String order_id = (sender as TapGestureRecognizer).CommandParameter as String;
+            // The tap hands on the CommandParameter of the recognizer built by OrderTap, which is
+            // bound to the row's order_id; the sender is the tapped frame, not the recognizer.
+            String order_id = ((TappedEventArgs)e).Parameter as String;
+            CommonInterface.SetString("order_id", order_id);
             await CommonInterface.PushRoute("main/appraise", true);
         }
         async void BtnBossDelete_Clicked(object sender, EventArgs e)
         {
-            String order_id = (sender as TapGestureRecognizer).CommandParameter as String;
+            String order_id = ((TappedEventArgs)e).Parameter as String;
         }
        
 
         async void BtnSubmit_Clicked(object sender, EventArgs e)
         {
-            String order_id = (sender as TapGestureRecognizer).CommandParameter as String;
+            String order_id = ((TappedEventArgs)e).Parameter as String;
             if (commentDb.comment.IsValueCreated )
             {
                 CommonInterface.popMsg("请输入文字");
@@ -253,7 +254,7 @@ namespace Voice.Views
         }
         async void BtnComplete_Clicked(object sender, EventArgs e)
         {
-            String order_id = (sender as TapGestureRecognizer).CommandParameter as String;
+            String order_id = ((TappedEventArgs)e).Parameter as String;
             // The id is stored in the shared string store before the push, so it is already set
             // when the comment page is created.
             CommonInterface.SetString("order_id", order_id);
@@ -679,8 +680,8 @@ namespace Voice.Views
         }
 
         /// <summary>
-        /// Every tap carries the row's order_id as CommandParameter. The handlers read it back by
-        /// casting the sender, so taps that reach them must come from this method.
+        /// Every tap carries the row's order_id as CommandParameter. The handlers read it back from
+        /// the tap's TappedEventArgs, so taps that reach them must come from this method.
         /// </summary>
         static TapGestureRecognizer OrderTap(EventHandler handler)
         {
