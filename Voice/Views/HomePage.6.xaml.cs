@@ -156,9 +156,8 @@ namespace Voice.Views
             if (DeviceInfo.Platform == DevicePlatform.Android)
             {
                 title_header.HeightRequest = 48;
-                // The top margin is half the physical display height converted to units; for
-                // example 1920 px at density 3 gives 1920 / 6 = 320.
-                title_header.Margin = new Thickness(0, DeviceDisplay.MainDisplayInfo.Height / (float)(2 * DeviceDisplay.MainDisplayInfo.Density), 0, 0);
+                // The 48 high header takes the same fixed 10 top margin as on a short screen below.
+                title_header.Margin = new Thickness(0, 10, 0, 0);
             }
             else
             {
