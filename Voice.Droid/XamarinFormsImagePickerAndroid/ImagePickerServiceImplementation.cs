@@ -515,8 +515,14 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
                 else if (isDownloadsDocument(uri))
                 {
                     string id = DocumentsContract.GetDocumentId(uri);
+                    // Newer Android gives ids with a text prefix: "raw:" followed by the file's
+                    // path, or one such as "msf:42" that public_downloads does not hold (unresolved).
+                    if (id.StartsWith("raw:"))
+                        return id.Substring("raw:".Length);
+                    if (!long.TryParse(id, out long downloadId))
+                        return "";
                     Android.Net.Uri contentUri = ContentUris.WithAppendedId(
-                            Android.Net.Uri.Parse("content://downloads/public_downloads"), long.Parse(id));
+                            Android.Net.Uri.Parse("content://downloads/public_downloads"), downloadId);
                     return getDataColumn(context, contentUri, null, null);
                 }
                 // MediaProvider  

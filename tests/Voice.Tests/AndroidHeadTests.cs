@@ -131,6 +131,25 @@ namespace Voice.Tests
             Assert.Null(pick.Result);
         }
 
+        // Newer Android's Downloads answers the chat's gallery pick with a document whose id is "raw:"
+        // and the file's path: that file is the picture.
+        [Fact]
+        public void AChatPictureFromDownloadsIsTheFileItsDocumentIdNames()
+        {
+            StartVoice();
+            string picked = null;
+            UiThread.Run(() =>
+            {
+                new Voice.Droid.XamarinFormsImagePickerAndroid.ImagePickerServiceActivity().TakeAPicture(false);
+                Voice.Droid.XamarinFormsImagePickerAndroid.ImagePickerServiceActivity.Delegate = path => picked = path;
+                // What MainActivity hands on for the chat picker's request (9000).
+                var result = new Android.Content.Intent().SetData(Android.Net.Uri.Parse(
+                    "content://com.android.providers.downloads.documents/document/raw%3A%2Fstorage%2Femulated%2F0%2FDownload%2Fa.jpg"));
+                Voice.Droid.XamarinFormsImagePickerAndroid.ImagePickerServiceActivity.SetResult(result, Android.App.Result.Ok);
+            });
+            Assert.Equal("/storage/emulated/0/Download/a.jpg", picked);
+        }
+
         [Fact]
         public void TheImageHandleResolvedForTheAppHalvesAPictureFourTimesTooLarge()
         {
