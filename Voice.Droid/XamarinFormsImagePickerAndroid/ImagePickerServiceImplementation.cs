@@ -425,7 +425,8 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
 
         /// <summary>
         /// A camera path is used only for Result.Ok, and a gallery path is resolved from Data. An
-        /// empty path, from a cancel or an unresolved uri, is handed to Delegate as null.
+        /// empty or null path, from a cancel, an unresolved uri or a null data column, is handed to
+        /// Delegate as null.
         /// </summary>
         public static void SetResult(Intent data, Result resultCode)
         {
@@ -444,7 +445,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
                     path = getPath(CrossCurrentActivity.Current.AppContext, data.Data);
                 }
             }
-            if (!path.Equals(""))
+            if (!string.IsNullOrEmpty(path))
             {
                 if (Delegate != null)
                 {
