@@ -425,7 +425,8 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
 
         /// <summary>
         /// A camera path is used only for Result.Ok, and a gallery path is resolved from Data. An
-        /// empty path, from a cancel or an unresolved uri, is handed to Delegate as null.
+        /// empty or null path, from a cancel, an unresolved uri or a null data column, is handed to
+        /// Delegate as null.
         /// </summary>
         public static void SetResult(Intent data, Result resultCode)
         {
@@ -444,7 +445,7 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
                     path = getPath(CrossCurrentActivity.Current.AppContext, data.Data);
                 }
             }
-            if (!path.Equals(""))
+            if (!string.IsNullOrEmpty(path))
             {
                 if (Delegate != null)
                 {
@@ -515,8 +516,14 @@ namespace Voice.Droid.XamarinFormsImagePickerAndroid
                 else if (isDownloadsDocument(uri))
                 {
                     string id = DocumentsContract.GetDocumentId(uri);
+                    // Newer Android gives ids with a text prefix: "raw:" followed by the file's
+                    // path, or one such as "msf:42" that public_downloads does not hold (unresolved).
+                    if (id.StartsWith("raw:"))
+                        return id.Substring("raw:".Length);
+                    if (!long.TryParse(id, out long downloadId))
+                        return "";
                     Android.Net.Uri contentUri = ContentUris.WithAppendedId(
-                            Android.Net.Uri.Parse("content://downloads/public_downloads"), long.Parse(id));
+                            Android.Net.Uri.Parse("content://downloads/public_downloads"), downloadId);
                     return getDataColumn(context, contentUri, null, null);
                 }
                 // MediaProvider  
