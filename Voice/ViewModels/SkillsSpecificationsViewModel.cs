@@ -162,11 +162,11 @@ namespace Voice.ViewModels
         {
             get
             {
-                // Reads the local user's sexuality, not the viewed player's; 0 and unknown values
-                // both give the pink colour.
-                if (Userinfodb.sexuality == 0)
+                // Reads the viewed player's sexuality; 0, unknown values and a profile not loaded
+                // yet all give the pink colour.
+                if (UserInfoHobby?.sexuality == 0)
                     return "#ff6fac";
-                if (Userinfodb.sexuality == 1)
+                if (UserInfoHobby?.sexuality == 1)
                     return "#51b9ff";
                 return "#ff6fac";
             }
@@ -192,12 +192,12 @@ namespace Voice.ViewModels
         {
             get
             {
-                // Age comes from a Unix-time birthdate; values other than 0 or 1 show a
-                // placeholder instead.
-                if (Userinfodb.sexuality == 0)
-                    return "♀ " + Helper.GetAgeByBirthdate(Helper.GetDateTimeFromUnixTime(Userinfodb.birthdate)).ToString();
-                if (Userinfodb.sexuality == 1)
-                    return "♂ " + Helper.GetAgeByBirthdate(Helper.GetDateTimeFromUnixTime(Userinfodb.birthdate)).ToString();
+                // The viewed player's age comes from a Unix-time birthdate; values other than 0 or 1,
+                // or a profile not loaded yet, show a placeholder instead.
+                if (UserInfoHobby?.sexuality == 0)
+                    return "♀ " + Helper.GetAgeByBirthdate(Helper.GetDateTimeFromUnixTime(UserInfoHobby.birthdate)).ToString();
+                if (UserInfoHobby?.sexuality == 1)
+                    return "♂ " + Helper.GetAgeByBirthdate(Helper.GetDateTimeFromUnixTime(UserInfoHobby.birthdate)).ToString();
                 return "^-^";
             }
         }
