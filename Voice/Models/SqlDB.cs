@@ -404,10 +404,10 @@ namespace Voice.Models
                             UserLoginStateRecorde.LoginTime = DateTime.Now.ToString();
                         }
 
-                        // With IsSetNewValue, the caller's object replaces the matching row. It
-                        // must be non-null and carry the matching primary key. Without it, the
+                        // With IsSetNewValue and a caller's object, that object replaces the
+                        // matching row and must carry the matching primary key. Without either, the
                         // stored row is saved again and only LoginTime changes.
-                        if (IsSetNewValue)
+                        if (IsSetNewValue && UserLoginStateRecordeinfo != null)
                         {
                             if (IsUpdateTime)
                             {
