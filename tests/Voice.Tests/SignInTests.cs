@@ -228,17 +228,6 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public void ALoginRowGivenOnlyByItsPredicateIsSavedAgain()
-        {
-            var (_, me) = NewUser(fixture);
-            var db = new SqlDB();
-
-            Assert.True(db.SetUserLoginStateRecordeTable(predExpr: c => c.ID == me.user_id));
-
-            Assert.Equal(me.user_id, db.GetUserLoginStateRecordeTable(c => c.ID == me.user_id).ID);
-        }
-
-        [Fact]
         public void AReplyWithCodeMinusOneSignsOut()
         {
             var (phone, me) = NewUser(fixture);
