@@ -270,10 +270,7 @@ namespace Voice.ViewsWPF
         }
         private void Help_Tapped(object sender, EventArgs e)
         {
-            // The skills page is given the cached user_id before its window is opened.
-            MySkillsPage mySkillsPage = new MySkillsPage();
-            mySkillsPage.user_id = user_id;
-            DependencyService.Get<IWPF>().OpenWindows(mySkillsPage, 856, 680, 0, 1, 0, -1, -1, false, "-1", true, false, false);
+            Navigation.PushAsync(new HelpPage());
         }
     }
 }
