@@ -553,12 +553,13 @@ namespace Voice.ViewModels
                 var RoomData = await RoomService.InSystemRoomQueueAsync(room_id, true);
                 if (RoomData != null)
                 {
-                    // A room id of 0 tells ROB_SYSTEM_ORDER subscribers that the queue request
-                    // returned no room. An exception sends nothing.
-                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER", RoomData.room_id);
+                    // The reply goes out under the grabbed room's own key, so each grab's page
+                    // handler gets its own result. A room id of 0 tells the subscriber that the
+                    // queue request returned no room. An exception sends nothing.
+                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER" + room_id, RoomData.room_id);
                 }
                 else
-                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER", 0);
+                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER" + room_id, 0);
             }
             catch (Exception)
             {
@@ -579,10 +580,10 @@ namespace Voice.ViewModels
                 var RoomData = await RoomService.InRoomQueueAsync(room_id, true);
                 if (RoomData != null)
                 {
-                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_ORDER", RoomData.room_id);
+                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_ORDER" + room_id, RoomData.room_id);
                 }
                 else
-                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_ORDER", 0);
+                    MessagingCenter.Send<OrderPushViewModel, int>(this, "ROB_ORDER" + room_id, 0);
             }
             catch (Exception)
             {

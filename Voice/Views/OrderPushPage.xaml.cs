@@ -375,13 +375,14 @@ namespace Voice.Views
                 {
                     try
                     {
-                        // This is a one-shot handler. It unsubscribes itself on the first reply so
-                        // later grabs do not stack handlers. It is registered before the command
-                        // runs so a fast reply is not missed.
-                        MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER");
-                        MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER", async (sender1, arg) =>
+                        // This is a one-shot handler under this order's room key. It unsubscribes
+                        // itself on its reply so later grabs do not stack handlers, and a grab of
+                        // another order while this one waits gets its own reply. It is registered
+                        // before the command runs so a fast reply is not missed.
+                        MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER" + room_id);
+                        MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER" + room_id, async (sender1, arg) =>
                         {
-                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER");
+                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER" + room_id);
 
                             // Execute = 1 switches the cell's triggers from the grab button to the
                             // result label.
@@ -432,12 +433,12 @@ namespace Voice.Views
                 {
                     try
                     {
-                        // This has the same one-shot pattern as the system order. Here a positive
-                        // arg is the order id passed to BossOrdersPage.
-                        MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER");
-                        MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_ORDER", async (Sender, arg) =>
+                        // This has the same one-shot pattern (one key per room) as the system
+                        // order. Here a positive arg is the order id passed to BossOrdersPage.
+                        MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER" + room_id);
+                        MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_ORDER" + room_id, async (Sender, arg) =>
                         {
-                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER");
+                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER" + room_id);
                             msgdata.Execute = 1;
                             if (arg > 0)
                             {

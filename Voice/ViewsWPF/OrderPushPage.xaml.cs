@@ -308,14 +308,15 @@ namespace Voice.ViewsWPF
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            // Subscribes on the main thread for one reply and then unsubscribes at
-                            // the start of the handler, so each click receives exactly one result.
+                            // Subscribes on the main thread for one reply under this order's room
+                            // key and then unsubscribes at the start of the handler, so each click
+                            // receives exactly its own result, even while another grab is pending.
                             // The subscription is queued, so a reply sent synchronously by
                             // RobSystemOrderCommand could arrive before it exists.
-                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER");
-                            MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER", async (sender1, arg) =>
+                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER" + room_id);
+                            MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER" + room_id, async (sender1, arg) =>
                             {
-                                MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER");
+                                MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_SYSTEM_ORDER" + room_id);
                                 msgdata.Execute = 1;
                                 // A positive reply counts as a successful grab; zero or below
                                 // means the order was taken by someone else.
@@ -369,11 +370,11 @@ namespace Voice.ViewsWPF
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             // Same one-shot subscribe/unsubscribe pattern as the system-order
-                            // branch, but under a separate message key.
-                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER");
-                            MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_ORDER", (sender1, arg) =>
+                            // branch, but under a separate message key (again one per room).
+                            MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER" + room_id);
+                            MessagingCenter.Subscribe<OrderPushViewModel, int>(this, "ROB_ORDER" + room_id, (sender1, arg) =>
                             {
-                                MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER");
+                                MessagingCenter.Unsubscribe<OrderPushViewModel, int>(this, "ROB_ORDER" + room_id);
                                 msgdata.Execute = 1;
                                 if (arg > 0)
                                 {
