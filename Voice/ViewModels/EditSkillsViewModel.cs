@@ -110,8 +110,8 @@ namespace Voice.ViewModels
             }
         }
         /// <summary>
-        /// Sends every edited field in one call. Errors are swallowed, so the caller gets no sign
-        /// of failure.
+        /// Sends every edited field in one call. A request that fails (no answer, an error status)
+        /// shows a toast.
         /// </summary>
         async Task SaveUserSkillCommand()
         {
@@ -126,7 +126,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                Plugins.Toast.CrossToastPopUp.Current.ShowToastMessage("设置技能提交失败", Plugins.Toast.Abstractions.ToastLength.Short);
             }
             finally
             {

@@ -280,6 +280,11 @@ namespace Voice.Tests
             lock (fixture.Store.Gate)
                 Assert.Equal(0, fixture.Store.Skills.First(s => s.user_id == me.user_id).isavailable);
             phone.Type("lbDesc", "王者五十星");
+            // The server does not answer (its state stays locked): after its 5 s the phone says the save failed, and stays.
+            lock (fixture.Store.Gate)
+                TapLater(phone, "保存");
+            Assert.Equal("toast message (Short): 设置技能提交失败", Plugin.Toast.CrossToastPopUp.Shown.Last());
+            WaitFor(phone, "page: EditSkillsPage");
             TapLater(phone, "保存");
 
             WaitFor(phone, "page: SkillsSpecificationsPage");
