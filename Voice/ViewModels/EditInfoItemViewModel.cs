@@ -25,7 +25,8 @@ namespace Voice.ViewModels
         public UserService DataStore = new UserService();
         /// <summary>
         /// Holds the outcome of whichever command finished last. All commands share it, so read it
-        /// right after the command you ran completes. An exception leaves the previous value.
+        /// right after the command you ran completes. An exception leaves the previous value, except
+        /// in the ID card save, where it gives false.
         /// </summary>
         public bool coderes = false;
         public DateTime birthdate;
@@ -274,7 +275,7 @@ namespace Voice.ViewModels
             }
             catch (Exception ex)
             {
-
+                coderes = false;
             }
             finally
             {
