@@ -810,7 +810,7 @@ namespace Voice.Views
                     {
                         break;
                     }
-                    if (chatItem != null && chatItem.MessageData != null && chatItem.MessageData.Content.Type != null && chatItem.MessageData.Content.Type == MessageService.BODY_TYPE_GIFT_MESSAGE)
+                    if (chatItem != null && chatItem.MessageData != null && chatItem.MessageData.Content != null && chatItem.MessageData.Content.Type != null && chatItem.MessageData.Content.Type == MessageService.BODY_TYPE_GIFT_MESSAGE)
                     {
 
                         // Only unread messages (status 0) addressed to the current user qualify.

@@ -277,7 +277,7 @@ namespace Voice.ViewsWPF
                     {
                         break;
                     }
-                    if (item==null || item.MessageData == null || item.MessageData.Content.Type==null)
+                    if (item==null || item.MessageData == null || item.MessageData.Content == null || item.MessageData.Content.Type==null)
                     {
                         continue;
                     }
