@@ -578,7 +578,14 @@ namespace Voice.Views
                     }
                 }
 
-                playgift.IsVisible = false;
+                if (MainThread.IsMainThread)
+                {
+                    playgift.IsVisible = false;
+                }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(() => playgift.IsVisible = false);
+                }
 
                 // Unlike a tap, finishing goes straight on to the next queued gift.
                 if (giftShowingArr.Count > 0)

@@ -205,9 +205,16 @@ namespace Voice.Views
                     }
                 }
 
-                // Set outside the main-thread branch, so it may run off the UI thread when this
-                // handler is raised from a background thread.
-                playgift.IsVisible = false;
+                // Posted to the UI thread like the teardown above when this handler is raised from
+                // a background thread.
+                if (MainThread.IsMainThread)
+                {
+                    playgift.IsVisible = false;
+                }
+                else
+                {
+                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() => playgift.IsVisible = false);
+                }
 
                 if (giftShowingArr.Count > 0)
                 {

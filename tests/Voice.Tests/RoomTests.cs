@@ -227,7 +227,7 @@ namespace Voice.Tests
         }
 
         [Fact]
-        public async Task TwoGuestsEntryEffectsPlayInTurnWhenTheFirstEndsOffTheUIThread()
+        public async Task TwoGuestsEntryEffectsAndTwoGiftsPlayInTurnWhenTheFirstEndsOffTheUIThread()
         {
             var room = ARoom("星河电台", AnotherUser("主持小雨"));
             var (phone, me) = SignedIn.NewUser(fixture, "小雪");
@@ -249,12 +249,14 @@ namespace Voice.Tests
             }
 
             // The first effect shows; its end comes off the UI thread (the animation's own callback): the second one shows.
-            StackLayout Effects() => Application.Current.MainPage.Navigation.NavigationStack.OfType<Voice.Views.LobbyPage>().Last().FindByName<StackLayout>("EnterEffectLayout");
-            Lottie.Forms.AnimationView Showing(string animation)
+            var page = UiThread.Run(() => Application.Current.MainPage.Navigation.NavigationStack.OfType<Voice.Views.LobbyPage>().Last());
+            StackLayout Effects() => page.FindByName<StackLayout>("EnterEffectLayout");
+            Lottie.Forms.AnimationView Showing(string animation, string layout = "EnterEffectLayout")
             {
                 for (int i = 0; i < 50; i++)
                 {
-                    var view = UiThread.Run(() => Effects().Children.OfType<Lottie.Forms.AnimationView>().FirstOrDefault(v => v.Animation == animation && v.IsPlaying && v.IsVisible));
+                    var shown = page.FindByName<StackLayout>(layout);
+                    var view = UiThread.Run(() => ((View)shown.Parent).IsVisible ? shown.Children.OfType<Lottie.Forms.AnimationView>().FirstOrDefault(v => v.Animation == animation && v.IsPlaying && v.IsVisible) : null);
                     if (view != null)
                         return view;
                     Thread.Sleep(100);
@@ -271,6 +273,25 @@ namespace Voice.Tests
             UiThread.Run(() => second.PlaybackFinished());
             UiThread.WaitIdle(TimeSpan.FromSeconds(5));
             Assert.False(UiThread.Run(() => ((View)Effects().Parent).IsVisible));
+
+            // Two gifts from 阿乐 play in turn too; the first one's end off the UI thread changes the gift layer on the UI thread only.
+            var layer = page.FindByName<ContentView>("playgift");
+            bool offTheUIThread = false;
+            layer.PropertyChanged += (s, e) => offTheUIThread |= e.PropertyName == nameof(View.IsVisible) && !UiThread.IsCurrent;
+            using (var relay = new ClientWebSocket())
+            {
+                var giver = AnotherUser("阿乐");
+                await relay.ConnectAsync(new Uri(fixture.Url.Replace("http", "ws") + "rtm/" + giver.user_id), default);
+                await relay.SendAsync(Encoding.UTF8.GetBytes("J " + room.lobby_id), WebSocketMessageType.Text, true, default);
+                foreach (var (swf, time) in new[] { ("rose.json", 1), ("kiss.json", 2) })
+                    await relay.SendAsync(Encoding.UTF8.GetBytes("C " + Helper.EncodeBase64(JsonConvert.SerializeObject(new MessageData { User_id = giver.user_id, Room = room.lobby_id.ToString(),
+                        User_name = "阿乐", Create_time = time, Content = new MessageBody { Type = "BODY_TYPE_GIFT_MESSAGE", Extra = swf } }), "utf-8")), WebSocketMessageType.Text, true, default);
+            }
+            var rose = Showing("rose.json", "layoutshow");
+            Assert.NotNull(rose);
+            await Task.Run(() => rose.PlaybackFinished());
+            Assert.NotNull(Showing("kiss.json", "layoutshow"));
+            Assert.False(offTheUIThread);
         }
 
         [Fact]
