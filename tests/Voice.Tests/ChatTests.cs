@@ -429,6 +429,53 @@ namespace Voice.Tests
         }
 
         [Fact]
+        public void TwoOrdersGrabbedBeforeEitherReplyEachGetTheirOwnResult()
+        {
+            var (phone, me) = SignedInOnTheMessageTab();
+            var gone = AnotherUser("老板辛");
+            var boss = AnotherUser("老板壬");
+            lock (fixture.Store.Gate)
+                fixture.Store.OrderRooms[boss.user_id] = new OrderRoom { room_id = boss.user_id, BossId = boss.user_id };
+            // The first order's room is gone (its grab is refused), the second's takes the companion.
+            Deliver(gone, me, "来一局", MessageService.MESSAGE_TYPE_ORDER_PUSH, "王者荣耀陪玩", "BODY_TYPE_ACCOMPANY", extra: gone.user_id.ToString(), displayTime: 600);
+            Deliver(boss, me, "再来一局", MessageService.MESSAGE_TYPE_ORDER_PUSH, "王者荣耀陪玩", "BODY_TYPE_ACCOMPANY", extra: boss.user_id.ToString(), displayTime: 600);
+            SignedIn.WaitFor(phone, "订单推送");
+            SignedIn.Pause();
+            phone.Tap("订单推送");
+            SignedIn.WaitFor(phone, "我要抢单");
+            // A slow network: the server answers neither grab until both are made.
+            var held = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            var server = Task.Run(() => { lock (fixture.Store.Gate) { held.Set(); release.Wait(); } });
+            held.Wait();
+            var taps = new List<Task>();
+            try
+            {
+                for (int left = 1; left >= 0; left--)
+                {
+                    SignedIn.Pause();
+                    taps.Add(Task.Run(() => phone.Tap("我要抢单")));
+                    WaitUntil(() => phone.Show().Split("我要抢单").Length - 1 == left);
+                }
+            }
+            finally
+            {
+                release.Set();
+            }
+            Task.WaitAll(taps.Append(server).ToArray());
+            SignedIn.WaitFor(phone, "page: BossOrdersPage");
+            SignedIn.Pause();
+            phone.Tap("更多");
+            phone.Tap("离开房间");
+            phone.Tap("确定");
+            SignedIn.WaitFor(phone, "tabs:");
+            OpenFromTheMessageTab(phone, "订单推送", "page: OrderPushPage");
+            var rows = SignedIn.WaitFor(phone, "没有抢到").Split('\n');
+            Assert.Contains(rows, r => r.Contains("再来一局") && r.Contains("抢单成功"));
+            Assert.Contains(rows, r => r.Contains("来一局") && !r.Contains("再来一局") && r.Contains("没有抢到"));
+        }
+
+        [Fact]
         public async Task AFollowAndAPaidOrderReachTheOpenMessageTabAtOnce()
         {
             var (phone, me) = SignedInOnTheMessageTab();
