@@ -237,7 +237,9 @@ namespace Voice.Views
         void ChipCard_Tapped(object sender, EventArgs e)
         {
             var item = (MyDressUpModel)((TappedEventArgs)e).Parameter;
-            product_id = item.Product_ID;
+            // The card list keeps its own id, so a head frame tapped meanwhile does not change the
+            // card that this list's 兑换 sends.
+            card_product_id = item.Product_ID;
             reweard_type = 1;
             AbsoluteLayout tile = (AbsoluteLayout)sender;
             foreach (View view in CardIconList3.Children)
@@ -251,7 +253,7 @@ namespace Voice.Views
             btnCardCancle_Clicked(sender, e);
             // Ownership is checked against the card backpack, and the fragment count against
             // MyChipCardNum.
-            var mod = _viewModel.MyBackpacksCard.FirstOrDefault(m => m.reward_id == product_id);
+            var mod = _viewModel.MyBackpacksCard.FirstOrDefault(m => m.reward_id == card_product_id);
             if (mod != null)
             {
                 btnCardChip.IsEnabled = true;
@@ -361,7 +363,7 @@ namespace Voice.Views
             reweard_type = 1;
             Dictionary<string, int> dict = new Dictionary<string, int>();
             dict.Add("reward_id", _viewModel.MyChipCardNum.reward_id);
-            dict.Add("to_reward_id", product_id);
+            dict.Add("to_reward_id", card_product_id);
             _viewModel.UseRewardCommand.Execute(dict);
         }
         

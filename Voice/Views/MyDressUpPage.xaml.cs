@@ -26,6 +26,7 @@ namespace Voice.Views
         public int userVip = 0;
         public EventHandler<string> Value;
         public int product_id = 0;
+        public int card_product_id = 0;
         public int reweard_type = 0;
         public int to_product_id = 0;
         public int isgod = 0;

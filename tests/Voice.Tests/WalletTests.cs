@@ -356,6 +356,11 @@ namespace Voice.Tests
             phone.Tap("名片框");
             phone.Tap("星河名片");
             WaitFor(phone, "button: 兑换");
+            // A look at a head frame in between leaves the card chosen: 兑换 still gets 星河名片.
+            phone.Tap("头像框");
+            phone.Tap("龙纹");
+            WaitFor(phone, "button: 尚未解锁");
+            phone.Tap("名片框");
             phone.Tap("兑换");
             WaitFor(phone, "确定(消耗2碎片)");
             SignedIn.Pause();
