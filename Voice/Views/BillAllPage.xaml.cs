@@ -76,6 +76,7 @@ namespace Voice.Views
             if (HaveMoreList)
                 if (e.ItemIndex == li.Count - 1)
                 {
+                    _viewModel.type = 0;
                     _viewModel.GetPayCommand.Execute(null);
                 }
         }
@@ -128,6 +129,7 @@ namespace Voice.Views
             all.Children[1].IsVisible = true;
             topups.Children[1].IsVisible = false;
             expenses.Children[1].IsVisible = false;
+            _viewModel.type = 0;
             _viewModel.GetPayCommand.Execute(null);
         }
 

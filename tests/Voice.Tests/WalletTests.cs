@@ -29,6 +29,8 @@ namespace Voice.Tests
                 fixture.Store.Balances[me.user_id] = 88.5m;
                 fixture.Store.WalletBills.Add(new WalletBill { user_id = me.user_id, order_id = "B1", order_type = 1, amount = 100, create_time = DateTime.Now.AddHours(-1), bill_desc = "充值100", plus_minus = "+100" });
                 fixture.Store.WalletBills.Add(new WalletBill { user_id = me.user_id, order_id = "B2", order_type = 2, amount = 11.5m, create_time = DateTime.Now, bill_desc = "送礼物", plus_minus = "-11.5" });
+                for (int i = 0; i < 100; i++)
+                    fixture.Store.WalletBills.Add(new WalletBill { user_id = me.user_id, order_id = "E" + i, order_type = 2, amount = 1, create_time = DateTime.Now.AddDays(-1).AddMinutes(-i), bill_desc = "早前消费" + i, plus_minus = "-1" });
             }
 
             phone.Tap("我的钱包");
@@ -37,6 +39,11 @@ namespace Voice.Tests
             phone.Tap("账单");
             var bills = WaitFor(phone, "送礼物");
             Assert.Contains("充值100", bills);
+            // Back from the 充值 tab, 全部 loads the next page of all bills (the two oldest), not of top-ups.
+            phone.Tap("充值");
+            WaitFor(phone, "row: 充值100");
+            phone.Tap("全部");
+            WaitFor(phone, "早前消费99");
 
             // The wallet's 退款 opens the refund page; after the phone check, the balance is refunded to the account typed.
             phone.Back();
