@@ -206,9 +206,9 @@ namespace Voice.ViewsWPF
 
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
-            // Helper.IsFastClick gates the tap; when it returns false the handler exits, which
+            // Helper.IsFastClick gates the tap; when it returns true the handler exits, which
             // keeps repeated taps from opening several profile windows.
-            if (!Helper.IsFastClick()) return;
+            if (Helper.IsFastClick()) return;
 
             // The tap parameter is cast, not type-checked, so a non-NamingDataItem parameter
             // throws here; a null one falls through to the check below and opens nothing.
