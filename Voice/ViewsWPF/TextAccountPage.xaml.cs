@@ -38,12 +38,14 @@ namespace Voice.ViewsWPF
             // Unsubscribe first because OnAppearing runs each time the page returns to view;
             // without it the handlers would stack and one message would push several progress
             // pages.
-            MessagingCenter.Unsubscribe<TextAccountPage, string>(this, "refundno");
-            MessagingCenter.Subscribe<TextAccountPage, string>(this, "refundno", (sender, arg) =>
+            // The view model sends both replies as the phone's TextAccountPage (Views) and the
+            // refund count as itself, so the page listens under those senders.
+            MessagingCenter.Unsubscribe<Views.TextAccountPage, string>(this, "refundno");
+            MessagingCenter.Subscribe<Views.TextAccountPage, string>(this, "refundno", (sender, arg) =>
             {
-                // The view model sends "error" when submission fails; any other value is the order
-                // id for the progress page.
-                if (arg != "error")
+                // The view model sends "error" or "-101" when submission fails; any other value is
+                // the order id for the progress page.
+                if (arg != "error" && arg != "-101")
                 {
                     WithdrawDepositSliderPage wp = new WithdrawDepositSliderPage();
                     wp.orderId = arg;
@@ -51,8 +53,8 @@ namespace Voice.ViewsWPF
                 }
 
             });
-            MessagingCenter.Unsubscribe<TextAccountPage, int>(this, "refundnum");
-            MessagingCenter.Subscribe<TextAccountPage, int>(this, "refundnum", (sender, arg) =>
+            MessagingCenter.Unsubscribe<TextAccountViewModel, int>(this, "refundnum");
+            MessagingCenter.Subscribe<TextAccountViewModel, int>(this, "refundnum", (sender, arg) =>
             {
                 // This count drives GetPercent, so the fee shown before it arrives is the 1% rate
                 // for a count of zero.
