@@ -215,7 +215,7 @@ namespace Voice.ViewsWPF
                 
                 return true;
             }
-            else if (way == "银行")
+            else if (way == "银联")
             {
                 if (lbCardName.Text == null || lbCardName.Text == "")
                 {
