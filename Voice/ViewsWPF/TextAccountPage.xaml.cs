@@ -159,8 +159,8 @@ namespace Voice.ViewsWPF
             }
 
             // The picker's first item is the online payment option and any other index shows the
-            // bank fields, matching the two names CheckForm accepts.
-            payway = pickerPayWay.SelectedItem.ToString();
+            // bank fields, matching the two names CheckForm accepts; none chosen yet fails the check.
+            payway = pickerPayWay.SelectedItem?.ToString();
             if (CheckForm(payway) == true)
             {
                 // The fee amount and percent are taken from the last recalculation, so they match
