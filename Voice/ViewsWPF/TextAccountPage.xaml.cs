@@ -19,6 +19,9 @@ namespace Voice.ViewsWPF
         public TextAccountPage()
         {
             InitializeComponent();
+            // The XAML's SelectedIndex 0 is applied before the bank list is filled and is lost;
+            // set again now, the first bank is chosen, so the bank route always has a bank name.
+            pickerBankName.SelectedIndex = 0;
             BindingContext = _viewModel = new TextAccountViewModel();
 
             SqlDB sqldb = new SqlDB();
