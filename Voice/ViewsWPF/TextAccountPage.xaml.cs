@@ -19,6 +19,9 @@ namespace Voice.ViewsWPF
         public TextAccountPage()
         {
             InitializeComponent();
+            // The XAML's SelectedIndex 0 is applied before the bank list is filled and is lost;
+            // set again now, the first bank is chosen, so the bank route always has a bank name.
+            pickerBankName.SelectedIndex = 0;
             BindingContext = _viewModel = new TextAccountViewModel();
 
             SqlDB sqldb = new SqlDB();
@@ -38,12 +41,14 @@ namespace Voice.ViewsWPF
             // Unsubscribe first because OnAppearing runs each time the page returns to view;
             // without it the handlers would stack and one message would push several progress
             // pages.
-            MessagingCenter.Unsubscribe<TextAccountPage, string>(this, "refundno");
-            MessagingCenter.Subscribe<TextAccountPage, string>(this, "refundno", (sender, arg) =>
+            // The view model sends both replies as the phone's TextAccountPage (Views) and the
+            // refund count as itself, so the page listens under those senders.
+            MessagingCenter.Unsubscribe<Views.TextAccountPage, string>(this, "refundno");
+            MessagingCenter.Subscribe<Views.TextAccountPage, string>(this, "refundno", (sender, arg) =>
             {
-                // The view model sends "error" when submission fails; any other value is the order
-                // id for the progress page.
-                if (arg != "error")
+                // The view model sends "error" or "-101" when submission fails; any other value is
+                // the order id for the progress page.
+                if (arg != "error" && arg != "-101")
                 {
                     WithdrawDepositSliderPage wp = new WithdrawDepositSliderPage();
                     wp.orderId = arg;
@@ -51,8 +56,8 @@ namespace Voice.ViewsWPF
                 }
 
             });
-            MessagingCenter.Unsubscribe<TextAccountPage, int>(this, "refundnum");
-            MessagingCenter.Subscribe<TextAccountPage, int>(this, "refundnum", (sender, arg) =>
+            MessagingCenter.Unsubscribe<TextAccountViewModel, int>(this, "refundnum");
+            MessagingCenter.Subscribe<TextAccountViewModel, int>(this, "refundnum", (sender, arg) =>
             {
                 // This count drives GetPercent, so the fee shown before it arrives is the 1% rate
                 // for a count of zero.
@@ -157,8 +162,8 @@ namespace Voice.ViewsWPF
             }
 
             // The picker's first item is the online payment option and any other index shows the
-            // bank fields, matching the two names CheckForm accepts.
-            payway = pickerPayWay.SelectedItem.ToString();
+            // bank fields, matching the two names CheckForm accepts; none chosen yet fails the check.
+            payway = pickerPayWay.SelectedItem?.ToString();
             if (CheckForm(payway) == true)
             {
                 // The fee amount and percent are taken from the last recalculation, so they match
@@ -213,7 +218,7 @@ namespace Voice.ViewsWPF
                 
                 return true;
             }
-            else if (way == "银行")
+            else if (way == "银联")
             {
                 if (lbCardName.Text == null || lbCardName.Text == "")
                 {
