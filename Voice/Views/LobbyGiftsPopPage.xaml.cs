@@ -386,10 +386,11 @@ namespace Voice.Views
                 ((Frame)item).BackgroundColor = Color.FromHex("#003f2688");
             }
             // The quantity text comes from the first label inside the tapped frame's first child
-            // layout.
+            // layout. It is shown and becomes the picker's choice, the quantity that is sent.
             var vi = ((Label)((StackLayout)((Frame)sender).Children[0]).Children[0]);
             ((Frame)sender).BackgroundColor = Color.FromHex("#3f2688");
             numtext.Text = vi.Text;
+            picker.SelectedItem = int.Parse(vi.Text);
             slayout.IsVisible = false;
         }
 

@@ -82,6 +82,12 @@ namespace Voice.Tests
                 Assert.Equal(2, fixture.Store.Incomes[host.user_id]);
                 Assert.Single(fixture.Store.Lobbies[room.lobby_id].Chat);
             }
+            // 10 chosen on the quantity chooser is the quantity sent.
+            phone.Tap("numtext");
+            phone.Tap("10");
+            phone.Tap("赠送");
+            lock (fixture.Store.Gate)
+                Assert.Equal(22, fixture.Store.Incomes[host.user_id]);
 
             // The lottery: the 抽奖 tab's box shows what it may give (可能开出); its page, what each is worth.
             SignedIn.Pause();
